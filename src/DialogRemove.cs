@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Closing this dialog always puts the game back into the preparation state, re-entering the board
+/// after a 0.3 second delay.
+/// </summary>
+public class DialogRemove : MonoDialog
+{
+	public override void onClose ()
+	{
+		if (Logic.inst && Logic.inst.state != GameState.STATE_GAME_PREPARE) 
+		{
+			Logic.inst.setState(GameState.STATE_GAME_PREPARE);
+		}
+		Logic.inst.getBoard().setBoardEnterAnimDelay(0.3F);
+		base.onClose();
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// Fill colour settings for a spline's gradient.
+/// </summary>
+public interface ISplineGradient
+{
+	Vector2 Offset
+	{
+		get;
+		set;
+	}
+
+	float Scale
+	{
+		get;
+		set;
+	}
+
+	float Angle
+	{
+		get;
+		set;
+	}
+
+	Color StartColor
+	{
+		get;
+		set;
+	}
+
+	Color EndColor
+	{
+		get;
+		set;
+	}
+
+	bool StyleLocalPositioning
+	{
+		get;
+		set;
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Each tangent pair has world and local forms; Smooth ties the in and out tangents together.
+/// </summary>
+public interface ISplinePoint
+{
+	int Index
+	{
+		get;
+	}
+
+	Vector3 Position
+	{
+		get;
+		set;
+	}
+
+	Vector3 InTangent
+	{
+		get;
+		set;
+	}
+
+	Vector3 OutTangent
+	{
+		get;
+		set;
+	}
+
+	Vector3 PositionLocal
+	{
+		get;
+		set;
+	}
+
+	Vector3 InTangentLocal
+	{
+		get;
+		set;
+	}
+
+	Vector3 OutTangentLocal
+	{
+		get;
+		set;
+	}
+
+	bool Smooth
+	{
+		get;
+		set;
+	}
+}

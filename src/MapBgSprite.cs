@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MapBgSprite : MonoBehaviour {
+
+	private void Start () {
+	
+	}
+}

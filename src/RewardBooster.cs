@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct RewardBooster
+{
+	public string _boosterID;
+
+	public int _boosterNum;
+}

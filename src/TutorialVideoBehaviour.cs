@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class TutorialVideoBehaviour : StateMachineBehaviour {
+	public static GameObject receiver = null;
+	public static string clip = string.Empty;
+	
+	/// <summary>
+	/// Static state, so only the most recently registered popup receives the callback.
+	/// </summary>
+	private static bool flag = false;
+	
+	public static void SetCallBackParam(GameObject go, string target) {
+		receiver = go;
+		clip = target;
+		
+		flag = false;
+	}
+	
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+		// Fires once per SetCallBackParam call, so a looping or re-entered state does not restart
+		// the skip timer.
+		if (flag) return;
+		if (receiver == null) return;
+		
+		if (stateInfo.IsName(clip)) {
+			flag = true;
+			receiver.SendMessage("OnGetAnimatorStateInfo", stateInfo.length);
+		}
+	}
+}

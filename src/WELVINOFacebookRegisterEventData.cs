@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Record sent when the player registers through Facebook.
+/// </summary>
+public class WELVINOFacebookRegisterEventData : WELVINOEventData
+{
+    public WELVINOFacebookRegisterEventData()
+    {
+        setProperty("data_version", "2.0");
+        setProperty("app_id", WELVINOConfig.APP_ID);
+        setProperty("ts", DateUtils.ConvertDateTimeInt(DateTime.Now).ToString());
+        setProperty("event", "facebook_register");
+        setProperty("user_id", UserProxy.inst.uid);
+        setProperty("session_id", WELVINOConfig.Session);
+        setProperty("properties/app_version", Settings.VERSION);
+        setProperty("properties/os", FSUtil.getOperationSystem());
+        setProperty("properties/os_version", FSUtil.getOperationSystemVersion());
+        setProperty("properties/ip", FSUtil.getIpAddress());
+        setProperty("properties/lang", BILanguageUtils.getLanguageAB(Application.systemLanguage.ToString()));
+        setProperty("properties/level", UserProxy.inst.getTopLevel());
+        // The fbid is read when the object is built, so it reflects the login state at that
+        // moment.
+        setProperty("properties/facebook_id", UserProxy.inst.fbid);
+        setProperty("properties/install_ts", WELVINOConfig.InstallTime);
+        setProperty("properties/mac_address", IxneLixBI.inst.macAddress);
+        setProperty("properties/android_id", IxneLixBI.inst.androidID);
+        setProperty("properties/gaid", IxneLixBI.inst.googleAdvertisingID);
+    }
+}

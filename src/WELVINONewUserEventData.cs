@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Records the "new_user" event using the same common field set as the other events.
+/// </summary>
+public class WELVINONewUserEventData: WELVINOEventData
+{
+	public WELVINONewUserEventData()
+	{
+		setProperty("data_version","2.0");
+		setProperty("app_id",WELVINOConfig.APP_ID);
+		setProperty("ts",DateUtils.ConvertDateTimeInt(System.DateTime.Now).ToString());
+		setProperty("event","new_user");
+		setProperty("user_id",UserProxy.inst.uid);
+		setProperty("session_id",WELVINOConfig.Session);
+		setProperty("properties/app_version",Settings.VERSION);
+		setProperty("properties/os",FSUtil.getOperationSystem());
+		setProperty("properties/os_version",FSUtil.getOperationSystemVersion());
+		setProperty("properties/ip",FSUtil.getIpAddress());
+		setProperty("properties/lang",BILanguageUtils.getLanguageAB(Application.systemLanguage.ToString()));
+		setProperty("properties/level",UserProxy.inst.getTopLevel());
+		setProperty("properties/facebook_id",UserProxy.inst.fbid);
+		setProperty("properties/install_ts",WELVINOConfig.InstallTime);
+		setProperty("properties/mac_address",IxneLixBI.inst.macAddress);		
+		setProperty("properties/android_id",IxneLixBI.inst.androidID);
+		setProperty("properties/gaid",IxneLixBI.inst.googleAdvertisingID);		
+	}
+}
