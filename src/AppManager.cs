@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's root behaviour: kept across scenes, it creates and starts the game's managers.
+/// </summary>
+public class AppManager : MonoBehaviour
+{
+	/// <summary>
+	/// Set once the application quits, so that objects torn down with it skip their clean-up.
+	/// </summary>
+	public static bool isApplicationQuit = false;
+
+	void Awake()
+	{
+		isApplicationQuit = false;
+		DontDestroyOnLoad(gameObject);
+		Debug.Log("AppManager: started");
+	}
+
+	void OnApplicationQuit()
+	{
+		isApplicationQuit = true;
+		Debug.Log("AppManager: quit");
+	}
+}

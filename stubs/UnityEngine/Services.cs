@@ -1,0 +1,151 @@
+// Stand-in for the Unity engine (UnityEngine): time, randomness, the log, saved preferences, the device and the screen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>Game time, advanced only by EngineHost.Frame.</summary>
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get { return time; } }
+        public static int frameCount { get; private set; }
+        public static float timeScale = 1f;
+        public static float fixedDeltaTime = 0.02f;
+
+        internal static void advance(float dt)
+        {
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+            frameCount++;
+        }
+
+        internal static void reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+
+    public static class Random
+    {
+        static System.Random s_random = new System.Random(12345);
+
+        public static void InitState(int seed) { s_random = new System.Random(seed); }
+
+        public static int seed { set { InitState(value); } }
+
+        public static float value { get { return (float)s_random.NextDouble(); } }
+
+        /// <summary>Whole numbers leave out the maximum; floats may give it.</summary>
+        public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
+
+        public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                double a = s_random.NextDouble() * Math.PI * 2, r = Math.Sqrt(s_random.NextDouble());
+                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
+            }
+        }
+    }
+
+    /// <summary>Writes the game's log to standard output.</summary>
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+    }
+
+    /// <summary>Preferences kept in memory; what Save keeps outlives EngineHost.Reset for the rest of the process.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> s_values = new Dictionary<string, object>();
+        static Dictionary<string, object> s_saved = new Dictionary<string, object>();
+
+        public static void SetInt(string key, int value) { s_values[key] = value; }
+        public static void SetFloat(string key, float value) { s_values[key] = value; }
+        public static void SetString(string key, string value) { s_values[key] = value; }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return s_values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { return s_values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key) { return GetString(key, string.Empty); }
+        public static string GetString(string key, string defaultValue) { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static bool HasKey(string key) { return s_values.ContainsKey(key); }
+        public static void DeleteKey(string key) { s_values.Remove(key); }
+        public static void DeleteAll() { s_values.Clear(); }
+        public static void Save() { s_saved = new Dictionary<string, object>(s_values); }
+
+        internal static void restoreSaved() { s_values = new Dictionary<string, object>(s_saved); }
+    }
+
+    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    /// <summary>The device the game runs on; a host may set what it reports.</summary>
+    public static class Application
+    {
+        public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
+        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        public static RuntimePlatform platform = RuntimePlatform.Android;
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static int targetFrameRate = -1;
+        public static bool quitRequested { get; private set; }
+
+        public static void Quit() { quitRequested = true; }
+
+        internal static void reset() { quitRequested = false; }
+    }
+
+    public static class Screen
+    {
+        public static int width = 720;
+        public static int height = 1280;
+    }
+
+    /// <summary>Input as a host sets it.</summary>
+    public static class Input
+    {
+        public static bool[] mouseButtonDown = new bool[3];
+        public static Vector3 mousePosition;
+
+        public static bool GetMouseButtonDown(int button) { return mouseButtonDown[button]; }
+    }
+
+    public static class SystemInfo
+    {
+        /// <summary>The same for every run on one machine.</summary>
+        public static string deviceUniqueIdentifier = stableId(Environment.MachineName);
+
+        static string stableId(string seed)
+        {
+            uint h = 2166136261;
+            foreach (char c in seed) h = (h ^ c) * 16777619;
+            return h.ToString("x8");
+        }
+    }
+}
