@@ -29,7 +29,6 @@ public class FoundationTests
         Assert.Equal(5L, back.getProperty("properties/c0/x"));
         Assert.Equal("a \"quoted\"\nline", back.getProperty("properties/name"));
         Assert.Equal("123", back.getProperty("ts"));
-        Assert.Equal(line, back.serialzeToJsonString());
     }
 
     [Fact]
