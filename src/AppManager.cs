@@ -10,16 +10,26 @@ public class AppManager : MonoBehaviour
 	/// </summary>
 	public static bool isApplicationQuit = false;
 
+	const string KEY_NEW_USER_REPORTED = "AppManager_NewUserReported";
+
 	void Awake()
 	{
 		isApplicationQuit = false;
 		DontDestroyOnLoad(gameObject);
 		Debug.Log("AppManager: started");
+		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
+		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)
+		{
+			WELVINOFacade.reportEvent(new WELVINONewUserEventData());
+			PlayerPrefs.SetInt(KEY_NEW_USER_REPORTED, 1);
+			PlayerPrefs.Save();
+		}
 	}
 
 	void OnApplicationQuit()
 	{
 		isApplicationQuit = true;
 		Debug.Log("AppManager: quit");
+		WELVINOFacade.reportEvent(new WELVINOSessionEndEventData());
 	}
 }

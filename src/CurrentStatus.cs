@@ -1,0 +1,11 @@
+/// <summary>
+/// The level being played now.
+/// </summary>
+public static partial class CurrentStatus
+{
+	public static int currentLevel = 1;
+	/// <summary>
+	/// Unix seconds at which the current level (mission) started.
+	/// </summary>
+	public static int messionTs = 0;
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's log, written through Debug.
+/// </summary>
+public static partial class Debuger
+{
+	public static void Log(object message) { Debug.Log(message); }
+
+	public static void LogWarning(object message) { Debug.LogWarning(message); }
+
+	public static void LogError(object message) { Debug.LogError(message); }
+}

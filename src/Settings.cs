@@ -1,0 +1,7 @@
+/// <summary>
+/// Build settings.
+/// </summary>
+public static partial class Settings
+{
+	public const string VERSION = "1.0.0";
+}

@@ -1,0 +1,20 @@
+using System;
+
+/// <summary>
+/// The tutorial steps the analytics records number: splash screens first, then the story, then the
+/// tutorials.
+/// </summary>
+public static partial class TutorialConstants
+{
+	public static readonly string[] Splashs = { "splash_logo", "splash_loading" };
+
+	static readonly string[] TUTORIALS = { "daily_reward" };
+
+	/// <summary>
+	/// The index of a tutorial type, or -1 for a type that is not a tutorial.
+	/// </summary>
+	public static int GetStep(string type)
+	{
+		return Array.IndexOf(TUTORIALS, type);
+	}
+}
