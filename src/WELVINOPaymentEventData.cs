@@ -59,7 +59,7 @@ public class WELVINOPaymentEventData: WELVINOEventData
 		setProperty("properties/payment_processor",paymentProcessor);
 		setProperty("properties/transaction_id",transactionId);
 		// The F2 format rounds to two decimals, so 0.999f is sent as "1.00".
-		setProperty("properties/amount",string.Format("{0:F2}",amount));
+		setProperty("properties/amount",string.Format(System.Globalization.CultureInfo.InvariantCulture,"{0:F2}",amount));
 		setProperty("properties/currency",currency);
 		setProperty("properties/iap_product_id",productId);
 		setProperty("properties/d_currencyreceived_type",currencyReceivedType);
