@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using PlayerData=GameInterfaces.PlayerData;
 
 /// <summary>
 /// Trap view that, on init, tells its trapper object to set itself up as an active "ls_6" with no

@@ -1,0 +1,667 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using BoardElementDefinition;
+
+/// <summary>
+/// The 9x9 playing field of a level: items, tiles, blockers, traps, walls and nectar, the queue of
+/// removals, and the listeners told about every change. Rows grow downward.
+/// </summary>
+public class Board
+{
+	public static Board inst;
+
+	public const int WIDTH = 9;
+	public int height = 9;
+
+	public EdgeModel edgeModel;
+	public NectarModel nectarModel = new NectarModel();
+	public FallBlocking _fallBlocking = new FallBlocking();
+	public ScoreCalculator scoreCalculator = new ScoreCalculator();
+	public OldItemFactory itemFactory;
+	public int seed;
+
+	Item[,] m_items = new Item[WIDTH, WIDTH];
+	IBlocker[,] m_blockers = new IBlocker[WIDTH, WIDTH];
+	Trapper[,] m_trappers = new Trapper[WIDTH, WIDTH];
+	List<List<ITile>> m_tiles;
+	List<List<Dictionary<int, ArrayList>>> m_tileData;
+	List<FallingColumn>[] m_fallingColumns = new List<FallingColumn>[WIDTH];
+	List<int> m_bottomMostGrids = new List<int>();
+	List<IBoardListener> m_listeners = new List<IBoardListener>();
+	List<IBoardUnstabilityClient> m_unstabilityClients = new List<IBoardUnstabilityClient>();
+	List<Removal> m_removals = new List<Removal>();
+	BlockerFactory m_blockerFactory = new BlockerFactory();
+	GameView m_gameView = new GameView();
+	bool m_initBoard;
+	int m_preventFalling;
+	float m_boardEnterAnimDelay;
+
+	class Removal
+	{
+		public int column;
+		public int row;
+		public float delay;
+	}
+
+	/// <summary>
+	/// Builds the board of a level: tiles, then traps, blockers, nectar and items from the tile bits.
+	/// </summary>
+	public Board(Hashtable level)
+	{
+		inst = this;
+		m_initBoard = true;
+		seed = Convert.ToInt32(level["seed"]);
+		List<int> colors = Utils.ParseHTValueToList<int>(level["colors"] ?? new ArrayList());
+		itemFactory = new OldItemFactory((uint)seed, Convert.ToInt32(level["numColors"]), colors);
+
+		m_tiles = TileUtils.ConvertArrayFromBitToTile(level["tiles"] as ArrayList);
+		m_tileData = TileUtils.GetEmptyTileDataMap();
+		Hashtable defaults = level["tileData"] as Hashtable ?? new Hashtable();
+		Hashtable cells = level["cellData"] as Hashtable ?? new Hashtable();
+		for (int r = 0; r < height; r++)
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				addTileData(m_tileData[r][c], defaults);
+				addTileData(m_tileData[r][c], cells[c + "_" + r] as Hashtable);
+			}
+		}
+
+		Dictionary<IntCoord, int> walls = new Dictionary<IntCoord, int>();
+		foreach (ArrayList wall in (level["walls"] as ArrayList) ?? new ArrayList())
+		{
+			walls[new IntCoord(Convert.ToInt32(wall[0]), Convert.ToInt32(wall[1]))] = Convert.ToInt32(wall[2]);
+		}
+		edgeModel = new EdgeModel(walls);
+
+		for (int r = 0; r < height; r++)
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				initCell(c, r);
+			}
+		}
+		for (int c = 0; c < WIDTH; c++)
+		{
+			rebuildFallingColumnsForColumn(c);
+		}
+		m_initBoard = false;
+	}
+
+	static void addTileData(Dictionary<int, ArrayList> data, Hashtable table)
+	{
+		if (table == null) return;
+		foreach (DictionaryEntry entry in table)
+		{
+			data[int.Parse(entry.Key.ToString())] = entry.Value as ArrayList;
+		}
+	}
+
+	void initCell(int c, int r)
+	{
+		ITile tile = m_tiles[r][c];
+		Dictionary<int, ArrayList> data = m_tileData[r][c];
+		foreach (int bit in new int[] { (int)BoardEnum.QUICKSAND, (int)BoardEnum.TAR_PIT })
+		{
+			if (tile.hasProperty(bit)) m_trappers[c, r] = TrapperFactory.create(c, r, bit);
+		}
+		foreach (int bit in new int[] { (int)BoardEnum.BLOCKER, (int)BoardEnum.MULTICOOKIE, (int)BoardEnum.BLOCKER_2, (int)BoardEnum.ICE_BUCKET })
+		{
+			if (tile.hasProperty(bit))
+			{
+				m_blockers[c, r] = m_blockerFactory.CreateBlocker(c, r, ElementDefFactory.CreateDef(bit, data));
+				notify(l => l.addBlocker(m_blockers[c, r], c, r));
+			}
+		}
+		if (tile.hasProperty((int)BoardEnum.NECTAR))
+		{
+			BaseElementDef def = ElementDefFactory.CreateDef((int)BoardEnum.NECTAR, data);
+			nectarModel.AddNectar(new TileLight(c, r, def == null ? 1 : def.life));
+		}
+		Item item = itemFactory.CreateItemFromTile(c, r, tile, data);
+		if (item != null)
+		{
+			setItemAtGridPos(c, r, item);
+			notify(l => l.addItem(item, c, r));
+		}
+	}
+
+	void notify(Action<IBoardListener> call)
+	{
+		foreach (IBoardListener l in m_listeners.ToArray())
+		{
+			call(l);
+		}
+	}
+
+	// ------------------------------------------------------------------ queries
+
+	public bool isInitBoard()
+	{
+		return m_initBoard;
+	}
+
+	public ITile getTile(int c, int r)
+	{
+		return (c >= 0 && c < WIDTH && r >= 0 && r < height) ? m_tiles[r][c] : TileUtils.createTile();
+	}
+
+	/// <summary>
+	/// A playable cell of the board.
+	/// </summary>
+	public bool inRange(int c, int r)
+	{
+		return !getTile(c, r).isVoid();
+	}
+
+	public bool isStaticTile(int c, int r)
+	{
+		return getTile(c, r).hasProperty((int)BoardEnum.STATIC);
+	}
+
+	public bool isStickyTile(int c, int r)
+	{
+		return getTile(c, r).hasProperty((int)BoardEnum.STICKY);
+	}
+
+	public bool isNullRowAt(int r)
+	{
+		for (int c = 0; c < WIDTH; c++)
+		{
+			if (inRange(c, r)) return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The middle of the rows that hold playable cells.
+	/// </summary>
+	public int getCenterRowIndex()
+	{
+		int top = -1;
+		int bottom = -1;
+		for (int r = 0; r < height; r++)
+		{
+			if (isNullRowAt(r)) continue;
+			if (top < 0) top = r;
+			bottom = r;
+		}
+		return top < 0 ? height / 2 : (top + bottom) / 2;
+	}
+
+	public Item getGridItem(int c, int r)
+	{
+		if (c < 0 || c >= WIDTH || r < 0 || r >= height) return null;
+		return m_items[c, r];
+	}
+
+	public IBlocker getBlocker(int c, int r, bool includeIndestructible = true)
+	{
+		if (c < 0 || c >= WIDTH || r < 0 || r >= height) return null;
+		IBlocker blocker = m_blockers[c, r];
+		return (blocker != null && (includeIndestructible || !blocker.isIndestructible)) ? blocker : null;
+	}
+
+	public Trapper getTrapper(int c, int r)
+	{
+		if (c < 0 || c >= WIDTH || r < 0 || r >= height) return null;
+		return m_trappers[c, r];
+	}
+
+	public List<Item> getAllItems()
+	{
+		List<Item> list = new List<Item>();
+		for (int r = 0; r < height; r++)
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				if (m_items[c, r] != null) list.Add(m_items[c, r]);
+			}
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Items whose special has any bit of the flag.
+	/// </summary>
+	public List<Item> getItemsOfType(int flag)
+	{
+		return getAllItems().FindAll(item => (item.special & flag) != 0);
+	}
+
+	public List<IntCoord> getCollectorTiles()
+	{
+		List<IntCoord> list = new List<IntCoord>();
+		for (int r = 0; r < height; r++)
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				if (getTile(c, r).hasProperty((int)BoardEnum.COLLECTOR)) list.Add(new IntCoord(c, r));
+			}
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// The lowest playable cell of each column, as EncodeCoord(c, r, 9).
+	/// </summary>
+	public List<int> getBottomMostGrids()
+	{
+		return m_bottomMostGrids;
+	}
+
+	public GameView getGameView()
+	{
+		return m_gameView;
+	}
+
+	public void setBoardEnterAnimDelay(float delay)
+	{
+		m_boardEnterAnimDelay = delay;
+	}
+
+	public float getBoardEnterAnimDelay()
+	{
+		return m_boardEnterAnimDelay;
+	}
+
+	// ------------------------------------------------------------------ listeners
+
+	/// <summary>
+	/// A listener that can hold the board unstable also joins the unstability polling.
+	/// </summary>
+	public void addListener(IBoardListener listener)
+	{
+		m_listeners.Add(listener);
+		IBoardUnstabilityClient client = listener as IBoardUnstabilityClient;
+		if (client != null) m_unstabilityClients.Add(client);
+	}
+
+	public void removeListener(IBoardListener listener)
+	{
+		m_listeners.Remove(listener);
+		m_unstabilityClients.Remove(listener as IBoardUnstabilityClient);
+	}
+
+	public List<IBoardListener> getListeners()
+	{
+		return m_listeners;
+	}
+
+	public List<IBoardUnstabilityClient> getUnstabilityClients()
+	{
+		return m_unstabilityClients;
+	}
+
+	public void notifyListenersThatEdgeRemoved(int key)
+	{
+		notify(l => l.removeEdge(key));
+	}
+
+	// ------------------------------------------------------------------ changes
+
+	/// <summary>
+	/// Puts the item in the cell (null empties it) and moves the item's column/row there.
+	/// </summary>
+	public void setItemAtGridPos(int c, int r, Item item)
+	{
+		m_items[c, r] = item;
+		if (item != null)
+		{
+			item.column = c;
+			item.row = r;
+		}
+	}
+
+	/// <summary>
+	/// Takes the item off the board at once.
+	/// </summary>
+	public void removeItem(Item item)
+	{
+		if (getGridItem(item.column, item.row) == item)
+		{
+			m_items[item.column, item.row] = null;
+		}
+		item.markDestroyed();
+	}
+
+	/// <summary>
+	/// Builds a new item from the definition in the cell; listeners hear remove, then add.
+	/// </summary>
+	public Item ReplaceItem(int c, int r, ItemElementDef def)
+	{
+		Item old = getGridItem(c, r);
+		Item item = itemFactory.CreateItem(c, r, def);
+		if (old != null)
+		{
+			removeItem(old);
+			notify(l => l.removeItem(old, c, r));
+		}
+		setItemAtGridPos(c, r, item);
+		if (item != null) notify(l => l.addItem(item, c, r));
+		return item;
+	}
+
+	/// <summary>
+	/// Turns the item in the cell into a special of the given colour; src is the cause for scoring.
+	/// </summary>
+	public Item transform(int c, int r, int special, int color, int[] src)
+	{
+		Item old = getGridItem(c, r);
+		Item item = itemFactory.createSpecial(c, r, color, special);
+		if (item == null) return null;
+		item.getDestructionPlan()?.setSourceType(src);
+		if (old != null)
+		{
+			old.markDestroyed();
+			notify(l => l.replaceItem(old, item, c, r));
+		}
+		setItemAtGridPos(c, r, item);
+		return item;
+	}
+
+	public void addForRemoval(int c, int r, float delay = 0)
+	{
+		Removal removal = new Removal();
+		removal.column = c;
+		removal.row = r;
+		removal.delay = delay;
+		m_removals.Add(removal);
+		Item item = getGridItem(c, r);
+		if (item != null) item.markToBeRemoved();
+	}
+
+	public bool hasPendingRemovals()
+	{
+		return m_removals.Count > 0;
+	}
+
+	public void breakItemLock(Item item, int damage)
+	{
+		item.numLocks = Math.Max(0, item.numLocks - damage);
+		notify(l => l.damageLock(item, damage));
+		if (item.numLocks == 0) notify(l => l.removeLock(new IntCoord(item.column, item.row)));
+	}
+
+	/// <summary>
+	/// Hits the blocker in the cell; at zero strength it goes and listeners hear removeBlocker.
+	/// </summary>
+	public void damageBlocker(int c, int r, int damage)
+	{
+		IBlocker blocker = getBlocker(c, r);
+		if (blocker == null) return;
+		int taken = blocker.decreaseStrength(damage);
+		notify(l => l.damageBlocker(blocker, taken));
+		if (blocker.strength() <= 0)
+		{
+			m_blockers[c, r] = null;
+			notify(l => l.removeBlocker(blocker, c, r));
+		}
+	}
+
+	// ------------------------------------------------------------------ falling
+
+	public void pushPreventAllItemsFromFalling()
+	{
+		m_preventFalling++;
+	}
+
+	public void popPreventAllItemsFromFalling()
+	{
+		if (m_preventFalling > 0) m_preventFalling--;
+	}
+
+	public bool isFallingPrevented()
+	{
+		return m_preventFalling > 0;
+	}
+
+	/// <summary>
+	/// Splits the column into runs items fall through, and refreshes its bottom-most cell.
+	/// </summary>
+	public void rebuildFallingColumnsForColumn(int c)
+	{
+		m_fallingColumns[c] = new RebuildFallingColumnsRemovingItemsThatDontFit().rebuild(this, c);
+		m_bottomMostGrids.RemoveAll(key => key % WIDTH == c);
+		for (int r = height - 1; r >= 0; r--)
+		{
+			if (inRange(c, r))
+			{
+				m_bottomMostGrids.Add(Utils.EncodeCoord(c, r, WIDTH));
+				break;
+			}
+		}
+	}
+
+	public FallingColumn getFallingColumnByCoordinate(int c, int r)
+	{
+		if (c < 0 || c >= WIDTH || m_fallingColumns[c] == null) return null;
+		return m_fallingColumns[c].Find(fc => fc.contains(r));
+	}
+
+	// ------------------------------------------------------------------ frame
+
+	/// <summary>
+	/// One frame: runs due removals (with their destruction plans and scores), then lets items
+	/// fall into the gaps unless falling is held.
+	/// </summary>
+	public void tick(float deltaTime)
+	{
+		_fallBlocking.tick(deltaTime);
+		List<Removal> due = m_removals.FindAll(rm => (rm.delay -= deltaTime) <= 0);
+		m_removals.RemoveAll(rm => rm.delay <= 0);
+		foreach (Removal removal in due)
+		{
+			removeAt(removal.column, removal.row);
+		}
+		if (!isFallingPrevented())
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				foreach (FallingColumn fc in m_fallingColumns[c])
+				{
+					fc.settle(this);
+				}
+			}
+		}
+		for (int r = 0; r < height; r++)
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				if (m_items[c, r] != null) m_items[c, r].tick(deltaTime);
+			}
+		}
+	}
+
+	void removeAt(int c, int r)
+	{
+		Item item = getGridItem(c, r);
+		if (item == null || item.isDestroyed()) return;
+		removeItem(item);
+		notify(l => l.removeItem(item, c, r));
+		if (getBlocker(c, r) != null && item.removeBlockersOnDestroy)
+		{
+			scoreCalculator.calculateBasicScoreForBlockerMatchN(getBlocker(c, r), 1);
+			damageBlocker(c, r, 1);
+		}
+		IDestructionPlan plan = item.getDestructionPlan();
+		if (plan == null) return;
+		foreach (IntCoord coord in plan.getCoords())
+		{
+			Item target = getGridItem(coord.x, coord.y);
+			if (target != null && !target.isToBeRemoved() && !target.isInDestructible)
+			{
+				scoreCalculator.calculateBasicScoreForItemInDestructionPlan(plan, target);
+				addForRemoval(coord.x, coord.y);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Fills the gaps of a falling column from the top with new items of the level's colours.
+	/// </summary>
+	public Item spawnItemAt(int c, int r)
+	{
+		Item item = itemFactory.create(c, r);
+		setItemAtGridPos(c, r, item);
+		notify(l => l.addItem(item, c, r));
+		return item;
+	}
+}
+
+/// <summary>
+/// A run of cells in one column that items fall through, top row to bottom row.
+/// </summary>
+public class FallingColumn
+{
+	public int column;
+	public int top;
+	public int bottom;
+	List<Item> m_falling = new List<Item>();
+
+	public FallingColumn(int column, int top, int bottom)
+	{
+		this.column = column;
+		this.top = top;
+		this.bottom = bottom;
+	}
+
+	public bool contains(int row)
+	{
+		return row >= top && row <= bottom;
+	}
+
+	/// <summary>
+	/// Items on their way down in this column.
+	/// </summary>
+	public int getSize()
+	{
+		return m_falling.Count;
+	}
+
+	/// <summary>
+	/// Drops items onto the empty cells below them, then fills the top with new items.
+	/// </summary>
+	public void settle(Board board)
+	{
+		m_falling.Clear();
+		int target = bottom;
+		for (int r = bottom; r >= top; r--)
+		{
+			if (board._fallBlocking.IsPositionBlocked(column, r)) return;
+			Item item = board.getGridItem(column, r);
+			if (item == null) continue;
+			if (!item.canSlide && r != target)
+			{
+				target = r - 1;
+				continue;
+			}
+			if (r != target)
+			{
+				board.setItemAtGridPos(column, r, null);
+				board.setItemAtGridPos(column, target, item);
+				m_falling.Add(item);
+			}
+			target--;
+		}
+		for (int r = target; r >= top; r--)
+		{
+			m_falling.Add(board.spawnItemAt(column, r));
+		}
+	}
+}
+
+/// <summary>
+/// Splits a column into falling columns at void and static cells and at walls below a cell.
+/// </summary>
+public class RebuildFallingColumns
+{
+	public List<FallingColumn> rebuild(Board board, int c)
+	{
+		List<FallingColumn> list = new List<FallingColumn>();
+		int top = -1;
+		for (int r = 0; r < board.height; r++)
+		{
+			bool open = board.inRange(c, r) && !board.isStaticTile(c, r);
+			if (open && top < 0) top = r;
+			bool ends = !open || r == board.height - 1 || board.edgeModel.HasEdge(c, r, new IntCoord(0, 1));
+			if (top >= 0 && ends)
+			{
+				list.Add(new FallingColumn(c, top, open ? r : r - 1));
+				top = -1;
+			}
+		}
+		return list;
+	}
+}
+
+/// <summary>
+/// Holds items from falling in parts of a column for a while.
+/// </summary>
+public class FallBlocking
+{
+	public class FallBlocker
+	{
+		public enum EType
+		{
+			All,
+			Above
+		}
+
+		public EType type;
+		public int column;
+		public int row;
+		public float timeLeft;
+	}
+
+	List<FallBlocker> m_blockers = new List<FallBlocker>();
+
+	/// <summary>
+	/// All blocks the column down to the row, Above only the cells above it; row 9 is the whole column.
+	/// </summary>
+	public void PushFallBlocker(FallBlocker.EType type, int col, int row, float duration)
+	{
+		FallBlocker blocker = new FallBlocker();
+		blocker.type = type;
+		blocker.column = col;
+		blocker.row = row;
+		blocker.timeLeft = duration;
+		m_blockers.Add(blocker);
+	}
+
+	public bool IsPositionBlocked(int col, int row)
+	{
+		return m_blockers.Exists(b => b.column == col && (b.type == FallBlocker.EType.All ? row <= b.row : row < b.row));
+	}
+
+	public void tick(float deltaTime)
+	{
+		m_blockers.RemoveAll(b => (b.timeLeft -= deltaTime) <= 0);
+	}
+}
+
+/// <summary>
+/// The score view of the board: one floating score per award, added to the level's score.
+/// </summary>
+public class GameView
+{
+	public class ScorePopup
+	{
+		public double x;
+		public double y;
+		public int score;
+	}
+
+	public List<ScorePopup> popups = new List<ScorePopup>();
+
+	public void addScoreNew(double x, double y, int color, int score, Item item, IDestructionPlan plan)
+	{
+		ScorePopup popup = new ScorePopup();
+		popup.x = x;
+		popup.y = y;
+		popup.score = score;
+		popups.Add(popup);
+		ScoreHolder.inst.addScore(score);
+	}
+}

@@ -1,0 +1,279 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The game scene's controller: loads a level into a Board, holds the game state and ticks the
+/// board, its score pop-ups and every added ITickable each frame.
+/// </summary>
+public class Logic : MonoBehaviour
+{
+	public static Logic inst;
+
+	public bool jamjarMoving;
+	public bool waitForJamjar;
+	public int levelId;
+	public int moves;
+	public List<int> scoreTargets = new List<int>();
+
+	GameState m_state = GameState.STATE_GAME_PREPARE;
+	Board m_board;
+	List<ITickable> m_tickables = new List<ITickable>();
+	bool m_upperCameraShown;
+	float m_enterDelay;
+
+	/// <summary>
+	/// Opens the game scene for a level: the scene's Logic loads the level's board.
+	/// </summary>
+	public static Logic startLevel(int levelId)
+	{
+		Logic logic = new GameObject("Logic").AddComponent<Logic>();
+		logic.loadLevel(levelId);
+		return logic;
+	}
+
+	void Awake()
+	{
+		inst = this;
+	}
+
+	void OnDestroy()
+	{
+		if (inst == this)
+		{
+			inst = null;
+		}
+	}
+
+	/// <summary>
+	/// Reads Resources/levels/level{id}: seed, colours, moves, score targets, tiles, tile data and walls.
+	/// </summary>
+	public bool loadLevel(int id)
+	{
+		TextAsset asset = Resources.Load<TextAsset>("levels/level" + id);
+		Hashtable level = asset == null ? null : JSON.JsonDecode(asset.text) as Hashtable;
+		if (level == null)
+		{
+			Debug.LogError("Logic: level " + id + " not found");
+			return false;
+		}
+		levelId = id;
+		CurrentStatus.currentLevel = id;
+		moves = System.Convert.ToInt32(level["moves"]);
+		scoreTargets = Utils.ParseHTValueToList<int>(level["scoreTargets"] ?? new ArrayList());
+		ScoreHolder.inst.reset();
+		MonsterRandomPosUtil.clearPos();
+		m_tickables.Clear();
+		m_board = new Board(level);
+		BoardListener.inst = new BoardListener();
+		m_board.addListener(BoardListener.inst);
+		MonsterRandomPosUtil.setOriginalMud(m_board.getItemsOfType(ItemType.ITEM_MONSTER_MUD));
+		setState(GameState.STATE_GAME_PREPARE);
+		return true;
+	}
+
+	public Board getBoard()
+	{
+		return m_board;
+	}
+
+	public GameState state
+	{
+		get { return m_state; }
+	}
+
+	/// <summary>
+	/// Entering the preparation state starts the board's enter delay, after which play begins.
+	/// </summary>
+	public void setState(GameState state)
+	{
+		m_state = state;
+		if (state == GameState.STATE_GAME_PREPARE && m_board != null)
+		{
+			m_enterDelay = m_board.getBoardEnterAnimDelay();
+		}
+	}
+
+	public bool isStateGame()
+	{
+		return m_state == GameState.STATE_GAME;
+	}
+
+	public void lockBoard()
+	{
+		m_board.pushPreventAllItemsFromFalling();
+	}
+
+	public void unlockBoard()
+	{
+		m_board.popPreventAllItemsFromFalling();
+	}
+
+	/// <summary>
+	/// Ticked every frame until it says it is done.
+	/// </summary>
+	public void addTickable(ITickable tickable)
+	{
+		m_tickables.Add(tickable);
+	}
+
+	public void showUpperCamera(bool show)
+	{
+		m_upperCameraShown = show;
+	}
+
+	public bool isUpperCameraShown()
+	{
+		return m_upperCameraShown;
+	}
+
+	void Update()
+	{
+		if (m_board == null)
+		{
+			return;
+		}
+		if (m_state == GameState.STATE_GAME_PREPARE && (m_enterDelay -= Time.deltaTime) <= 0)
+		{
+			setState(GameState.STATE_GAME);
+		}
+		m_board.tick(Time.deltaTime);
+		m_board.scoreCalculator.tick();
+		foreach (ITickable tickable in m_tickables.ToArray())
+		{
+			tickable.tick(Time.deltaTime);
+		}
+		m_tickables.RemoveAll(t => t.isDone());
+		ReplayLog.inst.update();
+	}
+}
+
+/// <summary>
+/// The score of the level being played.
+/// </summary>
+public class ScoreHolder
+{
+	public static ScoreHolder inst = new ScoreHolder();
+
+	int m_score;
+
+	public int getScore()
+	{
+		return m_score;
+	}
+
+	public void addScore(int score)
+	{
+		m_score += score;
+	}
+
+	public void reset()
+	{
+		m_score = 0;
+	}
+}
+
+/// <summary>
+/// Tuning values the board reads.
+/// </summary>
+public class TuningMgr
+{
+	public static TuningMgr inst = new TuningMgr();
+
+	/// <summary>
+	/// Cells per second an item may fall at most.
+	/// </summary>
+	public float ItemMaxVelocity = 12f;
+	public float GravityCoef = 1f;
+}
+
+/// <summary>
+/// Hands board-freezing requests (e.g. a collected jar's animation) to the board's fall blocking.
+/// </summary>
+public class ItemEvents
+{
+	public enum PreventFallingType
+	{
+		All,
+		Above
+	}
+
+	int m_column;
+	int m_row;
+
+	public ItemEvents(int column, int row)
+	{
+		m_column = column;
+		m_row = row;
+	}
+
+	public void preventItemFallWithDuration(PreventFallingType type, float duration)
+	{
+		Board.inst._fallBlocking.PushFallBlocker(type == PreventFallingType.All ? FallBlocking.FallBlocker.EType.All : FallBlocking.FallBlocker.EType.Above, m_column, m_row, duration);
+	}
+}
+
+/// <summary>
+/// Debug replay of swaps: records them, saves them to a file, loads them back and hands them out one
+/// at a time. The flags are set by the replay buttons and handled on the next frame.
+/// </summary>
+public class ReplayLog
+{
+	public static ReplayLog inst = new ReplayLog();
+
+	/// <summary>
+	/// Replay is a debug tool, off unless turned on.
+	/// </summary>
+	public static bool replayEnabled = false;
+
+	public bool loadFromFile;
+	public bool load;
+	public bool save;
+
+	List<string> m_recorded = new List<string>();
+	Queue<string> m_replay = new Queue<string>();
+
+	public bool CanUseReplay()
+	{
+		return replayEnabled;
+	}
+
+	public string filePath
+	{
+		get { return Path.Combine(Application.persistentDataPath, "replay.txt"); }
+	}
+
+	public void record(SwapInfo swap)
+	{
+		m_recorded.Add(swap.x0 + "," + swap.y0 + "," + swap.x1 + "," + swap.y1);
+	}
+
+	public void update()
+	{
+		if (save)
+		{
+			save = false;
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllLines(filePath, m_recorded);
+		}
+		if (load)
+		{
+			load = false;
+			m_replay = new Queue<string>(m_recorded);
+		}
+		if (loadFromFile)
+		{
+			loadFromFile = false;
+			m_replay = new Queue<string>(File.Exists(filePath) ? File.ReadAllLines(filePath) : new string[0]);
+		}
+	}
+
+	/// <summary>
+	/// The next recorded swap as "x0,y0,x1,y1", or null when none is left.
+	/// </summary>
+	public string SwapNext()
+	{
+		return m_replay.Count > 0 ? m_replay.Dequeue() : null;
+	}
+}

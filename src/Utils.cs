@@ -1,0 +1,41 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Small helpers shared by the board code: grid coordinate keys and level-data conversion.
+/// </summary>
+public static partial class Utils
+{
+	/// <summary>
+	/// Row-major key of a cell, so (0,0) is 0 and DecodeCoord gives the cell back.
+	/// </summary>
+	public static int EncodeCoord(int c, int r, int width)
+	{
+		return r * width + c;
+	}
+
+	public static void DecodeCoord(int key, out int c, out int r, int width)
+	{
+		c = key % width;
+		r = key / width;
+	}
+
+	/// <summary>
+	/// A list value gives one element per entry, a single value gives one element.
+	/// </summary>
+	public static List<T> ParseHTValueToList<T>(object value)
+	{
+		List<T> list = new List<T>();
+		IList values = value as IList;
+		if (values == null)
+		{
+			values = new object[] { value };
+		}
+		foreach (object v in values)
+		{
+			list.Add((T)Convert.ChangeType(v, typeof(T)));
+		}
+		return list;
+	}
+}
