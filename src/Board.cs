@@ -119,7 +119,7 @@ public class Board
 			BaseElementDef def = ElementDefFactory.CreateDef((int)BoardEnum.NECTAR, data);
 			nectarModel.AddNectar(new TileLight(c, r, def == null ? 1 : def.life));
 		}
-		Item item = itemFactory.CreateItemFromTile(c, r, tile, data);
+		Item item = itemFactory.CreateItemFromTile(c, r, tile, data) ?? itemFactory.createSpecialFromTile(c, r, tile);
 		if (item != null)
 		{
 			setItemAtGridPos(c, r, item);
@@ -541,7 +541,8 @@ public class FallingColumn
 	}
 
 	/// <summary>
-	/// Drops items onto the empty cells below them, then fills the top with new items.
+	/// Drops items onto the empty cells below them (a blocker holds up what is above it), then fills
+	/// the top with new items.
 	/// </summary>
 	public void settle(Board board)
 	{
@@ -550,6 +551,11 @@ public class FallingColumn
 		for (int r = bottom; r >= top; r--)
 		{
 			if (board._fallBlocking.IsPositionBlocked(column, r)) return;
+			if (board.getBlocker(column, r) != null)
+			{
+				target = r - 1;
+				continue;
+			}
 			Item item = board.getGridItem(column, r);
 			if (item == null) continue;
 			if (!item.canSlide && r != target)

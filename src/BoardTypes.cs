@@ -323,11 +323,11 @@ public static class TileMapConstants
 	public static int BIT_SPECIAL_COLUMN = (int)BoardEnum.SPECIAL_COLUMN;
 
 	/// <summary>
-	/// The tile bits that put an item on a cell, in the order they are looked for.
+	/// The tile bits whose element definition puts an item on a cell, in the order they are looked for;
+	/// the special bits above are read by createSpecialFromTile.
 	/// </summary>
 	public static readonly int[] BITLIST_FRUIT = new int[] {
-		(int)BoardEnum.FRUIT, BIT_SPECIAL_COLOR, BIT_SPECIAL_BUTTERFLY, (int)BoardEnum.SHOT_GLASS,
-		(int)BoardEnum.POPSICLE, (int)BoardEnum.BEE, (int)BoardEnum.JAM_JAR, (int)BoardEnum.DONUT };
+		(int)BoardEnum.FRUIT, BIT_SPECIAL_BUTTERFLY, (int)BoardEnum.SHOT_GLASS, (int)BoardEnum.POPSICLE, (int)BoardEnum.JAM_JAR };
 }
 
 public interface ITile

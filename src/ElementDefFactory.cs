@@ -36,7 +36,7 @@ public static class ElementDefFactory {
         ArrayList configData = null;
         tileDataDict.TryGetValue( bit, out configData );
 
-        def = CreateDef (bit, configData);
+        def = CreateDef (bit, configData ?? new ArrayList());
         return def;
     }
 
