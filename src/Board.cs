@@ -499,6 +499,32 @@ public class Board
 	}
 
 	/// <summary>
+	/// A spawner standing on a teleporter leaves the filling of its cell to the teleporter.
+	/// </summary>
+	public bool IsTeleporterPrior(ItemSpawner spawner)
+	{
+		return getTile(spawner.column, spawner.row).hasProperty((int)BoardEnum.TELEPORTER);
+	}
+
+	/// <summary>
+	/// Puts one new item per request into the lowest empty cells of the falling column. The list is
+	/// copied, so the caller may clear it afterwards.
+	/// </summary>
+	public void CreateItemFromSpawnerRequests(FallingColumn fc, List<ItemSpawnRequest> requests)
+	{
+		List<ItemSpawnRequest> copy = new List<ItemSpawnRequest>(requests);
+		int r = fc.bottom;
+		foreach (ItemSpawnRequest request in copy)
+		{
+			while (r >= fc.top && (getGridItem(fc.column, r) != null || getBlocker(fc.column, r) != null)) r--;
+			if (r < fc.top) return;
+			Item item = itemFactory.CreateItem(fc.column, r, request.itemDef);
+			setItemAtGridPos(fc.column, r, item);
+			notify(l => l.addItem(item, fc.column, item.row));
+		}
+	}
+
+	/// <summary>
 	/// Fills the gaps of a falling column from the top with new items of the level's colours.
 	/// </summary>
 	public Item spawnItemAt(int c, int r)
@@ -507,6 +533,48 @@ public class Board
 		setItemAtGridPos(c, r, item);
 		notify(l => l.addItem(item, c, r));
 		return item;
+	}
+}
+
+/// <summary>
+/// A cell that drops new items into its column.
+/// </summary>
+public class ItemSpawner : IImmutableGridItem
+{
+	SpawnerElementDef m_def;
+
+	public ItemSpawner(int col, int row, SpawnerElementDef def)
+	{
+		column = col;
+		this.row = row;
+		m_def = def;
+	}
+
+	public int column { get; set; }
+	public int row { get; set; }
+
+	public bool CanSpawnItemOfType(ItemElementDef def)
+	{
+		return (m_def.canSpawnNormalFruit && def.IsSameType(ElementDefFactory.CreateDefaultItemDef())) || m_def.ammoDefs.Exists(a => a.IsSameType(def));
+	}
+}
+
+/// <summary>
+/// One item a spawner is asked to drop.
+/// </summary>
+public class ItemSpawnRequest
+{
+	public ItemElementDef itemDef;
+	public bool isHandled;
+
+	/// <summary>
+	/// A plain fruit of a random colour.
+	/// </summary>
+	public static ItemSpawnRequest CreateDefaultRequest()
+	{
+		ItemSpawnRequest request = new ItemSpawnRequest();
+		request.itemDef = ElementDefFactory.CreateDefaultItemDef();
+		return request;
 	}
 }
 

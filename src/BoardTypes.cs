@@ -268,6 +268,7 @@ public enum BoardEnum
 	BLOCKER = 18,
 	MULTICOOKIE = 19,
 	STICKY = 20,
+	TELEPORTER = 21,
 	BLOCKER_2 = 26,
 	ICE_BUCKET = 28,
 	DONUT = 29,

@@ -218,7 +218,7 @@ public class ScoreCalculator
         if (template != null)
         {
             int basicScore = template.basicScore;
-            addScore(0.5f * (item1.column + item2.column), 0.5f * (item1.row + item2.row), 0, basicScore);
+            addScore(0.5f * (item1.column + item2.column), 0.5f * (item1.row + item2.row) + 0.5f, 0, basicScore);
             return basicScore;
         }
 

@@ -73,12 +73,15 @@ public class BoardTests
         Assert.Equal(10, board.scoreCalculator.calculateBasicScoreForBoosterAffectItem(item));
         Assert.Equal(10, board.scoreCalculator.calculateBasicScoreForBoosterAffectItem(item));
         Assert.Equal(100, board.scoreCalculator.CalculateScoreForRemoveDonut(5, 5));
+        Item stripe = board.itemFactory.createLine(3, 2, 1);
+        Item bubble = board.itemFactory.createBubble(3, 4, 1);
+        Assert.Equal(1000, board.scoreCalculator.calculateBasicScoreForMergeItem(stripe, bubble));
         EngineHost.Frame(0.1f);
         List<GameView.ScorePopup> popups = board.getGameView().popups;
         Assert.Equal(2, popups.Count);
-        Assert.Equal(20, popups[0].score);
+        Assert.Equal(1020, popups[0].score);
         Assert.Equal(3.5, popups[0].y);
-        Assert.Equal(120, ScoreHolder.inst.getScore());
+        Assert.Equal(1120, ScoreHolder.inst.getScore());
         EngineHost.Frame(0.1f);
         Assert.Equal(2, popups.Count);
     }
