@@ -351,7 +351,7 @@ public class Board
 		Item old = getGridItem(c, r);
 		Item item = itemFactory.createSpecial(c, r, color, special);
 		if (item == null) return null;
-		item.getDestructionPlan()?.setSourceType(src);
+		if (item.getDestructionPlan() != null) item.getDestructionPlan().setSourceType(src);
 		if (old != null)
 		{
 			old.markDestroyed();
@@ -449,8 +449,13 @@ public class Board
 	public void tick(float deltaTime)
 	{
 		_fallBlocking.tick(deltaTime);
-		List<Removal> due = m_removals.FindAll(rm => (rm.delay -= deltaTime) <= 0);
-		m_removals.RemoveAll(rm => rm.delay <= 0);
+		List<Removal> due = new List<Removal>();
+		foreach (Removal removal in m_removals)
+		{
+			removal.delay -= deltaTime;
+			if (removal.delay <= 0) due.Add(removal);
+		}
+		m_removals.RemoveAll(due.Contains);
 		foreach (Removal removal in due)
 		{
 			removeAt(removal.column, removal.row);

@@ -189,7 +189,8 @@ public class TuningMgr
 }
 
 /// <summary>
-/// Hands board-freezing requests (e.g. a collected jar's animation) to the board's fall blocking.
+/// An item's board-freezing requests (e.g. a collected jar's animation), handed to the board's fall
+/// blocking at the item's cell.
 /// </summary>
 public class ItemEvents
 {
@@ -199,18 +200,16 @@ public class ItemEvents
 		Above
 	}
 
-	int m_column;
-	int m_row;
+	Item m_item;
 
-	public ItemEvents(int column, int row)
+	public ItemEvents(Item item)
 	{
-		m_column = column;
-		m_row = row;
+		m_item = item;
 	}
 
 	public void preventItemFallWithDuration(PreventFallingType type, float duration)
 	{
-		Board.inst._fallBlocking.PushFallBlocker(type == PreventFallingType.All ? FallBlocking.FallBlocker.EType.All : FallBlocking.FallBlocker.EType.Above, m_column, m_row, duration);
+		Board.inst._fallBlocking.PushFallBlocker(type == PreventFallingType.All ? FallBlocking.FallBlocker.EType.All : FallBlocking.FallBlocker.EType.Above, m_item.column, m_item.row, duration);
 	}
 }
 
