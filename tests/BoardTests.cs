@@ -16,6 +16,14 @@ public class BoardTests
         public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null) { heard.Add("specialMixed " + mixType); }
     }
 
+    class Countdown : ITickable
+    {
+        public int left = 2;
+        public int ticks;
+        public void tick(float deltaTime) { ticks++; left--; }
+        public bool isDone() { return left <= 0; }
+    }
+
     static Board load(int level)
     {
         EngineHost.Reset();
@@ -30,8 +38,13 @@ public class BoardTests
         Board board = load(1);
         Assert.Equal(1, CurrentStatus.currentLevel);
         Assert.Equal(GameState.STATE_GAME_PREPARE, Logic.inst.state);
+        Countdown countdown = new Countdown();
+        Logic.inst.addTickable(countdown);
         EngineHost.Frame(0.1f);
         Assert.True(Logic.inst.isStateGame());
+        EngineHost.Frame(0.1f);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(2, countdown.ticks);
 
         Assert.Null(board.getGridItem(0, 0));
         Assert.False(board.inRange(0, 0));
