@@ -571,6 +571,20 @@ public class ItemSpawnRequest
 {
 	public ItemElementDef itemDef;
 	public bool isHandled;
+	/// <summary>
+	/// Given by the stock that ships the request; the board does not read it.
+	/// </summary>
+	public int priority;
+
+	public ItemSpawnRequest()
+	{
+	}
+
+	public ItemSpawnRequest(ItemElementDef def, int priority)
+	{
+		itemDef = def;
+		this.priority = priority;
+	}
 
 	/// <summary>
 	/// A plain fruit of a random colour.

@@ -44,6 +44,26 @@ public static class ItemType
 	public static bool isLicoriceSquare(int special) { return (special & LICQUERICE_SQUARE) != 0; }
 	public static bool isShotGlass(int special) { return (special & INGREDIENT) != 0; }
 	public static bool isTimeBombFruit(int special) { return (special & ITEM_TIMEBOMBFRUIT) != 0; }
+
+	/// <summary>
+	/// The element definition of an item special, the inverse of DefUtility.ToOldItemType.
+	/// </summary>
+	public static BoardElementDefinition.ItemElementDef ToItemDef(int special, int subType)
+	{
+		BoardElementDefinition.ItemElementDef def = ElementDefFactory.CreateDefaultItemDef();
+		def.subType = subType;
+		switch (special)
+		{
+			case STRIPER_1: def.specialFX = BoardElementDefinition.SpecialFX.STRIPE_ROW; break;
+			case STRIPER_2: def.specialFX = BoardElementDefinition.SpecialFX.STRIPE_COLUMN; break;
+			case BUBBLE_1: def.specialFX = BoardElementDefinition.SpecialFX.BUBBLE; break;
+			case BUTTERFLY: def.elementType = (int)BoardEnum.BUTTERFLY; break;
+			case INGREDIENT: def.elementType = (int)BoardEnum.SHOT_GLASS; break;
+			case POPSICLE_LIFE: def.elementType = (int)BoardEnum.POPSICLE; break;
+			case JAM_JAR: def.elementType = (int)BoardEnum.JAM_JAR; break;
+		}
+		return def;
+	}
 }
 
 /// <summary>
