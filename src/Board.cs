@@ -7,7 +7,7 @@ using BoardElementDefinition;
 /// The 9x9 playing field of a level: items, tiles, blockers, traps, walls and nectar, the queue of
 /// removals, and the listeners told about every change. Rows grow downward.
 /// </summary>
-public class Board
+public class Board : IBoardUnstabilityRequester, IBoardUnstabilityRequestWithdrawer
 {
 	public static Board inst;
 
@@ -35,6 +35,7 @@ public class Board
 	GameView m_gameView = new GameView();
 	bool m_initBoard;
 	int m_preventFalling;
+	int m_unstableRequests;
 	float m_boardEnterAnimDelay;
 
 	class Removal
@@ -477,6 +478,37 @@ public class Board
 				if (m_items[c, r] != null) m_items[c, r].tick(deltaTime);
 			}
 		}
+		pollUnstabilityClients();
+	}
+
+	/// <summary>
+	/// Once no removal is pending, clients may hold the board unstable; while any hold it, they are
+	/// asked each frame whether they withdraw.
+	/// </summary>
+	void pollUnstabilityClients()
+	{
+		if (m_removals.Count > 0) return;
+		bool held = isHeldUnstable();
+		foreach (IBoardUnstabilityClient client in m_unstabilityClients.ToArray())
+		{
+			if (held) client.chanceToWithdrawRequestForUnstableBoard(this);
+			else client.chanceToRequestUnstableBoard(this);
+		}
+	}
+
+	public void requestUnstableBoard()
+	{
+		m_unstableRequests++;
+	}
+
+	public void withdrawRequestForUnstableBoard()
+	{
+		if (m_unstableRequests > 0) m_unstableRequests--;
+	}
+
+	public bool isHeldUnstable()
+	{
+		return m_unstableRequests > 0;
 	}
 
 	void removeAt(int c, int r)

@@ -16,6 +16,13 @@ public class BoardTests
         public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null) { heard.Add("specialMixed " + mixType); }
     }
 
+    class Holder : BoardListenerAdapter, IBoardUnstabilityClient
+    {
+        public int asked;
+        public void chanceToRequestUnstableBoard(IBoardUnstabilityRequester request) { if (asked++ == 0) request.requestUnstableBoard(); }
+        public void chanceToWithdrawRequestForUnstableBoard(IBoardUnstabilityRequestWithdrawer withdrawReq) { withdrawReq.withdrawRequestForUnstableBoard(); }
+    }
+
     class Countdown : ITickable
     {
         public int left = 2;
@@ -113,6 +120,20 @@ public class BoardTests
         Assert.False(board.edgeModel.HasEdge(4, 1));
         Assert.Equal(new[] { "removeEdge " + Utils.EncodeCoord(4, 1, EdgeModel.WIDTH) }, recorder.heard);
         Assert.Equal(8, board.getFallingColumnByCoordinate(2, 0).bottom);
+    }
+
+    [Fact]
+    public void AnUnstabilityClientListenerHoldsTheBoardUntilItWithdraws()
+    {
+        Board board = load(2);
+        Holder holder = new Holder();
+        board.addListener(holder);
+        board.addForRemoval(3, 3);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(1, holder.asked);
+        Assert.True(board.isHeldUnstable());
+        EngineHost.Frame(0.1f);
+        Assert.False(board.isHeldUnstable());
     }
 
     [Fact]
