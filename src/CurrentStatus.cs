@@ -3,6 +3,9 @@
 /// </summary>
 public static partial class CurrentStatus
 {
+	/// <summary>
+	/// The level being played; set when Logic loads it.
+	/// </summary>
 	public static int currentLevel = 1;
 	/// <summary>
 	/// Unix seconds at which the current level (mission) started.
