@@ -14,6 +14,11 @@ public class AppManager : MonoBehaviour
 	{
 		isApplicationQuit = false;
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<ResMgr>();
+		gameObject.AddComponent<SoundMgr>();
+		gameObject.AddComponent<PoolsManager>();
+		gameObject.AddComponent<DialogManager>();
+		gameObject.AddComponent<TutorialHandler>();
 		Debug.Log("AppManager: started");
 	}
 

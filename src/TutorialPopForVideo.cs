@@ -63,7 +63,7 @@ public class TutorialPopForVideo : TutorialPopBase {
 		base.Init (type, info);
 	}
 
-	protected void enterFinished ()
+	protected override void enterFinished ()
 	{
 		base.enterFinished ();
 
