@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Opens the game's dialogs one at a time under the UI root. A dialog asked for while another is
+/// shown waits in the queue and opens when the shown one closes.
+/// </summary>
+public partial class DialogManager : MonoBehaviour
+{
+	public static DialogManager inst;
+
+	/// <summary>Board input is paused while true.</summary>
+	public static bool isInputPause;
+
+	public static event Action<MonoDialog> dialogCloseEvent;
+
+	public GameObject uiRoot;
+	public DialogCurtain curtain;
+	public bool isDlgLeaderBoardShowing;
+
+	private GameObject m_dialogContainer;
+	private GameObject m_loading;
+	private MonoDialog m_currDialog;
+	private readonly List<MonoDialog> m_dialogQueue = new List<MonoDialog>();
+
+	void Awake()
+	{
+		inst = this;
+		// The scene's UI root holds Contain/DialogContainer, the UI camera and the loading sign;
+		// where the scene has none, the manager makes it.
+		uiRoot = GOUtils.UI_ROOT;
+		if (uiRoot == null)
+		{
+			uiRoot = new GameObject("UI Root");
+			new GameObject("Camera", typeof(Camera)).transform.SetParent(uiRoot.transform, false);
+			GameObject contain = new GameObject("Contain");
+			contain.transform.SetParent(uiRoot.transform, false);
+			new GameObject("DialogContainer").transform.SetParent(contain.transform, false);
+			GameObject loading = new GameObject("Loading");
+			loading.transform.SetParent(uiRoot.transform, false);
+			loading.SetActive(false);
+		}
+		m_dialogContainer = GOUtils.FindChild("Contain/DialogContainer", uiRoot);
+		m_loading = GOUtils.FindChild("Loading", uiRoot);
+		curtain = new GameObject("Curtain").AddComponent<DialogCurtain>();
+		curtain.transform.SetParent(m_dialogContainer.transform, false);
+		curtain.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// Makes the dialog from dialog/&lt;name&gt; and inits it with the parameters. A dialog that
+	/// says it cannot show is dropped (null); one asked for while another is shown waits in the
+	/// queue.
+	/// </summary>
+	public MonoDialog showDialog(string name, params object[] initParams)
+	{
+		GameObject go = ResMgr.inst.CreateGO("dialog/" + name, ResMgr.UnloadType.CUR_LEVEL);
+		go.name = name;
+		go.transform.SetParent(m_dialogContainer.transform, false);
+		MonoDialog dialog = (MonoDialog)go.GetComponent(name);
+		dialog.Name = name;
+		dialog.init(initParams);
+		if (!dialog.checkCanShow())
+		{
+			Destroy(go);
+			return null;
+		}
+		if (m_currDialog != null)
+		{
+			go.SetActive(false);
+			m_dialogQueue.Add(dialog);
+			return dialog;
+		}
+		show(dialog);
+		return dialog;
+	}
+
+	private void show(MonoDialog dialog)
+	{
+		m_currDialog = dialog;
+		dialog.gameObject.SetActive(true);
+		if (dialog.changeCurtain) curtain.FadeIn();
+		if (dialog.lockBoard) isInputPause = true;
+		dialog.Show();
+	}
+
+	/// <summary>Lets the dialog go, tells dialogCloseEvent, then shows the next queued one.</summary>
+	public void closeDialog(MonoDialog dialog)
+	{
+		m_dialogQueue.Remove(dialog);
+		if (m_currDialog == dialog)
+		{
+			m_currDialog = null;
+			if (dialog.changeCurtain) curtain.FadeOut();
+			if (dialog.lockBoard) isInputPause = false;
+		}
+		dialog.Unload();
+		Destroy(dialog.gameObject);
+		if (dialogCloseEvent != null) dialogCloseEvent(dialog);
+		if (m_currDialog == null && m_dialogQueue.Count > 0)
+		{
+			MonoDialog next = m_dialogQueue[0];
+			m_dialogQueue.RemoveAt(0);
+			show(next);
+		}
+	}
+
+	/// <summary>The curtain was clicked: it closes the shown dialog if that dialog allows it.</summary>
+	internal void onCurtainClick()
+	{
+		if (m_currDialog != null && m_currDialog.clickClose) m_currDialog.onClose();
+	}
+
+	public void MessageBox(string key)
+	{
+		showDialog("DialogMessageBox", key);
+	}
+
+	public void EnableLoading(bool enable)
+	{
+		m_loading.SetActive(enable);
+	}
+
+	/// <summary>A dialog is shown now.</summary>
+	public bool checkHasCurrDialog()
+	{
+		return m_currDialog != null;
+	}
+
+	/// <summary>A dialog is shown now.</summary>
+	public bool hadDialogShow()
+	{
+		return m_currDialog != null;
+	}
+
+	/// <summary>A dialog waits in the queue.</summary>
+	public bool hasDialogToShow()
+	{
+		return m_dialogQueue.Count > 0;
+	}
+}
+
+/// <summary>
+/// The dimmed layer behind a shown dialog.
+/// </summary>
+public partial class DialogCurtain : MonoBehaviour
+{
+	public void FadeIn()
+	{
+		gameObject.SetActive(true);
+	}
+
+	public void FadeOut()
+	{
+		gameObject.SetActive(false);
+	}
+
+	void OnClick()
+	{
+		DialogManager.inst.onCurtainClick();
+	}
+}

@@ -1,0 +1,36 @@
+// Stand-in for the Unity engine (UnityEngine): Camera, an orthographic mapping between world and screen.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in EngineHost.liveObjects())
+                {
+                    Camera c = go.tag == "MainCamera" ? go.GetComponent<Camera>() : null;
+                    if (c != null && c.isActiveAndEnabled) return c;
+                }
+                return null;
+            }
+        }
+
+        float pixelsPerUnit { get { return Screen.height / (2f * orthographicSize); } }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - c.x) * pixelsPerUnit + Screen.width / 2f, (p.y - c.y) * pixelsPerUnit + Screen.height / 2f, p.z - c.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - Screen.width / 2f) / pixelsPerUnit + c.x, (p.y - Screen.height / 2f) / pixelsPerUnit + c.y, p.z + c.z);
+        }
+    }
+}
