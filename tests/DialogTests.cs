@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class DialogTests
+{
+    static void startApp()
+    {
+        EngineHost.Reset();
+        new GameObject("AppManager").AddComponent<AppManager>();
+        EngineHost.Frame(0.02f);
+    }
+
+    static string captureLog(Action action)
+    {
+        var log = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(log);
+        try { action(); } finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    static void setField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    [Fact]
+    public void MessageBoxShowsTheLocalizedTextAndQueuesTheNextUntilClosed()
+    {
+        startApp();
+        Localization.Set("English", new Dictionary<string, string> { { "Error_1000", "Network error" } });
+        try
+        {
+            var closed = new List<MonoDialog>();
+            Action<MonoDialog> onClosed = d => closed.Add(d);
+            DialogManager.dialogCloseEvent += onClosed;
+            DialogManager.inst.MessageBox("Error_1000");
+            var first = GameObject.Find("DialogMessageBox").GetComponent<DialogMessageBox>();
+            Assert.Equal("Network error", first.transform.Find("labelStr").GetComponent<UILabel>().text);
+            Assert.True(DialogManager.inst.checkHasCurrDialog());
+
+            DialogManager.inst.MessageBox("no_text_key");
+            Assert.True(DialogManager.inst.hasDialogToShow());
+
+            first.onClose();
+            DialogManager.dialogCloseEvent -= onClosed;
+            EngineHost.Frame(0.02f);
+            Assert.Equal(new List<MonoDialog> { first }, closed);
+            Assert.True(first == null);
+            Assert.False(DialogManager.inst.hasDialogToShow());
+            var second = GameObject.Find("DialogMessageBox").GetComponent<DialogMessageBox>();
+            Assert.Equal("no_text_key", second.transform.Find("labelStr").GetComponent<UILabel>().text);
+        }
+        finally
+        {
+            Localization.Set("English", new Dictionary<string, string>());
+        }
+    }
+
+    [Fact]
+    public void SoundDialogPlaysPopupOpenOnShowAndPopupCloseOnClose()
+    {
+        startApp();
+        string log = captureLog(() =>
+        {
+            MonoDialog dialog = DialogManager.inst.showDialog("SoundDialog");
+            dialog.onClose();
+        });
+        int open = log.IndexOf("SoundMgr: play PopupOpen");
+        Assert.True(open >= 0);
+        Assert.True(log.IndexOf("SoundMgr: play PopupClose") > open);
+    }
+
+    [Fact]
+    public void TabGroupRestylesAndFiresSelectAndUnselectButIgnoresTheCurrentTab()
+    {
+        EngineHost.Reset();
+        var root = new GameObject("Tabs");
+        root.SetActive(false);
+        var tabs = new List<UIToggle>();
+        for (int i = 0; i < 3; i++)
+        {
+            var tab = new GameObject("Tab" + i);
+            tab.transform.SetParent(root.transform);
+            tabs.Add(tab.AddComponent<UIToggle>());
+            var label = new GameObject("Label");
+            label.transform.SetParent(tab.transform);
+            label.AddComponent<UILabel>();
+        }
+        var group = root.AddComponent<UITabGroup>();
+        setField(group, "m_tabs", tabs);
+        setField(group, "m_useGroupNumber", true);
+        root.SetActive(true);
+        var events = new List<string>();
+        group.e_onSelectTab += (i, t) => events.Add("select " + i);
+        group.e_onUnselectTab += (i, t) => events.Add("unselect " + i);
+        Assert.Equal(UILabel.Effect.Outline_2, tabs[0].GetComponentInChildren<UILabel>().effectStyle);
+
+        tabs[2].gameObject.SendMessage("OnClick");
+
+        Assert.Equal(new[] { "unselect 0", "select 2" }, events);
+        Assert.Same(tabs[2], group.m_currSelectedTab);
+        Assert.False(tabs[0].value);
+        Assert.Equal(UILabel.Effect.Outline_2, tabs[2].GetComponentInChildren<UILabel>().effectStyle);
+        Assert.Equal(Color.white, tabs[2].GetComponentInChildren<UILabel>().color);
+        Assert.Equal(UILabel.Effect.None, tabs[0].GetComponentInChildren<UILabel>().effectStyle);
+
+        tabs[2].gameObject.SendMessage("OnClick");
+        tabs[2].value = true;
+        Assert.Equal(2, events.Count);
+        Assert.True(tabs[2].value);
+    }
+
+    [Fact]
+    public void DailyRewardTutorialPointsAtTheButtonAndGoesOnItsClick()
+    {
+        startApp();
+        var button = new GameObject("ClaimButton").AddComponent<UIButton>();
+        button.gameObject.AddComponent<UIWidget>().height = 40;
+        button.transform.position = new Vector3(3f, 4f, 5f);
+
+        TutorialHandler.instance.addTutorialPop("daily_reward");
+        TutorialHandler.instance.showTutorial(button);
+
+        Assert.Equal("daily_reward", TutorialHandler.instance.getCurrentTutorial());
+        var pop = GameObject.Find("TutorialPop(Clone)").GetComponent<TutorialPopForDailyReward>();
+        Transform arrow = pop.transform.Find("arrowSprite");
+        Assert.Equal(new Vector3(3f, 24f, 0f), arrow.position);
+        Assert.Equal("Daily_reward_tutorial", pop.transform.Find("arrowHint").GetComponent<UILabel>().text);
+
+        button.gameObject.SendMessage("OnClick");
+        EngineHost.Frame(0.02f);
+        Assert.True(pop == null);
+        Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
+        Assert.Empty(button.onClick);
+    }
+
+    [Fact]
+    public void AnimatorPiecesApplyTheScoreColourAndPlayTheCloudState()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("Score");
+        Animator animator = go.AddComponent<Animator>();
+        go.AddComponent<ScoreAnimController>().color = 3;
+        EngineHost.Frame(0.02f);
+        Assert.Equal(3, animator.GetInteger("color"));
+
+        var cloud = go.AddComponent<Cloud>();
+        cloud.disapear();
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("tech_test_cloud_disapear"));
+    }
+}
