@@ -31,9 +31,9 @@ public partial class TutorialHandler : MonoBehaviour
 		m_pops.RemoveAt(0);
 		GameObject go = ResMgr.inst.CreateGO("tutorial/TutorialPop", ResMgr.UnloadType.CUR_LEVEL);
 		go.transform.SetParent(GOUtils.UI_ROOT_CONTAIN.transform, false);
-		// The pop prefab is blank here, so asked for the pop's class by name it adds it.
-		string popName = info is UIButton ? "TutorialPopForDailyReward" : info is GameObject ? "TutorialPopInMap" : "TutorialPopForVideo";
-		m_currPop = (TutorialPopBase)go.GetComponent(popName);
+		if (info is UIButton) m_currPop = go.AddComponent<TutorialPopForDailyReward>();
+		else if (info is GameObject) m_currPop = go.AddComponent<TutorialPopInMap>();
+		else m_currPop = go.AddComponent<TutorialPopForVideo>();
 		m_currPop.Init(m_currType, info);
 	}
 

@@ -151,6 +151,83 @@ public class DialogTests
 
         var cloud = go.AddComponent<Cloud>();
         cloud.disapear();
+        EngineHost.Frame(0.02f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("tech_test_cloud_disapear"));
+    }
+
+    static Transform showVideoPop(int level, string type)
+    {
+        CurrentStatus.currentLevel = level;
+        TutorialHandler.instance.addTutorialPop(type);
+        TutorialHandler.instance.showTutorial(null);
+        Transform video = GameObject.Find("TutorialPop(Clone)").transform.Find("dialog_video");
+        Animator animator = video.Find("Dialog/Animation").GetComponent<Animator>();
+        animator.behaviours.Add(new TutorialVideoBehaviour());
+        animator.stateLengths[type] = 4f;
+        EngineHost.Frame(0.1f);
+        return video;
+    }
+
+    [Fact]
+    public void VideoTutorialUnlocksSkipAfterTheClipAndGivesTheLevelBoosterOnce()
+    {
+        startApp();
+        string dataPath = Application.persistentDataPath;
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "dialogtests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Application.persistentDataPath);
+        try
+        {
+            PlayerPrefs.SetInt("top_unlock_level", 10);
+            Transform video = showVideoPop(10, "fish");
+            var skip = video.Find("Dialog/ButtonUnlock").GetComponent<UIButton>();
+            Assert.True(skip.gameObject.activeSelf);
+            Assert.False(skip.isEnabled);
+            Assert.True(video.Find("Dialog/ButtonUnlock/Label_grey").gameObject.activeSelf);
+
+            EngineHost.Run(3.7f, 0.1f);
+            Assert.False(skip.isEnabled);
+            EngineHost.Run(0.5f, 0.1f);
+            Assert.True(skip.isEnabled);
+            Assert.True(video.Find("Dialog/ButtonUnlock/Label").gameObject.activeSelf);
+
+            skip.gameObject.SendMessage("OnClick");
+            EngineHost.Frame(0.1f);
+            Assert.Equal(1, PlayerPrefs.GetInt("item_booster_slingshot"));
+            Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
+
+            video = showVideoPop(10, "fish");
+            EngineHost.Run(4.5f, 0.1f);
+            video.Find("Dialog/ButtonUnlock").gameObject.SendMessage("OnClick");
+            Assert.Equal(1, PlayerPrefs.GetInt("item_booster_slingshot"));
+            string[] records = FileTool.ReadFile(WELVINOFacade.queuePath).Trim().Split('\n');
+            Assert.Equal(2, records.Length);
+            Assert.Contains("in_game_video_show_10", records[0]);
+            Assert.Contains("in_game_video_skip_10", records[1]);
+        }
+        finally
+        {
+            Directory.Delete(Application.persistentDataPath, true);
+            Application.persistentDataPath = dataPath;
+        }
+    }
+
+    [Fact]
+    public void VideoTutorialOnLevel16HalvesTheWaitAndOnOlderLevelsSkipsAtOnce()
+    {
+        startApp();
+        PlayerPrefs.SetInt("top_unlock_level", 16);
+        var skip = showVideoPop(16, "star").Find("Dialog/ButtonUnlock").GetComponent<UIButton>();
+        EngineHost.Run(1.7f, 0.1f);
+        Assert.False(skip.isEnabled);
+        EngineHost.Run(0.5f, 0.1f);
+        Assert.True(skip.isEnabled);
+        TutorialHandler.instance.clearAllTutorial();
+        EngineHost.Frame(0.1f);
+
+        PlayerPrefs.SetInt("top_unlock_level", 30);
+        skip = showVideoPop(29, "sugar").Find("Dialog/ButtonUnlock").GetComponent<UIButton>();
+        Assert.True(skip.isEnabled);
+        skip.gameObject.SendMessage("OnClick");
+        Assert.Equal(0, PlayerPrefs.GetInt("item_booster_free_swap"));
     }
 }

@@ -21,15 +21,16 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// No controller asset exists: Play enters the named state at once and tells the attached
-    /// behaviours; a state's length is what the host set in stateLengths (0 otherwise).
+    /// No controller asset exists: Play enters the named state on the animator's next update and
+    /// tells the attached behaviours; a state's length is what the host set in stateLengths (0 otherwise).
     /// </summary>
-    public class Animator : Behaviour
+    public class Animator : MonoBehaviour
     {
         internal readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         internal readonly Dictionary<string, float> stateLengths = new Dictionary<string, float>();
         readonly Dictionary<string, int> m_integers = new Dictionary<string, int>();
         AnimatorStateInfo m_state;
+        string m_next;
 
         public static int StringToHash(string name)
         {
@@ -38,11 +39,15 @@ namespace UnityEngine
             return h;
         }
 
-        public void Play(string stateName)
+        public void Play(string stateName) { m_next = stateName; }
+
+        void Update()
         {
+            if (m_next == null) return;
             float length;
-            stateLengths.TryGetValue(stateName, out length);
-            m_state = new AnimatorStateInfo { m_name = stateName, m_length = length };
+            stateLengths.TryGetValue(m_next, out length);
+            m_state = new AnimatorStateInfo { m_name = m_next, m_length = length };
+            m_next = null;
             foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateEnter(this, m_state, 0);
         }
 

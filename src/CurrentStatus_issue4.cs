@@ -1,0 +1,7 @@
+/// <summary>
+/// Where the player is now: the level being played.
+/// </summary>
+public static partial class CurrentStatus
+{
+	public static int currentLevel;
+}
