@@ -80,8 +80,8 @@ public partial class DialogManager : MonoBehaviour
 	{
 		m_currDialog = dialog;
 		dialog.gameObject.SetActive(true);
-		if (dialog.changeCurtain) curtain.FadeIn();
-		if (dialog.lockBoard) isInputPause = true;
+		if (dialog._changeCurtain) curtain.FadeIn();
+		if (dialog._lockBoard) isInputPause = true;
 		dialog.Show();
 	}
 
@@ -92,8 +92,8 @@ public partial class DialogManager : MonoBehaviour
 		if (m_currDialog == dialog)
 		{
 			m_currDialog = null;
-			if (dialog.changeCurtain) curtain.FadeOut();
-			if (dialog.lockBoard) isInputPause = false;
+			if (dialog._changeCurtain) curtain.FadeOut();
+			if (dialog._lockBoard) isInputPause = false;
 		}
 		dialog.Unload();
 		Destroy(dialog.gameObject);
@@ -109,7 +109,7 @@ public partial class DialogManager : MonoBehaviour
 	/// <summary>The curtain was clicked: it closes the shown dialog if that dialog allows it.</summary>
 	internal void onCurtainClick()
 	{
-		if (m_currDialog != null && m_currDialog.clickClose) m_currDialog.onClose();
+		if (m_currDialog != null && m_currDialog._clickClose) m_currDialog.onClose();
 	}
 
 	public void MessageBox(string key)

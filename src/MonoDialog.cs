@@ -16,19 +16,13 @@ public partial class MonoDialog : DialogBase
 	protected bool _isShown;
 
 	/// <summary>The curtain fades in behind the dialog while it is shown.</summary>
-	protected bool _changeCurtain = true;
+	protected internal bool _changeCurtain = true;
 
 	/// <summary>Board input pauses while the dialog is shown.</summary>
-	protected bool _lockBoard;
+	protected internal bool _lockBoard;
 
 	/// <summary>A click on the curtain closes the dialog.</summary>
-	protected bool _clickClose = true;
-
-	internal bool changeCurtain { get { return _changeCurtain; } }
-
-	internal bool lockBoard { get { return _lockBoard; } }
-
-	internal bool clickClose { get { return _clickClose; } }
+	protected internal bool _clickClose = true;
 
 	protected virtual void Awake() {}
 

@@ -140,6 +140,24 @@ public class DialogTests
     }
 
     [Fact]
+    public void MapTutorialPutsTheArrowOverTheTargetInTheUICamera()
+    {
+        startApp();
+        var main = new GameObject("Main Camera", typeof(Camera));
+        main.tag = "MainCamera";
+        main.GetComponent<Camera>().orthographicSize = 10f;
+        var target = new GameObject("ZoneLock");
+        target.transform.position = new Vector3(2f, 4f, 7f);
+
+        TutorialHandler.instance.addTutorialPop("map_zone");
+        TutorialHandler.instance.showTutorial(target);
+
+        Transform arrow = GameObject.Find("TutorialPop(Clone)").transform.Find("arrowSprite");
+        Assert.Equal(new Vector3(76f, 102f, 0f), arrow.position);
+        Assert.Equal(140f, arrow.localEulerAngles.z, 3);
+    }
+
+    [Fact]
     public void AnimatorPiecesApplyTheScoreColourAndPlayTheCloudState()
     {
         EngineHost.Reset();
