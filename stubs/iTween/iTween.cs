@@ -6,8 +6,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { linear, easeInQuad, easeInOutQuad }
+	public enum LoopType { none, loop }
 
 	Hashtable m_args;
 	string m_type;
@@ -36,7 +36,10 @@ public class iTween : MonoBehaviour
 	public static void Stop(GameObject target, bool includechildren)
 	{
 		foreach (iTween t in includechildren ? target.GetComponentsInChildren<iTween>(true) : target.GetComponents<iTween>())
+		{
+			t.enabled = false;
 			Destroy(t);
+		}
 	}
 
 	static void launch(GameObject target, Hashtable args, string type)
@@ -82,12 +85,11 @@ public class iTween : MonoBehaviour
 
 	float ease(float f)
 	{
-		switch (m_args.ContainsKey("easetype") ? (EaseType)m_args["easetype"] : EaseType.easeOutQuad)
+		switch (m_args.ContainsKey("easetype") ? (EaseType)m_args["easetype"] : EaseType.linear)
 		{
-			case EaseType.linear: return f;
 			case EaseType.easeInQuad: return f * f;
 			case EaseType.easeInOutQuad: return f < 0.5f ? 2f * f * f : 1f - 2f * (1f - f) * (1f - f);
-			default: return 1f - (1f - f) * (1f - f);
+			default: return f;
 		}
 	}
 
