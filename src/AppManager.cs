@@ -16,6 +16,11 @@ public class AppManager : MonoBehaviour
 	{
 		isApplicationQuit = false;
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<ResMgr>();
+		gameObject.AddComponent<SoundMgr>();
+		gameObject.AddComponent<PoolsManager>();
+		gameObject.AddComponent<DialogManager>();
+		gameObject.AddComponent<TutorialHandler>();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
 		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)

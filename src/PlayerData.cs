@@ -28,4 +28,40 @@ public static partial class PlayerData
 	{
 		get { return PlayerPrefs.GetInt(KEY_TOP_UNLOCK_LEVEL, 1); }
 	}
+
+	/// <summary>
+	/// A once-flag per behaviour, action and level.
+	/// </summary>
+	public static bool IsBehaviourRecorded(string behaviour, string action, int level)
+	{
+		return PlayerPrefs.HasKey(behaviourKey(behaviour, action, level));
+	}
+
+	public static void RecordBehaviour(string behaviour, string action, int level)
+	{
+		PlayerPrefs.SetInt(behaviourKey(behaviour, action, level), 1);
+	}
+
+	static string behaviourKey(string behaviour, string action, int level)
+	{
+		return "PlayerData_Behaviour_" + behaviour + "_" + action + "_" + level;
+	}
+
+	/// <summary>
+	/// True until RecordFreeTutorialBooster for that level.
+	/// </summary>
+	public static bool IsFreeTutorialBoosterAvailable(int level)
+	{
+		return !PlayerPrefs.HasKey("PlayerData_FreeTutorialBooster_" + level);
+	}
+
+	public static void RecordFreeTutorialBooster(int level)
+	{
+		PlayerPrefs.SetInt("PlayerData_FreeTutorialBooster_" + level, 1);
+	}
+
+	public static void addItemBalance(string itemId, int amount)
+	{
+		PlayerPrefs.SetInt("PlayerData_Item_" + itemId, PlayerPrefs.GetInt("PlayerData_Item_" + itemId, 0) + amount);
+	}
 }

@@ -17,4 +17,12 @@ public static partial class TutorialConstants
 	{
 		return Array.IndexOf(TUTORIALS, type);
 	}
+
+	/// <summary>
+	/// The tip text of a tutorial type, localized by the type.
+	/// </summary>
+	public static string getTip(string type)
+	{
+		return Localization.Get(type);
+	}
 }

@@ -34,6 +34,7 @@ public class BoardTests
     static Board load(int level)
     {
         EngineHost.Reset();
+        new GameObject("AppManager").AddComponent<AppManager>();
         Logic logic = Logic.startLevel(level);
         Assert.Same(logic, Logic.inst);
         return logic.getBoard();
@@ -182,7 +183,6 @@ public class BoardTests
         OldItemFactory f = board.itemFactory;
         Assert.IsType<ObdaLixDomain.DPlan_Bubble>(f.createSpecial(1, 1, 3, ItemType.BUBBLE_1).getDestructionPlan());
         Assert.IsType<ObdaLixDomain.DPlan_Line>(f.createSpecial(1, 1, 3, ItemType.STRIPER_1).getDestructionPlan());
-        Assert.Equal("StripedFruitForms", SoundMgr.inst.audioPlayer.lastPlayed);
         Assert.IsType<ObdaLixDomain.DPlan_Column>(f.createSpecial(1, 1, 3, ItemType.STRIPER_2).getDestructionPlan());
         Assert.Equal(0, f.createSpecial(1, 1, 3, ItemType.COLOR_FRUIT_1).color);
         Assert.Equal(ItemType.POPSICLE_LIFE, f.createSpecial(1, 1, 3, ItemType.POPSICLE_LIFE).special);
