@@ -7,7 +7,7 @@ using BoardElementDefinition;
 /// The 9x9 playing field of a level: items, tiles, blockers, traps, walls and nectar, the queue of
 /// removals, and the listeners told about every change. Rows grow downward.
 /// </summary>
-public class Board : IBoardUnstabilityRequester, IBoardUnstabilityRequestWithdrawer
+public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityRequestWithdrawer
 {
 	public static Board inst;
 
@@ -444,8 +444,8 @@ public class Board : IBoardUnstabilityRequester, IBoardUnstabilityRequestWithdra
 	// ------------------------------------------------------------------ frame
 
 	/// <summary>
-	/// One frame: runs due removals (with their destruction plans and scores), then lets items
-	/// fall into the gaps unless falling is held.
+	/// One frame: runs due removals (with their destruction plans and scores), lets items fall into
+	/// the gaps unless falling is held, then settles a move under way.
 	/// </summary>
 	public void tick(float deltaTime)
 	{
@@ -479,6 +479,7 @@ public class Board : IBoardUnstabilityRequester, IBoardUnstabilityRequestWithdra
 			}
 		}
 		pollUnstabilityClients();
+		settleMove(due.Count > 0);
 	}
 
 	/// <summary>
@@ -515,8 +516,17 @@ public class Board : IBoardUnstabilityRequester, IBoardUnstabilityRequestWithdra
 	{
 		Item item = getGridItem(c, r);
 		if (item == null || item.isDestroyed()) return;
+		if (item.hasLock())
+		{
+			scoreCalculator.calculateBasicScoreForLockMatchN(c, r, (int)BoardEnum.LOCK_A, 1);
+			breakItemLock(item, 1);
+			item.unmarkToBeRemoved();
+			return;
+		}
 		removeItem(item);
 		notify(l => l.removeItem(item, c, r));
+		notify(l => l.destroyItem(item));
+		if (item.triggerLightOnDestroy) damageNectarBeneath(c, r, item.getDestructionPlan());
 		if (getBlocker(c, r) != null && item.removeBlockersOnDestroy)
 		{
 			scoreCalculator.calculateBasicScoreForBlockerMatchN(getBlocker(c, r), 1);
@@ -661,7 +671,7 @@ public class FallingColumn
 
 	/// <summary>
 	/// Drops items onto the empty cells below them (a blocker holds up what is above it), then fills
-	/// the top with new items.
+	/// the top with new items when the top cell is a spawner.
 	/// </summary>
 	public void settle(Board board)
 	{
@@ -690,6 +700,7 @@ public class FallingColumn
 			}
 			target--;
 		}
+		if (!board.getTile(column, top).hasProperty((int)BoardEnum.FRUIT_SPAWNER_1)) return;
 		for (int r = target; r >= top; r--)
 		{
 			m_falling.Add(board.spawnItemAt(column, r));

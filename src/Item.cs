@@ -195,6 +195,14 @@ public class Item : IImmutableGridItem
 		return m_toBeRemoved;
 	}
 
+	/// <summary>
+	/// A locked item hit for removal only loses its lock and stays.
+	/// </summary>
+	public void unmarkToBeRemoved()
+	{
+		m_toBeRemoved = false;
+	}
+
 	public void markDestroyed()
 	{
 		m_destroyed = true;

@@ -16,9 +16,11 @@ public class Logic : MonoBehaviour
 	public int levelId;
 	public int moves;
 	public List<int> scoreTargets = new List<int>();
+	public int stars;
 
 	GameState m_state = GameState.STATE_GAME_PREPARE;
 	Board m_board;
+	GameModeMix m_gameMode;
 	List<ITickable> m_tickables = new List<ITickable>();
 	bool m_upperCameraShown;
 	float m_enterDelay;
@@ -60,6 +62,7 @@ public class Logic : MonoBehaviour
 		}
 		levelId = id;
 		CurrentStatus.currentLevel = id;
+		WELVINOMissionEventData.missionUniqueKey = id.ToString();
 		moves = System.Convert.ToInt32(level["moves"]);
 		scoreTargets = Utils.ParseHTValueToList<int>(level["scoreTargets"] ?? new ArrayList());
 		ScoreHolder.inst.reset();
@@ -69,8 +72,27 @@ public class Logic : MonoBehaviour
 		BoardListener.inst = new BoardListener();
 		m_board.addListener(BoardListener.inst);
 		MonsterRandomPosUtil.setOriginalMud(m_board.getItemsOfType(ItemType.ITEM_MONSTER_MUD));
+		m_gameMode = new GameModeMix(new GameConf(id, level), m_board);
+		m_board.itemFactory.setFFRate(m_gameMode.conf.ffRate);
 		setState(GameState.STATE_GAME_PREPARE);
+		CurrentStatus.messionTs = DateUtils.ConvertDateTimeInt(System.DateTime.Now);
+		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(0, m_gameMode));
 		return true;
+	}
+
+	public GameModeMix getGameMode()
+	{
+		return m_gameMode;
+	}
+
+	/// <summary>
+	/// The game mode ends the level: play stops and the mission record tells won (10) or failed (-10).
+	/// </summary>
+	public void levelEnded(GameModeMix mode)
+	{
+		setState(GameState.STATE_GAME_OVER);
+		stars = mode.isWon() ? mode.conf.CalcNumStarsForScore(ScoreHolder.inst.getScore()) : 0;
+		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(mode.isWon() ? 10 : -10, mode));
 	}
 
 	public Board getBoard()

@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The player's move on the board: the swap of two neighbouring cells, the lines it makes, and the
+/// settling that follows until the board is stable again.
+/// </summary>
+public partial class Board
+{
+	bool m_settling;
+	int m_matchWaves;
+	SwapInfo m_swap;
+
+	/// <summary>
+	/// No move is under way: nothing to remove, match or settle, and no client holds the board.
+	/// </summary>
+	public bool isStable()
+	{
+		return !m_settling && m_removals.Count == 0 && !isHeldUnstable();
+	}
+
+	/// <summary>
+	/// The board's input: swaps the items of two neighbouring cells. A special pair (or a swirl with
+	/// a piece) runs its combo; otherwise a line of three or more of one colour makes it SUCCESS, and
+	/// without one it is FAIL and the items swap back. A swap that cannot be made at all (not
+	/// neighbours, an empty or locked cell, a wall between, the board busy or the level not in play)
+	/// is FAIL and nobody is told.
+	/// </summary>
+	public SwitchState switchItems(int x0, int y0, int x1, int y1)
+	{
+		Item a = getGridItem(x0, y0);
+		Item b = getGridItem(x1, y1);
+		if (a == null || b == null || Math.Abs(x0 - x1) + Math.Abs(y0 - y1) != 1 || a.hasLock() || b.hasLock()
+			|| edgeModel.HasEdge(x0, y0, new IntCoord(x1 - x0, y1 - y0)) || !isStable()
+			|| (Logic.inst != null && !Logic.inst.isStateGame()))
+		{
+			return SwitchState.FAIL;
+		}
+		SwapInfo swap = new SwapInfo(a, b);
+		setItemAtGridPos(x1, y1, a);
+		setItemAtGridPos(x0, y0, b);
+		m_matchWaves = 0;
+		m_swap = swap;
+		SwitchState state = SwitchState.FAIL;
+		if (itemFactory.categorizeAndHandleSwap(swap, m_listeners))
+		{
+			scoreCalculator.calculateBasicScoreForMergeItem(a, b);
+			state = SwitchState.SUCCESS;
+		}
+		else if (matchLines())
+		{
+			state = SwitchState.SUCCESS;
+		}
+		else
+		{
+			setItemAtGridPos(x0, y0, a);
+			setItemAtGridPos(x1, y1, b);
+		}
+		if (state == SwitchState.SUCCESS)
+		{
+			m_settling = true;
+			a.swapComplete();
+			b.swapComplete();
+			ReplayLog.inst.record(swap);
+		}
+		m_swap = null;
+		notify(l => l.switchMade(swap, state));
+		return state;
+	}
+
+	/// <summary>
+	/// A piece that lines up by colour: coloured, not a jar or a bee, not already going.
+	/// </summary>
+	Item matchable(int c, int r)
+	{
+		Item item = getGridItem(c, r);
+		if (item == null || item.color <= 0 || item.isToBeRemoved() || ItemType.isJamJar(item.special) || ItemType.isBee(item.special)) return null;
+		return item;
+	}
+
+	/// <summary>
+	/// Straight runs of three or more of one colour, each as its list of cells.
+	/// </summary>
+	List<List<IntCoord>> findLines()
+	{
+		List<List<IntCoord>> lines = new List<List<IntCoord>>();
+		for (int horizontal = 1; horizontal >= 0; horizontal--)
+		{
+			int outer = horizontal == 1 ? height : WIDTH;
+			int inner = horizontal == 1 ? WIDTH : height;
+			for (int o = 0; o < outer; o++)
+			{
+				int start = 0;
+				for (int i = 1; i <= inner; i++)
+				{
+					Item first = horizontal == 1 ? matchable(start, o) : matchable(o, start);
+					Item next = i == inner ? null : (horizontal == 1 ? matchable(i, o) : matchable(o, i));
+					if (first != null && next != null && next.color == first.color) continue;
+					if (first != null && i - start >= 3)
+					{
+						List<IntCoord> line = new List<IntCoord>();
+						for (int k = start; k < i; k++)
+						{
+							line.Add(horizontal == 1 ? new IntCoord(k, o) : new IntCoord(o, k));
+						}
+						lines.Add(line);
+					}
+					start = i;
+				}
+			}
+		}
+		return lines;
+	}
+
+	/// <summary>
+	/// Turns the lines on the board into matches: lines crossing each other join into one (a bubble),
+	/// a line of five gives a swirl, of four a stripe, each made at the swapped cell when it is in the
+	/// match. The matched items are scored and go through addForRemoval. False when there is no line.
+	/// </summary>
+	bool matchLines()
+	{
+		List<List<IntCoord>> lines = findLines();
+		if (lines.Count == 0) return false;
+		m_matchWaves++;
+		List<List<List<IntCoord>>> groups = new List<List<List<IntCoord>>>();
+		foreach (List<IntCoord> line in lines)
+		{
+			List<List<IntCoord>> group = groups.Find(g => g.Exists(other => other.Exists(line.Contains)));
+			if (group == null) groups.Add(new List<List<IntCoord>> { line });
+			else group.Add(line);
+		}
+		foreach (List<List<IntCoord>> group in groups)
+		{
+			List<IntCoord> coords = new List<IntCoord>();
+			group.ForEach(line => line.ForEach(coord => { if (!coords.Contains(coord)) coords.Add(coord); }));
+			int longest = 0;
+			group.ForEach(line => longest = Math.Max(longest, line.Count));
+			Match match = new Match();
+			match.color = getGridItem(coords[0].x, coords[0].y).color;
+			match.west = coords.Min(coord => coord.x);
+			match.east = coords.Max(coord => coord.x);
+			match.north = coords.Min(coord => coord.y);
+			match.south = coords.Max(coord => coord.y);
+			match.width = match.east - match.west + 1;
+			match.patternId = longest >= 5 ? MatchType.COLORBOMB : group.Count > 1 ? MatchType.BUBBLE : longest == 4 ? MatchType.STRIPER : MatchType.THREE;
+
+			IntCoord special = match.patternId == MatchType.THREE ? null : itemFactory.getPowerupCoord(this, coords, m_swap);
+			List<Item> items = coords.ConvertAll(coord => getGridItem(coord.x, coord.y));
+			items.ForEach(item => item.markToBeRemoved());
+			if (special != null)
+			{
+				match.x = special.x;
+				match.y = special.y;
+			}
+			scoreCalculator.calculateBasicScoreForMatchN(match, items, m_matchWaves);
+			foreach (IntCoord coord in coords)
+			{
+				if (special == null || !coord.Equals(special)) addForRemoval(coord.x, coord.y);
+			}
+			if (special != null)
+			{
+				Item item = itemFactory.createSpecial2(match);
+				removeAt(special.x, special.y);
+				setItemAtGridPos(special.x, special.y, item);
+				notify(l => l.addItem(item, special.x, special.y));
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The settle step after removals and falls: while a move is under way, new lines match again;
+	/// with none, nothing removed this frame and no client holding the board, the board is stable.
+	/// </summary>
+	void settleMove(bool removedThisFrame)
+	{
+		if (!m_settling || m_removals.Count > 0 || removedThisFrame || isFallingPrevented() || isHeldUnstable()) return;
+		if (matchLines()) return;
+		m_settling = false;
+		notify(l => l.boardStabilized(m_matchWaves));
+	}
+
+	/// <summary>
+	/// A nectar tile under a removed item loses a life.
+	/// </summary>
+	void damageNectarBeneath(int c, int r, IDestructionPlan plan)
+	{
+		TileLight nectar = nectarModel.GetNectar(c, r);
+		if (nectar == null || nectar.lives <= 0) return;
+		nectar.lives--;
+		scoreCalculator.calculateScoreForRemoveNectar(c, r, plan, 1);
+	}
+}
