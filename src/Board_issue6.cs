@@ -62,7 +62,7 @@ public partial class Board
 			m_settling = true;
 			a.swapComplete();
 			b.swapComplete();
-			ReplayLog.inst.record(swap);
+			if (ReplayLog.inst.CanUseReplay()) ReplayLog.inst.record(swap);
 		}
 		m_swap = null;
 		notify(l => l.switchMade(swap, state));

@@ -1,0 +1,190 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MoveTests : IDisposable
+{
+    class Recorder : BoardListenerAdapter
+    {
+        public List<string> heard = new List<string>();
+        public override void switchMade(SwapInfo swap, SwitchState switchState) { heard.Add("switchMade " + switchState); }
+        public override void removeItem(Item item, int column, int row) { heard.Add("removeItem " + column + "," + row); }
+        public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null) { heard.Add("specialMixed " + mixType); }
+        public override void boardStabilized(int num) { heard.Add("boardStabilized"); }
+    }
+
+    class Holder : BoardListenerAdapter, IBoardUnstabilityClient
+    {
+        public bool hold;
+        public void chanceToRequestUnstableBoard(IBoardUnstabilityRequester request) { if (hold) request.requestUnstableBoard(); }
+        public void chanceToWithdrawRequestForUnstableBoard(IBoardUnstabilityRequestWithdrawer withdrawReq) { if (!hold) withdrawReq.withdrawRequestForUnstableBoard(); }
+    }
+
+    readonly string m_savedDataPath = Application.persistentDataPath;
+    readonly string m_dir = Path.Combine(Path.GetTempPath(), "moves-" + Guid.NewGuid().ToString("N"));
+    Recorder m_recorder = new Recorder();
+
+    public MoveTests()
+    {
+        Directory.CreateDirectory(m_dir);
+        Application.persistentDataPath = m_dir;
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Application.persistentDataPath = m_savedDataPath;
+        Directory.Delete(m_dir, true);
+    }
+
+    Board load(int level)
+    {
+        EngineHost.Reset();
+        Board board = Logic.startLevel(level).getBoard();
+        board.addListener(m_recorder);
+        EngineHost.Frame(0.1f);
+        Assert.True(Logic.inst.isStateGame());
+        return board;
+    }
+
+    static void settle(Board board)
+    {
+        for (int i = 0; i < 100 && !board.isStable(); i++)
+        {
+            EngineHost.Frame(0.1f);
+        }
+        Assert.True(board.isStable());
+    }
+
+    static List<BIEventData> missions()
+    {
+        string text = FileTool.ReadFile(WELVINOFacade.queuePath) ?? string.Empty;
+        return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line =>
+        {
+            var record = new BIEventData();
+            record.deserializeFromJsonString(line.Trim());
+            return record;
+        }).Where(r => (string)r.getProperty("event") == "mission").ToList();
+    }
+
+    [Fact]
+    public void ASwapMakingALineOfThreeRemovesItTheColumnFallsTheTopRefillsAndAMoveIsUsed()
+    {
+        Board board = load(3);
+        Item above = board.getGridItem(0, 5);
+        Item top = board.getGridItem(0, 0);
+        SwitchState? evented = null;
+        BoardListener.inst.switchMadeEvent += (swap, state) => evented = state;
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+        Assert.Equal(SwitchState.SUCCESS, evented);
+        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+        EngineHost.Frame(0.1f);
+        Assert.Equal(new[] { "switchMade SUCCESS", "removeItem 0,6", "removeItem 1,6", "removeItem 2,6" }, m_recorder.heard);
+        Assert.Equal(30, ScoreHolder.inst.getScore());
+        Assert.Same(above, board.getGridItem(0, 6));
+        Assert.Same(top, board.getGridItem(0, 1));
+        Assert.NotSame(top, board.getGridItem(0, 0));
+        Assert.Equal(81, board.getAllItems().Count);
+        settle(board);
+        Assert.Equal("boardStabilized", m_recorder.heard.Last());
+    }
+
+    [Fact]
+    public void ASwapWithoutALineFailsAndSwapsBackAndABadSwapIsNotMade()
+    {
+        Board board = load(3);
+        Item a = board.getGridItem(4, 0);
+        Item b = board.getGridItem(5, 0);
+
+        Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 5, 0));
+        Assert.Same(a, board.getGridItem(4, 0));
+        Assert.Same(b, board.getGridItem(5, 0));
+        Assert.Equal(0, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(new[] { "switchMade FAIL" }, m_recorder.heard);
+
+        Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 6, 0));
+        b.numLocks = 1;
+        Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 5, 0));
+        b.numLocks = 0;
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+        Assert.Equal(SwitchState.FAIL, board.switchItems(6, 3, 6, 4));
+        Assert.Equal(new[] { "switchMade FAIL", "switchMade SUCCESS" }, m_recorder.heard);
+        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+    }
+
+    [Fact]
+    public void ALineOfFourGivesAStripeAtTheSwappedCellAndTwoStripesSwappedRunTheirCombo()
+    {
+        Board board = load(3);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(6, 3, 6, 4));
+        Item stripe = board.getGridItem(6, 3);
+        Assert.Equal(ItemType.STRIPER_2, stripe.special);
+        Assert.Equal(3, stripe.color);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(50, ScoreHolder.inst.getScore());
+        Assert.Same(stripe, board.getGridItem(6, 3));
+        settle(board);
+
+        Assert.Equal(ItemType.STRIPER_1, board.getGridItem(6, 2).special);
+        int before = ScoreHolder.inst.getScore();
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(6, 2, 6, 3));
+        Assert.Contains("specialMixed " + ComboType.STRIPE_STRIPE, m_recorder.heard);
+        EngineHost.Frame(0.1f);
+        Assert.True(ScoreHolder.inst.getScore() >= before + 500);
+    }
+
+    [Fact]
+    public void ATurnDoesNotEndWhileAClientHoldsTheBoard()
+    {
+        Board board = load(3);
+        Holder holder = new Holder();
+        holder.hold = true;
+        board.addListener(holder);
+        board.switchItems(2, 6, 2, 7);
+        for (int i = 0; i < 20; i++) EngineHost.Frame(0.1f);
+        Assert.DoesNotContain("boardStabilized", m_recorder.heard);
+        Assert.False(board.isStable());
+        holder.hold = false;
+        settle(board);
+        Assert.Equal("boardStabilized", m_recorder.heard.Last());
+    }
+
+    [Fact]
+    public void ALevelPlayedToItsEndIsWonOrFailedWithItsStarsAndMissionRecords()
+    {
+        Board board = load(3);
+        board.switchItems(2, 6, 2, 7);
+        settle(board);
+        Assert.Equal(GameState.STATE_GAME, Logic.inst.state);
+        board.switchItems(6, 3, 6, 4);
+        settle(board);
+        GameModeMix mode = Logic.inst.getGameMode();
+        Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
+        Assert.True(mode.isWon());
+        Assert.Equal(mode.conf.CalcNumStarsForScore(ScoreHolder.inst.getScore()), Logic.inst.stars);
+        Assert.Equal(2, Logic.inst.stars);
+        Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 4, 1));
+
+        board = load(4);
+        board.switchItems(2, 6, 2, 7);
+        settle(board);
+        Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
+        Assert.False(Logic.inst.getGameMode().isWon());
+        Assert.Equal(0, Logic.inst.stars);
+
+        List<BIEventData> records = missions();
+        Assert.Equal(new object[] { 0L, 10L, 0L, -10L }, records.Select(r => r.getProperty("properties/mission_status")));
+        Assert.Equal("3", records[1].getProperty("properties/mission_id"));
+        Assert.Equal("3", records[1].getProperty("properties/mission_unique_key"));
+        Assert.Equal("0", records[1].getProperty("properties/moves_remaining"));
+        Assert.Equal("2", records[1].getProperty("properties/star"));
+        Assert.Null(records[0].getProperty("properties/moves_used"));
+        Assert.Equal("1", records[3].getProperty("properties/moves_used"));
+        Assert.Equal("0", records[3].getProperty("properties/star"));
+    }
+}
