@@ -210,4 +210,38 @@ public class AnalyticsTests : IDisposable
         Assert.Equal(-100, unknown.getProperty("properties/tutorial_step"));
         Assert.Equal("0-1_pre_game_comic_1_Click", unknown.getProperty("properties/tutorial_step_desc"));
     }
+
+    [Fact]
+    public void TransactionRecordsCarryTheHeaderTheResourcesAndTheMissionKey()
+    {
+        PlayerData.setGold(70);
+        WELVINOMissionEventData.missionUniqueKey = "12";
+        try
+        {
+            var award = WELVINOTransactionEventData.createFromAward("level_complete", 5);
+            Assert.Equal("transaction", award.getProperty("event"));
+            Assert.Equal("2.0", award.getProperty("data_version"));
+            Assert.Equal(WELVINOConfig.Session, award.getProperty("session_id"));
+            Assert.Equal(BIUtils.GetLastPlayedMission(), award.getProperty("properties/last_played_mission"));
+            Assert.Equal(70, resource(award, 1)["resource_amount"]);
+            Assert.Equal("12", award.getProperty("properties/mission_unique_key"));
+            Assert.Equal("awarded", award.getProperty("properties/d_transaction_type"));
+            Assert.Equal(5, award.getProperty("properties/m_currency_received"));
+
+            var used = WELVINOTransactionEventData.createFromUseItem("booster_swirl", 2);
+            Assert.Equal("item_used", used.getProperty("properties/d_transaction_type"));
+            Assert.Equal(2, ((Hashtable)Assert.Single((IList)used.getProperty("properties/c_items_used")))["m_item_amount"]);
+
+            var received = new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("booster_bubble_striped", 3) };
+            var bought = WELVINOTransactionEventData.createFromBuyItem(received, null, 40);
+            Assert.Equal(40, bought.getProperty("properties/m_currency_spent"));
+            Assert.Single((IList)bought.getProperty("properties/c_items_received"));
+            Assert.Null(bought.getProperty("properties/c_items_used"));
+            Assert.Equal("12", bought.getProperty("properties/mission_unique_key"));
+        }
+        finally
+        {
+            WELVINOMissionEventData.missionUniqueKey = string.Empty;
+        }
+    }
 }
