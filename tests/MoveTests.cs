@@ -139,6 +139,57 @@ public class MoveTests : IDisposable
     }
 
     [Fact]
+    public void CrossingLinesMakeABubbleAndALineOfFiveASwirl()
+    {
+        Board board = load(3);
+        board.getGridItem(2, 4).color = 2;
+        board.getGridItem(2, 5).color = 2;
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+        Assert.Equal(ItemType.BUBBLE_1, board.getGridItem(2, 6).special);
+        Assert.Equal(2, board.getGridItem(2, 6).color);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(70, ScoreHolder.inst.getScore());
+        settle(board);
+
+        board = load(3);
+        board.getGridItem(8, 3).color = 3;
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(6, 3, 6, 4));
+        Assert.Equal(ItemType.COLOR_FRUIT_1, board.getGridItem(6, 3).special);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(90, ScoreHolder.inst.getScore());
+    }
+
+    [Fact]
+    public void ARemovalBreaksALockFirstAndTakesALifeOffTheNectarBeneath()
+    {
+        Board board = load(1);
+        Item locked = board.getGridItem(1, 3);
+        locked.numLocks = 1;
+        board.addForRemoval(1, 3);
+        EngineHost.Frame(0.1f);
+        Assert.Same(locked, board.getGridItem(1, 3));
+        Assert.False(locked.hasLock());
+        Assert.False(locked.isToBeRemoved());
+        Assert.Equal(100, ScoreHolder.inst.getScore());
+
+        board.addForRemoval(3, 3);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(1, board.nectarModel.GetNectar(3, 3).lives);
+        Assert.Equal(1100, ScoreHolder.inst.getScore());
+        Assert.Contains("removeItem 3,3", m_recorder.heard);
+    }
+
+    [Fact]
+    public void AWallBetweenTwoCellsStopsTheirSwap()
+    {
+        Board board = load(1);
+        Item a = board.getGridItem(0, 2);
+        Assert.Equal(SwitchState.FAIL, board.switchItems(0, 2, 1, 2));
+        Assert.Same(a, board.getGridItem(0, 2));
+        Assert.Empty(m_recorder.heard);
+    }
+
+    [Fact]
     public void ATurnDoesNotEndWhileAClientHoldsTheBoard()
     {
         Board board = load(3);
