@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using UnityEngine;
 
 /// <summary>
 /// Purchases. Each purchase flow gets a transaction id that groups its funnel records.
@@ -31,5 +33,16 @@ public partial class PaymentMgr
 	public string GetCurTransactionId()
 	{
 		return m_curTransactionId;
+	}
+
+	/// <summary>
+	/// The acorn price of a booster from the price table Resources/boosterPrices (id to acorns); 0 for
+	/// a booster the table does not list.
+	/// </summary>
+	public int requestBoosterPrice(string boosterId)
+	{
+		TextAsset asset = Resources.Load<TextAsset>("boosterPrices");
+		Hashtable prices = asset == null ? null : JSON.JsonDecode(asset.text) as Hashtable;
+		return prices == null || prices[boosterId] == null ? 0 : System.Convert.ToInt32(prices[boosterId]);
 	}
 }

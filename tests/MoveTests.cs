@@ -44,6 +44,7 @@ public class MoveTests : IDisposable
     Board load(int level)
     {
         EngineHost.Reset();
+        new GameObject("AppManager").AddComponent<AppManager>();
         Board board = Logic.startLevel(level).getBoard();
         board.addListener(m_recorder);
         EngineHost.Frame(0.1f);
