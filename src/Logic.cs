@@ -23,7 +23,7 @@ public class Logic : MonoBehaviour
 	GameModeMix m_gameMode;
 	List<ITickable> m_tickables = new List<ITickable>();
 	bool m_upperCameraShown;
-	float m_enterDelay;
+	float m_preparedTime;
 
 	/// <summary>
 	/// Opens the game scene for a level: the scene's Logic loads the level's board.
@@ -106,14 +106,15 @@ public class Logic : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Entering the preparation state starts the board's enter delay, after which play begins.
+	/// Entering the preparation state starts the board's enter delay, after which play begins; the
+	/// delay may still be set after the state.
 	/// </summary>
 	public void setState(GameState state)
 	{
 		m_state = state;
-		if (state == GameState.STATE_GAME_PREPARE && m_board != null)
+		if (state == GameState.STATE_GAME_PREPARE)
 		{
-			m_enterDelay = m_board.getBoardEnterAnimDelay();
+			m_preparedTime = 0f;
 		}
 	}
 
@@ -156,7 +157,7 @@ public class Logic : MonoBehaviour
 		{
 			return;
 		}
-		if (m_state == GameState.STATE_GAME_PREPARE && (m_enterDelay -= Time.deltaTime) <= 0)
+		if (m_state == GameState.STATE_GAME_PREPARE && (m_preparedTime += Time.deltaTime) >= m_board.getBoardEnterAnimDelay())
 		{
 			setState(GameState.STATE_GAME);
 		}

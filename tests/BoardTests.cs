@@ -338,4 +338,19 @@ public class BoardTests
             EngineHost.Reset();
         }
     }
+
+    [Fact]
+    public void ClosingTheRemoveDialogPutsTheLevelBackInPreparation()
+    {
+        Board board = load(1);
+        EngineHost.Frame(0.1f);
+        Logic.inst.setState(GameState.STATE_GAME);
+        var dialog = (DialogRemove)DialogManager.inst.showDialog("DialogRemove");
+        dialog.onClose();
+        EngineHost.Frame(0.1f);
+        Assert.Equal(GameState.STATE_GAME_PREPARE, Logic.inst.state);
+        Assert.True(dialog == null);
+        EngineHost.Run(0.3f, 0.1f);
+        Assert.True(Logic.inst.isStateGame());
+    }
 }
