@@ -21,6 +21,7 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<PoolsManager>();
 		gameObject.AddComponent<DialogManager>();
 		gameObject.AddComponent<TutorialHandler>();
+		gameObject.AddComponent<FSStoreManager>();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
 		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)

@@ -37,6 +37,7 @@ public partial class DialogManager : MonoBehaviour
 			GameObject contain = new GameObject("Contain");
 			contain.transform.SetParent(uiRoot.transform, false);
 			new GameObject("DialogContainer").transform.SetParent(contain.transform, false);
+			new GameObject("MapWidget", typeof(MapUI)).transform.SetParent(contain.transform, false);
 			GameObject loading = new GameObject("Loading");
 			loading.transform.SetParent(uiRoot.transform, false);
 			loading.SetActive(false);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,8 @@ public partial class PaymentMgr
 			return s_inst;
 		}
 	}
+
+	public const string NOT_ENOUGH_ACORNS = "not_enough_acorns";
 
 	string m_curTransactionId = string.Empty;
 
@@ -44,5 +47,43 @@ public partial class PaymentMgr
 		TextAsset asset = Resources.Load<TextAsset>("boosterPrices");
 		Hashtable prices = asset == null ? null : JSON.JsonDecode(asset.text) as Hashtable;
 		return prices == null || prices[boosterId] == null ? 0 : System.Convert.ToInt32(prices[boosterId]);
+	}
+
+	public static event Action<string, int> onBuyBoosterSuccessfulEvent;
+	public static event Action<string> onBuyBoosterFailedEvent;
+
+	/// <summary>The price table: booster id to acorns.</summary>
+	internal Hashtable boosterPrices()
+	{
+		TextAsset asset = Resources.Load<TextAsset>("boosterPrices");
+		return asset == null ? new Hashtable() : (Hashtable)JSON.JsonDecode(asset.text);
+	}
+
+	/// <summary>
+	/// Buys count of the booster with acorns: spends its price from PlayerData.Gold, adds the boosters
+	/// to the stock, reports the transaction and fires onBuyBoosterSuccessfulEvent. Without enough acorns nothing is spent:
+	/// it fires onBuyBoosterFailedEvent and gives false.
+	/// </summary>
+	public bool buyBooster(string boosterId, int count)
+	{
+		int cost = requestBoosterPrice(boosterId) * count;
+		if (PlayerData.Gold < cost)
+		{
+			if (onBuyBoosterFailedEvent != null) onBuyBoosterFailedEvent(NOT_ENOUGH_ACORNS);
+			return false;
+		}
+		// Built before the spending, so its resources show the balance the purchase started from.
+		WELVINOTransactionEventData record = WELVINOTransactionEventData.createFromBuyItem(new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>(boosterId, count) }, null, cost);
+		PlayerData.setGold(PlayerData.Gold - cost);
+		PlayerData.addItemBalance(boosterId, count);
+		WELVINOFacade.reportEvent(record);
+		if (onBuyBoosterSuccessfulEvent != null) onBuyBoosterSuccessfulEvent(boosterId, count);
+		return true;
+	}
+
+	/// <summary>Asks the store for the products' data.</summary>
+	public void requestProductData(string productId)
+	{
+		FSStoreManager.inst.requestProductData(new string[] { productId });
 	}
 }

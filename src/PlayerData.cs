@@ -64,4 +64,71 @@ public static partial class PlayerData
 	{
 		PlayerPrefs.SetInt("PlayerData_Item_" + itemId, PlayerPrefs.GetInt("PlayerData_Item_" + itemId, 0) + amount);
 	}
+
+	public static int getItemBalance(string itemId)
+	{
+		return PlayerPrefs.GetInt("PlayerData_Item_" + itemId, 0);
+	}
+
+	/// <summary>
+	/// Adds acorns without telling the acorn counter; the caller broadcasts "gold changed" when the
+	/// acorns are shown arriving.
+	/// </summary>
+	public static void addGoldNotUpdateUI(int gold)
+	{
+		setGold(Gold + gold);
+	}
+
+	/// <summary>1 once the player has paid in the store.</summary>
+	public static int isPayer
+	{
+		get { return PlayerPrefs.GetInt("PlayerData_IsPayer", 0); }
+		set { PlayerPrefs.SetInt("PlayerData_IsPayer", value); }
+	}
+
+	public static void setSuperSaleShown()
+	{
+		PlayerPrefs.SetInt("PlayerData_SuperSaleShown", 1);
+	}
+
+	public static void SetBought50offGift()
+	{
+		PlayerPrefs.SetInt("PlayerData_Bought50offGift", 1);
+	}
+
+	public static void SetActivityState_50off(bool active)
+	{
+		PlayerPrefs.SetInt("PlayerData_ActivityState50off", active ? 1 : 0);
+	}
+
+	public static bool GetUnlimitedLivesState()
+	{
+		return PlayerPrefs.GetInt("PlayerData_UnlimitedLivesState", 0) == 1;
+	}
+
+	public static void SetUnlimitedLivesState(bool state)
+	{
+		PlayerPrefs.SetInt("PlayerData_UnlimitedLivesState", state ? 1 : 0);
+	}
+
+	/// <summary>UTC seconds; -1 while none was set.</summary>
+	public static double GetUnlimitedLivesEndTime()
+	{
+		return double.Parse(PlayerPrefs.GetString("PlayerData_UnlimitedLivesEndTime", "-1"), System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	public static void SetUnlimitedLivesEndTime(double endTime)
+	{
+		PlayerPrefs.SetString("PlayerData_UnlimitedLivesEndTime", endTime.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	public static bool GetUnlimitedLivesUsed()
+	{
+		return PlayerPrefs.GetInt("PlayerData_UnlimitedLivesUsed", 0) == 1;
+	}
+
+	public static void SetUnlimitedLivesUsed(bool used)
+	{
+		PlayerPrefs.SetInt("PlayerData_UnlimitedLivesUsed", used ? 1 : 0);
+	}
 }

@@ -46,4 +46,10 @@ public static partial class Utils
 	{
 		return value == "1" || string.Equals(value, "true", System.StringComparison.OrdinalIgnoreCase);
 	}
+
+	/// <summary>Seconds since 1970-01-01 UTC.</summary>
+	public static double getCurrentUtcSec()
+	{
+		return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+	}
 }

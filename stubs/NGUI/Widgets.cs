@@ -93,6 +93,8 @@ public class UITexture : UIWidget
 			return new Vector3[] { c + new Vector3(-x, -y, 0f), c + new Vector3(-x, y, 0f), c + new Vector3(x, y, 0f), c + new Vector3(x, -y, 0f) };
 		}
 	}
+
+	public Texture mainTexture;
 }
 
 public class UI2DSprite : UIWidget { }

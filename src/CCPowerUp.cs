@@ -1,0 +1,12 @@
+/// <summary>
+/// A booster the player can pick for the next level.
+/// </summary>
+public partial class CCPowerUp
+{
+	public string itemType;
+
+	public CCPowerUp(string itemType)
+	{
+		this.itemType = itemType;
+	}
+}

@@ -1,0 +1,48 @@
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// The player's boosters: one power-up for each booster the store sells, the stock of each
+/// (kept by PlayerData), and the ones picked for the next level.
+/// </summary>
+public partial class Inventory
+{
+	static Inventory s_inst;
+
+	public static Inventory inst
+	{
+		get
+		{
+			if (s_inst == null)
+				s_inst = new Inventory();
+			return s_inst;
+		}
+	}
+
+	readonly List<CCPowerUp> m_boosters = new List<CCPowerUp>();
+
+	/// <summary>The boosters picked for the next level.</summary>
+	public readonly List<CCPowerUp> selectedBoosters = new List<CCPowerUp>();
+
+	Inventory()
+	{
+		foreach (DictionaryEntry price in PaymentMgr.inst.boosterPrices())
+			m_boosters.Add(new CCPowerUp((string)price.Key));
+	}
+
+	public int getItemAmount(string itemType)
+	{
+		return PlayerData.getItemBalance(itemType);
+	}
+
+	public List<CCPowerUp> getBoosterByType(string itemType)
+	{
+		return m_boosters.FindAll(b => b.itemType == itemType);
+	}
+
+	public void addToSelectedBoosters(CCPowerUp booster)
+	{
+		if (!selectedBoosters.Contains(booster))
+			selectedBoosters.Add(booster);
+	}
+}
