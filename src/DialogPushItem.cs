@@ -210,10 +210,10 @@ public class DialogPushItem : SoundDialog
     protected IEnumerator buyCorotine(string boosterType, int count)
     {
         DialogManager.inst.EnableLoading(true);
-        // These handlers are lambdas and are never unsubscribed, so each purchase attempt adds
-        // another pair.
-        PaymentMgr.onBuyBoosterSuccessfulEvent += (string productId, int count2) => onBuyBoosterSuccessful(productId, count2);
-        PaymentMgr.onBuyBoosterFailedEvent += (string error) => onBuyBoosterFailedEvent(error);
+        Action<string, int> onSuccessful = (string productId, int count2) => onBuyBoosterSuccessful(productId, count2);
+        Action<string> onFailed = (string error) => onBuyBoosterFailedEvent(error);
+        PaymentMgr.onBuyBoosterSuccessfulEvent += onSuccessful;
+        PaymentMgr.onBuyBoosterFailedEvent += onFailed;
         m_buying = true;
         // A false return means the purchase never started, so the wait loop is skipped.
         if (!PaymentMgr.inst.buyBooster(boosterType, count))
@@ -225,6 +225,8 @@ public class DialogPushItem : SoundDialog
         {
             yield return null;
         }
+        PaymentMgr.onBuyBoosterSuccessfulEvent -= onSuccessful;
+        PaymentMgr.onBuyBoosterFailedEvent -= onFailed;
         DialogManager.inst.EnableLoading(false);
         List<CCPowerUp> allPowerUp = Inventory.inst.getBoosterByType(m_boosterType);
         int amount = Inventory.inst.getItemAmount(m_boosterType);

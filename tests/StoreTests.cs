@@ -1,0 +1,210 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A dialog tween of a drawn prefab, as the panel's popup carries.</summary>
+public class PopupTween : TweenScale, IDialogTween
+{
+    public DialogTweenStatus status;
+
+    public DialogTweenStatus getStatus() { return status; }
+}
+
+public class StoreTests : IDisposable
+{
+    readonly string m_savedDataPath = Application.persistentDataPath;
+    readonly string m_dir = Path.Combine(Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N"));
+
+    public StoreTests()
+    {
+        Directory.CreateDirectory(m_dir);
+        Application.persistentDataPath = m_dir;
+        EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.Save();
+        new GameObject("AppManager").AddComponent<AppManager>();
+        // The store starts, and the billing plug-in answers that billing is supported.
+        EngineHost.Run(0.04f, 0.02f);
+    }
+
+    public void Dispose()
+    {
+        Inventory.inst.selectedBoosters.Clear();
+        EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.Save();
+        Application.persistentDataPath = m_savedDataPath;
+        Directory.Delete(m_dir, true);
+    }
+
+    static object field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    static List<Hashtable> queued()
+    {
+        string text = FileTool.ReadFile(WELVINOFacade.queuePath) ?? string.Empty;
+        return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => (Hashtable)JSON.JsonDecode(l.Trim())).ToList();
+    }
+
+    static int messageBoxes()
+    {
+        return GOUtils.FindChild("Contain/DialogContainer", DialogManager.inst.uiRoot).transform.Cast<Transform>().Count(t => t.name == "DialogMessageBox" && t.gameObject);
+    }
+
+    /// <summary>Draws what the panel's prefab holds: its four clips and the popup's open and exit tweens.</summary>
+    static void drawSuperSalePrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("dialog/BuySuperSalePanel");
+        var panel = prefab.GetComponent<BuySuperSalePanel>();
+        var animation = prefab.GetComponent<Animation>();
+        foreach (string clip in new[] { "enter", "loading_off", "loading_on", "success" })
+            animation.AddClip(new AnimationClip { length = 0.5f }, clip);
+        var popup = (GameObject)field(panel, "purchasePopup");
+        popup.AddComponent<PopupTween>().status = DialogTweenStatus.OPEN;
+        popup.AddComponent<PopupTween>().status = DialogTweenStatus.EXIT;
+    }
+
+    [Fact]
+    public void SuperSaleUnpaidPurchaseEndsInTheFailedPopupWithoutAcorns()
+    {
+        drawSuperSalePrefab();
+        DialogManager.inst.MessageBox("busy");
+        Assert.Null(DialogManager.inst.showDialog("BuySuperSalePanel"));
+        GameObject.Find("DialogMessageBox").GetComponent<MonoDialog>().onClose();
+
+        var panel = (BuySuperSalePanel)DialogManager.inst.showDialog("BuySuperSalePanel");
+        Assert.Equal("$4.99", panel.priceLabel.text);
+        Assert.Equal("$9.99", panel.oldPriceLabel.text);
+        panel.onClickBuy();
+        EngineHost.Frame(0.02f);
+
+        var popup = (GameObject)field(panel, "purchasePopup");
+        Assert.True(popup.activeSelf);
+        Assert.Equal("purchase_failed_desc", ((UILabel)field(panel, "popupLabel")).text);
+        Assert.Equal(0, PlayerData.Gold);
+        Assert.Equal(0, PlayerData.isPayer);
+
+        // Closing the popup cancels the purchase timeout; a second tap tries again.
+        panel.closePopup();
+        EngineHost.Run(1.1f, 0.1f);
+        Assert.False((bool)field(panel, "isPopUpShowing"));
+        EngineHost.Run(10f, 0.5f);
+        Assert.False((bool)field(panel, "isPopUpShowing"));
+        panel.onClose();
+    }
+
+    [Fact]
+    public void SuperSalePaidPurchaseCreditsTheAcornsAndRecordsTheFunnel()
+    {
+        drawSuperSalePrefab();
+        foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
+        {
+            var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
+            ((Animation)field(acorn, "acornArriveAnim")).AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
+        }
+        var heard = new List<int>();
+        Callback<int> onGold = n => heard.Add(n);
+        Messenger.AddListener("gold changed", onGold);
+        var panel = (BuySuperSalePanel)DialogManager.inst.showDialog("BuySuperSalePanel");
+        Prime31.GoogleIAB.payNextPurchase();
+        panel.onClickBuy();
+        EngineHost.Frame(0.02f);
+
+        Assert.Equal(400, PlayerData.Gold);
+        Assert.Equal(1, PlayerData.isPayer);
+        List<Hashtable> records = queued();
+        string key = PaymentMgr.inst.GetCurTransactionId();
+        var funnel = records.Where(r => (string)r["event"] == "iap_funnel").Select(r => (Hashtable)r["properties"]).ToList();
+        Assert.Equal(new[] { "open_panel", "click_buy_panel" }, funnel.Select(p => (string)p["event_type"]));
+        Assert.All(funnel, p => Assert.Equal(key, p["iap_funnel_key"]));
+        Hashtable payment = records.Single(r => (string)r["event"] == "payment");
+        Assert.Equal(key, ((Hashtable)payment["properties"])["iap_funnel_key"]);
+        var acorns = (Hashtable)((IList)((Hashtable)payment["collections"])["resource_received"])[0];
+        Assert.Equal(400L, acorns["resource_amount"]);
+
+        // The success clip plays out, then the panel closes; the acorns fly to the map and the
+        // counter hears of them once all have landed; the panel's later timeout finds it gone.
+        EngineHost.Run(1f, 0.1f);
+        Assert.True(panel == null);
+        Assert.Empty(heard);
+        EngineHost.Run(10f, 0.1f);
+        Messenger.RemoveListener("gold changed", onGold);
+        Assert.Equal(new[] { 400 }, heard);
+        Assert.Null(GameObject.Find("AcornFlyLeft(Clone)"));
+        Assert.Equal(400, PlayerData.Gold);
+    }
+
+    [Fact]
+    public void BoosterPromotionUsesAnOwnedBoosterAndBuysAMissingOneWithAcorns()
+    {
+        PlayerData.addItemBalance("booster_swirl", 1);
+        var owned = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_swirl");
+        Assert.Equal("push_item_use", ((UILabel)field(owned, "m_labelButtonText")).text);
+        owned.onButtonUseItemClicked();
+        EngineHost.Frame(0.02f);
+        Assert.True(owned == null);
+        Assert.Equal(new[] { "booster_swirl" }, Inventory.inst.selectedBoosters.Select(b => b.itemType));
+
+        PlayerData.setGold(30);
+        var buy = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_butterfly");
+        Assert.Equal("push_item_buy", ((UILabel)field(buy, "m_labelButtonText")).text);
+        Assert.Equal("20", ((UILabel)field(buy, "m_labelBoosterPrice")).text);
+        buy.onButtonUseItemClicked();
+        EngineHost.Frame(0.02f);
+        Assert.True(buy == null);
+        Assert.Equal(10, PlayerData.Gold);
+        Assert.Equal(1, Inventory.inst.getItemAmount("booster_butterfly"));
+        Assert.Contains("booster_butterfly", Inventory.inst.selectedBoosters.Select(b => b.itemType));
+        Hashtable transaction = (Hashtable)queued().Last()["properties"];
+        Assert.Equal("buy_booster", transaction["d_action"]);
+        Assert.Equal(20L, transaction["m_currency_spent"]);
+    }
+
+    [Fact]
+    public void BoosterPromotionWithoutEnoughAcornsStaysAndTellsOncePerTap()
+    {
+        PlayerData.setGold(10);
+        var dialog = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_move3");
+        dialog.onButtonUseItemClicked();
+        dialog.onButtonUseItemClicked();
+        EngineHost.Frame(0.02f);
+
+        Assert.True(dialog != null);
+        Assert.Equal(10, PlayerData.Gold);
+        Assert.Equal(0, Inventory.inst.getItemAmount("booster_move3"));
+        Assert.Empty(Inventory.inst.selectedBoosters);
+        Assert.Equal(2, messageBoxes());
+        dialog.onClose();
+    }
+
+    [Fact]
+    public void UnlimitedLivesLastTheGivenHoursOrTwoAndEndKeepsTheEndTime()
+    {
+        double before = Utils.getCurrentUtcSec();
+        UnlimitedLivesUtil.startUnlimitedLives(1.5f);
+        Assert.InRange(UnlimitedLivesUtil.unlimitedLivesEndTime - before, 5400.0, 5401.0);
+
+        UnlimitedLivesUtil.startUnlimitedLives(0f);
+        double end = UnlimitedLivesUtil.unlimitedLivesEndTime;
+        Assert.InRange(end - before, 7200.0, 7201.0);
+        Assert.True(PlayerData.GetUnlimitedLivesState());
+        Assert.True(PlayerData.GetUnlimitedLivesUsed());
+        Assert.Equal(end, PlayerData.GetUnlimitedLivesEndTime());
+
+        UnlimitedLivesUtil.endUnlimitedLives();
+        Assert.False(UnlimitedLivesUtil.unlimitedLivesState);
+        Assert.Equal(end, UnlimitedLivesUtil.unlimitedLivesEndTime);
+        Assert.True(UnlimitedLivesUtil.unlimitedLivesUsed);
+        Assert.True(UnlimitedLivesUtil.isBoughtAcornGetUnlimit(400));
+        Assert.False(UnlimitedLivesUtil.isBoughtAcornGetUnlimit(399));
+        UnlimitedLivesUtil.unlimitedLivesEndTime = -1;
+        UnlimitedLivesUtil.unlimitedLivesUsed = false;
+    }
+}
