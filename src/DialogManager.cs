@@ -27,7 +27,7 @@ public partial class DialogManager : MonoBehaviour
 	void Awake()
 	{
 		inst = this;
-		// The scene's UI root holds Contain/DialogContainer, the UI camera and the loading sign;
+		// The scene's UI root holds Contain/DialogContainer and Contain/MapWidget, the UI camera and the loading sign;
 		// where the scene has none, the manager makes it.
 		uiRoot = GOUtils.UI_ROOT;
 		if (uiRoot == null)
