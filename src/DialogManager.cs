@@ -27,7 +27,7 @@ public partial class DialogManager : MonoBehaviour
 	void Awake()
 	{
 		inst = this;
-		// The scene's UI root holds Contain/DialogContainer, the UI camera and the loading sign;
+		// The scene's UI root holds Contain/DialogContainer and Contain/MapWidget, the UI camera and the loading sign;
 		// where the scene has none, the manager makes it.
 		uiRoot = GOUtils.UI_ROOT;
 		if (uiRoot == null)
@@ -37,6 +37,7 @@ public partial class DialogManager : MonoBehaviour
 			GameObject contain = new GameObject("Contain");
 			contain.transform.SetParent(uiRoot.transform, false);
 			new GameObject("DialogContainer").transform.SetParent(contain.transform, false);
+			new GameObject("MapWidget", typeof(MapUI)).transform.SetParent(contain.transform, false);
 			GameObject loading = new GameObject("Loading");
 			loading.transform.SetParent(uiRoot.transform, false);
 			loading.SetActive(false);
