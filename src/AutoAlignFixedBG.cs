@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Stretches this object's UITexture across the dialog container, fitting by height in the
-/// r1920x1080 mode and by width in every other mode.
+/// Wide mode and by width in every other mode.
 /// </summary>
 public class AutoAlignFixedBG : MonoBehaviour
 {
@@ -45,7 +45,7 @@ public class AutoAlignFixedBG : MonoBehaviour
 
         GameObject dialogContainer = GOUtils.FindChild("Contain/DialogContainer", GOUtils.UI_ROOT);
 
-        if(mode == UIAutoAlign.AlignResolution.r1920x1080)
+        if(mode == UIAutoAlign.AlignResolution.Wide)
         {
             // Both branches span the full container; only the kept aspect source and the top
             // offset differ.

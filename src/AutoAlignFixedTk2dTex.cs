@@ -49,7 +49,7 @@ public class AutoAlignFixedTk2dTex : MonoBehaviour {
             }
         }
         
-        if (mode==UIAutoAlign.AlignResolution.r1920x1080)
+        if (mode==UIAutoAlign.AlignResolution.Wide)
         {
             // Native width scaled by the screen's height to width ratio, e.g. 1920 at 1920x1080
             // gives 1080.

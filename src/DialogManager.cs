@@ -33,6 +33,7 @@ public partial class DialogManager : MonoBehaviour
 		if (uiRoot == null)
 		{
 			uiRoot = new GameObject("UI Root");
+			uiRoot.AddComponent<UIAutoAlignRoot>();
 			new GameObject("Camera", typeof(Camera)).transform.SetParent(uiRoot.transform, false);
 			GameObject contain = new GameObject("Contain");
 			contain.transform.SetParent(uiRoot.transform, false);

@@ -31,21 +31,37 @@ public class Logic : MonoBehaviour
 	public static Logic startLevel(int levelId)
 	{
 		Logic logic = new GameObject("Logic").AddComponent<Logic>();
+		// The scene's shared objects, with the level's tk2d camera.
+		if (PrefabMgr.inst == null)
+		{
+			logic.gameObject.AddComponent<PrefabMgr>();
+		}
 		logic.loadLevel(levelId);
+		Messenger.Broadcast("level_tk2d_cam_changed");
 		return logic;
 	}
 
 	void Awake()
 	{
 		inst = this;
+		Messenger.AddListener<UIAutoAlign.AlignResolution>("Update Align By Mode", onAlignModeChanged);
 	}
 
 	void OnDestroy()
 	{
+		Messenger.RemoveListener<UIAutoAlign.AlignResolution>("Update Align By Mode", onAlignModeChanged);
 		if (inst == this)
 		{
 			inst = null;
 		}
+	}
+
+	/// <summary>
+	/// The level's tk2d camera follows the screen's new shape.
+	/// </summary>
+	void onAlignModeChanged(UIAutoAlign.AlignResolution mode)
+	{
+		Messenger.Broadcast("level_tk2d_cam_changed");
 	}
 
 	/// <summary>

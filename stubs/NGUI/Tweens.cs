@@ -11,6 +11,7 @@ public abstract class UITweener : MonoBehaviour
 	public Style style;
 	public float delay;
 	public float duration = 1f;
+	public AnimationCurve animationCurve = new AnimationCurve();
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	float m_factor;
 	float m_direction = 1f;

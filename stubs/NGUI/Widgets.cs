@@ -12,6 +12,8 @@ public abstract class UIRect : MonoBehaviour
 		public int absolute;
 
 		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = Mathf.RoundToInt(absolute); }
+
+		public void Set(Transform target, float relative, float absolute) { this.target = target; Set(relative, absolute); }
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
@@ -72,11 +74,16 @@ public class UISprite : UIWidget
 	public UIAtlas atlas;
 
 	public void ResizeCollider() { }
+
+	/// <summary>Not in stock NGUI: a material drawn in place of the atlas's (null for the atlas's own).</summary>
+	public Material materialCustom;
 }
 
 public class UIDrawCall : MonoBehaviour
 {
 	public enum Clipping { None = 0, TextureMask = 1, SoftClip = 3, ConstrainButDontClip = 4 }
+
+	public Material dynamicMaterial;
 }
 
 public class UITexture : UIWidget
@@ -93,9 +100,22 @@ public class UITexture : UIWidget
 			return new Vector3[] { c + new Vector3(-x, -y, 0f), c + new Vector3(-x, y, 0f), c + new Vector3(x, y, 0f), c + new Vector3(x, -y, 0f) };
 		}
 	}
+
+	public Texture mainTexture;
+
+	/// <summary>As the panel does once a textured widget is drawn: the draw call and its material come on its first LateUpdate.</summary>
+	void LateUpdate()
+	{
+		if (drawCall != null || mainTexture == null) return;
+		drawCall = new GameObject("_UIDrawCall").AddComponent<UIDrawCall>();
+		drawCall.dynamicMaterial = new Material();
+	}
 }
 
-public class UI2DSprite : UIWidget { }
+public class UI2DSprite : UIWidget
+{
+	public Sprite sprite2D;
+}
 
 public class UIPanel : UIRect
 {

@@ -32,5 +32,24 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3((p.x - Screen.width / 2f) / pixelsPerUnit + c.x, (p.y - Screen.height / 2f) / pixelsPerUnit + c.y, p.z + c.z);
         }
+
+        public int cullingMask = -1;
+        public RenderTexture targetTexture;
+
+        /// <summary>The enabled cameras on active objects.</summary>
+        public static Camera[] allCameras
+        {
+            get
+            {
+                var cameras = new System.Collections.Generic.List<Camera>();
+                foreach (GameObject go in EngineHost.liveObjects())
+                    foreach (Component c in go.m_components)
+                        if (c is Camera cam && cam.isActiveAndEnabled) cameras.Add(cam);
+                return cameras.ToArray();
+            }
+        }
+
+        /// <summary>Nothing is drawn: the target stays blank.</summary>
+        public void Render() { }
     }
 }

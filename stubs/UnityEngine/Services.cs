@@ -118,6 +118,12 @@ namespace UnityEngine
 
         public static void Quit() { quitRequested = true; }
 
+        /// <summary>Writes the blank screen (nothing is drawn) to the file, in Texture2D's format.</summary>
+        public static void CaptureScreenshot(string filename)
+        {
+            File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false).EncodeToPNG());
+        }
+
         internal static void reset() { quitRequested = false; }
     }
 

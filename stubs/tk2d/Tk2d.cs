@@ -24,6 +24,7 @@ public class tk2dSpriteCollectionSize
 public class tk2dSpriteFromTexture : MonoBehaviour
 {
 	public tk2dSpriteCollectionSize spriteCollectionSize = new tk2dSpriteCollectionSize();
+	public Texture texture;
 
 	public void ForceBuild() { }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// The scale tween a dialog plays as it opens or exits.
+/// </summary>
+public class DialogTweenScale : TweenScale
+{
+}
