@@ -71,10 +71,10 @@ public class UIAutoAlign : MonoBehaviour
         public int Height;
         public int Width;
         public int Depth;
-        public UIRect.AnchorPoint LeftAnchor;
-        public UIRect.AnchorPoint RightAnchor;
-        public UIRect.AnchorPoint TopAnchor;
-        public UIRect.AnchorPoint BottomAnchor;
+        public UIRect.AnchorPoint LeftAnchor = new UIRect.AnchorPoint();
+        public UIRect.AnchorPoint RightAnchor = new UIRect.AnchorPoint();
+        public UIRect.AnchorPoint TopAnchor = new UIRect.AnchorPoint();
+        public UIRect.AnchorPoint BottomAnchor = new UIRect.AnchorPoint();
     }
 
     [Serializable]
