@@ -10,8 +10,8 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            m_width = width;
-            m_height = height;
+            this.width = width;
+            this.height = height;
         }
 
         public void DiscardContents(bool discardColor, bool discardDepth) { }

@@ -21,8 +21,8 @@ namespace UnityEngine
 
         void resize(int width, int height)
         {
-            m_width = width;
-            m_height = height;
+            this.width = width;
+            this.height = height;
             m_pixels = new Color[width * height];
         }
 
@@ -30,12 +30,12 @@ namespace UnityEngine
         public Color GetPixel(int x, int y)
         {
             if (m_pixels.Length == 0) return Color.clear;
-            return m_pixels[Mathf.Clamp(y, 0, m_height - 1) * m_width + Mathf.Clamp(x, 0, m_width - 1)];
+            return m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         }
 
         public void SetPixel(int x, int y, Color color)
         {
-            if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = color;
+            if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color;
         }
 
         public void ReadPixels(Rect source, int destX, int destY)
@@ -53,14 +53,14 @@ namespace UnityEngine
 
         byte[] encode()
         {
-            byte[] head = Encoding.ASCII.GetBytes("P6\n" + m_width + " " + m_height + "\n255\n");
+            byte[] head = Encoding.ASCII.GetBytes("P6\n" + width + " " + height + "\n255\n");
             byte[] data = new byte[head.Length + m_pixels.Length * 3];
             head.CopyTo(data, 0);
             int k = head.Length;
-            for (int y = m_height - 1; y >= 0; y--)
-                for (int x = 0; x < m_width; x++)
+            for (int y = height - 1; y >= 0; y--)
+                for (int x = 0; x < width; x++)
                 {
-                    Color c = m_pixels[y * m_width + x];
+                    Color c = m_pixels[y * width + x];
                     data[k++] = toByte(c.r);
                     data[k++] = toByte(c.g);
                     data[k++] = toByte(c.b);
