@@ -268,6 +268,14 @@ public class LayoutTests : IDisposable
         Assert.Equal(200, frame.width);
         Assert.Equal(100, frame.height);
         Assert.Equal(pack.getFrameByteData(2), File.ReadAllBytes("capture/capture2.jpg"));
+
+        // Turning it on again starts a fresh capture numbered from 0.
+        shoot.on = true;
+        EngineHost.Frame(0.04f);
+        shoot.on = false;
+        EngineHost.Frame(0.04f);
+        Assert.Equal(1, loadPack(m_dir, "capture/test").frameCount);
+        Assert.False(File.Exists("capture/capture2.jpg"));
     }
 
     [Fact]
