@@ -139,6 +139,12 @@ public partial class DialogManager : MonoBehaviour
 	{
 		return m_dialogQueue.Count > 0;
 	}
+
+	/// <summary>Opens the contents of a claimed gift box.</summary>
+	public void showPanelGiftBoxContents(AccumulationRewardData reward)
+	{
+		showDialog("PanelGiftBoxContents", reward);
+	}
 }
 
 /// <summary>

@@ -64,4 +64,22 @@ public static partial class PlayerData
 	{
 		PlayerPrefs.SetInt("PlayerData_Item_" + itemId, PlayerPrefs.GetInt("PlayerData_Item_" + itemId, 0) + amount);
 	}
+
+	public static void addGold(int amount)
+	{
+		setGold(Gold + amount);
+	}
+
+	const string KEY_DAILY_REWARD_USER_DATA = "PlayerData_DailyRewardUserData";
+
+	/// <summary>
+	/// The player's daily-reward record as the server synced it (lastCheckTS and the like), or
+	/// null when none was kept.
+	/// </summary>
+	public static System.Collections.Hashtable GetDailyRewardUserData()
+	{
+		if (!PlayerPrefs.HasKey(KEY_DAILY_REWARD_USER_DATA))
+			return null;
+		return JSON.JsonDecode(PlayerPrefs.GetString(KEY_DAILY_REWARD_USER_DATA)) as System.Collections.Hashtable;
+	}
 }

@@ -46,4 +46,31 @@ public static partial class Utils
 	{
 		return value == "1" || string.Equals(value, "true", System.StringComparison.OrdinalIgnoreCase);
 	}
+
+	static readonly DateTime s_epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+	/// <summary>
+	/// Seconds since 1970-01-01 on the UTC clock.
+	/// </summary>
+	public static double getCurrentUtcSec()
+	{
+		return (DateTime.UtcNow - s_epoch).TotalSeconds;
+	}
+
+	/// <summary>
+	/// Seconds since 1970-01-01 on the device's local clock, so it differs from the UTC count by
+	/// the time zone's offset.
+	/// </summary>
+	public static double getCurrentLocaleSec()
+	{
+		return (DateTime.SpecifyKind(DateTime.Now, DateTimeKind.Utc) - s_epoch).TotalSeconds;
+	}
+
+	/// <summary>
+	/// The number of set bits, so 0b1011 gives 3.
+	/// </summary>
+	public static int bitCount(int bits)
+	{
+		return System.Numerics.BitOperations.PopCount((uint)bits);
+	}
 }

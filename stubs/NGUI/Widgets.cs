@@ -72,6 +72,8 @@ public class UISprite : UIWidget
 	public UIAtlas atlas;
 
 	public void ResizeCollider() { }
+
+	public Material materialCustom;
 }
 
 public class UIDrawCall : MonoBehaviour
@@ -95,7 +97,10 @@ public class UITexture : UIWidget
 	}
 }
 
-public class UI2DSprite : UIWidget { }
+public class UI2DSprite : UIWidget
+{
+	public Sprite sprite2D;
+}
 
 public class UIPanel : UIRect
 {

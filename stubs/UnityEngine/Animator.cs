@@ -56,5 +56,16 @@ namespace UnityEngine
         public int GetInteger(string name) { int v; m_integers.TryGetValue(name, out v); return v; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_state; }
+
+        internal readonly List<int> triggers = new List<int>();
+        internal readonly Dictionary<int, int> hashIntegers = new Dictionary<int, int>();
+        internal int playedHash;
+
+        public void SetTrigger(int id) { triggers.Add(id); }
+
+        public void SetInteger(int id, int value) { hashIntegers[id] = value; }
+
+        /// <summary>No controller asset gives the state's name, so the hash is only kept.</summary>
+        public void Play(int stateNameHash, int layer, float normalizedTime) { playedHash = stateNameHash; }
     }
 }

@@ -60,6 +60,8 @@ namespace UnityEngine
                     f.SetValue(c, child(owner, f.Name).transform);
                 else if (canMake(f.FieldType))
                     f.SetValue(c, child(owner, f.Name).AddComponent(f.FieldType));
+                else if (f.FieldType.IsArray && f.GetValue(c) == null)
+                    f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
             }
         }
     }

@@ -1,0 +1,64 @@
+using System.Collections;
+using IxneLix;
+using UnityEngine;
+
+/// <summary>
+/// The client of the game's server. Each call hands its request to the server and delivers the
+/// answer through onOK (the data) or onFail (the error) on a later frame, never inside the call.
+/// </summary>
+public class RemoteService
+{
+	static RemoteService s_inst;
+
+	public static RemoteService inst
+	{
+		get
+		{
+			if (s_inst == null)
+				s_inst = new RemoteService();
+			return s_inst;
+		}
+	}
+
+	public void getConfig(Callback<object> onOK, Callback<string> onFail, string name, string[] keys)
+	{
+		Hashtable args = new Hashtable();
+		args["name"] = name;
+		args["keys"] = new ArrayList(keys);
+		send("getConfig", args, onOK, onFail);
+	}
+
+	public void getAllDailyStatus(string uid, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = uid;
+		send("getAllDailyStatus", args, onOK, onFail);
+	}
+
+	/// <summary>Claims a daily-bonus reward: kind "daily" with the day, "accumulate" with a tier's days, "signin" with the sign-in day.</summary>
+	public void getDailyBorners(string uid, int tier, string kind, int nowUtc, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = uid;
+		args["tier"] = tier;
+		args["kind"] = kind;
+		args["ts"] = nowUtc;
+		send("getDailyBorners", args, onOK, onFail);
+	}
+
+	void send(string endpoint, Hashtable args, Callback<object> onOK, Callback<string> onFail)
+	{
+		GameServer.Reply reply = GameServer.request(endpoint, args);
+		FrameEventDispatcher.inst.StartCoroutine(deliver(Time.frameCount, reply, onOK, onFail));
+	}
+
+	IEnumerator deliver(int sentFrame, GameServer.Reply reply, Callback<object> onOK, Callback<string> onFail)
+	{
+		while (Time.frameCount <= sentFrame)
+			yield return null;
+		if (reply.error != null)
+			onFail(reply.error);
+		else
+			onOK(reply.data);
+	}
+}
