@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -29,6 +30,32 @@ public class AppManager : MonoBehaviour
 			PlayerPrefs.SetInt(KEY_NEW_USER_REPORTED, 1);
 			PlayerPrefs.Save();
 		}
+		DailyRewardProxy.GetInstance().Init();
+		StartCoroutine(offerDailyReward());
+	}
+
+	/// <summary>
+	/// No map yet, so the start offers the week plan: once the campaign's settings and status are
+	/// in, DialogDailyReward opens if the campaign is available and today's reward is unclaimed.
+	/// </summary>
+	IEnumerator offerDailyReward()
+	{
+		DailyRewardProxy proxy = DailyRewardProxy.GetInstance();
+		while (proxy.isGettingSettings)
+			yield return null;
+		if (!proxy.IsActivityAvailable() || proxy.IsTodayChecked())
+			yield break;
+		bool answered = false;
+		Callback onAnswer = () => answered = true;
+		Messenger.AddListener("daily data ok", onAnswer);
+		Messenger.AddListener("daily data fail", onAnswer);
+		proxy.RequestDailyRewardStatus();
+		while (!answered)
+			yield return null;
+		Messenger.RemoveListener("daily data ok", onAnswer);
+		Messenger.RemoveListener("daily data fail", onAnswer);
+		if (proxy.m_curDay > 0 && proxy.listCardsData[proxy.m_curDay - 1].status == RewardCardStatus.Claimable)
+			DialogManager.inst.showDialog("DialogDailyReward");
 	}
 
 	void OnApplicationQuit()

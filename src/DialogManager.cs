@@ -140,10 +140,19 @@ public partial class DialogManager : MonoBehaviour
 		return m_dialogQueue.Count > 0;
 	}
 
-	/// <summary>Opens the contents of a claimed gift box.</summary>
+	/// <summary>
+	/// Opens the contents of a claimed gift box at once, over the week-plan dialog that claimed it
+	/// rather than queued after it; closing it tells dialogCloseEvent.
+	/// </summary>
 	public void showPanelGiftBoxContents(AccumulationRewardData reward)
 	{
-		showDialog("PanelGiftBoxContents", reward);
+		GameObject go = ResMgr.inst.CreateGO("dialog/PanelGiftBoxContents", ResMgr.UnloadType.CUR_LEVEL);
+		go.name = "PanelGiftBoxContents";
+		go.transform.SetParent(m_dialogContainer.transform, false);
+		MonoDialog panel = go.GetComponent<PanelGiftBoxContents>();
+		panel.Name = go.name;
+		panel.init(new object[] { reward });
+		panel.Show();
 	}
 }
 

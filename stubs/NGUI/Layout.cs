@@ -113,7 +113,8 @@ public static class Localization
 
 public class UILocalize : MonoBehaviour
 {
-	public string key;
+	/// <summary>Empty, not null, as the engine gives an unset serialized string.</summary>
+	public string key = "";
 	bool m_started;
 
 	void Start()
