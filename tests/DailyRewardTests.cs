@@ -14,6 +14,8 @@ public class DailyRewardTests : IDisposable
     public DailyRewardTests()
     {
         EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.Save();
         GameServer.reset();
         Directory.CreateDirectory(m_dir);
         Application.persistentDataPath = m_dir;
@@ -21,14 +23,9 @@ public class DailyRewardTests : IDisposable
 
     public void Dispose()
     {
-        // Dialogs let go of the proxies' handlers and the Messenger only as they are destroyed.
-        foreach (var d in new[] { "DialogDailyReward", "DialogDailyReardNew", "PanelGiftBoxContents" })
-        {
-            GameObject go = GameObject.Find(d);
-            if (go != null) go.GetComponent<MonoDialog>().onClose();
-        }
-        EngineHost.Frame(0.02f);
         EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.Save();
         GameServer.reset();
         Application.persistentDataPath = m_savedDataPath;
         Directory.Delete(m_dir, true);
@@ -103,5 +100,156 @@ public class DailyRewardTests : IDisposable
         Assert.True(DialogManager.inst.hasDialogToShow());
         dialog.onClose();
         Assert.Equal("connect_internet_reminder", messageBox());
+    }
+
+    [Fact]
+    public void AfterThreeClaimedDaysTheGiftBoxGrantsItsTierOnceAndShowsTheContents()
+    {
+        var campaign = GameServer.dailyCampaign(UserProxy.inst.uid);
+        campaign.start -= 2 * GameServer.DAY;
+        campaign.claimedDays.Add(1);
+        campaign.claimedDays.Add(2);
+        startApp();
+        frames(0.5f);
+        DialogDailyReward dialog = weekPlan();
+        PanelGiftBox box = field<PanelGiftBox>(dialog, "m_panelGiftBox");
+        UIButton boxButton = field<UIButton>(box, "m_claimButton");
+        Assert.False(boxButton.isEnabled);
+        // The prefab's three gift slots, which no placeholder draws.
+        var anim = field<GiftBoxAnimController>(box, "m_boxAnimController");
+        Type slotType = typeof(GiftBoxAnimController).GetNestedType("GiftSlot", BindingFlags.NonPublic);
+        Array slots = Array.CreateInstance(slotType, 3);
+        for (int i = 0; i < 3; i++)
+        {
+            object slot = Activator.CreateInstance(slotType);
+            slotType.GetField("rewardSprite").SetValue(slot, new GameObject("slot" + i).AddComponent<UISprite>());
+            slotType.GetField("rewardAmount").SetValue(slot, new GameObject("amount" + i).AddComponent<UILabel>());
+            slots.SetValue(slot, i);
+        }
+        typeof(GiftBoxAnimController).GetField("m_GiftSlots", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, slots);
+
+        dialog.OnClaimTodayReward();
+        frames(0.1f);
+        Assert.True(boxButton.isEnabled);
+
+        int gold = PlayerData.Gold;
+        int swirls = items("booster_swirl");
+        box.OnClaimAccumulationReward();
+        frames(0.1f);
+        Assert.Equal(gold + 30, PlayerData.Gold);
+        Assert.Equal(swirls + 1, items("booster_swirl"));
+        Assert.False(boxButton.isEnabled);
+        Assert.True(box.shouldBlockDialogExit);
+        Assert.Equal("acorns", ((UISprite)slotType.GetField("rewardSprite").GetValue(slots.GetValue(0))).spriteName);
+
+        frames(1.1f);
+        GameObject contents = GameObject.Find("PanelGiftBoxContents");
+        Assert.NotNull(contents);
+        var cards = contents.GetComponentsInChildren<GiftBoxContentCard>();
+        Assert.Equal(2, cards.Length);
+        Assert.Equal("×30", field<UILabel>(cards[0], "m_rewardAmount").text);
+        contents.GetComponent<MonoDialog>().onClose();
+        frames(0.1f);
+        Assert.False(boxButton.isEnabled);
+
+        // The next tier needs seven days: the server refuses it.
+        box.OnClaimAccumulationReward();
+        frames(0.1f);
+        Assert.Equal(gold + 30, PlayerData.Gold);
+        dialog.onClose();
+        Assert.Equal("Error_1000", messageBox());
+    }
+
+    [Fact]
+    public void PastADaysWindowItIsMissedAndTheNextDaysBoosterCanBeClaimed()
+    {
+        // Day 1 closes about two seconds from now.
+        var campaign = GameServer.dailyCampaign(UserProxy.inst.uid);
+        campaign.start = GameServer.nowUtc() - GameServer.DAY + 2;
+        startApp();
+        frames(0.5f);
+        DialogDailyReward dialog = weekPlan();
+        var proxy = DailyRewardProxy.GetInstance();
+        Assert.Equal(1, proxy.m_curDay);
+
+        DateTime until = DateTime.UtcNow.AddSeconds(5);
+        while (proxy.m_curDay == 1 && DateTime.UtcNow < until)
+        {
+            Thread.Sleep(100);
+            EngineHost.Frame(0.05f);
+        }
+        Assert.Equal(2, proxy.m_curDay);
+        Assert.Equal(RewardCardStatus.Missed, proxy.listCardsData[0].status);
+        Assert.Equal(RewardCardStatus.Claimable, proxy.listCardsData[1].status);
+        Assert.Equal("claim_btn", cardSprite(dialog, 2));
+
+        int swirls = items("booster_swirl");
+        dialog.OnClaimTodayReward();
+        frames(0.1f);
+        Assert.Equal(swirls + 1, items("booster_swirl"));
+        Assert.Equal("back_pastreward", cardSprite(dialog, 2));
+    }
+
+    [Fact]
+    public void TheCampaignsFirstOpeningPointsTheTutorialArrowAtTheClaimButtonUntilItIsClicked()
+    {
+        DailyRewardProxy.GetInstance().shouldTriggerFTUE = true;
+        startApp();
+        frames(0.5f);
+        DialogDailyReward dialog = weekPlan();
+        UIButton button = field<UIButton>(dialog, "m_floatingButton");
+        Assert.False(DailyRewardProxy.GetInstance().shouldTriggerFTUE);
+        Assert.Equal("daily_reward", TutorialHandler.instance.getCurrentTutorial());
+        var pop = GameObject.Find("TutorialPop(Clone)").GetComponent<TutorialPopForDailyReward>();
+        Assert.Equal(button.transform.position.x, pop.transform.Find("arrowSprite").position.x);
+
+        button.gameObject.SendMessage("OnClick");
+        EngineHost.Frame(0.02f);
+        Assert.True(pop == null);
+        Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
+    }
+
+    [Fact]
+    public void SignInDialogShowsTheGroupClaimsTodayAndThenItsButtonCloses()
+    {
+        startApp();
+        frames(0.5f);
+        weekPlan().onClose();
+        var dialog = (DialogDailyReardNew)DialogManager.inst.showDialog("DialogDailyReardNew");
+        frames(0.2f);
+        var cards = field<List<GameObject>>(dialog, "m_rewardObjs");
+        Assert.Equal(7, cards.Count);
+        Assert.Equal("acorns_new", cards[0].transform.Find("m_rewardSprite1").GetComponent<UISprite>().spriteName);
+        Assert.Equal("booster_swirl", cards[1].transform.Find("m_rewardSprite1").GetComponent<UISprite>().spriteName);
+        UILabel buttonText = field<UILabel>(dialog, "m_clainText");
+        Assert.Equal("Daily_reward_claim_btn", buttonText.text);
+
+        int gold = PlayerData.Gold;
+        dialog.OnClickBtn();
+        frames(0.1f);
+        Assert.Equal(gold + 5, PlayerData.Gold);
+        Assert.Equal(RewardCardStatus.Claimed, DailyRewardProxyNew.getInstance().GetRewards(RewarGroup.Group_1)._rewardList[0]._status);
+        Assert.Equal("Daily_reward_close_btn", buttonText.text);
+
+        dialog.OnClickBtn();
+        frames(0.1f);
+        Assert.True(dialog == null);
+        Assert.Equal(gold + 5, PlayerData.Gold);
+    }
+
+    [Fact]
+    public void AnUnreachableServerOpensNothingAtTheStartAndTheWeekPlanShowsTheConnectionMessage()
+    {
+        GameServer.reachable = false;
+        startApp();
+        frames(0.5f);
+        Assert.Null(weekPlan());
+
+        DialogManager.inst.showDialog("DialogDailyReward");
+        frames(0.5f);
+        DialogDailyReward dialog = weekPlan();
+        Assert.True(field<GameObject>(dialog, "m_message").activeSelf);
+        Assert.False(field<GameObject>(dialog, "m_loadingIcon").activeSelf);
+        Assert.Empty(field<List<GameObject>>(dialog, "m_listCardGORef"));
     }
 }

@@ -21,6 +21,10 @@ namespace UnityEngine
         /// <summary>Ends every object and starts anew, as a fresh start of the application would. Saved PlayerPrefs stay.</summary>
         public static void Reset()
         {
+            // Ending an object tells its behaviours OnDestroy, so what they hooked elsewhere is let go.
+            foreach (GameObject go in s_objects.ToArray())
+                foreach (Component c in go.m_components.ToArray())
+                    if (c is MonoBehaviour mb && mb.m_awoken && !c.m_destroyed) Messages.lifecycle(mb, "OnDestroy");
             foreach (GameObject go in s_objects.ToArray()) markDestroyed(go);
             s_objects.Clear();
             s_pendingDestroys.Clear();
