@@ -141,6 +141,8 @@ public class DailyRewardTests : IDisposable
         Assert.False(boxButton.isEnabled);
         Assert.True(box.shouldBlockDialogExit);
         Assert.Equal("acorns", ((UISprite)slotType.GetField("rewardSprite").GetValue(slots.GetValue(0))).spriteName);
+        Animator animator = field<Animator>(anim, "m_animator");
+        Assert.Contains(Animator.StringToHash("trigger_Open"), animator.triggers);
 
         frames(1.1f);
         GameObject contents = GameObject.Find("PanelGiftBoxContents");
@@ -151,6 +153,8 @@ public class DailyRewardTests : IDisposable
         contents.GetComponent<MonoDialog>().onClose();
         frames(0.1f);
         Assert.False(boxButton.isEnabled);
+        Assert.Contains(Animator.StringToHash("trigger_Switch"), animator.triggers);
+        Assert.Equal((int)GiftBoxColor.blue, animator.hashIntegers[Animator.StringToHash("int_BoxColorEnum")]);
 
         // The next tier needs seven days: the server refuses it.
         box.OnClaimAccumulationReward();
@@ -251,5 +255,21 @@ public class DailyRewardTests : IDisposable
         Assert.True(field<GameObject>(dialog, "m_message").activeSelf);
         Assert.False(field<GameObject>(dialog, "m_loadingIcon").activeSelf);
         Assert.Empty(field<List<GameObject>>(dialog, "m_listCardGORef"));
+    }
+
+    [Fact]
+    public void TheStartOpensNothingAtLevel13OrWhenTodayIsClaimed()
+    {
+        startApp();
+        PlayerPrefs.SetInt("PlayerData_TopUnlockLevel", 13);
+        frames(0.5f);
+        Assert.Null(weekPlan());
+
+        EngineHost.Reset();
+        GameServer.dailyCampaign(UserProxy.inst.uid).claimedDays.Add(1);
+        startApp();
+        frames(0.5f);
+        Assert.Null(weekPlan());
+        Assert.Null(messageBox());
     }
 }
