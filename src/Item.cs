@@ -93,20 +93,6 @@ public static class ItemSpecial
 }
 
 /// <summary>
-/// The look of an item; until the item views are in, a plain one that remembers what it was told.
-/// </summary>
-public class ItemView
-{
-	public ParticlePlayer particlePlayer;
-	public ParticleEventType crushedBy = ParticleEventType.NONE;
-
-	public void willBeCrushedBy(ParticleEventType type)
-	{
-		crushedBy = type;
-	}
-}
-
-/// <summary>
 /// A piece on the board: its cell, colour (0 none), special kind and destruction plan.
 /// </summary>
 public class Item : IImmutableGridItem
@@ -229,6 +215,14 @@ public class Item : IImmutableGridItem
 
 	public virtual void swapComplete()
 	{
+	}
+
+	/// <summary>
+	/// Gives the item its look on the board: a view from the item pool (ItemViewFactory).
+	/// </summary>
+	public void createView()
+	{
+		_view = ItemViewFactory.createView(this);
 	}
 }
 

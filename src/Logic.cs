@@ -38,6 +38,8 @@ public class Logic : MonoBehaviour
 	void Awake()
 	{
 		inst = this;
+		// The game scene's shared objects (prefabs, item parent, cameras) come with it.
+		if (PrefabMgr.inst == null) gameObject.AddComponent<PrefabMgr>();
 	}
 
 	void OnDestroy()
@@ -71,6 +73,7 @@ public class Logic : MonoBehaviour
 		m_board = new Board(level);
 		BoardListener.inst = new BoardListener();
 		m_board.addListener(BoardListener.inst);
+		m_board.addListener(new BoardViews(m_board));
 		MonsterRandomPosUtil.setOriginalMud(m_board.getItemsOfType(ItemType.ITEM_MONSTER_MUD));
 		m_gameMode = new GameModeMix(new GameConf(id, level), m_board);
 		m_board.itemFactory.setFFRate(m_gameMode.conf.ffRate);
@@ -208,6 +211,7 @@ public class TuningMgr
 	/// </summary>
 	public float ItemMaxVelocity = 12f;
 	public float GravityCoef = 1f;
+	public DoubleSwirlBolt.TuningData DoubleSwirlTuning = new DoubleSwirlBolt.TuningData();
 }
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The level scene's shared objects: the board's item prefabs, the parent of the board's items and
+/// The level scene's shared objects: the board's item, blocker, trap and wall prefabs, the parent of the board's items and
 /// the two cameras (tk2d for the board, NGUI for the UI).
 /// </summary>
 public partial class PrefabMgr : MonoBehaviour
@@ -10,7 +10,10 @@ public partial class PrefabMgr : MonoBehaviour
 
 	public GameObject Cell;
 	public GameObject JamJar;
-	public GameObject itemParent;
+	public GameObject Blocker;
+	public GameObject Trapper;
+	public GameObject Wall;
+	public Transform itemParent;
 	public Camera tk2dCamera;
 	public Camera nguiCamera;
 
@@ -20,7 +23,10 @@ public partial class PrefabMgr : MonoBehaviour
 		// Scene objects that no scene holds here are made as blank ones.
 		if (Cell == null) Cell = ResMgr.inst.GetGO("prefab/Cell", ResMgr.UnloadType.CUR_LEVEL);
 		if (JamJar == null) JamJar = ResMgr.inst.GetGO("prefab/JamJar", ResMgr.UnloadType.CUR_LEVEL);
-		if (itemParent == null) itemParent = new GameObject("itemParent");
+		if (Blocker == null) Blocker = ResMgr.inst.GetGO("prefab/Blocker", ResMgr.UnloadType.CUR_LEVEL);
+		if (Trapper == null) Trapper = ResMgr.inst.GetGO("prefab/Trapper", ResMgr.UnloadType.CUR_LEVEL);
+		if (Wall == null) Wall = ResMgr.inst.GetGO("prefab/Wall", ResMgr.UnloadType.CUR_LEVEL);
+		if (itemParent == null) itemParent = new GameObject("itemParent").transform;
 		if (tk2dCamera == null) tk2dCamera = new GameObject("tk2dCamera", typeof(Camera), typeof(tk2dCamera)).GetComponent<Camera>();
 		if (nguiCamera == null) nguiCamera = GOUtils.FindComponent<Camera>("Camera", GOUtils.UI_ROOT);
 	}

@@ -17,6 +17,11 @@ public class TrapperView
 	public virtual void init()
 	{
 	}
+
+	public GameObject trapperObj
+	{
+		get { return r_trapperObj; }
+	}
 }
 
 /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Animator, which stores its parameters and enters the states it is told to play.
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,9 +16,13 @@ namespace UnityEngine
     }
 
     /// <summary>A script on the states of a controller; the host attaches it with Animator.behaviours, as the controller asset would.</summary>
-    public abstract class StateMachineBehaviour
+    public abstract class StateMachineBehaviour : Object
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     /// <summary>
@@ -28,7 +33,8 @@ namespace UnityEngine
     {
         internal readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         internal readonly Dictionary<string, float> stateLengths = new Dictionary<string, float>();
-        readonly Dictionary<string, int> m_integers = new Dictionary<string, int>();
+        readonly Dictionary<int, int> m_integers = new Dictionary<int, int>();
+        internal readonly List<int> triggers = new List<int>();
         AnimatorStateInfo m_state;
         string m_next;
 
@@ -43,7 +49,12 @@ namespace UnityEngine
 
         void Update()
         {
-            if (m_next == null) return;
+            if (m_next == null)
+            {
+                if (m_state.m_name != null) foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateUpdate(this, m_state, 0);
+                return;
+            }
+            if (m_state.m_name != null) foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateExit(this, m_state, 0);
             float length;
             stateLengths.TryGetValue(m_next, out length);
             m_state = new AnimatorStateInfo { m_name = m_next, m_length = length };
@@ -51,10 +62,37 @@ namespace UnityEngine
             foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateEnter(this, m_state, 0);
         }
 
-        public void SetInteger(string name, int value) { m_integers[name] = value; }
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 
-        public int GetInteger(string name) { int v; m_integers.TryGetValue(name, out v); return v; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_state; }
+    
+        public void SetInteger(int id, int value) { m_integers[id] = value; }
+
+        public int GetInteger(int id) { int v; m_integers.TryGetValue(id, out v); return v; }
+
+        /// <summary>No controller takes the trigger to a state; it is kept in triggers for the host to read.</summary>
+        public void SetTrigger(int id) { triggers.Add(id); }
+
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            foreach (StateMachineBehaviour b in behaviours) if (b is T t) return t;
+            return null;
+        }
+
+        /// <summary>Each animator gets its own copies of the controller's behaviours, enabled as they are made.</summary>
+        internal void copyBehaviours(Animator from)
+        {
+            foreach (StateMachineBehaviour b in from.behaviours)
+            {
+                StateMachineBehaviour copy = (StateMachineBehaviour)Instantiate(b);
+                behaviours.Add(copy);
+                MethodInfo onEnable = Messages.find(copy.GetType(), "OnEnable", null);
+                if (onEnable != null) Messages.call(copy, onEnable, null);
+            }
+        }
     }
 }

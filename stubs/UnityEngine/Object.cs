@@ -136,6 +136,7 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component copy = (Component)createLike(c.GetType());
                 copyFields(c, copy);
+                if (copy is Animator animator) animator.copyBehaviours((Animator)c);
                 copy.m_gameObject = go;
                 go.m_components.Add(copy);
                 map[c] = copy;
