@@ -52,9 +52,12 @@ public class ItemView
 		crushedBy = type;
 	}
 
+	/// <summary>
+	/// The object the item is drawn with (the one init was given); its adapter takes the look's messages.
+	/// </summary>
 	public GameObject getMainSprite()
 	{
-		return _gameObject.GetComponent<GameObjAdapter>().mainSprite;
+		return _gameObject;
 	}
 
 	/// <summary>

@@ -1,17 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// The look of a trap: the prefab instance it drives.
+/// The look of a trap: the prefab instance it drives, and that object's adapter.
 /// </summary>
 public class TrapperView
 {
 	protected ITrapper r_trapper;
 	protected GameObject r_trapperObj;
+	protected GameObjAdapter r_adapter;
 
 	public TrapperView(ITrapper t, GameObject prefabInstance)
 	{
 		r_trapper = t;
 		r_trapperObj = prefabInstance;
+		r_adapter = prefabInstance.GetComponent<GameObjAdapter>();
 	}
 
 	public virtual void init()
