@@ -89,6 +89,26 @@ public class ViewTests
     }
 
     [Fact]
+    public void AfterAPlayedMoveEachItemOnTheBoardHasOneShownViewOnItsCell()
+    {
+        Board board = load(3);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+        for (int i = 0; i < 100 && !board.isStable(); i++) EngineHost.Frame(0.1f);
+        Assert.True(board.isStable());
+        int shown = 0;
+        foreach (Transform t in PrefabMgr.inst.itemParent)
+            if (t.gameObject.activeSelf && t.GetComponent<GameObjAdapter>().itemView != null) shown++;
+        Assert.Equal(board.getAllItems().Count, shown);
+        foreach (Item item in board.getAllItems())
+        {
+            Assert.True(item.view.gameObject.activeSelf);
+            Assert.Same(item, item.view.item);
+            near(LayoutHelper.GetItemLocalPositionFrom(item.column, item.row), item.view.gameObject.transform.localPosition);
+        }
+    }
+
+    [Fact]
     public void BlockersAndTrapsShowTheirLooksAndDependentIceFreezesItsItemThenThaws()
     {
         Board board = load(1);
