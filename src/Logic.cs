@@ -31,11 +31,6 @@ public class Logic : MonoBehaviour
 	public static Logic startLevel(int levelId)
 	{
 		Logic logic = new GameObject("Logic").AddComponent<Logic>();
-		// The scene's shared objects, with the level's tk2d camera.
-		if (PrefabMgr.inst == null)
-		{
-			logic.gameObject.AddComponent<PrefabMgr>();
-		}
 		logic.loadLevel(levelId);
 		Messenger.Broadcast("level_tk2d_cam_changed");
 		return logic;
@@ -45,6 +40,8 @@ public class Logic : MonoBehaviour
 	{
 		inst = this;
 		Messenger.AddListener<UIAutoAlign.AlignResolution>("Update Align By Mode", onAlignModeChanged);
+		// The game scene's shared objects (prefabs, item parent, the level's tk2d camera) come with it.
+		if (PrefabMgr.inst == null) gameObject.AddComponent<PrefabMgr>();
 	}
 
 	void OnDestroy()
@@ -87,6 +84,7 @@ public class Logic : MonoBehaviour
 		m_board = new Board(level);
 		BoardListener.inst = new BoardListener();
 		m_board.addListener(BoardListener.inst);
+		m_board.addListener(new BoardViews(m_board));
 		MonsterRandomPosUtil.setOriginalMud(m_board.getItemsOfType(ItemType.ITEM_MONSTER_MUD));
 		m_gameMode = new GameModeMix(new GameConf(id, level), m_board);
 		m_board.itemFactory.setFFRate(m_gameMode.conf.ffRate);
@@ -225,6 +223,7 @@ public class TuningMgr
 	/// </summary>
 	public float ItemMaxVelocity = 12f;
 	public float GravityCoef = 1f;
+	public DoubleSwirlBolt.TuningData DoubleSwirlTuning = new DoubleSwirlBolt.TuningData();
 }
 
 /// <summary>

@@ -154,7 +154,7 @@ public class DailyRewardTests : IDisposable
         frames(0.1f);
         Assert.False(boxButton.isEnabled);
         Assert.Contains(Animator.StringToHash("trigger_Switch"), animator.triggers);
-        Assert.Equal((int)GiftBoxColor.blue, animator.hashIntegers[Animator.StringToHash("int_BoxColorEnum")]);
+        Assert.Equal((int)GiftBoxColor.blue, animator.GetInteger(Animator.StringToHash("int_BoxColorEnum")));
 
         // The next tier needs seven days: the server refuses it.
         box.OnClaimAccumulationReward();

@@ -136,6 +136,7 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component copy = (Component)createLike(c.GetType());
                 copyFields(c, copy);
+                if (copy is Animator animator) animator.copyBehaviours((Animator)c);
                 copy.m_gameObject = go;
                 go.m_components.Add(copy);
                 map[c] = copy;
@@ -191,6 +192,12 @@ namespace UnityEngine
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (object e in (IList)v) list.Add(copyValue(e, depth + 1));
                 return list;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                var table = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry e in (IDictionary)v) table.Add(e.Key, copyValue(e.Value, depth + 1));
+                return table;
             }
             if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && type.Namespace != "System" && type.Namespace != "System.Collections")
             {
