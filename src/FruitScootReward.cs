@@ -11,4 +11,14 @@ public class FruitScootReward
 		Hashtable properties = target["properties"] as Hashtable;
 		properties["daily_reward"] = "day" + day;
 	}
+
+	/// <summary>
+	/// Names the acorns granted in the record's properties.
+	/// </summary>
+	public static void appendReward(Hashtable target, int acorns)
+	{
+		if (!target.ContainsKey("properties")) target["properties"] = new Hashtable();
+		Hashtable properties = target["properties"] as Hashtable;
+		properties["reward_acorns"] = acorns;
+	}
 }

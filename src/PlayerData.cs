@@ -149,4 +149,13 @@ public static partial class PlayerData
 			return null;
 		return JSON.JsonDecode(PlayerPrefs.GetString(KEY_DAILY_REWARD_USER_DATA)) as System.Collections.Hashtable;
 	}
+
+	/// <summary>
+	/// 1 once the free acorns were granted, 0 while they may still be asked for.
+	/// </summary>
+	public static int freeAcorn
+	{
+		get { return PlayerPrefs.GetInt("PlayerData_FreeAcorn", 0); }
+		set { PlayerPrefs.SetInt("PlayerData_FreeAcorn", value); }
+	}
 }

@@ -61,4 +61,13 @@ public class RemoteService
 		else
 			onOK(reply.data);
 	}
+
+	/// <summary>Claims the free acorns granted once for a reason, such as "levelup_reward".</summary>
+	public void getFreeAcorn(string uid, string reason, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = uid;
+		args["reason"] = reason;
+		send("getFreeAcorn", args, onOK, onFail);
+	}
 }

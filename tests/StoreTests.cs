@@ -207,4 +207,44 @@ public class StoreTests : IDisposable
         UnlimitedLivesUtil.unlimitedLivesEndTime = -1;
         UnlimitedLivesUtil.unlimitedLivesUsed = false;
     }
+
+    [Fact]
+    public void FreeAcornsAreGrantedOnceFlyToTheMapAndASecondClaimIsRefused()
+    {
+        foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
+        {
+            var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
+            ((Animation)field(acorn, "acornArriveAnim")).AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
+        }
+        var heard = new List<int>();
+        Callback<int> onGold = n => heard.Add(n);
+        Messenger.AddListener("gold changed", onGold);
+        var dialog = (DialogFreeAcorn)DialogManager.inst.showDialog("DialogFreeAcorn", 5, true);
+        Assert.Equal("x30", dialog.acornLabel.text);
+        dialog.addFreeAcornAndReport();
+        dialog.addFreeAcornAndReport();
+        Assert.Equal(0, PlayerData.Gold);
+        EngineHost.Frame(0.02f);
+        EngineHost.Frame(0.02f);
+
+        Assert.Equal(30, PlayerData.Gold);
+        Assert.Equal(1, PlayerData.freeAcorn);
+        // One record through the older interface, one through the new: both name the 30 acorns.
+        var rewards = queued().Where(r => (string)r["event"] == "free_reward").ToList();
+        Assert.Equal(2, rewards.Count);
+        Assert.All(rewards, r => Assert.Equal(30L, ((Hashtable)r["properties"])["reward_acorns"]));
+        Assert.False(dialog.gameObject.activeSelf);
+        EngineHost.Run(10f, 0.1f);
+        Messenger.RemoveListener("gold changed", onGold);
+        Assert.Equal(new[] { 30 }, heard);
+        Assert.True(dialog == null);
+
+        var again = (DialogFreeAcorn)DialogManager.inst.showDialog("DialogFreeAcorn", 5, true);
+        again.addFreeAcornAndReport();
+        EngineHost.Frame(0.02f);
+        EngineHost.Frame(0.02f);
+        Assert.Equal(30, PlayerData.Gold);
+        Assert.Equal(0, PlayerData.freeAcorn);
+        Assert.Equal(1, messageBoxes());
+    }
 }

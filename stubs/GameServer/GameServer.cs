@@ -54,12 +54,15 @@ public static class GameServer
 
 	static readonly Dictionary<string, DailyCampaign> s_campaigns = new Dictionary<string, DailyCampaign>();
 	static readonly Dictionary<string, SignIn> s_signIns = new Dictionary<string, SignIn>();
+	/// <summary>The reasons each player was granted free acorns for.</summary>
+	static readonly HashSet<string> s_freeAcornsGranted = new HashSet<string>();
 
 	static readonly Dictionary<string, Func<Hashtable, Reply>> s_endpoints = new Dictionary<string, Func<Hashtable, Reply>>
 	{
 		{ "getConfig", getConfig },
 		{ "getAllDailyStatus", getAllDailyStatus },
 		{ "getDailyBorners", getDailyBorners },
+		{ "getFreeAcorn", getFreeAcorn },
 	};
 
 	public static Reply request(string endpoint, Hashtable args)
@@ -78,6 +81,7 @@ public static class GameServer
 		reachable = true;
 		s_campaigns.Clear();
 		s_signIns.Clear();
+		s_freeAcornsGranted.Clear();
 	}
 
 	public static long nowUtc()
@@ -257,6 +261,16 @@ public static class GameServer
 		}
 		else
 			return refuse("unknown kind " + kind);
+		answer["status"] = 1;
+		return ok(answer);
+	}
+
+	/// <summary>Free acorns, granted once per player and reason; a second claim is refused.</summary>
+	static Reply getFreeAcorn(Hashtable args)
+	{
+		if (!s_freeAcornsGranted.Add(args["uid"] + "/" + args["reason"]))
+			return refuse("free acorns already granted for " + args["reason"]);
+		Hashtable answer = new Hashtable();
 		answer["status"] = 1;
 		return ok(answer);
 	}
