@@ -23,6 +23,7 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<DialogManager>();
 		gameObject.AddComponent<TutorialHandler>();
 		gameObject.AddComponent<FSStoreManager>();
+		gameObject.AddComponent<TimeManager>();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
 		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)

@@ -77,6 +77,19 @@ namespace UnityEngine
 
         public int GetInteger(int id) { int v; m_integers.TryGetValue(id, out v); return v; }
 
+        readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
+        readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
+
+        public void SetBool(int id, bool value) { m_bools[id] = value; }
+
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+
+        public bool GetBool(int id) { bool v; m_bools.TryGetValue(id, out v); return v; }
+
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+
+        public void SetFloat(string name, float value) { m_floats[StringToHash(name)] = value; }
+
         /// <summary>No controller takes the trigger to a state; it is kept in triggers for the host to read.</summary>
         public void SetTrigger(int id) { triggers.Add(id); }
 
