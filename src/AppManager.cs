@@ -16,6 +16,7 @@ public class AppManager : MonoBehaviour
 	void Awake()
 	{
 		isApplicationQuit = false;
+		MapScene.isFirstEnterMap = true;
 		DontDestroyOnLoad(gameObject);
 		gameObject.AddComponent<ResMgr>();
 		gameObject.AddComponent<SoundMgr>();
@@ -23,6 +24,8 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<DialogManager>();
 		gameObject.AddComponent<TutorialHandler>();
 		gameObject.AddComponent<FSStoreManager>();
+		gameObject.AddComponent<StoryMgr>();
+		new GameObject("DynamicMap").AddComponent<DynamicMap>();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
 		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)

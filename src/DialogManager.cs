@@ -156,6 +156,38 @@ public partial class DialogManager : MonoBehaviour
 		panel.init(new object[] { reward });
 		panel.Show();
 	}
+
+	/// <summary>
+	/// The unlock dialog of the current zone: DialogAutoUnlockZone once the zone's unlock timer has
+	/// run out, DialogUnlockZone before.
+	/// </summary>
+	public void showUnlockZoneDialog()
+	{
+		ZoneDataModule zoneDataModule = PlayerData.TheZoneDataModule;
+		if (zoneDataModule.getZoneData(zoneDataModule.CurrentZone).getLeftlockHours() <= 0)
+			showDialog("DialogAutoUnlockZone");
+		else
+			showDialog("DialogUnlockZone");
+	}
+
+	/// <summary>Too few acorns: the acorn sale opens.</summary>
+	public void showDialogRecharge()
+	{
+		showDialog("BuySuperSalePanel");
+	}
+
+	/// <summary>The friend request dialog, asking friends to help unlock the current zone.</summary>
+	public void showDlgAskUnlockZone()
+	{
+		showDialog("DialogRequestAllFriends", (int)FBRequestType.AskUnlockZone);
+	}
+
+	/// <summary>Asks the player to connect to Facebook first.</summary>
+	public void showDlgConnecting(bool show)
+	{
+		if (show)
+			MessageBox("FB_Connecting");
+	}
 }
 
 /// <summary>

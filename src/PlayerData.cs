@@ -149,4 +149,58 @@ public static partial class PlayerData
 			return null;
 		return JSON.JsonDecode(PlayerPrefs.GetString(KEY_DAILY_REWARD_USER_DATA)) as System.Collections.Hashtable;
 	}
+
+	const string KEY_ZONE_DATA = "PlayerData_ZoneData";
+
+	static ZoneDataModule s_zoneDataModule;
+	static string s_zoneDataJson;
+
+	/// <summary>
+	/// The player's zone progress, loaded from its saved table (empty when none was saved). It is
+	/// loaded again when the saved table is no longer the one it was loaded from or saved as.
+	/// </summary>
+	public static ZoneDataModule TheZoneDataModule
+	{
+		get
+		{
+			string json = PlayerPrefs.GetString(KEY_ZONE_DATA, null);
+			if (s_zoneDataModule == null || json != s_zoneDataJson)
+			{
+				s_zoneDataJson = json;
+				s_zoneDataModule = new ZoneDataModule(json == null ? null : JSON.JsonDecode(json) as System.Collections.Hashtable);
+			}
+			return s_zoneDataModule;
+		}
+	}
+
+	/// <summary>
+	/// Saves the zone progress as it stands. It runs inside ZoneDataModule.CurrentZone, so it reads
+	/// only the module's table, never CurrentZone.
+	/// </summary>
+	public static void saveZoneDataModule()
+	{
+		if (s_zoneDataModule == null)
+			return;
+		s_zoneDataJson = JSON.JsonEncode(s_zoneDataModule.toHashTable());
+		PlayerPrefs.SetString(KEY_ZONE_DATA, s_zoneDataJson);
+	}
+
+	/// <summary>The stars won on the level, 0 while it was never won.</summary>
+	public static int getLevelStarNum(int level)
+	{
+		return PlayerPrefs.GetInt("PlayerData_LevelStar_" + level, 0);
+	}
+
+	/// <summary>True once the opening comic was shown to its end.</summary>
+	public static bool ShowStory
+	{
+		get { return PlayerPrefs.GetInt("PlayerData_ShowStory", 0) == 1; }
+		set { PlayerPrefs.SetInt("PlayerData_ShowStory", value ? 1 : 0); }
+	}
+
+	public static bool IsIntroAnimShown
+	{
+		get { return PlayerPrefs.GetInt("PlayerData_IsIntroAnimShown", 0) == 1; }
+		set { PlayerPrefs.SetInt("PlayerData_IsIntroAnimShown", value ? 1 : 0); }
+	}
 }

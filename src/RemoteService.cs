@@ -61,4 +61,13 @@ public class RemoteService
 		else
 			onOK(reply.data);
 	}
+
+	/// <summary>Pays the zone's acorn price from the player's acorns on the server; the answer holds the new balance under "acorns".</summary>
+	public void unlockZone(int zone, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = UserProxy.inst.uid;
+		args["zone"] = zone;
+		send("unlockZone", args, onOK, onFail);
+	}
 }

@@ -82,6 +82,7 @@ public class StoryMgr : MonoBehaviour
         comicObj.transform.parent = GOUtils.UI_ROOT_CONTAIN.transform; 
         comicObj.transform.localPosition = Vector3.zero;
         comicObj.transform.localScale = Vector3.one;
+        comicObj.GetComponent<DialogComic>(); // the comic prefab carries its DialogComic
     }
 
     void PlayComic()

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.Json;
 
 /// <summary>
 /// Each endpoint takes the request's arguments and computes its answer from them and from the
@@ -60,6 +61,7 @@ public static class GameServer
 		{ "getConfig", getConfig },
 		{ "getAllDailyStatus", getAllDailyStatus },
 		{ "getDailyBorners", getDailyBorners },
+		{ "unlockZone", unlockZone },
 	};
 
 	public static Reply request(string endpoint, Hashtable args)
@@ -78,6 +80,7 @@ public static class GameServer
 		reachable = true;
 		s_campaigns.Clear();
 		s_signIns.Clear();
+		acorns.Clear();
 	}
 
 	public static long nowUtc()
@@ -259,5 +262,41 @@ public static class GameServer
 			return refuse("unknown kind " + kind);
 		answer["status"] = 1;
 		return ok(answer);
+	}
+
+	/// <summary>Each player's acorns as the server keeps them (none for a player it does not know).</summary>
+	public static readonly Dictionary<string, int> acorns = new Dictionary<string, int>();
+
+	/// <summary>Unlock by acorns: the zone's price comes off the player's acorns, and the answer is the new balance under "acorns".</summary>
+	static Reply unlockZone(Hashtable args)
+	{
+		string uid = (string)args["uid"];
+		int zone = (int)args["zone"];
+		int price = zoneAcornPrice(zone);
+		if (price < 0)
+			return refuse("unknown zone " + zone);
+		int balance;
+		acorns.TryGetValue(uid, out balance);
+		if (balance < price)
+			return refuse("not enough acorns");
+		acorns[uid] = balance - price;
+		Hashtable answer = new Hashtable();
+		answer["acorns"] = balance - price;
+		return ok(answer);
+	}
+
+	/// <summary>The zone's unlockNeedAcorn in the zone table the game ships (Resources/zones); -1 for a zone not in it.</summary>
+	static int zoneAcornPrice(int zone)
+	{
+		UnityEngine.TextAsset table = UnityEngine.Resources.Load<UnityEngine.TextAsset>("zones");
+		if (table == null)
+			return -1;
+		using (JsonDocument doc = JsonDocument.Parse(table.text))
+		{
+			foreach (JsonElement z in doc.RootElement.GetProperty("zones").EnumerateArray())
+				if (z.GetProperty("id").GetInt32() == zone)
+					return z.GetProperty("unlockNeedAcorn").GetInt32();
+		}
+		return -1;
 	}
 }

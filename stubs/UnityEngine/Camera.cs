@@ -51,5 +51,8 @@ namespace UnityEngine
 
         /// <summary>Nothing is drawn: the target stays blank.</summary>
         public void Render() { }
+
+        /// <summary>(0,0) is the screen's bottom left and (1,1) its top right.</summary>
+        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
     }
 }

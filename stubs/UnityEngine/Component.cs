@@ -48,6 +48,9 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
+
+        /// <summary>Fills the list (cleared first) with the object's components of that type.</summary>
+        public void GetComponents<T>(System.Collections.Generic.List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
     }
 
     public class Behaviour : Component
