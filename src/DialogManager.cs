@@ -170,10 +170,10 @@ public partial class DialogManager : MonoBehaviour
 			showDialog("DialogUnlockZone");
 	}
 
-	/// <summary>Too few acorns: the acorn sale opens.</summary>
+	/// <summary>Too few acorns: the files hold no acorn store, so a message tells the player to get more.</summary>
 	public void showDialogRecharge()
 	{
-		showDialog("BuySuperSalePanel");
+		MessageBox("Not_Enough_Acorns");
 	}
 
 	/// <summary>The friend request dialog, asking friends to help unlock the current zone.</summary>

@@ -526,7 +526,7 @@ public class ZoneDataModule
 					int zoneid = map.zone;
 					setCurrentZone(zoneid);
 
-					if (currentPlayerLevel >= MapUtil.getMaxLevelInZone(zoneid)) 
+					if (currentPlayerLevel >= MapUtil.getMaxLevelInZone(zoneid) && !getZoneData(zoneid).isCompleted()) 
 					{
 						setCompleteZone(zoneid);
 					}
@@ -535,7 +535,7 @@ public class ZoneDataModule
 				// Falls back to zone 1 if no map covered the level and nothing was stored.
 				if (m_currentZone == -1) 
 				{
-					m_currentZone = 1;
+					setCurrentZone(1);
 				}
 
 				for (int previousZoneId = 1; previousZoneId < m_currentZone;++previousZoneId)
