@@ -40,11 +40,6 @@ public class DynamicMap : MonoBehaviour
 			yield return null;
 	}
 
-	public ZoneLock getZoneLock(int zoneId)
-	{
-		return m_allZoneLock.Find(p => p.zoneId == zoneId);
-	}
-
 	public void refreshZoneLocks()
 	{
 		foreach (ZoneLock zoneLock in m_allZoneLock)

@@ -6,14 +6,14 @@ using UnityEngine;
 /// </summary>
 public class NGUITextureLoader : MonoBehaviour
 {
-	public string url { get; private set; }
+	private string m_url;
 
 	/// <summary>A url already shown is not loaded again unless forceReload.</summary>
 	public void Load(string url, bool forceReload)
 	{
-		if (url == this.url && !forceReload)
+		if (url == m_url && !forceReload)
 			return;
-		this.url = url;
+		m_url = url;
 		UITexture texture = GetComponent<UITexture>();
 		if (texture != null)
 			texture.mainTexture = new Texture2D(1, 1, TextureFormat.RGB24, false);

@@ -9,7 +9,7 @@ public class TK2dTextureLoader : MonoBehaviour
 	private float m_targetWidth = 1.0f;
 	private float m_targetHeight = 1.0f;
 
-	public string url { get; private set; }
+	private string m_url;
 
 	public void setTargetSize(float width, float height)
 	{
@@ -20,9 +20,9 @@ public class TK2dTextureLoader : MonoBehaviour
 	/// <summary>A url already shown is not loaded again unless forceReload.</summary>
 	public void Load(string url, bool forceReload)
 	{
-		if (url == this.url && !forceReload)
+		if (url == m_url && !forceReload)
 			return;
-		this.url = url;
+		m_url = url;
 		tk2dSpriteFromTexture sprite = GetComponent<tk2dSpriteFromTexture>();
 		if (sprite == null)
 			return;

@@ -63,15 +63,20 @@ public class ZoneTests : IDisposable
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
+    static ZoneLock zoneLock(int zone)
+    {
+        return GameObject.Find("ZoneLock_" + zone).GetComponent<ZoneLock>();
+    }
+
     static string lockState(int zone)
     {
-        return DynamicMap.inst.getZoneLock(zone).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("tech_test_zoneunlockable") ? "unlockable"
-            : DynamicMap.inst.getZoneLock(zone).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("tech_test_zonelock") ? "locked" : "none";
+        AnimatorStateInfo state = zoneLock(zone).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
+        return state.IsName("tech_test_zoneunlockable") ? "unlockable" : state.IsName("tech_test_zonelock") ? "locked" : "none";
     }
 
     static void tapLock(int zone)
     {
-        field<tk2dButton>(DynamicMap.inst.getZoneLock(zone), "m_button").SendMessage("OnClick");
+        field<tk2dButton>(zoneLock(zone), "m_button").SendMessage("OnClick");
     }
 
     static T shown<T>() where T : Component
