@@ -70,4 +70,14 @@ public class RemoteService
 		args["reason"] = reason;
 		send("getFreeAcorn", args, onOK, onFail);
 	}
+
+	/// <summary>Pays the zone's acorn price from the acorns the player holds, which the request reports; the answer holds the new balance under "acorns".</summary>
+	public void unlockZone(int zone, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = UserProxy.inst.uid;
+		args["zone"] = zone;
+		args["acorns"] = PlayerData.Gold;
+		send("unlockZone", args, onOK, onFail);
+	}
 }
