@@ -470,6 +470,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 					fc.settle(this);
 				}
 			}
+			if (spawnerManager != null) spawnerManager.FillGapsBelowSpawnerBySpawningNewItems();
 		}
 		for (int r = 0; r < height; r++)
 		{
@@ -581,6 +582,19 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		notify(l => l.addItem(item, c, r));
 		return item;
 	}
+
+	/// <summary>
+	/// The level's spawners and stocks, set by the level set-up; they fill the gaps after each fall.
+	/// </summary>
+	public ItemSpawnerManager spawnerManager;
+
+	/// <summary>
+	/// The tile data of a cell (bit to config values).
+	/// </summary>
+	public Dictionary<int, ArrayList> getTileData(int c, int r)
+	{
+		return m_tileData[r][c];
+	}
 }
 
 /// <summary>
@@ -588,13 +602,17 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 /// </summary>
 public class ItemSpawner : IImmutableGridItem
 {
-	SpawnerElementDef m_def;
+	IItemSpawnerAmmunitionPack m_ammunitionPack = new ItemSpawnerAmmunitionPackEmpty();
 
+	/// <summary>
+	/// The spawner's pack holds the plain fruit when it may drop it, and each ammo of its definition.
+	/// </summary>
 	public ItemSpawner(int col, int row, SpawnerElementDef def)
 	{
 		column = col;
 		this.row = row;
-		m_def = def;
+		if (def.canSpawnNormalFruit) m_ammunitionPack = new ItemSpawnerAmmuitionVariant(ElementDefFactory.CreateDefaultItemDef(), m_ammunitionPack);
+		foreach (ItemElementDef ammo in def.ammoDefs) m_ammunitionPack = new ItemSpawnerAmmuitionVariant(ammo, m_ammunitionPack);
 	}
 
 	public int column { get; set; }
@@ -602,7 +620,7 @@ public class ItemSpawner : IImmutableGridItem
 
 	public bool CanSpawnItemOfType(ItemElementDef def)
 	{
-		return (m_def.canSpawnNormalFruit && def.IsSameType(ElementDefFactory.CreateDefaultItemDef())) || m_def.ammoDefs.Exists(a => a.IsSameType(def));
+		return m_ammunitionPack.CanSpawnItemOfType(def);
 	}
 }
 
@@ -670,8 +688,8 @@ public class FallingColumn
 	}
 
 	/// <summary>
-	/// Drops items onto the empty cells below them (a blocker holds up what is above it), then fills
-	/// the top with new items when the top cell is a spawner.
+	/// Drops items onto the empty cells below them (a blocker holds up what is above it); the level's
+	/// spawners fill the gaps left at the top.
 	/// </summary>
 	public void settle(Board board)
 	{
@@ -699,11 +717,6 @@ public class FallingColumn
 				m_falling.Add(item);
 			}
 			target--;
-		}
-		if (!board.getTile(column, top).hasProperty((int)BoardEnum.FRUIT_SPAWNER_1)) return;
-		for (int r = target; r >= top; r--)
-		{
-			m_falling.Add(board.spawnItemAt(column, r));
 		}
 	}
 }

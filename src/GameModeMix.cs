@@ -237,7 +237,7 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 
 	public string modeName
 	{
-		get { return "mix"; }
+		get { return "Mix"; }
 	}
 
 	public GameConf conf

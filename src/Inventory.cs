@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The player's boosters: one power-up for each booster the store sells, the stock of each
@@ -26,8 +27,14 @@ public partial class Inventory
 
 	Inventory()
 	{
+		m_boosters.AddRange(new CCBooster[] {
+			new CCBoosterArrow("booster_arrow"),
+			new CCBoosterExtraMove3("booster_move3"),
+			new CCBoosterExtraTimeBombMoves("booster_time_bomb_moves"),
+			new CCBoosterExtraTimeBombAndGameMoves("booster_time_bomb_and_game_moves") });
 		foreach (DictionaryEntry price in PaymentMgr.inst.boosterPrices())
-			m_boosters.Add(new CCPowerUp((string)price.Key));
+			if (!m_boosters.Exists(b => b.itemType == (string)price.Key))
+				m_boosters.Add(new CCPowerUp((string)price.Key));
 	}
 
 	public int getItemAmount(string itemType)
@@ -44,5 +51,18 @@ public partial class Inventory
 	{
 		if (!selectedBoosters.Contains(booster))
 			selectedBoosters.Add(booster);
+	}
+
+	/// <summary>The catalogue's boosters a level of that mode and type allows.</summary>
+	public List<CCBooster> getAvailableBoosters(int level, string gameMode, LevelIconType levelType)
+	{
+		return m_boosters.OfType<CCBooster>().Where(b => b.isAvailable(level, gameMode, levelType)).ToList();
+	}
+
+	/// <summary>How many of the booster a player starts with; 0 for one outside the catalogue.</summary>
+	public int getStartAmount(string itemType)
+	{
+		CCBooster booster = m_boosters.OfType<CCBooster>().FirstOrDefault(b => b.itemType == itemType);
+		return booster == null ? 0 : booster.startAmount;
 	}
 }

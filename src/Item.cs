@@ -224,6 +224,14 @@ public class Item : IImmutableGridItem
 	{
 		_view = ItemViewFactory.createView(this);
 	}
+
+	/// <summary>
+	/// A mine bug holds the item like a lock; no level piece places one on an item, so none has it.
+	/// </summary>
+	public bool hasMineBug()
+	{
+		return false;
+	}
 }
 
 public class ItemButterfly : Item

@@ -22,6 +22,8 @@ public class Logic : MonoBehaviour
 	Board m_board;
 	GameModeMix m_gameMode;
 	List<ITickable> m_tickables = new List<ITickable>();
+	ItemSpawnerManager m_spawnerMgr;
+	IngamePowerUp m_powerUp;
 	bool m_upperCameraShown;
 	float m_preparedTime;
 
@@ -50,6 +52,7 @@ public class Logic : MonoBehaviour
 		if (inst == this)
 		{
 			inst = null;
+			if (m_spawnerMgr != null) m_spawnerMgr.UnsubscibeEventForStocks();
 		}
 	}
 
@@ -88,9 +91,12 @@ public class Logic : MonoBehaviour
 		MonsterRandomPosUtil.setOriginalMud(m_board.getItemsOfType(ItemType.ITEM_MONSTER_MUD));
 		m_gameMode = new GameModeMix(new GameConf(id, level), m_board);
 		m_board.itemFactory.setFFRate(m_gameMode.conf.ffRate);
+		setUpSpawners(level);
 		setState(GameState.STATE_GAME_PREPARE);
 		CurrentStatus.messionTs = DateUtils.ConvertDateTimeInt(System.DateTime.Now);
 		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(0, m_gameMode));
+		string push = PushItemManager.getSingleton().getPreGameItemNeedPushed(id.ToString(), m_gameMode.conf);
+		if (push != null) DialogManager.inst.showDialog("DialogPushItem", push);
 		return true;
 	}
 
@@ -107,6 +113,8 @@ public class Logic : MonoBehaviour
 		setState(GameState.STATE_GAME_OVER);
 		stars = mode.isWon() ? mode.conf.CalcNumStarsForScore(ScoreHolder.inst.getScore()) : 0;
 		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(mode.isWon() ? 10 : -10, mode));
+		if (mode.isWon()) PushItemManager.getSingleton().clearFailedTime();
+		else PushItemManager.getSingleton().addFailedTime(levelId.ToString());
 	}
 
 	public Board getBoard()
@@ -137,7 +145,10 @@ public class Logic : MonoBehaviour
 		return m_state == GameState.STATE_GAME;
 	}
 
-	public void lockBoard()
+	/// <summary>
+	/// Holds every item from falling until unlockBoard; the requester is not kept.
+	/// </summary>
+	public void lockBoard(object requester = null)
 	{
 		m_board.pushPreventAllItemsFromFalling();
 	}
@@ -163,6 +174,72 @@ public class Logic : MonoBehaviour
 	public bool isUpperCameraShown()
 	{
 		return m_upperCameraShown;
+	}
+
+	/// <summary>
+	/// The level's stocks ("stocks": ammo id "type_subType_fx", amount, strategy params) and one spawner
+	/// for each spawner cell (a cell without spawner data drops plain fruit); then the stocks ship
+	/// their first pieces.
+	/// </summary>
+	void setUpSpawners(Hashtable level)
+	{
+		if (m_spawnerMgr != null) m_spawnerMgr.UnsubscibeEventForStocks();
+		List<StockInitData> stocks = new List<StockInitData>();
+		foreach (Hashtable stock in (level["stocks"] as ArrayList) ?? new ArrayList())
+		{
+			StockInitData data = new StockInitData();
+			data.ammoDef = BoardElementDefinition.DefUtility.GetItemElementDef((string)stock["ammo"]);
+			data.amount = System.Convert.ToInt32(stock["amount"]);
+			data.strategyParams = Utils.ParseHTValueToList<int>(stock["params"] ?? new ArrayList()).ToArray();
+			stocks.Add(data);
+		}
+		m_spawnerMgr = new ItemSpawnerManager(m_board, stocks);
+		int bit = (int)BoardEnum.FRUIT_SPAWNER_1;
+		for (int r = 0; r < m_board.height; r++)
+		{
+			for (int c = 0; c < Board.WIDTH; c++)
+			{
+				if (!m_board.getTile(c, r).hasProperty(bit)) continue;
+				Dictionary<int, ArrayList> data = m_board.getTileData(c, r);
+				ArrayList config = data.ContainsKey(bit) ? data[bit] : new ArrayList { 1, null };
+				m_spawnerMgr.AddSpawner(new ItemSpawner(c, r, (BoardElementDefinition.SpawnerElementDef)ElementDefFactory.CreateDef(bit, config)));
+			}
+		}
+		m_board.spawnerManager = m_spawnerMgr;
+		m_spawnerMgr.SpawnInitialItems();
+	}
+
+	/// <summary>
+	/// Takes out the arrow booster during play: its view comes from its prefab and it locks the
+	/// board until it is used or put away. Null when the player has none or a booster is already out.
+	/// </summary>
+	public IngamePowerUp useBoosterArrow()
+	{
+		if (!isStateGame() || (m_powerUp != null && !m_powerUp.isDone()) || Inventory.inst.getItemAmount("booster_arrow") <= 0) return null;
+		GameObject go = ResMgr.inst.CreateGO("booster/BoosterArrow", ResMgr.UnloadType.CUR_LEVEL);
+		go.transform.SetParent(PrefabMgr.inst.itemParent, false);
+		m_powerUp = new IngameBoosterArrow("booster_arrow", this, go);
+		addTickable(m_powerUp);
+		return m_powerUp;
+	}
+
+	/// <summary>
+	/// The board's input while a booster is out: a press and a release on a cell, a drag at a raw
+	/// position in the board's local space.
+	/// </summary>
+	public void boardPressed(IntCoord coord)
+	{
+		if (m_powerUp != null) m_powerUp.onPressed(coord);
+	}
+
+	public void boardDragged(Vector3 rawPos)
+	{
+		if (m_powerUp != null) m_powerUp.onMoved(rawPos);
+	}
+
+	public void boardReleased(IntCoord coord)
+	{
+		if (m_powerUp != null) m_powerUp.onReleased(coord);
 	}
 
 	void Update()

@@ -302,7 +302,7 @@ public class PushItemManager
     {
         List<string> ret = new List<string>();
 
-        if (gameConf.getLevelIconType() == LevelIconType.Apple ||
+        if (gameConf.getLevelIconType() == LevelIconType.CollectMode ||
             gameConf.getLevelIconType() == LevelIconType.SpecialFruitMode)
         {
             List<RemainOrderVO> remainingOrders = gameMode.gmOrder.GetRemainingOrders();

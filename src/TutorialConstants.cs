@@ -25,4 +25,12 @@ public static partial class TutorialConstants
 	{
 		return Localization.Get(type);
 	}
+
+	/// <summary>
+	/// The tutorial of the arrow booster, which aims the arrow at a fixed row.
+	/// </summary>
+	public static bool isTutorialForArrow(string type)
+	{
+		return type == "booster_arrow";
+	}
 }

@@ -43,6 +43,9 @@ public class EventDelegate
 			if (d.callback != null) d.callback();
 		}
 	}
+
+	/// <summary>Calls the target's public method of that name.</summary>
+	public EventDelegate(MonoBehaviour target, string methodName) { callback = (Callback)System.Delegate.CreateDelegate(typeof(Callback), target, methodName); }
 }
 
 public class UIButtonColor : MonoBehaviour

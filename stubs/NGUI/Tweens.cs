@@ -45,6 +45,8 @@ public abstract class UITweener : MonoBehaviour
 
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
+	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del.callback); }
+
 	public void Sample(float factor, bool isFinished) { OnUpdate(Mathf.Clamp01(factor), isFinished); }
 
 	/// <summary>Not in stock NGUI: samples as the two-argument form.</summary>
