@@ -665,7 +665,6 @@ public class FallingColumn
 	public int column;
 	public int top;
 	public int bottom;
-	List<Item> m_falling = new List<Item>();
 
 	public FallingColumn(int column, int top, int bottom)
 	{
@@ -680,11 +679,11 @@ public class FallingColumn
 	}
 
 	/// <summary>
-	/// Items on their way down in this column.
+	/// Items on their way down in this column: none, as a fall lands at once.
 	/// </summary>
 	public int getSize()
 	{
-		return m_falling.Count;
+		return 0;
 	}
 
 	/// <summary>
@@ -693,7 +692,6 @@ public class FallingColumn
 	/// </summary>
 	public void settle(Board board)
 	{
-		m_falling.Clear();
 		int target = bottom;
 		for (int r = bottom; r >= top; r--)
 		{
@@ -714,7 +712,6 @@ public class FallingColumn
 			{
 				board.setItemAtGridPos(column, r, null);
 				board.setItemAtGridPos(column, target, item);
-				m_falling.Add(item);
 			}
 			target--;
 		}
