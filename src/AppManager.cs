@@ -23,6 +23,7 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<DialogManager>();
 		gameObject.AddComponent<TutorialHandler>();
 		gameObject.AddComponent<FSStoreManager>();
+		loadLevelIconTypes();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
 		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)
@@ -33,6 +34,23 @@ public class AppManager : MonoBehaviour
 		}
 		DailyRewardProxy.GetInstance().Init();
 		StartCoroutine(offerDailyReward());
+	}
+
+	/// <summary>
+	/// The level-type manifest gets its lists (Resources/config/levelIconTypes: level id to type
+	/// name) before it wakes and hands them to MapData.
+	/// </summary>
+	void loadLevelIconTypes()
+	{
+		GameObject go = new GameObject("LevelIconTypeManifest");
+		go.SetActive(false);
+		LevelIconTypeManifest manifest = go.AddComponent<LevelIconTypeManifest>();
+		TextAsset asset = Resources.Load<TextAsset>("config/levelIconTypes");
+		foreach (DictionaryEntry e in (asset == null ? null : JSON.JsonDecode(asset.text) as Hashtable) ?? new Hashtable())
+			manifest.setLevelIconType((string)e.Key, (LevelIconType)System.Enum.Parse(typeof(LevelIconType), (string)e.Value));
+		manifest.sortLevelIconType();
+		go.transform.SetParent(transform, false);
+		go.SetActive(true);
 	}
 
 	/// <summary>

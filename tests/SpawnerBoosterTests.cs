@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class SpawnerBoosterTests : IDisposable
+{
+    readonly string m_savedDataPath = Application.persistentDataPath;
+    readonly string m_dir = Path.Combine(Path.GetTempPath(), "spawners-" + Guid.NewGuid().ToString("N"));
+
+    public SpawnerBoosterTests()
+    {
+        Directory.CreateDirectory(m_dir);
+        Application.persistentDataPath = m_dir;
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        PushItemManager.getSingleton().clearFailedTime();
+        Application.persistentDataPath = m_savedDataPath;
+        Directory.Delete(m_dir, true);
+    }
+
+    static Board start(int level)
+    {
+        EngineHost.Reset();
+        new GameObject("AppManager").AddComponent<AppManager>();
+        Board board = Logic.startLevel(level).getBoard();
+        EngineHost.Frame(0.1f);
+        Assert.True(Logic.inst.isStateGame());
+        return board;
+    }
+
+    static void settle(Board board)
+    {
+        for (int i = 0; i < 100 && !board.isStable(); i++)
+            EngineHost.Frame(0.02f);
+        Assert.True(board.isStable());
+    }
+
+    static List<Item> ofType(Board board, int special)
+    {
+        return board.getAllItems().Where(item => item.special == special).ToList();
+    }
+
+    [Fact]
+    public void AShotGlassStockShipsEveryTwoMovesBelowItsCapAndOnlyThroughASpawnerThatMayDropIt()
+    {
+        Board board = start(22);
+        // The initial glass replaces the fruit on the one spawner that may drop glasses.
+        Assert.Equal(new[] { "5,0" }, ofType(board, ItemType.INGREDIENT).Select(g => g.column + "," + g.row));
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+        settle(board);
+        Assert.Single(ofType(board, ItemType.INGREDIENT));
+        Assert.Equal(81, board.getAllItems().Count);
+
+        // The second move ships a unit of two; the column-5 spawner drops one, the cap holds the other.
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(6, 3, 7, 3));
+        settle(board);
+        Assert.Equal(new[] { 5, 5 }, ofType(board, ItemType.INGREDIENT).Select(g => g.column));
+        Assert.Equal(81, board.getAllItems().Count);
+    }
+
+    [Fact]
+    public void TheArrowClearsItsRowHitsBlockersAndNectarOnceThenUnlocksAndTheRemovedJarIsShippedAgain()
+    {
+        Board board = start(23);
+        PlayerData.addItemBalance("booster_arrow", 1);
+        Item jar = board.getGridItem(3, 4);
+        Assert.Equal(ItemType.JAM_JAR, jar.special);
+
+        IngamePowerUp arrow = Logic.inst.useBoosterArrow();
+        Assert.True(board.isFallingPrevented());
+        Assert.Null(Logic.inst.useBoosterArrow());
+        BoosterArrow view = UnityEngine.Object.FindObjectOfType<BoosterArrow>();
+        // The prefab's clip, as the host gives it.
+        view._animation.AddClip(new AnimationClip { length = 1f }, "arrowAnimation");
+
+        Logic.inst.boardPressed(new IntCoord(4, 2));
+        EngineHost.Frame(0.02f);
+        Logic.inst.boardDragged(new Vector3(0f, 3f, 0f));
+        Logic.inst.boardReleased(new IntCoord(4, 11));
+        Assert.Equal(4, view.GetBoosterGridPos().y);
+        Assert.False(arrow.isDone());
+
+        Logic.inst.boardPressed(new IntCoord(4, 4));
+        EngineHost.Frame(0.02f);
+        Logic.inst.boardReleased(new IntCoord(4, 4));
+        Assert.True(view._animation.isPlaying);
+        // The clip carries the arrow across the row.
+        view.arrow_transform.localPosition = LayoutHelper.GetItemLocalPositionFromGrid(new IntCoord(8, 4));
+        for (int i = 0; i < 50 && !arrow.isDone(); i++)
+            EngineHost.Frame(0.02f);
+
+        Assert.True(arrow.isConsumed());
+        Assert.False(board.isFallingPrevented());
+        Assert.Equal(0, PlayerData.getItemBalance("booster_arrow"));
+        Assert.Null(board.getBlocker(2, 4));
+        Assert.Equal(0, board.nectarModel.GetNectar(1, 4).lives);
+        Assert.Equal(0, board.nectarModel.GetNectar(2, 4).lives);
+        Assert.True(jar.isDestroyed());
+
+        EngineHost.Run(3f, 0.02f);
+        Assert.Equal(81, board.getAllItems().Count);
+        // The jar was not full, so its stock ships a new one through the column's jar spawner.
+        Assert.Equal(new[] { "3,0" }, ofType(board, ItemType.JAM_JAR).Select(j => j.column + "," + j.row));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
+        Assert.False(Logic.inst.isUpperCameraShown());
+    }
+
+    [Fact]
+    public void TheCatalogueGivesEachBoostersUnlockLevelModesAndStartingStock()
+    {
+        start(21);
+        GameModeMix mode = Logic.inst.getGameMode();
+        Func<int, string, string[]> allowed = (level, modeName) => Inventory.inst
+            .getAvailableBoosters(level, modeName, mode.conf.getLevelIconType()).Select(b => b.itemType).OrderBy(s => s).ToArray();
+
+        Assert.Equal(new[] { "booster_arrow", "booster_move3", "booster_time_bomb_and_game_moves", "booster_time_bomb_moves" },
+            allowed(Logic.inst.levelId, mode.modeName));
+        Assert.Equal(new[] { "booster_arrow", "booster_time_bomb_and_game_moves", "booster_time_bomb_moves" }, allowed(19, mode.modeName));
+        Assert.Equal(new[] { "booster_time_bomb_and_game_moves", "booster_time_bomb_moves" }, allowed(18, mode.modeName));
+        Assert.Empty(allowed(6, mode.modeName));
+        Assert.Empty(allowed(21, "mix"));
+
+        Assert.Equal(3, Inventory.inst.getStartAmount("booster_arrow"));
+        Assert.Equal(1, Inventory.inst.getStartAmount("booster_move3"));
+        Assert.Equal(3, Inventory.inst.getStartAmount("booster_time_bomb_moves"));
+        Assert.Equal(0, Inventory.inst.getStartAmount("booster_swirl"));
+        Assert.Equal("boosterTriggerContextPreGame", ((CCBooster)Inventory.inst.getBoosterByType("booster_move3")[0]).triggerContext);
+    }
+
+    [Fact]
+    public void ThreeFailuresOnALevelAboveTwentySuggestWhatItsOrdersCallForAndInGameTheRemainingOrdersDecide()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Board board = start(21);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<DialogPushItem>());
+            Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+            settle(board);
+            Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
+            Assert.False(Logic.inst.getGameMode().isWon());
+        }
+        start(21);
+        DialogPushItem dialog = UnityEngine.Object.FindObjectOfType<DialogPushItem>();
+        Assert.Equal("booster_swirl", typeof(DialogPushItem).GetField("m_boosterType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+
+        // One move left and two fruit of colour 1 still to collect.
+        GameModeMix mode = Logic.inst.getGameMode();
+        Assert.Equal(new[] { "booster_slingshot" }, PushItemManager.getSingleton().getInGameItemsNeedPushed("21", mode.conf, mode));
+        start(22);
+        mode = Logic.inst.getGameMode();
+        Assert.Empty(PushItemManager.getSingleton().getInGameItemsNeedPushed("22", mode.conf, mode));
+
+        Assert.Equal(LevelIconType.CupMode, MapData.instance().GetLevelType("22"));
+        Assert.Equal(LevelIconType.JamMode, LevelIconTypeManifest.getLevelIconTypeFromCurrent("23"));
+        Assert.Equal(LevelIconType.CollectMode, MapData.instance().GetLevelType("999"));
+    }
+}
