@@ -114,6 +114,25 @@ public class SpawnerBoosterTests : IDisposable
     }
 
     [Fact]
+    public void PuttingTheArrowAwayUnusedUnlocksTheBoardKeepsTheBoosterAndTakesTheArrowOff()
+    {
+        Board board = start(23);
+        PlayerData.addItemBalance("booster_arrow", 1);
+        IngamePowerUp arrow = Logic.inst.useBoosterArrow();
+        UnityEngine.Object.FindObjectOfType<BoosterArrow>()._animation.AddClip(new AnimationClip { length = 1f }, "arrowAnimation");
+        EngineHost.Run(1.5f, 0.02f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
+        arrow.cancel();
+        Assert.True(arrow.isDone());
+        Assert.False(arrow.isConsumed());
+        Assert.False(board.isFallingPrevented());
+        Assert.Equal(1, PlayerData.getItemBalance("booster_arrow"));
+        EngineHost.Run(1.5f, 0.02f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
+        Assert.NotNull(Logic.inst.useBoosterArrow());
+    }
+
+    [Fact]
     public void TheCatalogueGivesEachBoostersUnlockLevelModesAndStartingStock()
     {
         start(21);
