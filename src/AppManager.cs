@@ -26,6 +26,7 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<FSStoreManager>();
 		gameObject.AddComponent<TimeManager>();
 		gameObject.AddComponent<StoryMgr>();
+		loadLevelIconTypes();
 		new GameObject("DynamicMap").AddComponent<DynamicMap>();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
@@ -40,8 +41,25 @@ public class AppManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// No map yet, so the start offers the week plan: once the campaign's settings and status are
-	/// in, DialogDailyReward opens if the campaign is available and today's reward is unclaimed.
+	/// The level-type manifest gets its lists (Resources/config/levelIconTypes: level id to type
+	/// name) before it wakes and hands them to MapData.
+	/// </summary>
+	void loadLevelIconTypes()
+	{
+		GameObject go = new GameObject("LevelIconTypeManifest");
+		go.SetActive(false);
+		LevelIconTypeManifest manifest = go.AddComponent<LevelIconTypeManifest>();
+		TextAsset asset = Resources.Load<TextAsset>("config/levelIconTypes");
+		foreach (DictionaryEntry e in (asset == null ? null : JSON.JsonDecode(asset.text) as Hashtable) ?? new Hashtable())
+			manifest.setLevelIconType((string)e.Key, (LevelIconType)System.Enum.Parse(typeof(LevelIconType), (string)e.Value));
+		manifest.sortLevelIconType();
+		go.transform.SetParent(transform, false);
+		go.SetActive(true);
+	}
+
+	/// <summary>
+	/// The start offers the week plan: once the campaign's settings and status are in,
+	/// DialogDailyReward opens if the campaign is available and today's reward is unclaimed.
 	/// </summary>
 	IEnumerator offerDailyReward()
 	{
