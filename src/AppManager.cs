@@ -28,6 +28,7 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<StoryMgr>();
 		loadLevelIconTypes();
 		new GameObject("DynamicMap").AddComponent<DynamicMap>();
+		FSNotificationFacade.init();
 		Debug.Log("AppManager: started");
 		WELVINOFacade.reportEvent(new WELVINOSessionStartEventData());
 		if (PlayerPrefs.GetInt(KEY_NEW_USER_REPORTED, 0) == 0)
@@ -81,10 +82,22 @@ public class AppManager : MonoBehaviour
 			DialogManager.inst.showDialog("DialogDailyReward");
 	}
 
+	/// <summary>
+	/// Leaving the game schedules the local notifications; coming back clears them.
+	/// </summary>
+	void OnApplicationPause(bool paused)
+	{
+		if (paused)
+			FSNotificationFacade.checkAndAddNotifications();
+		else
+			FSNotificationFacade.clearAllNotification();
+	}
+
 	void OnApplicationQuit()
 	{
 		isApplicationQuit = true;
 		Debug.Log("AppManager: quit");
 		WELVINOFacade.reportEvent(new WELVINOSessionEndEventData());
+		FSNotificationFacade.checkAndAddNotifications();
 	}
 }
