@@ -27,4 +27,20 @@ public static partial class BILanguageUtils
 		string code;
 		return s_languageAB.TryGetValue(language, out code) ? code : string.Empty;
 	}
+
+	/// <summary>The two-letter code of a language name, as the server's rank lists take it.</summary>
+	public static string getLanguageCode(string language)
+	{
+		return getLanguageAB(language);
+	}
+
+	/// <summary>
+	/// The country of a locale the server gives, lower case, as the country sprites are named:
+	/// "en_US" gives "us"; a locale without a country gives itself.
+	/// </summary>
+	public static string getLanguageCodeByBack(string locale)
+	{
+		string[] parts = locale.Split('_');
+		return parts[parts.Length - 1].ToLower();
+	}
 }

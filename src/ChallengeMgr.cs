@@ -21,4 +21,19 @@ public partial class ChallengeMgr
 	{
 		return curChallenge != null;
 	}
+
+	readonly System.Collections.Generic.Dictionary<int, Challenge> m_challenges = new System.Collections.Generic.Dictionary<int, Challenge>();
+
+	/// <summary>The challenge of this number, from 1; the same one each time.</summary>
+	public Challenge getChallenge(int challengeIndex)
+	{
+		Challenge challenge;
+		if (!m_challenges.TryGetValue(challengeIndex, out challenge))
+		{
+			challenge = new Challenge();
+			challenge.challengeIndex = challengeIndex;
+			m_challenges[challengeIndex] = challenge;
+		}
+		return challenge;
+	}
 }

@@ -28,9 +28,9 @@ public class DialogCupExchange : SoundDialog {
     private List<int> m_claimedList;
     private int m_curTipLevel;
 
-    [HideInInspector] public GameObject GrayAtlas { get { return m_grayAtlasPrefab; } }
-    [HideInInspector] public Color RewardAvailable { get { return m_availableColor; } }
-    [HideInInspector] public Color RewardUnavailable { get { return m_unavailableColor; } }
+    public GameObject GrayAtlas { get { return m_grayAtlasPrefab; } }
+    public Color RewardAvailable { get { return m_availableColor; } }
+    public Color RewardUnavailable { get { return m_unavailableColor; } }
 
     protected override void Awake() {
         base.Awake();

@@ -156,6 +156,15 @@ public partial class DialogManager : MonoBehaviour
 		panel.init(new object[] { reward });
 		panel.Show();
 	}
+
+	/// <summary>
+	/// Starts a level from a dialog. The level's start dialog is not among the game's files, so the level
+	/// opens at once.
+	/// </summary>
+	public void showDlgStart(int level, int from, bool fromChallenge, bool autoPlay)
+	{
+		Logic.startLevel(level);
+	}
 }
 
 /// <summary>

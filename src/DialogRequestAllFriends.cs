@@ -88,12 +88,12 @@ public class DialogRequestAllFriends : DialogMultiFriendSelector
 			{
 				// Both tabs are capped at m_maxFriendShown; with a cap of 50 and 30 friends, all
 				// 30 are shown.
-				return m_listMerged.GetRange(0, Mathf.Min(m_maxFriendShown, m_listMerged.Count)); 
+				return m_listMerged.GetRange(0, Mathf.Min((int)m_maxFriendShown, m_listMerged.Count)); 
 			}
 
 			case TabType.TAB_FSFRIENDS:
 			{
-				return m_listInGameFriend.GetRange(0, Mathf.Min(m_maxFriendShown, m_listInGameFriend.Count));
+				return m_listInGameFriend.GetRange(0, Mathf.Min((int)m_maxFriendShown, m_listInGameFriend.Count));
 			}
 			default:
 				return null;

@@ -39,7 +39,7 @@ public class DialogRequestInvitation : DialogMultiFriendSelector
 	
 	protected override List<FriendVO> GetNoFilteredFriendsInCurrTab()
 	{
-		return m_listNonGameFriend.GetRange(0, Mathf.Min(m_maxFriendShown, m_listNonGameFriend.Count)); 
+		return m_listNonGameFriend.GetRange(0, Mathf.Min((int)m_maxFriendShown, m_listNonGameFriend.Count)); 
 	}
 	
 	public override void OnSendButtonDown()

@@ -30,7 +30,7 @@ public class LeaderBoardCupView : CupItem
 			challengeFruitState = ChallengeFruitState.GOLDEN;
 		}
 		texName = challenge.getFruitSprite(challengeFruitState);
-		cupTex.mainTexture = (Texture)Resources.Load("UITexture/Challenge/" + texName);
+		cupTex.mainTexture = Resources.Load<Texture>("UITexture/Challenge/" + texName);
 		cupTex.width = spriteSize;
 		cupTex.height = spriteSize;
 	}

@@ -149,4 +149,28 @@ public static partial class PlayerData
 			return null;
 		return JSON.JsonDecode(PlayerPrefs.GetString(KEY_DAILY_REWARD_USER_DATA)) as System.Collections.Hashtable;
 	}
+
+	const string KEY_EXCLUDED_IDS = "PlayerData_ExcludedIDs";
+
+	/// <summary>
+	/// The friends sent a Facebook request lately: per request type (its number), each friend's id
+	/// with the UTC second it was sent.
+	/// </summary>
+	public static System.Collections.Hashtable ExcludedIDs
+	{
+		get { return JSON.JsonDecode(PlayerPrefs.GetString(KEY_EXCLUDED_IDS, "{}")) as System.Collections.Hashtable ?? new System.Collections.Hashtable(); }
+		set { PlayerPrefs.SetString(KEY_EXCLUDED_IDS, JSON.JsonEncode(value)); }
+	}
+
+	/// <summary>The Facebook id of the signed-in player, empty when signed out.</summary>
+	public static string CurrentFBId
+	{
+		get { return UserProxy.inst.fbid; }
+	}
+
+	/// <summary>The player's id on the game's server.</summary>
+	public static string UserId
+	{
+		get { return UserProxy.inst.uid; }
+	}
 }

@@ -61,4 +61,31 @@ public class RemoteService
 		else
 			onOK(reply.data);
 	}
+
+	/// <summary>A challenge's ranks: the world's, the local ones of this language, and the player's own row ("me").</summary>
+	public void getGFCRank(int challenge, string lang, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = UserProxy.inst.uid;
+		args["challenge"] = challenge;
+		args["lang"] = lang;
+		send("getGFCRank", args, onOK, onFail);
+	}
+
+	/// <summary>The cup exchange's rows, the player's stars on their levels and the rows claimed.</summary>
+	public void getCupExchange(string uid, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = uid;
+		send("getCupExchange", args, onOK, onFail);
+	}
+
+	/// <summary>Claims the prize of the cup exchange's row idx; the answer lists the items given.</summary>
+	public void claimCupExchange(string uid, int idx, Callback<object> onOK, Callback<string> onFail)
+	{
+		Hashtable args = new Hashtable();
+		args["uid"] = uid;
+		args["idx"] = idx;
+		send("claimCupExchange", args, onOK, onFail);
+	}
 }

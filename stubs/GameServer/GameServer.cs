@@ -60,6 +60,9 @@ public static class GameServer
 		{ "getConfig", getConfig },
 		{ "getAllDailyStatus", getAllDailyStatus },
 		{ "getDailyBorners", getDailyBorners },
+		{ "getGFCRank", getGFCRank },
+		{ "getCupExchange", getCupExchange },
+		{ "claimCupExchange", claimCupExchange },
 	};
 
 	public static Reply request(string endpoint, Hashtable args)
@@ -78,6 +81,8 @@ public static class GameServer
 		reachable = true;
 		s_campaigns.Clear();
 		s_signIns.Clear();
+		s_challengePlayers.Clear();
+		s_cupPlayers.Clear();
 	}
 
 	public static long nowUtc()
@@ -258,6 +263,140 @@ public static class GameServer
 		else
 			return refuse("unknown kind " + kind);
 		answer["status"] = 1;
+		return ok(answer);
+	}
+
+	/// <summary>One player's totals in a challenge.</summary>
+	public class ChallengePlayer
+	{
+		public string uid, name, locale, picture;
+		public int stars, points;
+	}
+
+	/// <summary>One player's cup exchange: stars per level and the rows claimed.</summary>
+	public class CupPlayer
+	{
+		public readonly Dictionary<int, int> levelStars = new Dictionary<int, int>();
+		public readonly HashSet<int> claimed = new HashSet<int>();
+	}
+
+	/// <summary>The most rows a rank list gives.</summary>
+	public const int RANK_ROWS = 50;
+
+	/// <summary>The cup exchange's prize per row (row i holds levels 3i-2 to 3i).</summary>
+	static readonly object[][] s_cupPrizes = { new object[] { "acorns", 20 }, new object[] { "booster_swirl", 1 }, new object[] { "acorns", 40 }, new object[] { "booster_butterfly", 1 }, new object[] { "booster_bubble_striped", 2 } };
+
+	static readonly Dictionary<int, Dictionary<string, ChallengePlayer>> s_challengePlayers = new Dictionary<int, Dictionary<string, ChallengePlayer>>();
+	static readonly Dictionary<string, CupPlayer> s_cupPlayers = new Dictionary<string, CupPlayer>();
+
+	/// <summary>Sets a player's totals in a challenge; locale as "en_US".</summary>
+	public static void setChallengePlayer(int challenge, string uid, string name, string locale, int stars, int points)
+	{
+		Dictionary<string, ChallengePlayer> players;
+		if (!s_challengePlayers.TryGetValue(challenge, out players))
+			s_challengePlayers[challenge] = players = new Dictionary<string, ChallengePlayer>();
+		players[uid] = new ChallengePlayer { uid = uid, name = name, locale = locale, stars = stars, points = points, picture = "https://graph.example/" + uid + "/picture" };
+	}
+
+	public static CupPlayer cupPlayer(string uid)
+	{
+		CupPlayer p;
+		if (!s_cupPlayers.TryGetValue(uid, out p))
+			s_cupPlayers[uid] = p = new CupPlayer();
+		return p;
+	}
+
+	static Hashtable rankRow(ChallengePlayer p, int rank, bool withLocale)
+	{
+		Hashtable row = new Hashtable();
+		row["uid"] = p.uid;
+		row["name"] = p.name;
+		row["total_stars"] = p.stars;
+		row["total_points"] = p.points;
+		row["rank"] = rank;
+		row["picture"] = p.picture;
+		if (withLocale) row["locale"] = p.locale;
+		return row;
+	}
+
+	/// <summary>
+	/// "world": the challenge's best players by points, then stars; "local": the same among players whose
+	/// locale has the request's language; "me": the requester's totals, when the requester has played it.
+	/// </summary>
+	static Reply getGFCRank(Hashtable args)
+	{
+		int challenge = (int)args["challenge"];
+		string lang = (string)args["lang"];
+		string uid = (string)args["uid"];
+		Dictionary<string, ChallengePlayer> players;
+		List<ChallengePlayer> all = s_challengePlayers.TryGetValue(challenge, out players) ? new List<ChallengePlayer>(players.Values) : new List<ChallengePlayer>();
+		all.Sort((a, b) => a.points != b.points ? b.points.CompareTo(a.points) : b.stars.CompareTo(a.stars));
+		ArrayList world = new ArrayList();
+		ArrayList local = new ArrayList();
+		foreach (ChallengePlayer p in all)
+		{
+			if (world.Count < RANK_ROWS) world.Add(rankRow(p, world.Count + 1, true));
+			if (local.Count < RANK_ROWS && p.locale.Split('_')[0] == lang) local.Add(rankRow(p, local.Count + 1, false));
+		}
+		Hashtable answer = new Hashtable();
+		answer["world"] = world;
+		answer["local"] = local;
+		ChallengePlayer me = all.Find(p => p.uid == uid);
+		if (me != null)
+		{
+			Hashtable row = new Hashtable();
+			row["total_stars"] = me.stars;
+			row["total_points"] = me.points;
+			row["locale"] = me.locale;
+			answer["me"] = row;
+		}
+		return ok(answer);
+	}
+
+	/// <summary>The rows (idx from 1, three levels, the prize), the player's stars on those levels and the rows claimed.</summary>
+	static Reply getCupExchange(Hashtable args)
+	{
+		CupPlayer p = cupPlayer((string)args["uid"]);
+		ArrayList rows = new ArrayList();
+		Hashtable stars = new Hashtable();
+		for (int idx = 1; idx <= s_cupPrizes.Length; idx++)
+		{
+			Hashtable row = new Hashtable();
+			row["idx"] = idx;
+			ArrayList levels = new ArrayList();
+			for (int level = idx * 3 - 2; level <= idx * 3; level++)
+			{
+				levels.Add(level);
+				int n;
+				stars[level.ToString()] = p.levelStars.TryGetValue(level, out n) ? n : 0;
+			}
+			row["levels"] = levels;
+			row["items"] = new Hashtable { { s_cupPrizes[idx - 1][0], s_cupPrizes[idx - 1][1] } };
+			rows.Add(row);
+		}
+		Hashtable answer = new Hashtable();
+		answer["rows"] = rows;
+		answer["stars"] = stars;
+		answer["claimed"] = new ArrayList(new List<int>(p.claimed));
+		return ok(answer);
+	}
+
+	/// <summary>A row's prize, once, and only when each of its levels has three stars.</summary>
+	static Reply claimCupExchange(Hashtable args)
+	{
+		CupPlayer p = cupPlayer((string)args["uid"]);
+		int idx = (int)args["idx"];
+		if (idx < 1 || idx > s_cupPrizes.Length || p.claimed.Contains(idx))
+			return refuse("row " + idx + " cannot be claimed");
+		for (int level = idx * 3 - 2; level <= idx * 3; level++)
+		{
+			int n;
+			if (!p.levelStars.TryGetValue(level, out n) || n < 3)
+				return refuse("level " + level + " has not three stars");
+		}
+		p.claimed.Add(idx);
+		Hashtable answer = new Hashtable();
+		answer["items"] = new Hashtable { { s_cupPrizes[idx - 1][0], s_cupPrizes[idx - 1][1] } };
 		return ok(answer);
 	}
 }
