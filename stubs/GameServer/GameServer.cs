@@ -284,7 +284,7 @@ public static class GameServer
 	public const int RANK_ROWS = 50;
 
 	/// <summary>The cup exchange's prize per row (row i holds levels 3i-2 to 3i).</summary>
-	static readonly object[][] s_cupPrizes = { new object[] { "acorns", 20 }, new object[] { "booster_swirl", 1 }, new object[] { "acorns", 40 }, new object[] { "booster_butterfly", 1 }, new object[] { "booster_bubble_striped", 2 } };
+	static readonly object[][] s_cupPrizes = { new object[] { "acorns", 20 }, new object[] { "booster_swirl", 1 }, new object[] { "acorns", 40 }, new object[] { "booster_butterfly", 1 }, new object[] { "booster_bubble_striped", 2 }, new object[] { "acorns", 60 }, new object[] { "booster_swirl", 2 }, new object[] { "acorns", 80 } };
 
 	static readonly Dictionary<int, Dictionary<string, ChallengePlayer>> s_challengePlayers = new Dictionary<int, Dictionary<string, ChallengePlayer>>();
 	static readonly Dictionary<string, CupPlayer> s_cupPlayers = new Dictionary<string, CupPlayer>();

@@ -117,7 +117,14 @@ public class UIToggle : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public string value = "";
+	string m_value = "";
+
+	/// <summary>Set to null, it reads back empty.</summary>
+	public string value
+	{
+		get { return m_value; }
+		set { m_value = value ?? ""; }
+	}
 }
 
 public class UIProgressBar : MonoBehaviour

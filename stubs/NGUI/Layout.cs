@@ -50,7 +50,11 @@ public class UIScrollView : MonoBehaviour
 	public void UpdateScrollbars(bool recalculateBounds) { }
 }
 
-public class SpringPanel : MonoBehaviour { }
+/// <summary>The stand-in's panel has no offset to spring back from, so an enabled spring settles and turns off on its next frame.</summary>
+public class SpringPanel : MonoBehaviour
+{
+	void Update() { enabled = false; }
+}
 
 public class UIDragScrollView : MonoBehaviour
 {
