@@ -59,10 +59,15 @@ public class SocialTests : IDisposable
     {
         GameObject row = Resources.Load<GameObject>("prefabs/" + rowType.Name);
         row.GetComponent(rowType);
-        for (Type t = owner.GetType(); t != null; t = t.BaseType)
+        setField(owner, rowField, row);
+    }
+
+    static void setField(object target, string name, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
-            FieldInfo f = t.GetField(rowField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(owner, row); return; }
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
         }
     }
 
@@ -74,7 +79,18 @@ public class SocialTests : IDisposable
     /// <summary>Opens the friend selector as the game does, its check box and send button wired as in its prefab.</summary>
     static DialogMultiFriendSelector openSelector<T>(FBRequestType type) where T : DialogMultiFriendSelector
     {
-        prefab<T>("m_friendItemPrefab", typeof(FriendItem));
+        T selector = prefab<T>("m_friendItemPrefab", typeof(FriendItem));
+        var group = field<UITabGroup>(selector, "m_tabGroup");
+        var tabs = new List<UIToggle>();
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject tab = group.transform.Find("Tab" + i).gameObject;
+            tab.GetComponent<UISprite>();
+            tabs.Add(tab.GetComponent<UIToggle>());
+        }
+        setField(group, "m_tabs", tabs);
+        setField(group, "m_useGroupNumber", true);
+        setField(selector, "m_hasMultiTabs", true);
         var dialog = (DialogMultiFriendSelector)DialogManager.inst.showDialog(typeof(T).Name, (int)type);
         EventDelegate.Add(field<UIToggle>(dialog, "m_allCheckBox").onChange, dialog.OnToggleValueChanged);
         EventDelegate.Add(field<UIButton>(dialog, "m_sendButton").onClick, dialog.OnSendButtonDown);
@@ -142,10 +158,10 @@ public class SocialTests : IDisposable
         table = field<UITablePlus>(dialog, "m_friendTable");
         frames(2);
         Assert.Equal(new[] { "Eve", "Fay" }, rowNames(table));
-        var tab = new GameObject("Tab1");
-        tab.AddComponent<UISprite>();
-        dialog.OnSelectTab(1, tab.AddComponent<UIToggle>());
-        Assert.Equal("tab_on", tab.GetComponent<UISprite>().spriteName);
+        Transform tabs = field<UITabGroup>(dialog, "m_tabGroup").transform;
+        tabs.Find("Tab1").gameObject.SendMessage("OnClick");
+        Assert.Equal("tab_on", tabs.Find("Tab1").GetComponent<UISprite>().spriteName);
+        Assert.Equal("tab_off", tabs.Find("Tab0").GetComponent<UISprite>().spriteName);
         Assert.Equal(new[] { "Eve" }, rowNames(table));
         Assert.True(((FriendItem)table.items[0])._vo.isSelected);
         dialog.onClose();
