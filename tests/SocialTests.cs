@@ -168,7 +168,7 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
-    public void InvitationsListAtMostFiftyAndSendTokensInBatchesButSignedOutTheWaitEndsWithoutRows()
+    public void InvitationsListAtMostFiftyAndSendTheirTokensButSignedOutTheWaitEndsWithoutRows()
     {
         FB.signIn("me");
         for (int i = 0; i < 60; i++) FB.addFriend("n" + i.ToString("00"), "Friend " + i.ToString("00"), false);
