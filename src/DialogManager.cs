@@ -188,6 +188,15 @@ public partial class DialogManager : MonoBehaviour
 		if (show)
 			MessageBox("FB_Connecting");
 	}
+
+	/// <summary>
+	/// Starts a level from a dialog. The level's start dialog is not among the game's files, so the level
+	/// opens at once.
+	/// </summary>
+	public void showDlgStart(int level, int from, bool fromChallenge, bool autoPlay)
+	{
+		Logic.startLevel(level);
+	}
 }
 
 /// <summary>

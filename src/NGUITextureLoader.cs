@@ -1,21 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// Puts a picture from the web (a friend's) on the UITexture beside it. The picture is art that is
-/// not here, so a blank texture takes its place.
+/// Loads a picture from a URL into the UITexture beside it. The pictures are Facebook art that is not
+/// fetched here, so a blank texture stands in for each.
 /// </summary>
 public class NGUITextureLoader : MonoBehaviour
 {
-	private string m_url;
+	public string url;
 
-	/// <summary>A url already shown is not loaded again unless forceReload.</summary>
-	public void Load(string url, bool forceReload)
+	public void Load(string url, bool useCache)
 	{
-		if (url == m_url && !forceReload)
-			return;
-		m_url = url;
+		this.url = url;
 		UITexture texture = GetComponent<UITexture>();
 		if (texture != null)
-			texture.mainTexture = new Texture2D(1, 1, TextureFormat.RGB24, false);
+		{
+			texture.mainTexture = new Texture2D(texture.width, texture.height, TextureFormat.RGB24, false);
+			texture.mainTexture.name = url;
+		}
 	}
 }
