@@ -526,12 +526,14 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		removeItem(item);
 		notify(l => l.removeItem(item, c, r));
 		notify(l => l.destroyItem(item));
+		if (item.targetJamJar != null) item.targetJamJar.Fill();
 		if (item.triggerLightOnDestroy) damageNectarBeneath(c, r, item.getDestructionPlan());
 		if (getBlocker(c, r) != null && item.removeBlockersOnDestroy)
 		{
 			scoreCalculator.calculateBasicScoreForBlockerMatchN(getBlocker(c, r), 1);
 			damageBlocker(c, r, 1);
 		}
+		if (item.removeBlockersOnDestroy) hitIceBucketsBeside(c, r);
 		IDestructionPlan plan = item.getDestructionPlan();
 		if (plan == null) return;
 		foreach (IntCoord coord in plan.getCoords())
@@ -543,6 +545,33 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 				addForRemoval(coord.x, coord.y);
 			}
 		}
+	}
+
+	/// <summary>
+	/// An item going next to an ice bucket charges it one stage.
+	/// </summary>
+	void hitIceBucketsBeside(int c, int r)
+	{
+		foreach (IntCoord d in new IntCoord[] { new IntCoord(0, -1), new IntCoord(0, 1), new IntCoord(-1, 0), new IntCoord(1, 0) })
+		{
+			if (getBlocker(c + d.x, r + d.y) is IceBucket) damageBlocker(c + d.x, r + d.y, 1);
+		}
+	}
+
+	/// <summary>
+	/// A jar beside the match, of its colour and not full, that the matched fruits fly into.
+	/// </summary>
+	ItemJamJar jarBeside(List<IntCoord> coords, int color)
+	{
+		foreach (IntCoord coord in coords)
+		{
+			foreach (IntCoord d in new IntCoord[] { new IntCoord(0, -1), new IntCoord(0, 1), new IntCoord(-1, 0), new IntCoord(1, 0) })
+			{
+				Item item = getGridItem(coord.x + d.x, coord.y + d.y);
+				if (item.IsJamJarAndIsNotFull() && item.color == color) return (ItemJamJar)item;
+			}
+		}
+		return null;
 	}
 
 	/// <summary>

@@ -154,9 +154,12 @@ public partial class Board
 				match.y = special.y;
 			}
 			scoreCalculator.calculateBasicScoreForMatchN(match, items, m_matchWaves);
+			// A match beside a jar of its colour flies into it; the fruits go as they arrive.
+			ItemJamJar jar = jarBeside(coords, match.color);
+			if (jar != null) jar.AbsorbFruits(items);
 			foreach (IntCoord coord in coords)
 			{
-				if (special == null || !coord.Equals(special)) addForRemoval(coord.x, coord.y);
+				if (special == null || !coord.Equals(special)) addForRemoval(coord.x, coord.y, jar == null ? 0f : TuningMgr.inst.JamJarSwapTuning.m_durationAbsorb);
 			}
 			if (special != null)
 			{

@@ -89,13 +89,13 @@ public class BoardViews : BoardListenerAdapter
 	public override void addBlocker(IBlocker blocker, int column, int row)
 	{
 		Blocker b = blocker as Blocker;
-		// Ice buckets get their view with the bucket's own handler.
-		if (b == null || b is IceBucket) return;
+		if (b == null) return;
 		GameObject go = spawn(PrefabMgr.inst.Blocker, b.GetType().Name, column, row);
 		BlockerView view;
 		if (b is Snow) view = new SnowView(b, go);
 		else if (b is Fudge) view = new FudgeView(b, go);
 		else if (b is Mud) view = new MudView(b, go);
+		else if (b is IceBucket) view = new IceBucketView(b, go);
 		else view = new BlockerView(b, go);
 		view.init();
 		b.view = view;

@@ -224,6 +224,39 @@ public class Item : IImmutableGridItem
 	{
 		_view = ItemViewFactory.createView(this);
 	}
+
+	/// <summary>
+	/// The jar a fruit is absorbed into: the board fills it when the fruit arrives and goes.
+	/// </summary>
+	public ItemJamJar targetJamJar;
+
+	/// <summary>
+	/// The item's look flies to the cell (e.g. a fruit into a jar); the item is busy meanwhile.
+	/// </summary>
+	public void beginMove(int c, int r, float seconds, iTween.EaseType easeType)
+	{
+		beginSwapWithEaseType(c, r, seconds, true, null, easeType);
+	}
+
+	/// <summary>
+	/// The item's look moves to the cell with the ease, then the callback runs once; with markBusy
+	/// the item is busy until then. The grid is not changed: the caller places the item.
+	/// </summary>
+	public void beginSwapWithEaseType(int c, int r, float seconds, bool markBusy, System.Action callback, iTween.EaseType easeType)
+	{
+		if (markBusy) _busy = true;
+		System.Action done = () =>
+		{
+			if (markBusy) _busy = false;
+			if (callback != null) callback();
+		};
+		if (_view == null || _view.gameObject == null)
+		{
+			done();
+			return;
+		}
+		_view.gameObject.GetComponent<ItemTweener>().beginMove(c, r, seconds, done, null, easeType);
+	}
 }
 
 public class ItemButterfly : Item

@@ -218,4 +218,68 @@ public class JamJarItemView : ItemView
 	{
 		get { return string.Empty; }
 	}
+
+	private Animator r_animator;
+	private SMBJamJar r_smbJar;
+	private JamJarWater r_water;
+
+	/// <summary>
+	/// The jar's Animator carries SMBJamJar (the jar's and the mole's states), its liquid is the
+	/// object's JamJarWater. A pooled jar shown for another jar takes that jar's colour and cell.
+	/// </summary>
+	protected override void createMainSprite()
+	{
+		base.createMainSprite();
+		r_animator = _gameObject.GetComponent<Animator>();
+		r_smbJar = r_animator.GetBehaviour<SMBJamJar>();
+		r_smbJar.SetColor(item.color);
+		r_smbJar.SetBoardFreezingHandler(new ItemEvents(item));
+		r_water = _gameObject.GetComponent<JamJarWater>();
+	}
+
+	public void TrySetForceToIdle()
+	{
+		r_smbJar.TrySetForceToIdle(r_animator);
+	}
+
+	/// <summary>
+	/// The liquid rises to the jar's new fullness.
+	/// </summary>
+	public void UpdateCapacityView(int fullness)
+	{
+		r_water.playCollectAnimation(fullness);
+	}
+
+	public void SetStartAbsorb()
+	{
+		r_smbJar.SetStartAbsorb(r_animator);
+	}
+
+	public void SetIsAtBottomMostCell(bool isAt)
+	{
+		r_smbJar.SetIsAtBottomMostCell(r_animator, isAt);
+	}
+
+	public void MarkIsStolen()
+	{
+		r_smbJar.MarkIsStolen(r_animator);
+	}
+
+	/// <summary>
+	/// The liquid shakes after the delay (at once for 0), as full as the jar is.
+	/// </summary>
+	public void ShakeWater(float delay)
+	{
+		int fullness = ((ItemJamJar)item).currFullness;
+		if (delay > 0f) r_water.playShakeAnimation(fullness, delay);
+		else r_water.playShakeAnimation(fullness);
+	}
+
+	/// <summary>
+	/// The jar is held up before it is thrown one row down.
+	/// </summary>
+	public void triggerSwapAnimation()
+	{
+		r_animator.SetTrigger("Swap");
+	}
 }

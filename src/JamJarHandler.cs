@@ -308,9 +308,9 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
         {
             m_swapCompleteCounter = 0;
             m_readyToWithdraw = true;
-
-            // bottom most handling don't allow pop all item falling
-            // stop the logic here.
+            // no jar moves: the movement is over as well.
+            Logic.inst.jamjarMoving = false;
+            Logic.inst.waitForJamjar = false;
         }
     }
 

@@ -86,12 +86,43 @@ public class Logic : MonoBehaviour
 		m_board.addListener(BoardListener.inst);
 		m_board.addListener(new BoardViews(m_board));
 		MonsterRandomPosUtil.setOriginalMud(m_board.getItemsOfType(ItemType.ITEM_MONSTER_MUD));
+		createHandlers(level);
 		m_gameMode = new GameModeMix(new GameConf(id, level), m_board);
 		m_board.itemFactory.setFFRate(m_gameMode.conf.ffRate);
 		setState(GameState.STATE_GAME_PREPARE);
 		CurrentStatus.messionTs = DateUtils.ConvertDateTimeInt(System.DateTime.Now);
 		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(0, m_gameMode));
 		return true;
+	}
+
+	/// <summary>
+	/// A level with jam jars moves them after each move; one with ice buckets fires them when charged,
+	/// taking per popsicle colour "iceBucketAmmo"[colour] pieces, picked with the level's seed. Both
+	/// handlers join the board themselves.
+	/// </summary>
+	void createHandlers(Hashtable level)
+	{
+		if (m_board.getItemsOfType(ItemType.JAM_JAR).Count > 0)
+		{
+			new JamJarHandler();
+		}
+		bool hasIceBucket = false;
+		for (int r = 0; r < m_board.height; r++)
+		{
+			for (int c = 0; c < Board.WIDTH; c++)
+			{
+				hasIceBucket |= m_board.getBlocker(c, r) is IceBucket;
+			}
+		}
+		if (hasIceBucket)
+		{
+			Dictionary<int, int> ammo = new Dictionary<int, int>();
+			foreach (DictionaryEntry entry in (level["iceBucketAmmo"] as Hashtable) ?? new Hashtable())
+			{
+				ammo[int.Parse(entry.Key.ToString())] = System.Convert.ToInt32(entry.Value);
+			}
+			new IceBucketHandler(new MtRandom((uint)m_board.seed), ammo);
+		}
 	}
 
 	public GameModeMix getGameMode()
@@ -224,6 +255,11 @@ public class TuningMgr
 	public float ItemMaxVelocity = 12f;
 	public float GravityCoef = 1f;
 	public DoubleSwirlBolt.TuningData DoubleSwirlTuning = new DoubleSwirlBolt.TuningData();
+	/// <summary>
+	/// A jar is held up, then thrown one row down; fruits fly into a jar for m_durationAbsorb.
+	/// </summary>
+	public SMBJamJar.TuningData JamJarSwapTuning = new SMBJamJar.TuningData { m_delayRootMotion = 0.3f, m_durationRootMotion = 0.3f, m_durationAbsorb = 0.4f, m_curveTypeAbsorb = iTween.EaseType.easeInQuad };
+	public SMBIceBucket.TuningData IceBucketTuning = new SMBIceBucket.TuningData();
 }
 
 /// <summary>

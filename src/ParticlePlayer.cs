@@ -9,4 +9,16 @@ public class ParticlePlayer : MonoBehaviour
 	{
 		DoubleSwirlEffect
 	}
+
+	/// <summary>
+	/// Plays an effect beside the piece rather than on it (under the piece's parent), so it stays where
+	/// the caller puts it when the piece moves or goes; it ends by itself after two seconds.
+	/// </summary>
+	public GameObject playParticleWithoutLink(ParticleMG.Creator.Type type)
+	{
+		GameObject go = (GameObject)Instantiate(ResMgr.inst.GetGO("effects/" + type, ResMgr.UnloadType.CUR_LEVEL));
+		go.transform.SetParent(transform.parent, false);
+		Destroy(go, 2f);
+		return go;
+	}
 }

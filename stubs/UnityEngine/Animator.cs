@@ -41,7 +41,7 @@ namespace UnityEngine
         public static int StringToHash(string name)
         {
             int h = 0;
-            foreach (char c in name) h = h * 31 + c;
+            foreach (char c in name ?? "") h = h * 31 + c;
             return h;
         }
 
@@ -85,7 +85,7 @@ namespace UnityEngine
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
             foreach (StateMachineBehaviour b in behaviours) if (b is T t) return t;
-            return null;
+            return gameObject.m_placeholder && !gameObject.m_asset ? (T)addBlank(typeof(T)) : null;
         }
 
         /// <summary>Each animator gets its own copies of the controller's behaviours, enabled as they are made.</summary>
@@ -98,6 +98,28 @@ namespace UnityEngine
                 MethodInfo onEnable = Messages.find(copy.GetType(), "OnEnable", null);
                 if (onEnable != null) Messages.call(copy, onEnable, null);
             }
+        }
+
+        readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
+        readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
+
+        public void SetFloat(int id, float value) { m_floats[id] = value; }
+
+        public void SetBool(int id, bool value) { m_bools[id] = value; }
+
+        public bool GetBool(int id) { bool v; m_bools.TryGetValue(id, out v); return v; }
+
+        /// <summary>
+        /// An animator of a placeholder (a prefab nobody drew, so no controller either) asked for a
+        /// behaviour it lacks gets a blank one, enabled, as a placeholder gets a blank component.
+        /// </summary>
+        StateMachineBehaviour addBlank(System.Type type)
+        {
+            var blank = (StateMachineBehaviour)Cloner.createLike(type);
+            behaviours.Add(blank);
+            MethodInfo onEnable = Messages.find(type, "OnEnable", null);
+            if (onEnable != null) Messages.call(blank, onEnable, null);
+            return blank;
         }
     }
 }
