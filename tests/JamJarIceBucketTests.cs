@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class JamJarIceBucketTests : IDisposable
+{
+    readonly string m_savedDataPath = Application.persistentDataPath;
+    readonly string m_dir = Path.Combine(Path.GetTempPath(), "jars-" + Guid.NewGuid().ToString("N"));
+
+    public JamJarIceBucketTests()
+    {
+        Directory.CreateDirectory(m_dir);
+        Application.persistentDataPath = m_dir;
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Application.persistentDataPath = m_savedDataPath;
+        Directory.Delete(m_dir, true);
+    }
+
+    static Board load(int level)
+    {
+        EngineHost.Reset();
+        new GameObject("AppManager").AddComponent<AppManager>();
+        Board board = Logic.startLevel(level).getBoard();
+        EngineHost.Frame(0.1f);
+        Assert.True(Logic.inst.isStateGame());
+        return board;
+    }
+
+    static void settle(Board board)
+    {
+        for (int i = 0; i < 200 && !board.isStable(); i++) EngineHost.Frame(0.05f);
+        Assert.True(board.isStable());
+    }
+
+    static Animator animator(ItemView view)
+    {
+        return view.gameObject.GetComponent<Animator>();
+    }
+
+    static JamJarWater water(ItemView view)
+    {
+        return view.gameObject.GetComponent<JamJarWater>();
+    }
+
+    static List<string> played(Animation animation)
+    {
+        return (List<string>)typeof(Animation).GetField("played", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animation);
+    }
+
+    [Fact]
+    public void EachPaidSwapMovesEveryJarOneRowDownTheBottomJarIsCollectedAndAWallStopsAJar()
+    {
+        // Level 81: jars at (1,2), (4,7) and (7,3), a wall under (7,3); swapping (5,1) and (6,1) lines up column 6.
+        Board board = load(81);
+        ItemJamJar upper = (ItemJamJar)board.getGridItem(1, 2);
+        ItemJamJar lower = (ItemJamJar)board.getGridItem(4, 7);
+        ItemJamJar walled = (ItemJamJar)board.getGridItem(7, 3);
+        Item belowUpper = board.getGridItem(1, 3);
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(5, 1, 6, 1));
+        for (int i = 0; i < 20 && !Logic.inst.jamjarMoving; i++) EngineHost.Frame(0.05f);
+        Assert.True(Logic.inst.jamjarMoving);
+        Assert.True(board.isHeldUnstable());
+        Assert.Contains(Animator.StringToHash("Swap"), animator(upper.view).triggers);
+        // While the jars are in the air the grid keeps them where they were.
+        EngineHost.Frame(0.35f);
+        Assert.True(upper.isBusy());
+        Assert.Same(upper, board.getGridItem(1, 2));
+        Assert.False(board.isStable());
+        settle(board);
+        Assert.False(Logic.inst.jamjarMoving);
+        Assert.False(Logic.inst.waitForJamjar);
+        Assert.Same(upper, board.getGridItem(1, 3));
+        Assert.Same(belowUpper, board.getGridItem(1, 2));
+        Assert.Same(lower, board.getGridItem(4, 8));
+        Assert.Same(walled, board.getGridItem(7, 3));
+        Assert.Equal(LayoutHelper.GetItemLocalPositionFrom(1, 3), upper.view.gameObject.transform.localPosition);
+
+        // The next paid swap collects the jar on the bottom row.
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 2, 2, 2));
+        settle(board);
+        Assert.True(lower.isDestroyed());
+        Assert.DoesNotContain(lower, board.getAllItems());
+        Assert.True(animator(lower.view).GetBool(Animator.StringToHash("IsStolen")));
+        Assert.Same(upper, board.getGridItem(1, 4));
+        Assert.Same(walled, board.getGridItem(7, 3));
+        Assert.False(Logic.inst.jamjarMoving);
+    }
+
+    [Fact]
+    public void AMatchBesideAJarOfItsColourFillsItToThreeAndAFailedSwapOnlyShakesIt()
+    {
+        // Level 81: swapping (3,2) and (2,2) lines up colour 1 in column 2, beside the colour-1 jar at (1,2).
+        Board board = load(81);
+        ItemJamJar jar = (ItemJamJar)board.getGridItem(1, 2);
+        List<Item> fruits = new[] { board.getGridItem(2, 1), board.getGridItem(3, 2), board.getGridItem(2, 3) }.ToList();
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 2, 2, 2));
+        Assert.All(fruits, fruit => Assert.Same(jar, fruit.targetJamJar));
+        Assert.All(fruits, fruit => Assert.True(fruit.isBusy()));
+        Assert.Equal(0, jar.currFullness);
+        settle(board);
+        Assert.Equal(3, jar.currFullness);
+        Assert.True(jar.IsFull());
+        Assert.True(jar.IsJamJarAndIsFull());
+        Assert.All(fruits, fruit => Assert.True(fruit.isDestroyed()));
+        Assert.Contains("Liquid@Match02", played(getWaterAnimation(jar.view)));
+
+        // A swap with no line swaps back: the jar's liquid shakes, no jar moves.
+        int row = jar.row;
+        Item left = board.getGridItem(0, row);
+        Assert.Equal(SwitchState.FAIL, board.switchItems(0, row, 1, row));
+        EngineHost.Frame(0.05f);
+        Assert.Contains("Liquid@Shake02", played(getWaterAnimation(jar.view)));
+        Assert.False(Logic.inst.jamjarMoving);
+        Assert.True(board.isStable());
+        Assert.Same(jar, board.getGridItem(1, row));
+        Assert.Same(left, board.getGridItem(0, row));
+    }
+
+    static Animation getWaterAnimation(ItemView view)
+    {
+        return (Animation)typeof(JamJarWater).GetField("m_waterAnimation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(water(view));
+    }
+
+    [Fact]
+    public void AFullyChargedIceBucketLightsItsFuseThenTurnsItsTargetsIntoPopsiclesByPriority()
+    {
+        // Level 82: a colour-2 bucket at (4,8) under a colour-2 bubble; swapping (5,6) and (5,7) lines the bubble up.
+        Board board = load(82);
+        IceBucket bucket = (IceBucket)board.getBlocker(4, 8);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(5, 6, 5, 7));
+        for (int i = 0; i < 20 && bucket.bucketView.GetMissileTargets().Count == 0; i++) EngineHost.Frame(0.05f);
+
+        Assert.True(bucket.isFullCharged);
+        Assert.True(board.isHeldUnstable());
+        Animator bucketAnimator = bucket.bucketView.blockerObj.GetComponent<AnimController>().animator;
+        Assert.Contains(Animator.StringToHash("lightFuse"), bucketAnimator.triggers);
+        Assert.Equal(3, bucketAnimator.GetInteger("stage"));
+        List<Item> targets = bucket.bucketView.GetMissileTargets().Select(key =>
+        {
+            int c, r;
+            Utils.DecodeCoord(key, out c, out r, 9);
+            return board.getGridItem(c, r);
+        }).ToList();
+        // 25 pieces per colour-2 bucket: the 23 plain ones, then the stripe, then the bubble; the swirl, the
+        // butterfly and the popsicles stay, the colour-2 popsicle (2,8) above all.
+        Assert.Equal(25, targets.Distinct().Count());
+        Assert.Equal(23, targets.Count(t => t.special == ItemType.NOT_SPECIAL));
+        Assert.Equal(new[] { ItemType.COLOR_FRUIT_1, ItemType.BUTTERFLY, ItemType.POPSICLE_LIFE, ItemType.POPSICLE_LIFE },
+            board.getAllItems().Except(targets).Select(i => i.special).OrderBy(s => s));
+        Assert.DoesNotContain(board.getGridItem(2, 8), targets);
+
+        EngineHost.Frame(1.0f);
+        Assert.Same(targets[0], board.getGridItem(targets[0].column, targets[0].row));
+        EngineHost.Frame(0.6f);
+        Assert.All(targets, t => Assert.True(t.isDestroyed()));
+        Assert.All(targets, t =>
+        {
+            Item popsicle = board.getGridItem(t.column, t.row);
+            Assert.True(ItemType.isPopsicle(popsicle.special));
+            Assert.Equal(2, popsicle.color);
+        });
+        Assert.Equal(0, bucket.currStage);
+        Assert.Empty(bucket.bucketView.GetMissileTargets());
+        EngineHost.Frame(0.05f);
+        Assert.False(board.isHeldUnstable());
+    }
+}
