@@ -27,6 +27,8 @@ public class JamJarIceBucketTests : IDisposable
     static Board load(int level)
     {
         EngineHost.Reset();
+        // Cascades place their specials with the engine's random numbers: the same each run.
+        UnityEngine.Random.InitState(8);
         new GameObject("AppManager").AddComponent<AppManager>();
         Board board = Logic.startLevel(level).getBoard();
         EngineHost.Frame(0.1f);
