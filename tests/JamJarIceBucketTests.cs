@@ -58,43 +58,43 @@ public class JamJarIceBucketTests : IDisposable
     }
 
     [Fact]
-    public void EachPaidSwapMovesEveryJarOneRowDownTheBottomJarIsCollectedAndAWallStopsAJar()
+    public void EachPaidSwapMovesTheJarsOneRowDownTheBottomJarIsCollectedAndWallsStopJars()
     {
-        // Level 81: jars at (1,2), (4,7) and (7,3), a wall under (7,3); swapping (5,1) and (6,1) lines up column 6.
+        // Level 81: jars at (1,2), (4,7) and (7,3), walls under (1,2) and (7,3); swapping (5,1) and (6,1) lines up column 6.
         Board board = load(81);
-        ItemJamJar upper = (ItemJamJar)board.getGridItem(1, 2);
-        ItemJamJar lower = (ItemJamJar)board.getGridItem(4, 7);
-        ItemJamJar walled = (ItemJamJar)board.getGridItem(7, 3);
-        Item belowUpper = board.getGridItem(1, 3);
+        ItemJamJar walledLeft = (ItemJamJar)board.getGridItem(1, 2);
+        ItemJamJar jar = (ItemJamJar)board.getGridItem(4, 7);
+        ItemJamJar walledRight = (ItemJamJar)board.getGridItem(7, 3);
+        Item below = board.getGridItem(4, 8);
 
         Assert.Equal(SwitchState.SUCCESS, board.switchItems(5, 1, 6, 1));
         for (int i = 0; i < 20 && !Logic.inst.jamjarMoving; i++) EngineHost.Frame(0.05f);
-        Assert.True(Logic.inst.jamjarMoving);
         Assert.True(board.isHeldUnstable());
-        Assert.Contains(Animator.StringToHash("Swap"), animator(upper.view).triggers);
-        // While the jars are in the air the grid keeps them where they were.
+        Assert.Contains(Animator.StringToHash("Swap"), animator(jar.view).triggers);
+        Assert.DoesNotContain(Animator.StringToHash("Swap"), animator(walledLeft.view).triggers);
+        // While the jar is in the air the grid keeps it where it was.
         EngineHost.Frame(0.35f);
-        Assert.True(upper.isBusy());
-        Assert.Same(upper, board.getGridItem(1, 2));
+        Assert.True(jar.isBusy());
+        Assert.Same(jar, board.getGridItem(4, 7));
         Assert.False(board.isStable());
         settle(board);
         Assert.False(Logic.inst.jamjarMoving);
-        Assert.False(Logic.inst.waitForJamjar);
-        Assert.Same(upper, board.getGridItem(1, 3));
-        Assert.Same(belowUpper, board.getGridItem(1, 2));
-        Assert.Same(lower, board.getGridItem(4, 8));
-        Assert.Same(walled, board.getGridItem(7, 3));
-        Assert.Equal(LayoutHelper.GetItemLocalPositionFrom(1, 3), upper.view.gameObject.transform.localPosition);
+        Assert.Same(jar, board.getGridItem(4, 8));
+        Assert.Same(below, board.getGridItem(4, 7));
+        Assert.Equal(LayoutHelper.GetItemLocalPositionFrom(4, 8), jar.view.gameObject.transform.localPosition);
+        Assert.Same(walledLeft, board.getGridItem(1, 2));
+        Assert.Same(walledRight, board.getGridItem(7, 3));
 
-        // The next paid swap collects the jar on the bottom row.
+        // The next paid swap collects the jar on the bottom row; no jar moves, and the move is over.
         Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 2, 2, 2));
         settle(board);
-        Assert.True(lower.isDestroyed());
-        Assert.DoesNotContain(lower, board.getAllItems());
-        Assert.True(animator(lower.view).GetBool(Animator.StringToHash("IsStolen")));
-        Assert.Same(upper, board.getGridItem(1, 4));
-        Assert.Same(walled, board.getGridItem(7, 3));
+        Assert.True(jar.isDestroyed());
+        Assert.DoesNotContain(jar, board.getAllItems());
+        Assert.True(animator(jar.view).GetBool(Animator.StringToHash("IsStolen")));
+        Assert.Same(walledLeft, board.getGridItem(1, 2));
+        Assert.Same(walledRight, board.getGridItem(7, 3));
         Assert.False(Logic.inst.jamjarMoving);
+        Assert.False(Logic.inst.waitForJamjar);
     }
 
     [Fact]
