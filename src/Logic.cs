@@ -95,36 +95,6 @@ public class Logic : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>
-	/// A level with jam jars moves them after each move; one with ice buckets fires them when charged,
-	/// taking per popsicle colour "iceBucketAmmo"[colour] pieces, picked with the level's seed. Both
-	/// handlers join the board themselves.
-	/// </summary>
-	void createHandlers(Hashtable level)
-	{
-		if (m_board.getItemsOfType(ItemType.JAM_JAR).Count > 0)
-		{
-			new JamJarHandler();
-		}
-		bool hasIceBucket = false;
-		for (int r = 0; r < m_board.height; r++)
-		{
-			for (int c = 0; c < Board.WIDTH; c++)
-			{
-				hasIceBucket |= m_board.getBlocker(c, r) is IceBucket;
-			}
-		}
-		if (hasIceBucket)
-		{
-			Dictionary<int, int> ammo = new Dictionary<int, int>();
-			foreach (DictionaryEntry entry in (level["iceBucketAmmo"] as Hashtable) ?? new Hashtable())
-			{
-				ammo[int.Parse(entry.Key.ToString())] = System.Convert.ToInt32(entry.Value);
-			}
-			new IceBucketHandler(new MtRandom((uint)m_board.seed), ammo);
-		}
-	}
-
 	public GameModeMix getGameMode()
 	{
 		return m_gameMode;
@@ -214,6 +184,36 @@ public class Logic : MonoBehaviour
 		}
 		m_tickables.RemoveAll(t => t.isDone());
 		ReplayLog.inst.update();
+	}
+
+	/// <summary>
+	/// A level with jam jars moves them after each move; one with ice buckets fires them when charged,
+	/// taking per popsicle colour "iceBucketAmmo"[colour] pieces, picked with the level's seed. Both
+	/// handlers join the board themselves.
+	/// </summary>
+	void createHandlers(Hashtable level)
+	{
+		if (m_board.getItemsOfType(ItemType.JAM_JAR).Count > 0)
+		{
+			new JamJarHandler();
+		}
+		bool hasIceBucket = false;
+		for (int r = 0; r < m_board.height; r++)
+		{
+			for (int c = 0; c < Board.WIDTH; c++)
+			{
+				hasIceBucket |= m_board.getBlocker(c, r) is IceBucket;
+			}
+		}
+		if (hasIceBucket)
+		{
+			Dictionary<int, int> ammo = new Dictionary<int, int>();
+			foreach (DictionaryEntry entry in (level["iceBucketAmmo"] as Hashtable) ?? new Hashtable())
+			{
+				ammo[int.Parse(entry.Key.ToString())] = System.Convert.ToInt32(entry.Value);
+			}
+			new IceBucketHandler(new MtRandom((uint)m_board.seed), ammo);
+		}
 	}
 }
 
