@@ -5,7 +5,7 @@ using UnityEngine;
 /// The player's A/B-test groups and the experiments' configs, read from Resources/ABTest
 /// ({"groups": {experiment: variant}, "configs": {experiment: {"online", "wingroup"}}}).
 /// </summary>
-public static partial class ABTestManager
+public static class ABTestManager
 {
 	const string DATA_PATH = "ABTest";
 

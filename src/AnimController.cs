@@ -5,7 +5,7 @@ using UnityEngine;
 /// hands it to the Animator's "color" parameter.
 /// </summary>
 [ExecuteInEditMode]
-public partial class AnimController : MonoBehaviour
+public class AnimController : MonoBehaviour
 {
 	public int color;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Language names, as the device gives them, and their two-letter codes.
 /// </summary>
-public static partial class BILanguageUtils
+public static class BILanguageUtils
 {
 	static readonly Dictionary<string, string> s_languageAB = new Dictionary<string, string>
 	{

@@ -1,7 +1,7 @@
 /// <summary>
 /// Helpers that build and report analytics records.
 /// </summary>
-public static partial class BIUtils
+public static class BIUtils
 {
 	public static string GetLastPlayedMission()
 	{

@@ -1,7 +1,7 @@
 /// <summary>
 /// A booster the player can pick for the next level.
 /// </summary>
-public partial class CCPowerUp
+public class CCPowerUp
 {
 	public string itemType;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// A golden challenge: a run of levels from StartLevel.
 /// </summary>
-public partial class Challenge
+public class Challenge
 {
 	public int StartLevel;
 	/// <summary>

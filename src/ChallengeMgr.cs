@@ -1,7 +1,7 @@
 /// <summary>
 /// The golden challenge being played, if any.
 /// </summary>
-public partial class ChallengeMgr
+public class ChallengeMgr
 {
 	static ChallengeMgr s_inst;
 

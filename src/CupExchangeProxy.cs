@@ -8,7 +8,7 @@ using UnityEngine;
 /// loading status" (bool), "cup exchange claimed status" (bool, the data is ready) and
 /// "cup exchange claim reward" (bool, a claim's answer).
 /// </summary>
-public partial class CupExchangeProxy
+public class CupExchangeProxy
 {
 	const string KEY_SHOW_DIALOG = "CupExchange_showDialog";
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// The level being played now.
 /// </summary>
-public static partial class CurrentStatus
+public static class CurrentStatus
 {
 	/// <summary>
 	/// The level being played; set when Logic loads it.

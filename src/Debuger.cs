@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The game's log, written through Debug.
 /// </summary>
-public static partial class Debuger
+public static class Debuger
 {
 	public static void Log(object message) { Debug.Log(message); }
 

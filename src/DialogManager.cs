@@ -6,7 +6,7 @@ using UnityEngine;
 /// Opens the game's dialogs one at a time under the UI root. A dialog asked for while another is
 /// shown waits in the queue and opens when the shown one closes.
 /// </summary>
-public partial class DialogManager : MonoBehaviour
+public class DialogManager : MonoBehaviour
 {
 	public static DialogManager inst;
 
@@ -202,7 +202,7 @@ public partial class DialogManager : MonoBehaviour
 /// <summary>
 /// The dimmed layer behind a shown dialog.
 /// </summary>
-public partial class DialogCurtain : MonoBehaviour
+public class DialogCurtain : MonoBehaviour
 {
 	public void FadeIn()
 	{

@@ -6,7 +6,7 @@ using UnityEngine;
 /// The game's side of Facebook: the session, the friend lists it fetches into FriendsProxy, and the
 /// requests it sends; friends asked lately are kept in PlayerData.ExcludedIDs per request type.
 /// </summary>
-public partial class FBProxy
+public class FBProxy
 {
 	/// <summary>A friend stays excluded from a request type for a day after being sent one.</summary>
 	public const double EXCLUDE_SECONDS = 86400;

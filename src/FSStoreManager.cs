@@ -8,7 +8,7 @@ using Prime31;
 /// The store: asks the billing plug-in for product data and purchases, and tells the game how a
 /// purchase ended through purchaseSuccessful and purchaseFailed. The start creates it.
 /// </summary>
-public partial class FSStoreManager : MonoBehaviour
+public class FSStoreManager : MonoBehaviour
 {
 	public const string PAYMENT_PROCESSOR = "GooglePlay";
 

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// What the analytics records tell about the machine the game runs on.
 /// </summary>
-public static partial class FSUtil
+public static class FSUtil
 {
 	public static string getOperationSystem()
 	{

@@ -7,7 +7,7 @@ namespace IxneLix
 	/// <summary>
 	/// Runs callbacks after a delay on a behaviour that lives for the whole game.
 	/// </summary>
-	public partial class FrameEventDispatcher : MonoBehaviour
+	public class FrameEventDispatcher : MonoBehaviour
 	{
 		static FrameEventDispatcher s_inst;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// The friend lists FBProxy fetched: the friends who play and those who may be invited.
 /// </summary>
-public partial class FriendsProxy
+public class FriendsProxy
 {
 	static FriendsProxy s_inst;
 

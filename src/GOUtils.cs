@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Finds the UI root and objects under a root by path.
 /// </summary>
-public static partial class GOUtils
+public static class GOUtils
 {
 	public static GameObject UI_ROOT { get { return GameObject.Find("UI Root"); } }
 

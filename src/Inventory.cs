@@ -6,7 +6,7 @@ using System.Linq;
 /// The player's boosters: one power-up for each booster the store sells, the stock of each
 /// (kept by PlayerData), and the ones picked for the next level.
 /// </summary>
-public partial class Inventory
+public class Inventory
 {
 	static Inventory s_inst;
 

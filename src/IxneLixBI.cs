@@ -8,7 +8,7 @@ using UnityEngine;
 /// The older analytics interface: builds plain Hashtable records and puts them on the same queue
 /// as WELVINOFacade, and holds the device ids every record carries.
 /// </summary>
-public partial class IxneLixBI
+public class IxneLixBI
 {
 	static IxneLixBI s_inst;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Lives: a stored count that grows back by one every LIFE_RECOVER_SECONDS from the stored time,
 /// up to MAX_LIVES.
 /// </summary>
-public static partial class LivesDataUtil
+public static class LivesDataUtil
 {
 	public const int MAX_LIVES = 5;
 	public const int LIFE_RECOVER_SECONDS = 30 * 60;

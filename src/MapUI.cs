@@ -4,7 +4,7 @@ using UnityEngine;
 /// The map's widget (MapWidget under the UI root's Contain). Acorns flying to the player's store
 /// land on its acorn counter, which sparkles while they land.
 /// </summary>
-public partial class MapUI : MonoBehaviour
+public class MapUI : MonoBehaviour
 {
 	/// <summary>The sparkle on the acorn counter.</summary>
 	[SerializeField]

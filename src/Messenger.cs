@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Named events between objects that do not know each other: Broadcast calls every listener of
 /// that name at once; a broadcast nobody listens to does nothing.
 /// </summary>
-public static partial class Messenger
+public static class Messenger
 {
 	static readonly Dictionary<string, Delegate> s_eventTable = new Dictionary<string, Delegate>();
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// the dialog's parameters, then Show, which enters it; onClose exits it and has DialogManager
 /// close it.
 /// </summary>
-public partial class MonoDialog : DialogBase
+public class MonoDialog : DialogBase
 {
 	/// <summary>The dialog's name, which is also its resource name under dialog/.</summary>
 	public string Name;

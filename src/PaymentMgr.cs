@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Purchases. Each purchase flow gets a transaction id that groups its funnel records.
 /// </summary>
-public partial class PaymentMgr
+public class PaymentMgr
 {
 	static PaymentMgr s_inst;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The player's state, kept in PlayerPrefs.
 /// </summary>
-public static partial class PlayerData
+public static class PlayerData
 {
 	const string KEY_GOLD = "PlayerData_Gold";
 	const string KEY_TOP_UNLOCK_LEVEL = "PlayerData_TopUnlockLevel";

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Keeps copies of prefabs for reuse: Spawn takes a free copy of the prefab under that key (or
 /// makes one) and sends it OnSpawn; Unspawn hides the copy and gives it back.
 /// </summary>
-public partial class PoolsManager : MonoBehaviour
+public class PoolsManager : MonoBehaviour
 {
 	public static PoolsManager inst;
 

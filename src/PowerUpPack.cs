@@ -1,7 +1,7 @@
 /// <summary>
 /// The boosters the player switched on before a level.
 /// </summary>
-public partial class PowerUpPack
+public class PowerUpPack
 {
 	bool m_swirl;
 	bool m_bubbleStriped;

@@ -4,7 +4,7 @@ using UnityEngine;
 /// The level scene's shared objects: the board's item, blocker, trap and wall prefabs, the parent of the board's items and
 /// the two cameras (tk2d for the board, NGUI for the UI).
 /// </summary>
-public partial class PrefabMgr : MonoBehaviour
+public class PrefabMgr : MonoBehaviour
 {
 	public static PrefabMgr inst;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Loads prefabs from Resources by path and makes copies of them in the scene.
 /// </summary>
-public partial class ResMgr : MonoBehaviour
+public class ResMgr : MonoBehaviour
 {
 	/// <summary>
 	/// When a loaded resource may be let go; CUR_LEVEL ones belong to the level being played.

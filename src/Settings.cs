@@ -1,7 +1,7 @@
 /// <summary>
 /// Build settings.
 /// </summary>
-public static partial class Settings
+public static class Settings
 {
 	public const string VERSION = "1.0.0";
 }

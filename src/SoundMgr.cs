@@ -4,7 +4,7 @@ using UnityEngine;
 /// The game's sounds and music. Sound is a device output that this build has not got, so each
 /// sound is written to the log as it plays.
 /// </summary>
-public partial class SoundMgr : MonoBehaviour
+public class SoundMgr : MonoBehaviour
 {
 	public static SoundMgr inst;
 
@@ -17,7 +17,7 @@ public partial class SoundMgr : MonoBehaviour
 	}
 }
 
-public partial class AudioPlayer
+public class AudioPlayer
 {
 	public void playPopupOpen() { play("PopupOpen"); }
 	public void playPopupClose() { play("PopupClose"); }
@@ -42,7 +42,7 @@ public partial class AudioPlayer
 	}
 }
 
-public partial class MusicPlayer
+public class MusicPlayer
 {
 	public enum Track
 	{

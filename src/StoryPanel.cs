@@ -1,7 +1,7 @@
 /// <summary>
 /// The opening story.
 /// </summary>
-public partial class StoryPanel
+public class StoryPanel
 {
 	public static readonly string[] STORY_STEPS = { "story_comic" };
 }

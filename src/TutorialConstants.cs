@@ -4,7 +4,7 @@ using System;
 /// The tutorial steps the analytics records number: splash screens first, then the story, then the
 /// tutorials.
 /// </summary>
-public static partial class TutorialConstants
+public static class TutorialConstants
 {
 	public static readonly string[] Splashs = { "splash_logo", "splash_loading" };
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// shows the first queued one about its target. The target decides the pop: a UIButton gets the
 /// arrow pop for a button, a map GameObject the map pop, and no target the clip pop of the level.
 /// </summary>
-public partial class TutorialHandler : MonoBehaviour
+public class TutorialHandler : MonoBehaviour
 {
 	public static TutorialHandler instance;
 

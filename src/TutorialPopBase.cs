@@ -6,7 +6,7 @@ using UnityEngine;
 /// The subclass sets the show flags and the arrow before calling Init; the pop then enters, and
 /// enterFinished runs once it has entered. onSkip or removePop take it away.
 /// </summary>
-public partial class TutorialPopBase : MonoBehaviour
+public class TutorialPopBase : MonoBehaviour
 {
 	[SerializeField] protected TutorialMask mask;
 	[SerializeField] protected UISprite arrowSprite;

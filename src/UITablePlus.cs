@@ -7,7 +7,7 @@ using UnityEngine;
 /// A grid of TableItems made from one original: setItems clones the original for each datum, up
 /// to MAX_VIEW_ITEMS, and binds it at once with InitData.
 /// </summary>
-public partial class UITablePlus : UIGrid
+public class UITablePlus : UIGrid
 {
 	public int MAX_VIEW_ITEMS = 10;
 	public List<TableItem> items = new List<TableItem>();

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The player as the server and Facebook know it.
 /// </summary>
-public partial class UserProxy
+public class UserProxy
 {
 	const string KEY_UID = "UserProxy_uid";
 	const string KEY_FBID = "UserProxy_fbid";

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Small helpers shared by the board code: grid coordinate keys and level-data conversion.
 /// </summary>
-public static partial class Utils
+public static class Utils
 {
 	/// <summary>
 	/// Row-major key of a cell, so (0,0) is 0 and DecodeCoord gives the cell back.

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The fixed values every analytics record carries in its header.
 /// </summary>
-public static partial class WELVINOConfig
+public static class WELVINOConfig
 {
 	public const string APP_ID = "match3";
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Where every analytics record goes: each is written as one line to a local queue file, from
 /// which the collector takes them.
 /// </summary>
-public static partial class WELVINOFacade
+public static class WELVINOFacade
 {
 	public const string QUEUE_FILE = "bi_queue.txt";
 
