@@ -243,12 +243,36 @@ public class Logic : MonoBehaviour
 		if (m_powerUp != null) m_powerUp.onReleased(coord);
 	}
 
+	IntCoord m_pickedCell;
+
+	/// <summary>
+	/// The player's touch, mapped through the level camera and LayoutHelper to a cell: a press picks
+	/// a cell, a press on a neighbouring cell swaps the two, a press elsewhere picks that cell instead.
+	/// </summary>
+	void handleTouch()
+	{
+		if (!Input.GetMouseButtonDown(0) || !isStateGame() || m_powerUp != null)
+		{
+			return;
+		}
+		Vector3 world = PrefabMgr.inst.tk2dCamera.ScreenToWorldPoint(Input.mousePosition);
+		IntCoord cell = LayoutHelper.GetGridCoordFromItemLocalPosition(world - LayoutHelper.GetOffsetCausedByItemParent());
+		if (m_pickedCell != null && System.Math.Abs(cell.x - m_pickedCell.x) + System.Math.Abs(cell.y - m_pickedCell.y) == 1)
+		{
+			m_board.switchItems(m_pickedCell.x, m_pickedCell.y, cell.x, cell.y);
+			m_pickedCell = null;
+			return;
+		}
+		m_pickedCell = m_board.inRange(cell.x, cell.y) ? cell : null;
+	}
+
 	void Update()
 	{
 		if (m_board == null)
 		{
 			return;
 		}
+		handleTouch();
 		if (m_state == GameState.STATE_GAME_PREPARE && (m_preparedTime += Time.deltaTime) >= m_board.getBoardEnterAnimDelay())
 		{
 			setState(GameState.STATE_GAME);

@@ -96,6 +96,23 @@ public class MoveTests : IDisposable
     }
 
     [Fact]
+    public void TouchesOnTwoNeighbouringCellsSwapThem()
+    {
+        Board board = load(3);
+        Action<int, int> touch = (c, r) =>
+        {
+            Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(c, r)));
+            Input.mouseButtonDown[0] = true;
+            EngineHost.Frame(0.02f);
+            Input.mouseButtonDown[0] = false;
+        };
+        touch(2, 6);
+        touch(2, 7);
+        Assert.Equal("switchMade SUCCESS", m_recorder.heard[0]);
+        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+    }
+
+    [Fact]
     public void ASwapWithoutALineFailsAndSwapsBackAndABadSwapIsNotMade()
     {
         Board board = load(3);
