@@ -60,7 +60,11 @@ public class ZoneTests : IDisposable
 
     static T field<T>(object target, string name)
     {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        for (Type t = target.GetType(); ; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
     }
 
     static ZoneLock zoneLock(int zone)
@@ -276,6 +280,32 @@ public class ZoneTests : IDisposable
         dialog.onButtonAskFriendsCliecked();
         Assert.Equal("FB_Connecting", queuedMessages().Last());
         Assert.NotNull(shown<DialogUnlockZone>());
+    }
+
+    [Fact]
+    public void AskingFriendsWhileSignedInOpensTheFriendRequestForTheZone()
+    {
+        player(3, 1, 2);
+        start();
+        // Back on the map after a level: no longer its first showing.
+        MapScene.isFirstEnterMap = false;
+        var selector = Resources.Load<GameObject>("dialog/DialogRequestAllFriends").GetComponent<DialogRequestAllFriends>();
+        var group = field<UITabGroup>(selector, "m_tabGroup");
+        var tabs = new List<UIToggle> { group.transform.Find("Tab0").GetComponent<UIToggle>(), group.transform.Find("Tab1").GetComponent<UIToggle>() };
+        typeof(UITabGroup).GetField("m_tabs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(group, tabs);
+        tapLock(1);
+        FB.signIn("me");
+        try
+        {
+            shown<DialogUnlockZone>().onButtonAskFriendsCliecked();
+            frames(0.1f);
+            Assert.Null(shown<DialogUnlockZone>());
+            Assert.Equal(FBRequestType.AskUnlockZone, field<FBRequestType>(shown<DialogRequestAllFriends>(), "m_dialogType"));
+        }
+        finally
+        {
+            FB.signOut();
+        }
     }
 
     [Fact]

@@ -62,6 +62,8 @@ namespace UnityEngine
                     f.SetValue(c, child(owner, f.Name).AddComponent(f.FieldType));
                 else if (f.FieldType.IsArray && f.GetValue(c) == null)
                     f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && f.GetValue(c) == null)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
             }
         }
     }
