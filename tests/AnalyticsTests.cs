@@ -8,42 +8,14 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class AnalyticsTests : IDisposable
+public class AnalyticsTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_savedRoot = Resources.root;
     readonly CultureInfo m_savedCulture = Thread.CurrentThread.CurrentCulture;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "analytics-" + Guid.NewGuid().ToString("N"));
 
-    public AnalyticsTests()
+    public override void Dispose()
     {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        Application.persistentDataPath = m_savedDataPath;
-        Resources.root = m_savedRoot;
+        base.Dispose();
         Thread.CurrentThread.CurrentCulture = m_savedCulture;
-        Directory.Delete(m_dir, true);
-    }
-
-    static List<BIEventData> queued()
-    {
-        string text = FileTool.ReadFile(WELVINOFacade.queuePath) ?? string.Empty;
-        return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line =>
-        {
-            var record = new BIEventData();
-            record.deserializeFromJsonString(line.Trim());
-            return record;
-        }).ToList();
     }
 
     static Hashtable resource(BIEventData record, int index)

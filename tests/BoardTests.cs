@@ -7,7 +7,7 @@ using BoardElementDefinition;
 using UnityEngine;
 using Xunit;
 
-public class BoardTests
+public class BoardTests : GameTest
 {
     class Recorder : BoardListenerAdapter
     {

@@ -1,36 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class DailyRewardTests : IDisposable
+public class DailyRewardTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "daily-" + Guid.NewGuid().ToString("N"));
-
-    public DailyRewardTests()
-    {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        GameServer.reset();
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        GameServer.reset();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
-    }
-
     /// <summary>A player past the campaign's level 13 starts the game.</summary>
     static void startApp()
     {
@@ -41,11 +17,6 @@ public class DailyRewardTests : IDisposable
     static void frames(float seconds)
     {
         for (float t = 0; t < seconds; t += 0.05f) EngineHost.Frame(0.05f);
-    }
-
-    static T field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
     static int items(string id)

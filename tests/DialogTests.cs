@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class DialogTests
+public class DialogTests : GameTest
 {
     static void startApp()
     {
@@ -21,11 +20,6 @@ public class DialogTests
         Console.SetOut(log);
         try { action(); } finally { Console.SetOut(old); }
         return log.ToString();
-    }
-
-    static void setField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     [Fact]

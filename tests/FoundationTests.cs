@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class FoundationTests
+public class FoundationTests : GameTest
 {
     [Fact]
     public void AnalyticsRecordIsAddressedByPathsAndRoundTripsAsOneLine()

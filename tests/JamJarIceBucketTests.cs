@@ -1,29 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class JamJarIceBucketTests : IDisposable
+public class JamJarIceBucketTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "jars-" + Guid.NewGuid().ToString("N"));
-
-    public JamJarIceBucketTests()
-    {
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
-    }
-
     static Board load(int level)
     {
         EngineHost.Reset();

@@ -1,28 +1,18 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class LayoutTests : IDisposable
+public class LayoutTests : GameTest
 {
     readonly string m_savedDir = Directory.GetCurrentDirectory();
-    readonly string m_savedRoot = Resources.root;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "layout-" + Guid.NewGuid().ToString("N"));
 
-    public LayoutTests()
+    public override void Dispose()
     {
-        Directory.CreateDirectory(m_dir);
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
         Screen.width = 720;
         Screen.height = 1280;
         Directory.SetCurrentDirectory(m_savedDir);
-        Resources.root = m_savedRoot;
-        Directory.Delete(m_dir, true);
+        base.Dispose();
     }
 
     static void startApp(int width, int height)

@@ -1,12 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MoveTests : IDisposable
+public class MoveTests : GameTest
 {
     class Recorder : BoardListenerAdapter
     {
@@ -24,22 +23,7 @@ public class MoveTests : IDisposable
         public void chanceToWithdrawRequestForUnstableBoard(IBoardUnstabilityRequestWithdrawer withdrawReq) { if (!hold) withdrawReq.withdrawRequestForUnstableBoard(); }
     }
 
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "moves-" + Guid.NewGuid().ToString("N"));
     Recorder m_recorder = new Recorder();
-
-    public MoveTests()
-    {
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
-    }
 
     Board load(int level)
     {
@@ -59,17 +43,6 @@ public class MoveTests : IDisposable
             EngineHost.Frame(0.1f);
         }
         Assert.True(board.isStable());
-    }
-
-    static List<BIEventData> missions()
-    {
-        string text = FileTool.ReadFile(WELVINOFacade.queuePath) ?? string.Empty;
-        return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line =>
-        {
-            var record = new BIEventData();
-            record.deserializeFromJsonString(line.Trim());
-            return record;
-        }).Where(r => (string)r.getProperty("event") == "mission").ToList();
     }
 
     [Fact]
@@ -246,7 +219,7 @@ public class MoveTests : IDisposable
         Assert.False(Logic.inst.getGameMode().isWon());
         Assert.Equal(0, Logic.inst.stars);
 
-        List<BIEventData> records = missions();
+        List<BIEventData> records = queued("mission");
         Assert.Equal(new object[] { 0L, 10L, 0L, -10L }, records.Select(r => r.getProperty("properties/mission_status")));
         Assert.Equal("3", records[1].getProperty("properties/mission_id"));
         Assert.Equal("3", records[1].getProperty("properties/mission_unique_key"));

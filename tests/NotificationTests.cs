@@ -4,12 +4,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class NotificationTests : IDisposable
+public class NotificationTests : GameTest
 {
     public NotificationTests()
     {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
         new GameObject("AppManager").AddComponent<AppManager>();
     }
 
@@ -82,10 +80,10 @@ public class NotificationTests : IDisposable
         Assert.Equal(1 + 1 + lives + 6, broadcasts().Count);
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         Input.mouseButtonDown[0] = false;
-        EngineHost.Reset();
+        base.Dispose();
     }
 
     [Fact]

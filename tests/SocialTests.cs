@@ -2,44 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SocialTests : IDisposable
+public class SocialTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"));
-
     public SocialTests()
     {
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-        EngineHost.Reset();
-        GameServer.reset();
-        FB.signOut();
-        PlayerPrefs.DeleteAll();
         new GameObject("AppManager").AddComponent<AppManager>();
         EngineHost.Frame(0.02f);
-    }
-
-    public void Dispose()
-    {
-        FB.signOut();
-        GameServer.reset();
-        PlayerPrefs.DeleteAll();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
-    }
-
-    static T field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new ArgumentException(name);
     }
 
     static void frames(int n)
@@ -60,15 +31,6 @@ public class SocialTests : IDisposable
         GameObject row = Resources.Load<GameObject>("prefabs/" + rowType.Name);
         row.GetComponent(rowType);
         setField(owner, rowField, row);
-    }
-
-    static void setField(object target, string name, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
     }
 
     static List<string> rowNames(UITablePlus table)

@@ -1,28 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SpawnerBoosterTests : IDisposable
+public class SpawnerBoosterTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "spawners-" + Guid.NewGuid().ToString("N"));
-
-    public SpawnerBoosterTests()
+    public override void Dispose()
     {
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
+        base.Dispose();
         PushItemManager.getSingleton().clearFailedTime();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
     }
 
     static Board start(int level)

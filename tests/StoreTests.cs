@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,39 +13,22 @@ public class PopupTween : TweenScale, IDialogTween
     public DialogTweenStatus getStatus() { return status; }
 }
 
-public class StoreTests : IDisposable
+public class StoreTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N"));
-
     public StoreTests()
     {
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
         new GameObject("AppManager").AddComponent<AppManager>();
         // The store starts, and the billing plug-in answers that billing is supported.
         EngineHost.Run(0.04f, 0.02f);
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         Inventory.inst.selectedBoosters.Clear();
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
+        base.Dispose();
     }
 
-    static object field(object target, string name)
-    {
-        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
-    static List<Hashtable> queued()
+    static List<Hashtable> queuedTables()
     {
         string text = FileTool.ReadFile(WELVINOFacade.queuePath) ?? string.Empty;
         return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => (Hashtable)JSON.JsonDecode(l.Trim())).ToList();
@@ -66,7 +47,7 @@ public class StoreTests : IDisposable
         var animation = prefab.GetComponent<Animation>();
         foreach (string clip in new[] { "enter", "loading_off", "loading_on", "success" })
             animation.AddClip(new AnimationClip { length = 0.5f }, clip);
-        var popup = (GameObject)field(panel, "purchasePopup");
+        var popup = field<GameObject>(panel, "purchasePopup");
         popup.AddComponent<PopupTween>().status = DialogTweenStatus.OPEN;
         popup.AddComponent<PopupTween>().status = DialogTweenStatus.EXIT;
     }
@@ -85,18 +66,18 @@ public class StoreTests : IDisposable
         panel.onClickBuy();
         EngineHost.Frame(0.02f);
 
-        var popup = (GameObject)field(panel, "purchasePopup");
+        var popup = field<GameObject>(panel, "purchasePopup");
         Assert.True(popup.activeSelf);
-        Assert.Equal("purchase_failed_desc", ((UILabel)field(panel, "popupLabel")).text);
+        Assert.Equal("purchase_failed_desc", field<UILabel>(panel, "popupLabel").text);
         Assert.Equal(0, PlayerData.Gold);
         Assert.Equal(0, PlayerData.isPayer);
 
         // Closing the popup cancels the purchase timeout; a second tap tries again.
         panel.closePopup();
         EngineHost.Run(1.1f, 0.1f);
-        Assert.False((bool)field(panel, "isPopUpShowing"));
+        Assert.False(field<bool>(panel, "isPopUpShowing"));
         EngineHost.Run(10f, 0.5f);
-        Assert.False((bool)field(panel, "isPopUpShowing"));
+        Assert.False(field<bool>(panel, "isPopUpShowing"));
         panel.onClose();
     }
 
@@ -107,7 +88,7 @@ public class StoreTests : IDisposable
         foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
         {
             var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
-            ((Animation)field(acorn, "acornArriveAnim")).AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
+            field<Animation>(acorn, "acornArriveAnim").AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
         }
         var heard = new List<int>();
         Callback<int> onGold = n => heard.Add(n);
@@ -119,7 +100,7 @@ public class StoreTests : IDisposable
 
         Assert.Equal(400, PlayerData.Gold);
         Assert.Equal(1, PlayerData.isPayer);
-        List<Hashtable> records = queued();
+        List<Hashtable> records = queuedTables();
         string key = PaymentMgr.inst.GetCurTransactionId();
         var funnel = records.Where(r => (string)r["event"] == "iap_funnel").Select(r => (Hashtable)r["properties"]).ToList();
         Assert.Equal(new[] { "open_panel", "click_buy_panel" }, funnel.Select(p => (string)p["event_type"]));
@@ -146,7 +127,7 @@ public class StoreTests : IDisposable
     {
         PlayerData.addItemBalance("booster_swirl", 1);
         var owned = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_swirl");
-        Assert.Equal("push_item_use", ((UILabel)field(owned, "m_labelButtonText")).text);
+        Assert.Equal("push_item_use", field<UILabel>(owned, "m_labelButtonText").text);
         owned.onButtonUseItemClicked();
         EngineHost.Frame(0.02f);
         Assert.True(owned == null);
@@ -154,15 +135,15 @@ public class StoreTests : IDisposable
 
         PlayerData.setGold(30);
         var buy = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_butterfly");
-        Assert.Equal("push_item_buy", ((UILabel)field(buy, "m_labelButtonText")).text);
-        Assert.Equal("20", ((UILabel)field(buy, "m_labelBoosterPrice")).text);
+        Assert.Equal("push_item_buy", field<UILabel>(buy, "m_labelButtonText").text);
+        Assert.Equal("20", field<UILabel>(buy, "m_labelBoosterPrice").text);
         buy.onButtonUseItemClicked();
         EngineHost.Frame(0.02f);
         Assert.True(buy == null);
         Assert.Equal(10, PlayerData.Gold);
         Assert.Equal(1, Inventory.inst.getItemAmount("booster_butterfly"));
         Assert.Contains("booster_butterfly", Inventory.inst.selectedBoosters.Select(b => b.itemType));
-        Hashtable transaction = (Hashtable)queued().Last()["properties"];
+        Hashtable transaction = (Hashtable)queuedTables().Last()["properties"];
         Assert.Equal("buy_booster", transaction["d_action"]);
         Assert.Equal(20L, transaction["m_currency_spent"]);
     }
@@ -214,7 +195,7 @@ public class StoreTests : IDisposable
         foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
         {
             var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
-            ((Animation)field(acorn, "acornArriveAnim")).AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
+            field<Animation>(acorn, "acornArriveAnim").AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
         }
         var heard = new List<int>();
         Callback<int> onGold = n => heard.Add(n);
@@ -230,7 +211,7 @@ public class StoreTests : IDisposable
         Assert.Equal(30, PlayerData.Gold);
         Assert.Equal(1, PlayerData.freeAcorn);
         // One record through the older interface, one through the new: both name the 30 acorns.
-        var rewards = queued().Where(r => (string)r["event"] == "free_reward").ToList();
+        var rewards = queuedTables().Where(r => (string)r["event"] == "free_reward").ToList();
         Assert.Equal(2, rewards.Count);
         Assert.All(rewards, r => Assert.Equal(30L, ((Hashtable)r["properties"])["reward_acorns"]));
         Assert.False(dialog.gameObject.activeSelf);

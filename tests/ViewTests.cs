@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using BoardElementDefinition;
 using UnityEngine;
 using Xunit;
 
-public class ViewTests
+public class ViewTests : GameTest
 {
     static Board load(int level)
     {
@@ -28,17 +27,6 @@ public class ViewTests
     static string sprite(ItemView view)
     {
         return sprite(view.getMainSprite().GetComponent<GameObjAdapter>().mainSprite);
-    }
-
-    /// <summary>Sets a serialized field as the prefab asset would hold it (a field of a nested struct by "a.b").</summary>
-    static void setField(object target, string path, object value)
-    {
-        string[] parts = path.Split('.');
-        FieldInfo f = target.GetType().GetField(parts[0], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-        if (parts.Length == 1) { f.SetValue(target, value); return; }
-        object inner = f.GetValue(target);
-        setField(inner, parts[1], value);
-        f.SetValue(target, inner);
     }
 
     static void near(Vector3 expected, Vector3 actual)

@@ -1,37 +1,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class ZoneTests : IDisposable
+public class ZoneTests : GameTest
 {
-    readonly string m_savedDataPath = Application.persistentDataPath;
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "zones-" + Guid.NewGuid().ToString("N"));
-
-    public ZoneTests()
+    public override void Dispose()
     {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        GameServer.reset();
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        GameServer.reset();
+        base.Dispose();
         CurrentStatus.isJustZoneCompleted = false;
         FriendsProxy.inst.gameFriends.Clear();
-        Application.persistentDataPath = m_savedDataPath;
-        Directory.Delete(m_dir, true);
     }
 
     /// <summary>The player's saved progress: the top level and the levels won with a star.</summary>
@@ -56,15 +37,6 @@ public class ZoneTests : IDisposable
     static double daysAgo(double days)
     {
         return DateTime.Now.AddDays(-days).ToOADate();
-    }
-
-    static T field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); ; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
     }
 
     static ZoneLock zoneLock(int zone)
@@ -95,17 +67,6 @@ public class ZoneTests : IDisposable
         return GOUtils.FindChild("Contain/DialogContainer", DialogManager.inst.uiRoot).transform.Cast<Transform>()
             .Where(t => t.name == "DialogMessageBox" && t.gameObject)
             .Select(t => t.Find("labelStr").GetComponent<UILabel>().text).ToList();
-    }
-
-    static List<BIEventData> events(string name)
-    {
-        string text = FileTool.ReadFile(WELVINOFacade.queuePath) ?? string.Empty;
-        return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line =>
-        {
-            var record = new BIEventData();
-            record.deserializeFromJsonString(line.Trim());
-            return record;
-        }).Where(r => (string)r.getProperty("event") == name).ToList();
     }
 
     /// <summary>Draws the dialog prefab's friend slots, which the placeholder leaves out.</summary>
@@ -242,7 +203,7 @@ public class ZoneTests : IDisposable
         Assert.Equal(2, PlayerData.TheZoneDataModule.CurrentZone);
         Assert.Equal(10, PlayerData.Gold);
         Assert.Equal(10, GameServer.acorns[UserProxy.inst.uid]);
-        BIEventData unlock = Assert.Single(events("unlock_map"));
+        BIEventData unlock = Assert.Single(queued("unlock_map"));
         Assert.Equal("acorns", unlock.getProperty("properties/type"));
         Assert.Equal(1L, Convert.ToInt64(unlock.getProperty("properties/zone_id")));
         Assert.Equal(50L, Convert.ToInt64(unlock.getProperty("properties/m_currency_spent")));
@@ -274,7 +235,7 @@ public class ZoneTests : IDisposable
         Assert.Equal(60, PlayerData.Gold);
         Assert.False(GOUtils.FindChild("Loading", DialogManager.inst.uiRoot).activeSelf);
         Assert.NotNull(shown<DialogUnlockZone>());
-        Assert.Empty(events("unlock_map"));
+        Assert.Empty(queued("unlock_map"));
 
         // Signed out, asking friends asks to connect first and the dialog stays.
         dialog.onButtonAskFriendsCliecked();
@@ -331,7 +292,7 @@ public class ZoneTests : IDisposable
         dialog.onButtonUnlockClicked();
         frames(0.02f);
         Assert.Equal(2, PlayerData.TheZoneDataModule.CurrentZone);
-        BIEventData unlock = Assert.Single(events("unlock_map"));
+        BIEventData unlock = Assert.Single(queued("unlock_map"));
         Assert.Equal("friends", unlock.getProperty("properties/type"));
         Assert.Null(unlock.getProperty("properties/m_currency_spent"));
         Assert.Null(shown<DialogUnlockZone>());
@@ -366,7 +327,7 @@ public class ZoneTests : IDisposable
         dialog.onButtonConfirmClicked();
         frames(0.02f);
         Assert.Equal(2, PlayerData.TheZoneDataModule.CurrentZone);
-        BIEventData unlock = Assert.Single(events("unlock_map"));
+        BIEventData unlock = Assert.Single(queued("unlock_map"));
         Assert.Equal(source, unlock.getProperty("properties/type"));
         Assert.Null(shown<DialogAutoUnlockZone>());
     }
