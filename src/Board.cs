@@ -548,12 +548,14 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		}
 	}
 
+	static readonly IntCoord[] s_sides = { new IntCoord(0, -1), new IntCoord(0, 1), new IntCoord(-1, 0), new IntCoord(1, 0) };
+
 	/// <summary>
 	/// An item going next to an ice bucket charges it one stage.
 	/// </summary>
 	void hitIceBucketsBeside(int c, int r)
 	{
-		foreach (IntCoord d in new IntCoord[] { new IntCoord(0, -1), new IntCoord(0, 1), new IntCoord(-1, 0), new IntCoord(1, 0) })
+		foreach (IntCoord d in s_sides)
 		{
 			if (getBlocker(c + d.x, r + d.y) is IceBucket) damageBlocker(c + d.x, r + d.y, 1);
 		}
@@ -566,7 +568,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 	{
 		foreach (IntCoord coord in coords)
 		{
-			foreach (IntCoord d in new IntCoord[] { new IntCoord(0, -1), new IntCoord(0, 1), new IntCoord(-1, 0), new IntCoord(1, 0) })
+			foreach (IntCoord d in s_sides)
 			{
 				Item item = getGridItem(coord.x + d.x, coord.y + d.y);
 				if (item.IsJamJarAndIsNotFull() && item.color == color) return (ItemJamJar)item;
@@ -599,17 +601,6 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 			setItemAtGridPos(fc.column, r, item);
 			notify(l => l.addItem(item, fc.column, item.row));
 		}
-	}
-
-	/// <summary>
-	/// Fills the gaps of a falling column from the top with new items of the level's colours.
-	/// </summary>
-	public Item spawnItemAt(int c, int r)
-	{
-		Item item = itemFactory.create(c, r);
-		setItemAtGridPos(c, r, item);
-		notify(l => l.addItem(item, c, r));
-		return item;
 	}
 
 	/// <summary>

@@ -130,10 +130,10 @@ public class DialogManager : MonoBehaviour
 		return m_currDialog != null;
 	}
 
-	/// <summary>A dialog is shown now.</summary>
+	/// <summary>A dialog is shown now: the same as checkHasCurrDialog.</summary>
 	public bool hadDialogShow()
 	{
-		return m_currDialog != null;
+		return checkHasCurrDialog();
 	}
 
 	/// <summary>A dialog waits in the queue.</summary>
