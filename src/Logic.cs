@@ -14,8 +14,6 @@ public class Logic : MonoBehaviour
 	public bool jamjarMoving;
 	public bool waitForJamjar;
 	public int levelId;
-	public int moves;
-	public List<int> scoreTargets = new List<int>();
 	public int stars;
 
 	GameState m_state = GameState.STATE_GAME_PREPARE;
@@ -79,8 +77,6 @@ public class Logic : MonoBehaviour
 		levelId = id;
 		CurrentStatus.currentLevel = id;
 		WELVINOMissionEventData.missionUniqueKey = id.ToString();
-		moves = System.Convert.ToInt32(level["moves"]);
-		scoreTargets = Utils.ParseHTValueToList<int>(level["scoreTargets"] ?? new ArrayList());
 		ScoreHolder.inst.reset();
 		MonsterRandomPosUtil.clearPos();
 		m_tickables.Clear();
@@ -216,12 +212,20 @@ public class Logic : MonoBehaviour
 	/// </summary>
 	public IngamePowerUp useBoosterArrow()
 	{
-		if (!isStateGame() || (m_powerUp != null && !m_powerUp.isDone()) || Inventory.inst.getItemAmount("booster_arrow") <= 0) return null;
+		if (!isStateGame() || isBoosterOut() || Inventory.inst.getItemAmount("booster_arrow") <= 0) return null;
 		GameObject go = ResMgr.inst.CreateGO("booster/BoosterArrow", ResMgr.UnloadType.CUR_LEVEL);
 		go.transform.SetParent(PrefabMgr.inst.itemParent, false);
 		m_powerUp = new IngameBoosterArrow("booster_arrow", this, go);
 		addTickable(m_powerUp);
 		return m_powerUp;
+	}
+
+	/// <summary>
+	/// A booster taken out and not yet used up or put away.
+	/// </summary>
+	bool isBoosterOut()
+	{
+		return m_powerUp != null && !m_powerUp.isDone();
 	}
 
 	/// <summary>
@@ -251,7 +255,7 @@ public class Logic : MonoBehaviour
 	/// </summary>
 	void handleTouch()
 	{
-		if (!Input.GetMouseButtonDown(0) || !isStateGame() || m_powerUp != null)
+		if (!Input.GetMouseButtonDown(0) || !isStateGame() || isBoosterOut())
 		{
 			return;
 		}
