@@ -37,6 +37,22 @@ public class AnalyticsTests : GameTest
     }
 
     [Fact]
+    public void TheExampleKeepsNewUserAndTheInstallTimeInTheDataFolderItRunsOn()
+    {
+        Program.Run(0.5f, 0.1f);
+        int installTime = WELVINOConfig.InstallTime;
+        Application.persistentDataPath = Path.Combine(m_dir, "other device");
+        Program.Run(0.5f, 0.1f);
+        Assert.Single(queued("new_user"));
+
+        Application.persistentDataPath = m_dir;
+        Program.Run(0.5f, 0.1f);
+        Assert.Single(queued("new_user"));
+        Assert.Equal(2, queued("session_start").Count);
+        Assert.Equal(installTime, WELVINOConfig.InstallTime);
+    }
+
+    [Fact]
     public void RewardRecordsCarryTheHeaderAndTheResourcesBeforeTheEvent()
     {
         PlayerData.setGold(100);

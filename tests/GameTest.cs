@@ -17,17 +17,18 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        Directory.CreateDirectory(m_dir);
+        Application.persistentDataPath = m_dir;
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
         GameServer.reset();
         FB.signOut();
-        Directory.CreateDirectory(m_dir);
-        Application.persistentDataPath = m_dir;
     }
 
     public virtual void Dispose()
     {
+        Application.persistentDataPath = m_dir;
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();

@@ -9,8 +9,8 @@ public class SpawnerBoosterTests : GameTest
 {
     public override void Dispose()
     {
-        base.Dispose();
         PushItemManager.getSingleton().clearFailedTime();
+        base.Dispose();
     }
 
     static Board start(int level)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): time, randomness, the log, saved preferences, the device and the screen.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -75,27 +76,61 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
-    /// <summary>Preferences kept in memory; what Save keeps outlives EngineHost.Reset for the rest of the process.</summary>
+    /// <summary>Preferences kept in PlayerPrefs.txt under Application.persistentDataPath: Save writes the file, the first use after the start, EngineHost.Reset or a change of the data folder reads it.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, object> s_values = new Dictionary<string, object>();
-        static Dictionary<string, object> s_saved = new Dictionary<string, object>();
+        static string s_loadedFrom;
 
-        public static void SetInt(string key, int value) { s_values[key] = value; }
-        public static void SetFloat(string key, float value) { s_values[key] = value; }
-        public static void SetString(string key, string value) { s_values[key] = value; }
+        static string filePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+        static Dictionary<string, object> values
+        {
+            get
+            {
+                if (filePath != s_loadedFrom) { s_loadedFrom = filePath; s_values = load(filePath); }
+                return s_values;
+            }
+        }
+
+        /// <summary>One line a key: i, f or s for the type, then the key and the value, escaped.</summary>
+        static Dictionary<string, object> load(string path)
+        {
+            var loaded = new Dictionary<string, object>();
+            if (!File.Exists(path)) return loaded;
+            foreach (string line in File.ReadAllLines(path))
+            {
+                string[] parts = line.Split(' ');
+                string text = Uri.UnescapeDataString(parts[2]);
+                loaded[Uri.UnescapeDataString(parts[1])] = parts[0] == "i" ? int.Parse(text, CultureInfo.InvariantCulture) : parts[0] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+            }
+            return loaded;
+        }
+
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static void SetFloat(string key, float value) { values[key] = value; }
+        public static void SetString(string key, string value) { values[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return s_values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return s_values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+        public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, string.Empty); }
-        public static string GetString(string key, string defaultValue) { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); }
-        public static void DeleteAll() { s_values.Clear(); }
-        public static void Save() { s_saved = new Dictionary<string, object>(s_values); }
+        public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static bool HasKey(string key) { return values.ContainsKey(key); }
+        public static void DeleteKey(string key) { values.Remove(key); }
+        public static void DeleteAll() { values.Clear(); }
 
-        internal static void restoreSaved() { s_values = new Dictionary<string, object>(s_saved); }
+        public static void Save()
+        {
+            var lines = new List<string>();
+            foreach (KeyValuePair<string, object> p in values)
+                lines.Add((p.Value is int ? "i " : p.Value is float ? "f " : "s ") + Uri.EscapeDataString(p.Key) + " " + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllLines(filePath, lines);
+        }
+
+        /// <summary>What was not saved is gone: the next use reads the file again.</summary>
+        internal static void restoreSaved() { s_loadedFrom = null; }
     }
 
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
