@@ -137,6 +137,26 @@ public class LayoutTests : GameTest
     }
 
     [Fact]
+    public void AShownDialogsAnchoredFrameFollowsItsOwnCopyOfTheTarget()
+    {
+        startApp(720, 1280);
+        Transform prefab = Resources.Load<GameObject>("dialog/SoundDialog").transform;
+        Transform box = prefab.Find("Box");
+        UIWidget frame = prefab.Find("Frame").gameObject.AddComponent<UIWidget>();
+        UIAutoAlign align = frame.gameObject.AddComponent<UIAutoAlign>();
+        frame.leftAnchor.Set(box, 0f, 10f);
+        align.RecordAlignData(UIAutoAlign.AlignResolution.Tall);
+        frame.rightAnchor.Set(box, 1f, -10f);
+
+        Transform shown = DialogManager.inst.showDialog("SoundDialog").transform;
+        UIWidget shownFrame = shown.Find("Frame").GetComponent<UIWidget>();
+        // The left anchor comes from the stored layout, the right one from the widget's own.
+        Assert.Same(shown.Find("Box"), shownFrame.leftAnchor.target);
+        Assert.Equal(10, shownFrame.leftAnchor.absolute);
+        Assert.Same(shown.Find("Box"), shownFrame.rightAnchor.target);
+    }
+
+    [Fact]
     public void Tk2dTextureSpriteRescalesWhenTheLevelCameraChanges()
     {
         startApp(1920, 1080);

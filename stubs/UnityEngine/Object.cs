@@ -199,7 +199,7 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in (IDictionary)v) table.Add(e.Key, copyValue(e.Value, depth + 1));
                 return table;
             }
-            if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && type.Namespace != "System" && type.Namespace != "System.Collections")
+            if (serializableClass(v))
             {
                 object copy = createLike(type);
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -207,6 +207,13 @@ namespace UnityEngine
                 return copy;
             }
             return v;
+        }
+
+        /// <summary>An instance of the game's or a plug-in's own [Serializable] class, which the engine serializes field by field.</summary>
+        static bool serializableClass(object v)
+        {
+            Type type = v.GetType();
+            return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && type.Namespace != "System" && type.Namespace != "System.Collections";
         }
 
         static void remapFields(object target, Dictionary<Object, Object> map)
@@ -229,6 +236,9 @@ namespace UnityEngine
                 for (int i = 0; i < list.Count; i++) list[i] = remap(list[i], map, depth + 1);
                 return list;
             }
+            if (serializableClass(v))
+                foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsNotSerialized) f.SetValue(v, remap(f.GetValue(v), map, depth + 1));
             return v;
         }
     }
