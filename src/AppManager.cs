@@ -24,7 +24,10 @@ public class AppManager : MonoBehaviour
 		gameObject.AddComponent<DialogManager>();
 		gameObject.AddComponent<TutorialHandler>();
 		gameObject.AddComponent<FSStoreManager>();
-		gameObject.AddComponent<TimeManager>();
+		TimeManager timeManager = gameObject.AddComponent<TimeManager>();
+		// As its prefab holds it: the frame rate may drop while nothing moves, as on the map.
+		timeManager.PowerMode = TimeManager.EPowerMode.ALLOW_THROTTLING;
+		timeManager.PowerState = TimeManager.EPowerState.Low;
 		gameObject.AddComponent<StoryMgr>();
 		loadLevelIconTypes();
 		new GameObject("DynamicMap").AddComponent<DynamicMap>();
@@ -79,7 +82,11 @@ public class AppManager : MonoBehaviour
 		Messenger.RemoveListener("daily data ok", onAnswer);
 		Messenger.RemoveListener("daily data fail", onAnswer);
 		if (proxy.m_curDay > 0 && proxy.listCardsData[proxy.m_curDay - 1].status == RewardCardStatus.Claimable)
+		{
+			// The campaign's first offer to the player starts its tutorial arrow; the flag's key stays after.
+			if (!PlayerPrefs.HasKey("on_daily_reward_activity_start")) proxy.shouldTriggerFTUE = true;
 			DialogManager.inst.showDialog("DialogDailyReward");
+		}
 	}
 
 	/// <summary>

@@ -119,6 +119,8 @@ public class DailyRewardProxyNew
 
 	void OnSignUpOK(object data)
 	{
+		// The check-in record reads the acorns held before the reward is credited.
+		WELVINOFacade.reportEvent(new WELVINOCheckInEventData(data as Hashtable));
 		DailyRewardVO vo = GetRewards(m_curGroup)._rewardList[m_signedDays];
 		vo._status = RewardCardStatus.Claimed;
 		m_signedDays++;

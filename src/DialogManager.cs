@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Opens the game's dialogs one at a time under the UI root. A dialog asked for while another is
-/// shown waits in the queue and opens when the shown one closes.
+/// shown waits in the queue and opens when the shown one closes; a message box shows at once over it.
 /// </summary>
 public class DialogManager : MonoBehaviour
 {
@@ -23,6 +23,7 @@ public class DialogManager : MonoBehaviour
 	private GameObject m_loading;
 	private MonoDialog m_currDialog;
 	private readonly List<MonoDialog> m_dialogQueue = new List<MonoDialog>();
+	private readonly List<MonoDialog> m_coveredDialogs = new List<MonoDialog>();
 
 	void Awake()
 	{
@@ -51,9 +52,9 @@ public class DialogManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes the dialog from dialog/&lt;name&gt; and inits it with the parameters. A dialog that
-	/// says it cannot show is dropped (null); one asked for while another is shown waits in the
-	/// queue.
+	/// Makes the dialog from dialog/&lt;name&gt; and inits it with the parameters. One asked for while
+	/// another is shown waits in the queue; a dialog that says it cannot show when its turn comes is
+	/// dropped (null when that is at once).
 	/// </summary>
 	public MonoDialog showDialog(string name, params object[] initParams)
 	{
@@ -63,16 +64,16 @@ public class DialogManager : MonoBehaviour
 		MonoDialog dialog = (MonoDialog)go.GetComponent(name);
 		dialog.Name = name;
 		dialog.init(initParams);
-		if (!dialog.checkCanShow())
-		{
-			Destroy(go);
-			return null;
-		}
 		if (m_currDialog != null)
 		{
 			go.SetActive(false);
 			m_dialogQueue.Add(dialog);
 			return dialog;
+		}
+		if (!dialog.checkCanShow())
+		{
+			Destroy(go);
+			return null;
 		}
 		show(dialog);
 		return dialog;
@@ -87,10 +88,14 @@ public class DialogManager : MonoBehaviour
 		dialog.Show();
 	}
 
-	/// <summary>Lets the dialog go, tells dialogCloseEvent, then shows the next queued one.</summary>
+	/// <summary>
+	/// Lets the dialog go, tells dialogCloseEvent, then shows again the dialog a message box covered,
+	/// or else the next queued one that can show.
+	/// </summary>
 	public void closeDialog(MonoDialog dialog)
 	{
 		m_dialogQueue.Remove(dialog);
+		m_coveredDialogs.Remove(dialog);
 		if (m_currDialog == dialog)
 		{
 			m_currDialog = null;
@@ -100,11 +105,18 @@ public class DialogManager : MonoBehaviour
 		dialog.Unload();
 		Destroy(dialog.gameObject);
 		if (dialogCloseEvent != null) dialogCloseEvent(dialog);
-		if (m_currDialog == null && m_dialogQueue.Count > 0)
+		if (m_currDialog == null && m_coveredDialogs.Count > 0)
+		{
+			m_currDialog = m_coveredDialogs[m_coveredDialogs.Count - 1];
+			m_coveredDialogs.RemoveAt(m_coveredDialogs.Count - 1);
+			if (m_currDialog._changeCurtain) curtain.FadeIn();
+		}
+		while (m_currDialog == null && m_dialogQueue.Count > 0)
 		{
 			MonoDialog next = m_dialogQueue[0];
 			m_dialogQueue.RemoveAt(0);
-			show(next);
+			if (next.checkCanShow()) show(next);
+			else Destroy(next.gameObject);
 		}
 	}
 
@@ -114,8 +126,11 @@ public class DialogManager : MonoBehaviour
 		if (m_currDialog != null && m_currDialog._clickClose) m_currDialog.onClose();
 	}
 
+	/// <summary>Shows the message at once, over the shown dialog, which is shown again as it was when the message closes.</summary>
 	public void MessageBox(string key)
 	{
+		if (m_currDialog != null) m_coveredDialogs.Add(m_currDialog);
+		m_currDialog = null;
 		showDialog("DialogMessageBox", key);
 	}
 

@@ -15,6 +15,10 @@ public class DynamicMap : MonoBehaviour
 	void Awake()
 	{
 		inst = this;
+		// The map scene's camera, tagged as the main one.
+		GameObject mapCamera = new GameObject("Main Camera", typeof(Camera));
+		mapCamera.tag = "MainCamera";
+		mapCamera.transform.SetParent(transform, false);
 		foreach (ZoneTemplate zone in LocalDataManager.getSingleton().AllZoneTemplate)
 		{
 			GameObject go = ResMgr.inst.CreateGO("prefabs/ZoneLock", ResMgr.UnloadType.CUR_LEVEL);

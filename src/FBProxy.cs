@@ -131,7 +131,10 @@ public class FBProxy
 		string key = ((int)type).ToString();
 		Hashtable sent = excluded[key] as Hashtable ?? new Hashtable();
 		foreach (string id in batch)
+		{
 			sent[id] = Utils.getCurrentUtcSec();
+			WELVINOFacade.reportEvent(new WELVINOMessageSendEventData(id));
+		}
 		excluded[key] = sent;
 		PlayerData.ExcludedIDs = excluded;
 	}

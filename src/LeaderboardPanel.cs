@@ -61,6 +61,8 @@ public class LeaderboardPanel : MonoBehaviour
         local = localLabel.color;
         world = worldLabel.color;
 
+        // The table holds every row the server sends, 50 at most; the own card past them ranks 51.
+        m_rankTable.MAX_VIEW_ITEMS = 50;
         m_rankTable.setOriginal(cardPerfab);
 
         leaderboardLocal = new List<leaderboardVO>();

@@ -39,6 +39,7 @@ public class Logic : MonoBehaviour
 	void Awake()
 	{
 		inst = this;
+		TimeManager.inst.AccelMode = TimeManager.EAccelMode.ALLOW_HINT;
 		Messenger.AddListener<UIAutoAlign.AlignResolution>("Update Align By Mode", onAlignModeChanged);
 		// The game scene's shared objects (prefabs, item parent, the level's tk2d camera) come with it.
 		if (PrefabMgr.inst == null) gameObject.AddComponent<PrefabMgr>();
@@ -51,6 +52,9 @@ public class Logic : MonoBehaviour
 		{
 			inst = null;
 			if (m_spawnerMgr != null) m_spawnerMgr.UnsubscibeEventForStocks();
+			TimeManager.inst.AccelMode = TimeManager.EAccelMode.DISALLOW;
+			TimeManager.inst.AccelState = false;
+			TimeManager.inst.PowerState = TimeManager.EPowerState.Low;
 		}
 	}
 
@@ -255,7 +259,7 @@ public class Logic : MonoBehaviour
 	/// </summary>
 	void handleTouch()
 	{
-		if (!Input.GetMouseButtonDown(0) || !isStateGame() || isBoosterOut())
+		if (!Input.GetMouseButtonDown(0) || !isStateGame() || isBoosterOut() || DialogManager.isInputPause)
 		{
 			return;
 		}
@@ -282,6 +286,9 @@ public class Logic : MonoBehaviour
 			setState(GameState.STATE_GAME);
 		}
 		m_board.tick(Time.deltaTime);
+		// While the board settles the frame rate stays high and taps speed its fall; a stable board waiting for the player may throttle.
+		TimeManager.inst.AccelState = !m_board.isStable();
+		TimeManager.inst.PowerState = TimeManager.inst.AccelState ? TimeManager.EPowerState.High : TimeManager.EPowerState.Low;
 		m_board.scoreCalculator.tick();
 		foreach (ITickable tickable in m_tickables.ToArray())
 		{

@@ -35,11 +35,12 @@ public class RemoteService
 		send("getAllDailyStatus", args, onOK, onFail);
 	}
 
-	/// <summary>Claims a daily-bonus reward: kind "daily" with the day, "accumulate" with a tier's days, "signin" with the sign-in day.</summary>
+	/// <summary>Claims a daily-bonus reward: kind "daily" with the day, "accumulate" with a tier's days, "signin" with the sign-in day; the request reports the acorns the player holds.</summary>
 	public void getDailyBorners(string uid, int tier, string kind, int nowUtc, Callback<object> onOK, Callback<string> onFail)
 	{
 		Hashtable args = new Hashtable();
 		args["uid"] = uid;
+		args["acorns"] = PlayerData.Gold;
 		args["tier"] = tier;
 		args["kind"] = kind;
 		args["ts"] = nowUtc;

@@ -182,6 +182,10 @@ public class TimeManager : MonoBehaviour
     // Lets accel the game !! wooo
     public void Update()
     {
+        if (Input.GetMouseButtonDown(0))
+        {
+            ResetTier3Frames();
+        }
         if (tier3Frames > 0)
         {
             tier3Frames--;

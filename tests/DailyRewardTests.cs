@@ -64,13 +64,12 @@ public class DailyRewardTests : GameTest
         Assert.Equal("back_pastreward", cardSprite(dialog, 1));
         Assert.Contains("\"daily_reward\":\"day1\"", FileTool.ReadFile(WELVINOFacade.queuePath));
 
-        // The server refuses a second claim; the message waits behind the week plan.
+        // The server refuses a second claim; the message shows at once over the week plan.
         dialog.OnClaimTodayReward();
         frames(0.1f);
         Assert.Equal(gold + 10, PlayerData.Gold);
-        Assert.True(DialogManager.inst.hasDialogToShow());
-        dialog.onClose();
         Assert.Equal("connect_internet_reminder", messageBox());
+        Assert.True(dialog.gameObject.activeSelf);
     }
 
     [Fact]
@@ -166,9 +165,8 @@ public class DailyRewardTests : GameTest
     }
 
     [Fact]
-    public void TheCampaignsFirstOpeningPointsTheTutorialArrowAtTheClaimButtonUntilItIsClicked()
+    public void TheCampaignsFirstOfferPointsTheTutorialArrowAtTheClaimButtonUntilItIsClickedAndNotAgain()
     {
-        DailyRewardProxy.GetInstance().shouldTriggerFTUE = true;
         startApp();
         frames(0.5f);
         DialogDailyReward dialog = weekPlan();
@@ -181,6 +179,14 @@ public class DailyRewardTests : GameTest
         button.gameObject.SendMessage("OnClick");
         EngineHost.Frame(0.02f);
         Assert.True(pop == null);
+        Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
+
+        // The next start offers the week plan again, without the arrow.
+        EngineHost.Quit();
+        EngineHost.Reset();
+        startApp();
+        frames(0.5f);
+        Assert.NotNull(weekPlan());
         Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
     }
 
@@ -203,6 +209,8 @@ public class DailyRewardTests : GameTest
         dialog.OnClickBtn();
         frames(0.1f);
         Assert.Equal(gold + 5, PlayerData.Gold);
+        BIEventData checkIn = Assert.Single(queued("check_in"));
+        Assert.Equal(new object[] { "1", "1", "5" }, new[] { checkIn.getProperty("properties/section"), checkIn.getProperty("properties/day"), checkIn.getProperty("properties/m_current_received") });
         Assert.Equal(RewardCardStatus.Claimed, DailyRewardProxyNew.getInstance().GetRewards(RewarGroup.Group_1)._rewardList[0]._status);
         Assert.Equal("Daily_reward_close_btn", buttonText.text);
 

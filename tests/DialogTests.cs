@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,7 +24,7 @@ public class DialogTests : GameTest
     }
 
     [Fact]
-    public void MessageBoxShowsTheLocalizedTextAndQueuesTheNextUntilClosed()
+    public void MessageBoxShowsTheLocalizedTextAtOnceOverTheShownDialogWhichStaysAfterIt()
     {
         startApp();
         Localization.Set("English", new Dictionary<string, string> { { "Error_1000", "Network error" } });
@@ -38,16 +39,22 @@ public class DialogTests : GameTest
             Assert.True(DialogManager.inst.checkHasCurrDialog());
 
             DialogManager.inst.MessageBox("no_text_key");
-            Assert.True(DialogManager.inst.hasDialogToShow());
+            Assert.False(DialogManager.inst.hasDialogToShow());
+            var second = DialogManager.inst.uiRoot.GetComponentsInChildren<DialogMessageBox>().Last();
+            Assert.True(second.gameObject.activeSelf);
+            Assert.Equal("no_text_key", second.transform.Find("labelStr").GetComponent<UILabel>().text);
 
-            first.onClose();
+            // Closing the message over the first shows the first as it was; the curtain closes the first.
+            second.onClose();
+            EngineHost.Frame(0.02f);
+            Assert.True(first.gameObject.activeSelf);
+            Assert.True(DialogManager.inst.checkHasCurrDialog());
+            DialogManager.inst.curtain.gameObject.SendMessage("OnClick");
             DialogManager.dialogCloseEvent -= onClosed;
             EngineHost.Frame(0.02f);
-            Assert.Equal(new List<MonoDialog> { first }, closed);
+            Assert.Equal(new List<MonoDialog> { second, first }, closed);
             Assert.True(first == null);
-            Assert.False(DialogManager.inst.hasDialogToShow());
-            var second = GameObject.Find("DialogMessageBox").GetComponent<DialogMessageBox>();
-            Assert.Equal("no_text_key", second.transform.Find("labelStr").GetComponent<UILabel>().text);
+            Assert.False(DialogManager.inst.checkHasCurrDialog());
         }
         finally
         {
@@ -137,9 +144,9 @@ public class DialogTests : GameTest
     public void MapTutorialPutsTheArrowOverTheTargetInTheUICamera()
     {
         startApp();
-        var main = new GameObject("Main Camera", typeof(Camera));
-        main.tag = "MainCamera";
-        main.GetComponent<Camera>().orthographicSize = 10f;
+        // The map's own camera, tagged as the main one.
+        Assert.Same(DynamicMap.inst.transform, Camera.main.transform.parent);
+        Camera.main.orthographicSize = 10f;
         var target = new GameObject("ZoneLock");
         target.transform.position = new Vector3(2f, 4f, 7f);
 
@@ -227,6 +234,8 @@ public class DialogTests : GameTest
     public void VideoTutorialOnLevel16HalvesTheWaitAndOnOlderLevelsSkipsAtOnce()
     {
         startApp();
+        // A returning player: the week plan this start offers shows no first-time arrow over the video.
+        PlayerPrefs.SetInt("on_daily_reward_activity_start", 0);
         PlayerPrefs.SetInt("PlayerData_TopUnlockLevel", 16);
         var skip = showVideoPop(16, "star").Find("Dialog/ButtonUnlock").GetComponent<UIButton>();
         EngineHost.Run(1.7f, 0.1f);

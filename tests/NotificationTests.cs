@@ -87,46 +87,30 @@ public class NotificationTests : GameTest
     }
 
     [Fact]
-    public void FrameRateFallsStepwiseRisesAtOnceAndTapsWhileHoldingSpeedTheGameUp()
+    public void FrameRateFallsIdleOnTheMapRisesAtOnceOnATapAndTapsWhileTheBoardSettlesSpeedItUp()
     {
-        TimeManager time = TimeManager.inst;
-        Assert.Same(time, GameObject.Find("AppManager").GetComponent<TimeManager>());
-        EngineHost.Frame(0.02f);
-        Assert.Equal(60, Application.targetFrameRate);
-
-        time.PowerMode = TimeManager.EPowerMode.ALLOW_THROTTLING;
-        time.PowerState = TimeManager.EPowerState.Low;
-        EngineHost.Frame(0.02f);
-        EngineHost.Frame(0.02f);
-        Assert.Equal(58, Application.targetFrameRate);
+        Action tap = () => { Input.mouseButtonDown[0] = true; EngineHost.Frame(0.02f); Input.mouseButtonDown[0] = false; };
         for (int i = 0; i < 60; i++) EngineHost.Frame(0.02f);
         Assert.Equal(10, Application.targetFrameRate);
-        time.ResetTier3Frames();
-        EngineHost.Frame(0.02f);
+        tap();
         Assert.Equal(60, Application.targetFrameRate);
+        for (int i = 0; i < 31; i++) EngineHost.Frame(0.02f);
+        Assert.Equal(57, Application.targetFrameRate);
+        Assert.Equal(TimeManager.EAccelMode.DISALLOW, TimeManager.inst.AccelMode);
 
-        var hint = new GameObject("AccelHint").AddComponent<Animator>();
-        time.AccelMode = TimeManager.EAccelMode.ALLOW_HINT;
-        time.AccelState = true;
-        Input.mouseButtonDown[0] = true;
-        for (int i = 0; i < 10; i++) EngineHost.Frame(0.02f);
-        Assert.Equal(time.MaxAccelEnergy, time.AccelEnergy);
-        Assert.Equal(3f, Time.timeScale, 3);
-        Assert.Equal(3f, TuningMgr.inst.GravityCoef, 3);
-
-        Input.mouseButtonDown[0] = false;
-        EngineHost.Frame(0.1f);
-        Assert.True(time.AccelEnergy < time.MaxAccelEnergy);
-        Assert.True(Time.timeScale < 3f && Time.timeScale > 1f);
-        Assert.False(hint.GetBool("IsActive"));
-
-        // Held without tapping: the energy drains, and once no burst has hidden it for 10 s the
-        // hint shows between 5 and 8 s of holding.
-        EngineHost.Run(16f, 0.1f);
-        Assert.Equal(0f, time.AccelEnergy);
+        // In a level, taps on a stable board change no speed; while a swap's line falls they do.
+        Board board = Logic.startLevel(3).getBoard();
+        EngineHost.Run(0.2f, 0.02f);
+        tap();
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(hint.GetBool("IsActive"));
-        EngineHost.Run(3f, 0.1f);
-        Assert.False(hint.GetBool("IsActive"));
+        board.switchItems(2, 6, 2, 7);
+        tap();
+        tap();
+        Assert.True(Time.timeScale > 1f);
+        Assert.Equal(60, Application.targetFrameRate);
+        EngineHost.Run(5f, 0.1f);
+        Assert.True(board.isStable());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(TimeManager.EPowerState.Low, TimeManager.inst.PowerState);
     }
 }

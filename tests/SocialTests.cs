@@ -112,6 +112,7 @@ public class SocialTests : GameTest
         Assert.Equal("fb_request_message_SendLives", FB.requests[0]["message"]);
         var excluded = (Hashtable)PlayerData.ExcludedIDs[((int)FBRequestType.SendLives).ToString()];
         Assert.Equal(5, excluded.Count);
+        Assert.Equal(new[] { "f3", "f5", "token_f2", "token_f1" }, queued("message_sent").ConvertAll(r => (string)r.getProperty("properties/recipient_user_id")));
 
         // Asked again: the friends just asked are left out; the in-game tab lists the players only.
         FB.addFriend("f6", "Eve", true);
@@ -145,6 +146,7 @@ public class SocialTests : GameTest
         Assert.Single(FB.requests);
         Assert.Equal(50, ((string[])FB.requests[0]["to"]).Length);
         Assert.StartsWith("token_", ((string[])FB.requests[0]["to"])[0]);
+        Assert.Equal(50, queued("message_sent").Count);
 
         FB.signOut();
         dialog = openSelector<DialogRequestInvitation>(FBRequestType.InviteFriends);
@@ -219,6 +221,15 @@ public class SocialTests : GameTest
             dialog.getCupItem(3).gameObject.SendMessage("OnClick");
             frames(2);
             Assert.Equal(new[] { "1 Cat --", "51 me --" }, rankRows(panel));
+
+            // Fifty players ahead of the player: all fifty rows show, and the "me" row after them.
+            for (int i = 0; i < 60; i++) GameServer.setChallengePlayer(3, "p" + i, "P" + i, "en_US", 100 - i, 1000 - i);
+            dialog.getCupItem(2).gameObject.SendMessage("OnClick");
+            frames(2);
+            dialog.getCupItem(3).gameObject.SendMessage("OnClick");
+            frames(2);
+            Assert.Equal(51, rankRows(panel).Count);
+            Assert.Equal("51 me --", rankRows(panel)[50]);
             dialog.OnCloseBtnClick();
             Assert.False(DialogManager.inst.isDlgLeaderBoardShowing);
         }

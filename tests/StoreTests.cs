@@ -5,14 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A dialog tween of a drawn prefab, as the panel's popup carries.</summary>
-public class PopupTween : TweenScale, IDialogTween
-{
-    public DialogTweenStatus status;
-
-    public DialogTweenStatus getStatus() { return status; }
-}
-
 public class StoreTests : GameTest
 {
     public StoreTests()
@@ -48,17 +40,22 @@ public class StoreTests : GameTest
         foreach (string clip in new[] { "enter", "loading_off", "loading_on", "success" })
             animation.AddClip(new AnimationClip { length = 0.5f }, clip);
         var popup = field<GameObject>(panel, "purchasePopup");
-        popup.AddComponent<PopupTween>().status = DialogTweenStatus.OPEN;
-        popup.AddComponent<PopupTween>().status = DialogTweenStatus.EXIT;
+        popup.AddComponent<DialogTweenScale>().status = DialogTweenStatus.OPEN;
+        popup.AddComponent<DialogTweenScale>().status = DialogTweenStatus.EXIT;
     }
 
     [Fact]
     public void SuperSaleUnpaidPurchaseEndsInTheFailedPopupWithoutAcorns()
     {
         drawSuperSalePrefab();
+        // Asked for behind a message, the panel waits; at its turn another dialog still waits, so it gives way.
         DialogManager.inst.MessageBox("busy");
-        Assert.Null(DialogManager.inst.showDialog("BuySuperSalePanel"));
+        MonoDialog waiting = DialogManager.inst.showDialog("BuySuperSalePanel");
+        DialogManager.inst.showDialog("SoundDialog");
         GameObject.Find("DialogMessageBox").GetComponent<MonoDialog>().onClose();
+        EngineHost.Frame(0.02f);
+        Assert.True(waiting == null);
+        GameObject.Find("SoundDialog").GetComponent<MonoDialog>().onClose();
 
         var panel = (BuySuperSalePanel)DialogManager.inst.showDialog("BuySuperSalePanel");
         Assert.Equal("$4.99", panel.priceLabel.text);
@@ -162,6 +159,7 @@ public class StoreTests : GameTest
         Assert.Equal(0, Inventory.inst.getItemAmount("booster_move3"));
         Assert.Empty(Inventory.inst.selectedBoosters);
         Assert.Equal(2, messageBoxes());
+        Assert.True(DialogManager.inst.uiRoot.GetComponentsInChildren<DialogMessageBox>().All(m => m.gameObject.activeSelf));
         dialog.onClose();
     }
 

@@ -61,11 +61,11 @@ public class ZoneTests : GameTest
         return go == null ? null : go.GetComponent<T>();
     }
 
-    /// <summary>The message boxes waiting in the dialog queue, by their text.</summary>
-    static List<string> queuedMessages()
+    /// <summary>The message boxes shown, by their text.</summary>
+    static List<string> shownMessages()
     {
         return GOUtils.FindChild("Contain/DialogContainer", DialogManager.inst.uiRoot).transform.Cast<Transform>()
-            .Where(t => t.name == "DialogMessageBox" && t.gameObject)
+            .Where(t => t.name == "DialogMessageBox" && t.gameObject && t.gameObject.activeSelf)
             .Select(t => t.Find("labelStr").GetComponent<UILabel>().text).ToList();
     }
 
@@ -213,7 +213,7 @@ public class ZoneTests : GameTest
     }
 
     [Fact]
-    public void UnlockWithTooFewAcornsAsksToRechargeAndAServerRefusalShowsTheError()
+    public void UnlockWithTooFewAcornsAsksToRechargeAndAServerRefusalShowsTheErrorAtOnceOverTheDialog()
     {
         player(3, 1, 2);
         PlayerData.setGold(40);
@@ -221,8 +221,8 @@ public class ZoneTests : GameTest
         tapLock(1);
         DialogUnlockZone dialog = shown<DialogUnlockZone>();
         dialog.onButtonUnlockUseAcronClicked();
-        frames(0.1f);
-        Assert.Equal(new[] { "Not_Enough_Acorns" }, queuedMessages());
+        Assert.Equal(new[] { "Not_Enough_Acorns" }, shownMessages());
+        Assert.True(dialog.gameObject.activeSelf);
 
         // The player holds enough acorns, but the server cannot be reached.
         PlayerData.setGold(60);
@@ -230,7 +230,7 @@ public class ZoneTests : GameTest
         dialog.onButtonUnlockUseAcronClicked();
         frames(0.1f);
         GameServer.reachable = true;
-        Assert.Equal(new[] { "Not_Enough_Acorns", "Error_1000" }, queuedMessages());
+        Assert.Equal(new[] { "Not_Enough_Acorns", "Error_1000" }, shownMessages());
         Assert.Equal(1, PlayerData.TheZoneDataModule.CurrentZone);
         Assert.Equal(60, PlayerData.Gold);
         Assert.False(GOUtils.FindChild("Loading", DialogManager.inst.uiRoot).activeSelf);
@@ -239,17 +239,16 @@ public class ZoneTests : GameTest
 
         // Signed out, asking friends asks to connect first and the dialog stays.
         dialog.onButtonAskFriendsCliecked();
-        Assert.Equal("FB_Connecting", queuedMessages().Last());
+        Assert.Equal("FB_Connecting", shownMessages().Last());
         Assert.NotNull(shown<DialogUnlockZone>());
     }
 
     [Fact]
-    public void AskingFriendsWhileSignedInOpensTheFriendRequestForTheZone()
+    public void AskingFriendsWhileSignedInOnTheFirstMapVisitOpensTheFriendRequestForTheZone()
     {
         player(3, 1, 2);
         start();
-        // Back on the map after a level: no longer its first showing.
-        MapScene.isFirstEnterMap = false;
+        Assert.True(MapScene.isFirstEnterMap);
         var selector = Resources.Load<GameObject>("dialog/DialogRequestAllFriends").GetComponent<DialogRequestAllFriends>();
         var group = field<UITabGroup>(selector, "m_tabGroup");
         var tabs = new List<UIToggle> { group.transform.Find("Tab0").GetComponent<UIToggle>(), group.transform.Find("Tab1").GetComponent<UIToggle>() };

@@ -231,7 +231,8 @@ public static class GameServer
 	/// <summary>
 	/// A claim. "daily": the day must be open now and unclaimed. "accumulate": the tier must exist,
 	/// be reached by the claimed days and be unclaimed. "signin": the next day of the group, once
-	/// per UTC day; the seventh moves the player to the next group.
+	/// per UTC day; the seventh moves the player to the next group. A sign-in answers the group
+	/// ("section"), the day, its reward ("items") and the acorns then held ("remainAcorns").
 	/// </summary>
 	static Reply getDailyBorners(Hashtable args)
 	{
@@ -259,6 +260,16 @@ public static class GameServer
 			SignIn s = signIn(uid);
 			if (s.lastDay == now / DAY || tier != s.days + 1)
 				return refuse("day " + tier + " cannot be signed");
+			int dayAcorns = s_signInAcorns[s.group - 1][tier - 1];
+			int balance;
+			if (args.ContainsKey("acorns"))
+				acorns[uid] = (int)args["acorns"];
+			acorns.TryGetValue(uid, out balance);
+			acorns[uid] = balance + dayAcorns;
+			answer["section"] = s.group;
+			answer["day"] = tier;
+			answer["items"] = new Hashtable { { dayAcorns > 0 ? "acorns" : s_dayProducts[tier - 1], dayAcorns > 0 ? dayAcorns : s.group } };
+			answer["remainAcorns"] = balance + dayAcorns;
 			s.lastDay = now / DAY;
 			s.days++;
 			if (s.days == 7)
