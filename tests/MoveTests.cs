@@ -69,7 +69,7 @@ public class MoveTests : GameTest
     }
 
     [Fact]
-    public void TouchesOnTwoNeighbouringCellsSwapThem()
+    public void TouchesOnTwoNeighbouringCellsSwapThemButNotThroughADialogOverTheBoard()
     {
         Board board = load(3);
         Action<int, int> touch = (c, r) =>
@@ -79,6 +79,14 @@ public class MoveTests : GameTest
             EngineHost.Frame(0.02f);
             Input.mouseButtonDown[0] = false;
         };
+        // Taps on a dialog that holds the board (its prefab's clips drawn) pick and swap nothing.
+        var clips = Resources.Load<GameObject>("dialog/BuySuperSalePanel").GetComponent<Animation>();
+        foreach (string clip in new[] { "enter", "loading_off", "loading_on", "success" }) clips.AddClip(new AnimationClip { length = 0.5f }, clip);
+        MonoDialog dialog = DialogManager.inst.showDialog("BuySuperSalePanel");
+        touch(2, 6);
+        touch(2, 7);
+        Assert.Empty(m_recorder.heard);
+        dialog.onClose();
         touch(2, 6);
         touch(2, 7);
         Assert.Equal("switchMade SUCCESS", m_recorder.heard[0]);
