@@ -313,6 +313,8 @@ public class BuySuperSalePanel : PurchasePanel
         // Currency is added without a UI refresh; the counter is updated by the "gold changed"
         // broadcast when the fly effect arrives.
         PlayerData.addGoldNotUpdateUI(sueprSaleInfo.acornsInPackage);
+        if (UnlimitedLivesUtil.isBoughtAcornGetUnlimit(sueprSaleInfo.acornsInPackage))
+            UnlimitedLivesUtil.startUnlimitedLives(UnlimitedLivesUtil.unlimitedHours);
         PlayerData.isPayer = 1;
         PlayerData.SetBought50offGift();
         PlayerData.SetActivityState_50off(false);

@@ -37,4 +37,22 @@ public static class LivesDataUtil
 			return 0;
 		return Math.Max(0, (MAX_LIVES - lives) * LIFE_RECOVER_SECONDS - secondsSinceStored());
 	}
+
+	/// <summary>
+	/// A lost level takes one life, none while unlimited lives last; those end once their end time has
+	/// passed. The lives grown back are stored, and the growth goes on from the time the last one grew
+	/// (from now when the lives were full).
+	/// </summary>
+	public static void loseLife()
+	{
+		if (UnlimitedLivesUtil.unlimitedLivesState && Utils.getCurrentUtcSec() >= UnlimitedLivesUtil.unlimitedLivesEndTime)
+			UnlimitedLivesUtil.endUnlimitedLives();
+		if (UnlimitedLivesUtil.unlimitedLivesState)
+			return;
+		int now = DateUtils.ConvertDateTimeInt(DateTime.Now);
+		int lives = getLives();
+		int grown = lives - PlayerPrefs.GetInt(KEY_LIVES, MAX_LIVES);
+		PlayerPrefs.SetInt(KEY_LIVES_TS, lives >= MAX_LIVES ? now : PlayerPrefs.GetInt(KEY_LIVES_TS, now) + grown * LIFE_RECOVER_SECONDS);
+		PlayerPrefs.SetInt(KEY_LIVES, Math.Max(0, lives - 1));
+	}
 }

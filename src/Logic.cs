@@ -26,14 +26,34 @@ public class Logic : MonoBehaviour
 	float m_preparedTime;
 
 	/// <summary>
-	/// Opens the game scene for a level: the scene's Logic loads the level's board.
+	/// Opens the game scene for a level: the player leaves the map, the level before goes as the scene
+	/// loads anew, and the scene's Logic loads the level's board. Levels 10 (fish), 16 (star) and 29
+	/// (SugarHunter) open with their video tutorial.
 	/// </summary>
 	public static Logic startLevel(int levelId)
 	{
+		MapScene.isFirstEnterMap = false;
+		if (inst != null) inst.unloadLevel();
 		Logic logic = new GameObject("Logic").AddComponent<Logic>();
 		logic.loadLevel(levelId);
 		Messenger.Broadcast("level_tk2d_cam_changed");
+		string video = levelId == 10 ? "fish" : levelId == 16 ? "star" : levelId == 29 ? "SugarHunter" : null;
+		if (video == null) return logic;
+		TutorialHandler.instance.addTutorialPop(video);
+		TutorialHandler.instance.showTutorial(null);
 		return logic;
+	}
+
+	/// <summary>
+	/// Takes away the level's scene objects: this Logic with its board, the item parent with the board's
+	/// views, the level camera and the scene's PrefabMgr.
+	/// </summary>
+	void unloadLevel()
+	{
+		foreach (Component c in new Component[] { PrefabMgr.inst.itemParent, PrefabMgr.inst.tk2dCamera, PrefabMgr.inst, this })
+		{
+			DestroyImmediate(c.gameObject);
+		}
 	}
 
 	void Awake()
@@ -103,7 +123,8 @@ public class Logic : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The game mode ends the level: play stops and the mission record tells won (10) or failed (-10).
+	/// The game mode ends the level: play stops and the mission record tells won (10) or failed (-10);
+	/// a won level is kept, a lost one costs a life.
 	/// </summary>
 	public void levelEnded(GameModeMix mode)
 	{
@@ -112,6 +133,8 @@ public class Logic : MonoBehaviour
 		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(mode.isWon() ? 10 : -10, mode));
 		if (mode.isWon()) PushItemManager.getSingleton().clearFailedTime();
 		else PushItemManager.getSingleton().addFailedTime(levelId.ToString());
+		if (mode.isWon()) PlayerData.keepLevelWon(levelId, stars);
+		else LivesDataUtil.loseLife();
 	}
 
 	public Board getBoard()

@@ -200,6 +200,17 @@ public static class PlayerData
 		return PlayerPrefs.GetInt("PlayerData_LevelStar_" + level, 0);
 	}
 
+	/// <summary>
+	/// A won level keeps its best stars; winning the top level opens the next one and reports the level-up.
+	/// </summary>
+	public static void keepLevelWon(int level, int stars)
+	{
+		PlayerPrefs.SetInt("PlayerData_LevelStar_" + level, Mathf.Max(stars, getLevelStarNum(level)));
+		if (level != TopUnlockLevel) return;
+		PlayerPrefs.SetInt(KEY_TOP_UNLOCK_LEVEL, level + 1);
+		WELVINOFacade.reportEvent(new WELVINOLevelUpEventData(level));
+	}
+
 	/// <summary>True once the opening comic was shown to its end.</summary>
 	public static bool ShowStory
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -228,5 +229,132 @@ public class MoveTests : GameTest
         Assert.Null(records[0].getProperty("properties/moves_used"));
         Assert.Equal("1", records[3].getProperty("properties/moves_used"));
         Assert.Equal("0", records[3].getProperty("properties/star"));
+    }
+
+    /// <summary>
+    /// The game's Resources in a temp folder with levels of the test's own: each holds the data of level 3
+    /// (a line at 2,6-2,7 and one at 6,3-6,4, 30 then 50 points for stars at 20 and 60) with the moves given.
+    /// </summary>
+    void ownLevels(params (int level, int moves)[] levels)
+    {
+        string root = Path.Combine(m_dir, "res");
+        foreach (string file in Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(root, Path.GetRelativePath(Resources.root, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to);
+        }
+        string level3 = File.ReadAllText(Path.Combine(root, "levels", "level3.txt"));
+        foreach (var (level, moves) in levels)
+            File.WriteAllText(Path.Combine(root, "levels", "level" + level + ".txt"), level3.Replace("\"moves\":2", "\"moves\":" + moves));
+        Resources.root = root;
+    }
+
+    /// <summary>The player opens a level from the map and waits for play to begin.</summary>
+    static Board play(int level)
+    {
+        DialogManager.inst.showDlgStart(level, 0, false, false);
+        EngineHost.Frame(0.1f);
+        return Logic.inst.getBoard();
+    }
+
+    /// <summary>The player touches a cell, then its neighbour, and the board settles.</summary>
+    static void swapByTouch(int c0, int r0, int c1, int r1)
+    {
+        foreach (IntCoord cell in new[] { new IntCoord(c0, r0), new IntCoord(c1, r1) })
+        {
+            Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(cell));
+            Input.mouseButtonDown[0] = true;
+            EngineHost.Frame(0.02f);
+            Input.mouseButtonDown[0] = false;
+        }
+        settle(Logic.inst.getBoard());
+    }
+
+    [Fact]
+    public void ASecondLevelTakesAwayTheFirstAndEndsTheMapsFirstVisit()
+    {
+        new GameObject("AppManager").AddComponent<AppManager>();
+        EngineHost.Frame(0.1f);
+        Assert.True(MapScene.isFirstEnterMap);
+        Board first = play(1);
+        Logic firstLogic = Logic.inst;
+        Assert.False(MapScene.isFirstEnterMap);
+
+        Board board = play(3);
+        Assert.True(firstLogic == null);
+        Assert.Same(board, Board.inst);
+        Assert.Same(Logic.inst.gameObject, GameObject.Find("Logic"));
+        Assert.All(first.getAllItems(), item => Assert.True(item.view.gameObject == null));
+        Assert.Equal(81, PrefabMgr.inst.itemParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        Assert.Same(PrefabMgr.inst.tk2dCamera.gameObject, GameObject.Find("tk2dCamera"));
+        Assert.True(DynamicMap.inst != null && DialogManager.inst != null);
+        swapByTouch(2, 6, 2, 7);
+        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+    }
+
+    [Fact]
+    public void Level10OpensWithItsVideoTutorialAndLevel12WithNone()
+    {
+        ownLevels((10, 2), (12, 2));
+        new GameObject("AppManager").AddComponent<AppManager>();
+        play(12);
+        Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
+        Assert.Null(GameObject.Find("TutorialPop(Clone)"));
+
+        play(10);
+        Assert.Equal("fish", TutorialHandler.instance.getCurrentTutorial());
+        Assert.NotNull(GameObject.Find("TutorialPop(Clone)").transform.Find("dialog_video"));
+    }
+
+    [Fact]
+    public void AWonLevelKeepsItsBestStarsAndTheWonTopLevelOpensTheNextAndItsZone()
+    {
+        ownLevels((1, 1), (2, 2));
+        PlayerPrefs.SetInt("PlayerData_TopUnlockLevel", 2);
+        PlayerPrefs.SetInt("PlayerData_LevelStar_1", 3);
+        new GameObject("AppManager").AddComponent<AppManager>();
+        play(1);
+        swapByTouch(2, 6, 2, 7);
+        Assert.Equal(1, Logic.inst.stars);
+        Assert.Equal(3, PlayerData.getLevelStarNum(1));
+        Assert.Equal(2, PlayerData.TopUnlockLevel);
+        Assert.Empty(queued("level_up"));
+
+        play(2);
+        swapByTouch(2, 6, 2, 7);
+        swapByTouch(6, 3, 6, 4);
+        Assert.True(Logic.inst.getGameMode().isWon());
+        Assert.Equal(2, PlayerData.getLevelStarNum(2));
+        Assert.Equal(3, PlayerData.TopUnlockLevel);
+        BIEventData levelUp = Assert.Single(queued("level_up"));
+        Assert.Equal(2L, levelUp.getProperty("properties/from_level"));
+        Assert.Equal(3L, levelUp.getProperty("properties/level"));
+        field<tk2dButton>(GameObject.Find("ZoneLock_1").GetComponent<ZoneLock>(), "m_button").SendMessage("OnClick");
+        Assert.True(PlayerData.TheZoneDataModule.getZoneData(1).isCompleted());
+        Assert.NotNull(GameObject.Find("DialogUnlockZone"));
+    }
+
+    [Fact]
+    public void ALostLevelTakesALifeNoneWhileUnlimitedLivesLastAndOneOnceTheyEnd()
+    {
+        new GameObject("AppManager").AddComponent<AppManager>();
+        play(4);
+        swapByTouch(2, 6, 2, 7);
+        Assert.False(Logic.inst.getGameMode().isWon());
+        Assert.Equal(4, LivesDataUtil.getLives());
+        Assert.InRange(LivesDataUtil.getTimeToBeFull(), 1799, 1800);
+
+        UnlimitedLivesUtil.startUnlimitedLives(2f);
+        play(4);
+        swapByTouch(2, 6, 2, 7);
+        Assert.Equal(4, LivesDataUtil.getLives());
+
+        UnlimitedLivesUtil.unlimitedLivesEndTime = Utils.getCurrentUtcSec() - 1;
+        play(4);
+        swapByTouch(2, 6, 2, 7);
+        Assert.False(UnlimitedLivesUtil.unlimitedLivesState);
+        Assert.Equal(3, LivesDataUtil.getLives());
+        Assert.InRange(LivesDataUtil.getTimeToBeFull(), 3599, 3600);
     }
 }

@@ -25,6 +25,7 @@ public class StoreTests : GameTest
     public override void Dispose()
     {
         Inventory.inst.selectedBoosters.Clear();
+        UnlimitedLivesUtil.endUnlimitedLives();
         base.Dispose();
     }
 
@@ -100,6 +101,9 @@ public class StoreTests : GameTest
 
         Assert.Equal(400, PlayerData.Gold);
         Assert.Equal(1, PlayerData.isPayer);
+        // 400 acorns bring unlimited lives.
+        Assert.True(UnlimitedLivesUtil.unlimitedLivesState);
+        Assert.True(UnlimitedLivesUtil.unlimitedLivesEndTime > Utils.getCurrentUtcSec());
         List<Hashtable> records = queuedTables();
         string key = PaymentMgr.inst.GetCurTransactionId();
         var funnel = records.Where(r => (string)r["event"] == "iap_funnel").Select(r => (Hashtable)r["properties"]).ToList();
