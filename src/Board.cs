@@ -109,9 +109,10 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		}
 		foreach (int bit in new int[] { (int)BoardEnum.BLOCKER, (int)BoardEnum.MULTICOOKIE, (int)BoardEnum.BLOCKER_2, (int)BoardEnum.ICE_BUCKET })
 		{
-			if (tile.hasProperty(bit))
+			BaseElementDef def = tile.hasProperty(bit) ? ElementDefFactory.CreateDef(bit, data) : null;
+			if (def != null)
 			{
-				m_blockers[c, r] = m_blockerFactory.CreateBlocker(c, r, ElementDefFactory.CreateDef(bit, data));
+				m_blockers[c, r] = m_blockerFactory.CreateBlocker(c, r, def);
 				notify(l => l.addBlocker(m_blockers[c, r], c, r));
 			}
 		}
@@ -124,6 +125,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		if (item != null)
 		{
 			setItemAtGridPos(c, r, item);
+			avoidLineAt(c, r);
 			notify(l => l.addItem(item, c, r));
 		}
 	}
@@ -529,6 +531,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		notify(l => l.destroyItem(item));
 		if (item.targetJamJar != null) item.targetJamJar.Fill();
 		if (item.triggerLightOnDestroy) damageNectarBeneath(c, r, item.getDestructionPlan());
+		damageWallsBeside(c, r);
 		if (getBlocker(c, r) != null && item.removeBlockersOnDestroy)
 		{
 			scoreCalculator.calculateBasicScoreForBlockerMatchN(getBlocker(c, r), 1);

@@ -22,8 +22,8 @@ public partial class Board
 
 	/// <summary>
 	/// The board's input: swaps the items of two neighbouring cells. A special pair (or a swirl with
-	/// a piece) runs its combo; otherwise a line of three or more of one colour makes it SUCCESS, and
-	/// without one it is FAIL and the items swap back. A swap that cannot be made at all (not
+	/// a piece) runs its combo; otherwise a line of three or more of one colour through one of the two
+	/// cells makes it SUCCESS, and without one it is FAIL and the items swap back. A swap that cannot be made at all (not
 	/// neighbours, an empty or locked cell, a wall between, the board busy or the level not in play)
 	/// is FAIL and nobody is told.
 	/// </summary>
@@ -48,7 +48,7 @@ public partial class Board
 			scoreCalculator.calculateBasicScoreForMergeItem(a, b);
 			state = SwitchState.SUCCESS;
 		}
-		else if (matchLines())
+		else if (findLines().Exists(line => line.Contains(new IntCoord(x0, y0)) || line.Contains(new IntCoord(x1, y1))) && matchLines())
 		{
 			state = SwitchState.SUCCESS;
 		}
@@ -77,6 +77,24 @@ public partial class Board
 		Item item = getGridItem(c, r);
 		if (item == null || item.color <= 0 || item.isToBeRemoved() || ItemType.isJamJar(item.special) || ItemType.isBee(item.special)) return null;
 		return item;
+	}
+
+	/// <summary>
+	/// A piece of random colour that would complete a line with the two pieces to its left or the two
+	/// above takes another colour of the level's palette.
+	/// </summary>
+	void avoidLineAt(int c, int r)
+	{
+		Item item = matchable(c, r);
+		if (item == null || item.hasInitialColor) return;
+		List<int> lineColors = new List<int>();
+		foreach (IntCoord d in new IntCoord[] { new IntCoord(-1, 0), new IntCoord(0, -1) })
+		{
+			Item a = matchable(c + d.x, r + d.y);
+			Item b = matchable(c + 2 * d.x, r + 2 * d.y);
+			if (a != null && b != null && a.color == b.color) lineColors.Add(a.color);
+		}
+		if (lineColors.Contains(item.color)) item.color = itemFactory.GetRandomColorExcept(lineColors);
 	}
 
 	/// <summary>
@@ -193,5 +211,21 @@ public partial class Board
 		if (nectar == null || nectar.lives <= 0) return;
 		nectar.lives--;
 		scoreCalculator.calculateScoreForRemoveNectar(c, r, plan, 1);
+	}
+
+	/// <summary>
+	/// Each wall on the sides of a cleared cell takes a hit: listeners hear damageEdge, and at no lives
+	/// the wall goes.
+	/// </summary>
+	void damageWallsBeside(int c, int r)
+	{
+		foreach (IntCoord d in s_sides)
+		{
+			int x = EdgeModel.GetEdgeSystemX(c, d.x);
+			int y = EdgeModel.GetEdgeSystemY(r, d.y);
+			if (!edgeModel.HasEdge(x, y)) continue;
+			notify(l => l.damageEdge(Utils.EncodeCoord(x, y, EdgeModel.WIDTH), 1));
+			edgeModel.DamageEdge(x, y, 1);
+		}
 	}
 }

@@ -149,12 +149,15 @@ public class BoardListener : BoardListenerAdapter
 
 	public override void removeItem(Item item, int column, int row)
 	{
-		OnRemoveItemHandler(item, column, row);
+		if (removeItemEvent != null) removeItemEvent(item, column, row);
 	}
 
+	/// <summary>
+	/// A removal made outside the board's queue: every board listener hears it, this one too.
+	/// </summary>
 	public void OnRemoveItemHandler(Item item, int column, int row)
 	{
-		if (removeItemEvent != null) removeItemEvent(item, column, row);
+		foreach (IBoardListener l in Board.inst.getListeners().ToArray()) l.removeItem(item, column, row);
 	}
 }
 

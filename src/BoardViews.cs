@@ -121,6 +121,18 @@ public class BoardViews : BoardListenerAdapter
 	}
 
 	/// <summary>
+	/// Swirl+swirl: a bolt flies from each swirl's view over the cells the combo clears.
+	/// </summary>
+	public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null)
+	{
+		if (mixType != ComboType.COLOR_COLOR) return;
+		foreach (Item swirl in new Item[] { swap.item_a, swap.item_b })
+		{
+			new DoubleSwirlEffect(swap.item_a.getDestructionPlan().getCoords(), null, null).PlayTrailEffect(ParticlePlayer.Effect.DoubleSwirlEffect, swirl.view.gameObject);
+		}
+	}
+
+	/// <summary>
 	/// Once the board settles, every item's view stands on its item's cell.
 	/// </summary>
 	public override void boardStabilized(int num)

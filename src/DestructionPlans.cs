@@ -101,7 +101,7 @@ namespace ObdaLixDomain
 	}
 
 	/// <summary>
-	/// A bubble: the 3x3 around it; the companion, if any, blasts again where it lands.
+	/// A bubble: the 3x3 around it.
 	/// </summary>
 	public class DPlan_Bubble : DPlan_Base
 	{
@@ -161,6 +161,8 @@ namespace ObdaLixDomain
 
 	/// <summary>
 	/// A swirl: every item of the owner's destruction colour; the sibling is the item it was swapped with.
+	/// With a mode, each of those items first takes on that kind (a stripe as the sibling runs) and goes
+	/// off as it.
 	/// </summary>
 	public class DPlan_Color : DPlan_Base
 	{
@@ -201,8 +203,10 @@ namespace ObdaLixDomain
 		public override List<IntCoord> getCoords()
 		{
 			List<IntCoord> list = new List<IntCoord>();
+			int kind = mode == SpecialMode.Stripe ? sibling.special : mode == SpecialMode.Bubble ? ItemType.BUBBLE_1 : ItemType.BUTTERFLY;
 			foreach (Item item in getItems())
 			{
+				if (mode != SpecialMode.None) Board.inst.transform(item.column, item.row, kind, item.color, getSourceType());
 				list.Add(new IntCoord(item.column, item.row));
 			}
 			return list;

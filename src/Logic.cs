@@ -188,6 +188,8 @@ public class Logic : MonoBehaviour
 			data.ammoDef = BoardElementDefinition.DefUtility.GetItemElementDef((string)stock["ammo"]);
 			data.amount = System.Convert.ToInt32(stock["amount"]);
 			data.strategyParams = Utils.ParseHTValueToList<int>(stock["params"] ?? new ArrayList()).ToArray();
+			// Params that do not fit the ammo's strategy give no strategy: that stock is left out.
+			if (StockShipStrategyFactory.CreateStrategy(null, data) == null) continue;
 			stocks.Add(data);
 		}
 		m_spawnerMgr = new ItemSpawnerManager(m_board, stocks);
@@ -448,10 +450,16 @@ public class ReplayLog
 	}
 
 	/// <summary>
-	/// The next recorded swap as "x0,y0,x1,y1", or null when none is left.
+	/// Makes the next recorded swap on the board and gives it as "x0,y0,x1,y1", or null when none is left.
 	/// </summary>
 	public string SwapNext()
 	{
-		return m_replay.Count > 0 ? m_replay.Dequeue() : null;
+		string swap = m_replay.Count > 0 ? m_replay.Dequeue() : null;
+		if (swap != null)
+		{
+			string[] cells = swap.Split(',');
+			Board.inst.switchItems(int.Parse(cells[0]), int.Parse(cells[1]), int.Parse(cells[2]), int.Parse(cells[3]));
+		}
+		return swap;
 	}
 }

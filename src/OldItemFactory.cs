@@ -87,6 +87,15 @@ public class OldItemFactory
 	}
 
 	/// <summary>
+	/// A random palette colour that is none of the given ones; with no such colour, any of the palette.
+	/// </summary>
+	public int GetRandomColorExcept(List<int> colors)
+	{
+		List<int> others = m_randomColorRange.FindAll(color => !colors.Contains(color));
+		return others.Count == 0 ? GetRandomColor() : others[(int)_rnd.nextInt((uint)others.Count)];
+	}
+
+	/// <summary>
 	/// Only the first bit in BITLIST_FRUIT order that the tile has is used. Returns null when the
 	/// tile has none of them.
 	/// </summary>

@@ -238,10 +238,8 @@ public class BoardTests : GameTest
     {
         Board board = load(2);
         OldItemFactory f = board.itemFactory;
-        Item a = f.createColor(3, 3);
-        Item b = f.createColor(4, 3);
-        board.setItemAtGridPos(3, 3, a);
-        board.setItemAtGridPos(4, 3, b);
+        Item a = board.transform(3, 3, ItemType.COLOR_FRUIT_1, 0, null);
+        Item b = board.transform(4, 3, ItemType.COLOR_FRUIT_1, 0, null);
         Recorder recorder = new Recorder();
         board.addListener(recorder);
         board.pushPreventAllItemsFromFalling();
@@ -301,6 +299,19 @@ public class BoardTests : GameTest
     }
 
     [Fact]
+    public void BadBlockerDataAndStockParamsAreLeftOutAndTheLevelStillStarts()
+    {
+        // A cookie whose data has two entries instead of one; a stock with two params instead of three.
+        string[] rows = { "123123123", "231231231", "312312312", "123123123", "231#31231", "312312312", "123123123", "231231231", "312312312" };
+        writeLevel(92, rows, ",\"tileData\":{\"5\":[0,0],\"19\":[1,2]},\"stocks\":[{\"ammo\":\"5_1_3\",\"amount\":3,\"params\":[1,2]}]");
+        Board board = load(92);
+        Assert.Null(board.getBlocker(3, 4));
+        Assert.Equal(80, board.getAllItems().Count);
+        EngineHost.Frame(0.1f);
+        Assert.True(Logic.inst.isStateGame());
+    }
+
+    [Fact]
     public void ReplayButtonsHideWithoutReplayAndSetTheReplayFlags()
     {
         EngineHost.Reset();
@@ -312,13 +323,16 @@ public class BoardTests : GameTest
         ReplayLog.replayEnabled = true;
         try
         {
-            Board board = load(2);
+            // Swapping (3,4) and (3,5) lines up three of colour 3.
+            string[] rows = { "123123123", "231231231", "312312312", "123123123", "233121231", "312312312", "123123123", "231231231", "312312312" };
+            writeLevel(90, rows);
+            Board board = load(90);
             GameObject on = new GameObject("replay");
             ReplayEvent buttons = on.AddComponent<ReplayEvent>();
             EngineHost.Frame(0.1f);
             Assert.True(on.activeSelf);
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "board-tests-" + Guid.NewGuid());
-            ReplayLog.inst.record(new SwapInfo(board.getGridItem(1, 1), board.getGridItem(2, 1)));
+            Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 4, 3, 5));
             buttons.Save();
             Assert.True(ReplayLog.inst.save);
             EngineHost.Frame(0.1f);
@@ -326,7 +340,15 @@ public class BoardTests : GameTest
             buttons.LoadFromFile();
             Assert.True(ReplayLog.inst.loadFromFile);
             EngineHost.Frame(0.1f);
-            Assert.Equal("1,1,2,1", ReplayLog.inst.SwapNext());
+            // On the level started again, the next recorded swap is made on the board.
+            board = load(90);
+            buttons = new GameObject("replay").AddComponent<ReplayEvent>();
+            EngineHost.Frame(0.1f);
+            Item moved = board.getGridItem(3, 5);
+            buttons.SwapNext();
+            Assert.Same(moved, board.getGridItem(3, 4));
+            Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+            Assert.Null(ReplayLog.inst.SwapNext());
             buttons.Load();
             Assert.True(ReplayLog.inst.load);
             Directory.Delete(Application.persistentDataPath, true);

@@ -66,6 +66,37 @@ public abstract class GameTest : IDisposable
         return (T)fieldInfo(target, name).GetValue(target);
     }
 
+    /// <summary>
+    /// Writes a 9x9 level of the test's own as Resources/levels/level{id} in a temp Resources folder and
+    /// points the engine there. A cell is a colour digit (0: random), '*' a swirl, '#' a cookie, 'A'..'F' a row stripe
+    /// and 'a'..'f' a bubble of colour 1..6; the top row drops new pieces. Fields in more override the
+    /// defaults (seed 7, colours 1-3, 10 moves, score targets out of reach, no walls).
+    /// </summary>
+    protected void writeLevel(int id, string[] rows, string more = "")
+    {
+        List<string> tiles = new List<string>();
+        List<string> cells = new List<string>();
+        for (int r = 0; r < 9; r++)
+        {
+            List<string> row = new List<string>();
+            for (int c = 0; c < 9; c++)
+            {
+                char cell = rows[r][c];
+                row.Add("\"" + ((cell == '*' ? 16384 : cell == '#' ? 524288 : 32) | (r == 0 ? 16 : 0)) + "\"");
+                int fx = char.IsUpper(cell) ? 1 : char.IsLetter(cell) ? 3 : 0;
+                int color = fx == 0 ? cell - '0' : char.ToLower(cell) - 'a' + 1;
+                if (cell != '*' && color > 0) cells.Add("\"" + c + "_" + r + "\":{\"5\":[" + color + "," + fx + "]}");
+            }
+            tiles.Add("[" + string.Join(",", row) + "]");
+        }
+        string dir = Path.Combine(m_dir, "res", "levels");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "level" + id + ".txt"), "{\"id\":" + id + ",\"seed\":7,\"numColors\":3,\"colors\":[1,2,3],\"moves\":10,"
+            + "\"scoreTargets\":[100000,200000,300000],\"tiles\":[" + string.Join(",", tiles) + "],\"tileData\":{\"5\":[0,0]},"
+            + "\"cellData\":{" + string.Join(",", cells) + "},\"walls\":[]" + more + "}");
+        Resources.root = Path.Combine(m_dir, "res");
+    }
+
     /// <summary>Sets a serialized field as the prefab asset would hold it (a field of a nested struct by "a.b").</summary>
     protected static void setField(object target, string path, object value)
     {

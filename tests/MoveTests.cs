@@ -14,6 +14,8 @@ public class MoveTests : GameTest
         public override void removeItem(Item item, int column, int row) { heard.Add("removeItem " + column + "," + row); }
         public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null) { heard.Add("specialMixed " + mixType); }
         public override void boardStabilized(int num) { heard.Add("boardStabilized"); }
+        public override void damageEdge(int key, int damage) { heard.Add("damageEdge " + key + " " + damage); }
+        public override void removeEdge(int key) { heard.Add("removeEdge " + key); }
     }
 
     class Holder : BoardListenerAdapter, IBoardUnstabilityClient
@@ -34,6 +36,16 @@ public class MoveTests : GameTest
         EngineHost.Frame(0.1f);
         Assert.True(Logic.inst.isStateGame());
         return board;
+    }
+
+    /// <summary>
+    /// A board of three colours with no line; swapping (3,4) and (3,5) lines up (1,4) to (3,4) in colour 3.
+    /// </summary>
+    static string[] rows(int change = -1, string row = null)
+    {
+        string[] rows = { "123123123", "231231231", "312312312", "123123123", "233121231", "312312312", "123123123", "231231231", "312312312" };
+        if (change >= 0) rows[change] = row;
+        return rows;
     }
 
     static void settle(Board board)
@@ -228,5 +240,89 @@ public class MoveTests : GameTest
         Assert.Null(records[0].getProperty("properties/moves_used"));
         Assert.Equal("1", records[3].getProperty("properties/moves_used"));
         Assert.Equal("0", records[3].getProperty("properties/star"));
+    }
+
+    [Fact]
+    public void ASwapCountsOnlyThroughALineOfItsOwnCellsAndRandomColoursStartWithNoLine()
+    {
+        // Row 8 holds a line the level file gives; the swap in row 0 makes none of its own.
+        writeLevel(90, rows(8, "111312312"));
+        Board board = load(90);
+        Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 5, 0));
+        Assert.Equal(0, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(1, board.getGridItem(0, 8).color);
+
+        writeLevel(91, Enumerable.Repeat("000000000", 9).ToArray());
+        board = load(91);
+        Func<int, int, int> color = (c, r) => board.getGridItem(c, r).color;
+        for (int r = 0; r < 9; r++)
+        {
+            for (int c = 0; c < 9; c++)
+            {
+                Assert.False(c >= 2 && color(c, r) == color(c - 1, r) && color(c, r) == color(c - 2, r));
+                Assert.False(r >= 2 && color(c, r) == color(c, r - 1) && color(c, r) == color(c, r - 2));
+            }
+        }
+        Assert.Equal(3, board.getAllItems().Select(i => i.color).Distinct().Count());
+    }
+
+    [Fact]
+    public void EachPieceClearedBesideAWallTakesOneOfItsLivesAndTheLastGoes()
+    {
+        // A wall of two lives under (1,4), one of one life right of (3,4).
+        writeLevel(90, rows(), ",\"walls\":[[2,9,2],[7,8,1]]");
+        Board board = load(90);
+        int below = Utils.EncodeCoord(2, 9, EdgeModel.WIDTH);
+        int right = Utils.EncodeCoord(7, 8, EdgeModel.WIDTH);
+        Animator view = BoardViews.inst.getEdgeView(below).animator;
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 4, 3, 5));
+        EngineHost.Frame(0.1f);
+        Assert.Equal(new[] { "damageEdge " + below + " 1", "damageEdge " + right + " 1", "removeEdge " + right },
+            m_recorder.heard.Where(h => h.Contains("Edge")));
+        Assert.Equal(1, board.edgeModel.GetEdgeNode(below).lives);
+        Assert.False(board.edgeModel.HasEdge(7, 8));
+        Assert.Equal(1, view.GetInteger("CurrLives"));
+        Assert.Contains(Animator.StringToHash("Damage"), view.triggers);
+    }
+
+    [Fact]
+    public void TwoBubblesSwappedLeaveNoViewBehindAndTwoSwirlsFireABoltFromEach()
+    {
+        writeLevel(90, rows(4, "2331ba231"));
+        Board board = load(90);
+        Item second = board.getGridItem(5, 4);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(4, 4, 5, 4));
+        Assert.False(second.view.gameObject.activeSelf);
+        settle(board);
+        Assert.Equal(board.getAllItems().Count, PrefabMgr.inst.itemParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+
+        writeLevel(91, rows(4, "2331**231"));
+        board = load(91);
+        Vector3[] from = { board.getGridItem(4, 4).view.gameObject.transform.position, board.getGridItem(5, 4).view.gameObject.transform.position };
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(4, 4, 5, 4));
+        DoubleSwirlBolt first = UnityEngine.Object.FindObjectOfType<DoubleSwirlBolt>();
+        first.gameObject.SetActive(false);
+        DoubleSwirlBolt other = UnityEngine.Object.FindObjectOfType<DoubleSwirlBolt>();
+        Assert.Equal(from.Select(p => p + Vector3.back), new[] { first.transform.position, other.transform.position });
+    }
+
+    [Fact]
+    public void ASwirlWithAStripeOrABubbleTurnsEachPieceOfItsColourIntoThatKindWhichGoesOff()
+    {
+        foreach (char kind in new[] { 'A', 'a' })
+        {
+            writeLevel(90, rows(4, "2331*" + kind + "231"));
+            Board board = load(90);
+            List<Item> ones = board.getAllItems().Where(i => i.color == 1).ToList();
+            Item two = board.getGridItem(1, 0);
+            Assert.Equal(SwitchState.SUCCESS, board.switchItems(4, 4, 5, 4));
+            EngineHost.Frame(0.1f);
+            int special = kind == 'A' ? ItemType.STRIPER_1 : ItemType.BUBBLE_1;
+            Assert.All(ones, i => Assert.True(i.isDestroyed()));
+            Assert.Equal(ones.Count, board.getAllItems().Count(i => i.special == special && i.color == 1 && i.isToBeRemoved()));
+            EngineHost.Frame(0.1f);
+            EngineHost.Frame(0.1f);
+            Assert.True(two.isDestroyed());
+        }
     }
 }
