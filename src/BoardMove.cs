@@ -22,8 +22,8 @@ public partial class Board
 
 	/// <summary>
 	/// The board's input: swaps the items of two neighbouring cells. A special pair (or a swirl with
-	/// a piece) runs its combo; otherwise a line of three or more of one colour through one of the two
-	/// cells makes it SUCCESS, and without one it is FAIL and the items swap back. A swap that cannot be made at all (not
+	/// a piece) runs its combo; otherwise a line of three or more through either cell makes it SUCCESS, and
+	/// without one it is FAIL and the items swap back. A swap that cannot be made at all (not
 	/// neighbours, an empty or locked cell, a wall between, the board busy or the level not in play)
 	/// is FAIL and nobody is told.
 	/// </summary>
