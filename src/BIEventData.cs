@@ -14,6 +14,14 @@ public class BIEventData
 	{
 	
 	}
+
+	/// <summary>
+	/// The record's root table, for the payload files that append to it.
+	/// </summary>
+	public Hashtable propertyTable
+	{
+		get { return m_propertyHashTable; }
+	}
 	
 	/// <summary>
 	/// Missing intermediate tables are created on the way down. The final path segment overwrites

@@ -707,8 +707,8 @@ public class FallingColumn
 	}
 
 	/// <summary>
-	/// Drops items onto the empty cells below them (a blocker holds up what is above it); the level's
-	/// spawners fill the gaps left at the top.
+	/// Drops items onto the empty cells below them (a blocker, or a piece waiting for its removal,
+	/// holds up what is above it); the level's spawners fill the gaps left at the top.
 	/// </summary>
 	public void settle(Board board)
 	{
@@ -723,7 +723,7 @@ public class FallingColumn
 			}
 			Item item = board.getGridItem(column, r);
 			if (item == null) continue;
-			if (!item.canSlide && r != target)
+			if ((!item.canSlide || item.isToBeRemoved()) && r != target)
 			{
 				target = r - 1;
 				continue;

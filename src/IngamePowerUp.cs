@@ -121,12 +121,13 @@ public abstract class IngamePowerUp : ITickable
 	}
 
 	/// <summary>
-	/// The booster has done its job: one is taken from the player's stock.
+	/// The booster has done its job: one is taken from the player's stock and counted as spent.
 	/// </summary>
 	protected void MarkSuccessfullyConsumed()
 	{
 		_isPerforming = false;
 		m_consumed = true;
 		PlayerData.addItemBalance(_id, -1);
+		FruitScootBooster.add(_id);
 	}
 }

@@ -91,7 +91,12 @@ public class Logic : MonoBehaviour
 		setUpSpawners(level);
 		setState(GameState.STATE_GAME_PREPARE);
 		CurrentStatus.messionTs = DateUtils.ConvertDateTimeInt(System.DateTime.Now);
-		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(0, m_gameMode));
+		WELVINOMissionEventData start = WELVINOMissionEventData.createFromLevel(0, m_gameMode);
+		List<string> taken = Inventory.inst.selectedBoosters.ConvertAll(b => b.itemType);
+		FruitScootBooster.appendPre(start.propertyTable, new PowerUpPack(taken.Contains("booster_swirl"), taken.Contains("booster_bubble_striped"), taken.Contains("booster_butterfly")));
+		WELVINOFacade.reportEvent(start);
+		createConditionItems();
+		createBoosterArrowButton();
 		string push = PushItemManager.getSingleton().getPreGameItemNeedPushed(id.ToString(), m_gameMode.conf);
 		if (push != null) DialogManager.inst.showDialog("DialogPushItem", push);
 		return true;
@@ -103,13 +108,14 @@ public class Logic : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The game mode ends the level: play stops and the mission record tells won (10) or failed (-10).
+	/// The game mode ends the level: play stops and the mission record tells won (10) or failed (-10),
+	/// with the boosters spent in it.
 	/// </summary>
 	public void levelEnded(GameModeMix mode)
 	{
 		setState(GameState.STATE_GAME_OVER);
 		stars = mode.isWon() ? mode.conf.CalcNumStarsForScore(ScoreHolder.inst.getScore()) : 0;
-		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(mode.isWon() ? 10 : -10, mode));
+		WELVINOFacade.reportEvent(WELVINOMissionEventData.createFromLevel(mode.isWon() ? 10 : -10, mode, false, true));
 		if (mode.isWon()) PushItemManager.getSingleton().clearFailedTime();
 		else PushItemManager.getSingleton().addFailedTime(levelId.ToString());
 	}
@@ -250,17 +256,79 @@ public class Logic : MonoBehaviour
 	IntCoord m_pickedCell;
 
 	/// <summary>
+	/// The level's arrow button: a click takes the arrow out where its catalogue entry allows it, a
+	/// click while it is out and unused puts it away.
+	/// </summary>
+	void createBoosterArrowButton()
+	{
+		GameObject button = new GameObject("BoosterArrowButton");
+		button.transform.SetParent(GOUtils.UI_ROOT.transform, false);
+		UIEventListener.Get(button).onClick = go =>
+		{
+			if (isBoosterOut())
+			{
+				m_powerUp.cancel();
+				return;
+			}
+			CCBooster arrow = (CCBooster)Inventory.inst.getBoosterByType("booster_arrow")[0];
+			if (arrow.isAvailable(levelId, m_gameMode.modeName, m_gameMode.conf.getLevelIconType())) useBoosterArrow();
+		};
+	}
+
+	List<ConditionItem> m_conditionItems = new List<ConditionItem>();
+
+	/// <summary>
+	/// One order icon under the UI for each order of the level, counting what is left to collect.
+	/// </summary>
+	void createConditionItems()
+	{
+		m_conditionItems.Clear();
+		foreach (OrderVO vo in m_gameMode.conf.getOrderItems() ?? new List<OrderVO>())
+		{
+			ConditionItem icon = new GameObject("ConditionItem").AddComponent<ConditionItem>();
+			icon.transform.SetParent(GOUtils.UI_ROOT.transform, false);
+			icon.Type = "collectIcon_" + vo.item;
+			icon.TypeId = vo.item;
+			icon.count = vo.count;
+			m_conditionItems.Add(icon);
+		}
+	}
+
+	/// <summary>
+	/// A collected jar's icon flies from its cell to its order's icon, which counts it on landing.
+	/// </summary>
+	public void flyJarIcon(Item jar, int collectionID)
+	{
+		ConditionItem order = m_conditionItems.Find(c => c.TypeId == collectionID);
+		if (order == null) return;
+		GameObject go = PoolsManager.inst.Spawn(PrefabMgr.inst.CollectionIconJamJar.gameObject, GOUtils.UI_ROOT.transform, "jar");
+		CollectionIconJamJar icon = go.GetComponent<CollectionIconJamJar>();
+		icon.CacheBoardItem(jar);
+		icon.Init(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(jar.column, jar.row)), order, (origin, done) => { });
+	}
+
+	/// <summary>
 	/// The player's touch, mapped through the level camera and LayoutHelper to a cell: a press picks
 	/// a cell, a press on a neighbouring cell swaps the two, a press elsewhere picks that cell instead.
+	/// While a booster is out, its press, drag and release go to the booster.
 	/// </summary>
 	void handleTouch()
 	{
-		if (!Input.GetMouseButtonDown(0) || !isStateGame() || isBoosterOut())
+		bool touched = Input.GetMouseButtonDown(0) || (isBoosterOut() && (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)));
+		if (!touched || !isStateGame())
 		{
 			return;
 		}
 		Vector3 world = PrefabMgr.inst.tk2dCamera.ScreenToWorldPoint(Input.mousePosition);
-		IntCoord cell = LayoutHelper.GetGridCoordFromItemLocalPosition(world - LayoutHelper.GetOffsetCausedByItemParent());
+		Vector3 local = world - LayoutHelper.GetOffsetCausedByItemParent();
+		IntCoord cell = LayoutHelper.GetGridCoordFromItemLocalPosition(local);
+		if (isBoosterOut())
+		{
+			if (Input.GetMouseButtonDown(0)) boardPressed(cell);
+			else if (Input.GetMouseButtonUp(0)) boardReleased(cell);
+			else boardDragged(local);
+			return;
+		}
 		if (m_pickedCell != null && System.Math.Abs(cell.x - m_pickedCell.x) + System.Math.Abs(cell.y - m_pickedCell.y) == 1)
 		{
 			m_board.switchItems(m_pickedCell.x, m_pickedCell.y, cell.x, cell.y);

@@ -74,6 +74,7 @@ public class PaymentMgr
 		}
 		// Built before the spending, so its resources show the balance the purchase started from.
 		WELVINOTransactionEventData record = WELVINOTransactionEventData.createFromBuyItem(new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>(boosterId, count) }, null, cost);
+		FruitScootBooster.appendBuyBooster(record.propertyTable, boosterId, count, cost);
 		PlayerData.setGold(PlayerData.Gold - cost);
 		PlayerData.addItemBalance(boosterId, count);
 		WELVINOFacade.reportEvent(record);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The level scene's shared objects: the board's item, blocker, trap and wall prefabs, the parent of the board's items and
+/// The level scene's shared objects: the board's item, blocker, trap and wall prefabs, the collected jar's icon, the parent of the board's items and
 /// the two cameras (tk2d for the board, NGUI for the UI).
 /// </summary>
 public class PrefabMgr : MonoBehaviour
@@ -13,6 +13,7 @@ public class PrefabMgr : MonoBehaviour
 	public GameObject Blocker;
 	public GameObject Trapper;
 	public GameObject Wall;
+	public CollectionIconJamJar CollectionIconJamJar;
 	public Transform itemParent;
 	public Camera tk2dCamera;
 	public Camera nguiCamera;
@@ -26,6 +27,7 @@ public class PrefabMgr : MonoBehaviour
 		if (Blocker == null) Blocker = ResMgr.inst.GetGO("prefab/Blocker", ResMgr.UnloadType.CUR_LEVEL);
 		if (Trapper == null) Trapper = ResMgr.inst.GetGO("prefab/Trapper", ResMgr.UnloadType.CUR_LEVEL);
 		if (Wall == null) Wall = ResMgr.inst.GetGO("prefab/Wall", ResMgr.UnloadType.CUR_LEVEL);
+		if (CollectionIconJamJar == null) CollectionIconJamJar = ResMgr.inst.GetGO("prefab/CollectionIconJamJar", ResMgr.UnloadType.CUR_LEVEL).GetComponent<CollectionIconJamJar>();
 		if (itemParent == null) itemParent = new GameObject("itemParent").transform;
 		if (tk2dCamera == null) tk2dCamera = new GameObject("tk2dCamera", typeof(Camera), typeof(tk2dCamera)).GetComponent<Camera>();
 		if (nguiCamera == null) nguiCamera = GOUtils.FindComponent<Camera>("Camera", GOUtils.UI_ROOT);

@@ -137,9 +137,13 @@ namespace UnityEngine
     public static class Input
     {
         public static bool[] mouseButtonDown = new bool[3];
+        public static bool[] mouseButton = new bool[3];
+        public static bool[] mouseButtonUp = new bool[3];
         public static Vector3 mousePosition;
 
         public static bool GetMouseButtonDown(int button) { return mouseButtonDown[button]; }
+        public static bool GetMouseButton(int button) { return mouseButton[button]; }
+        public static bool GetMouseButtonUp(int button) { return mouseButtonUp[button]; }
     }
 
     public static class SystemInfo
