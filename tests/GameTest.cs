@@ -66,6 +66,26 @@ public abstract class GameTest : IDisposable
         return (T)fieldInfo(target, name).GetValue(target);
     }
 
+    /// <summary>
+    /// A level of the test's own in a copy of the game's Resources: nine rows of nine cells, 1-4 a fruit
+    /// of that colour, a-d a jam jar of colour 1-4; spawners on the top row; extra adds JSON fields.
+    /// </summary>
+    protected void writeLevel(int id, int moves, string[] rows, string extra = "")
+    {
+        string res = Path.Combine(m_dir, "res");
+        foreach (string file in Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(res, Path.GetRelativePath(Resources.root, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to, true);
+        }
+        var tiles = rows.Select((row, r) => "[" + string.Join(",", row.Select(ch => ch >= 'a' ? "\"274877906944\"" : r == 0 ? "\"48\"" : "\"32\"")) + "]");
+        var cells = rows.SelectMany((row, r) => row.Select((ch, c) => "\"" + c + "_" + r + "\":" + (ch >= 'a' ? "{\"38\":[" + (ch - 'a' + 1) + "]}" : "{\"5\":[" + ch + ",0]}")));
+        File.WriteAllText(Path.Combine(res, "levels", "level" + id + ".txt"), "{\"id\":" + id + ",\"seed\":" + id + ",\"numColors\":4,\"colors\":[1,2,3,4],\"moves\":" + moves
+            + ",\"scoreTargets\":[10,20,30],\"tiles\":[" + string.Join(",", tiles) + "],\"tileData\":{\"5\":[0,0]},\"cellData\":{" + string.Join(",", cells) + "}" + extra + "}");
+        Resources.root = res;
+    }
+
     /// <summary>Sets a serialized field as the prefab asset would hold it (a field of a nested struct by "a.b").</summary>
     protected static void setField(object target, string path, object value)
     {

@@ -110,6 +110,55 @@ public class JamJarIceBucketTests : GameTest
         Assert.Same(left, board.getGridItem(0, row));
     }
 
+    [Fact]
+    public void AJarAboveALineFillsAndSurvivesWhileALineBelowFallsAway()
+    {
+        // Swapping (2,4) and (2,5) lines up colour 1 under the colour-1 jar at (2,1) and colour 2 on row 5.
+        writeLevel(90, 20, new[] { "123412341", "34a234123", "121412341", "341234123", "122412341", "341224123", "123412341", "341234123", "123412341" });
+        Board board = load(90);
+        ItemJamJar jar = (ItemJamJar)board.getGridItem(2, 1);
+        List<Item> fruits = new[] { board.getGridItem(2, 2), board.getGridItem(2, 3), board.getGridItem(2, 5) }.ToList();
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 4, 2, 5));
+        EngineHost.Frame(0.05f);
+        // The pieces flying into the jar hold their cells: the jar does not fall into one.
+        Assert.Same(jar, board.getGridItem(2, 1));
+        settle(board);
+        Assert.False(jar.isDestroyed());
+        Assert.Contains(jar, board.getAllItems());
+        Assert.Equal(3, jar.currFullness);
+        Assert.All(fruits, fruit => Assert.True(fruit.isDestroyed()));
+        Assert.DoesNotContain(board.getAllItems(), item => item.isToBeRemoved());
+    }
+
+    [Fact]
+    public void OnlyAFullJarTakenAtTheBottomCountsForItsOrderAndItsIconLandsOnTheOrderIcon()
+    {
+        // Jars of colour 1 at (2,8) and colour 2 at (6,8); swapping (3,7) and (2,7) lines up colour 1 above the first.
+        writeLevel(91, 20, new[] { "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "121412341", "343134123", "12a412b41" },
+            ",\"orders\":[[23,1],[24,1]]");
+        Board board = load(91);
+        ItemJamJar full = (ItemJamJar)board.getGridItem(2, 8);
+        ItemJamJar empty = (ItemJamJar)board.getGridItem(6, 8);
+        List<ConditionItem> icons = GOUtils.UI_ROOT.GetComponentsInChildren<ConditionItem>().OrderBy(c => c.TypeId).ToList();
+        Assert.Equal(new[] { 23, 24 }, icons.Select(c => c.TypeId));
+        Assert.All(icons, c => Assert.Equal(1, c.count));
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 7, 2, 7));
+        for (int i = 0; i < 40 && !full.isDestroyed(); i++) EngineHost.Frame(0.05f);
+        Assert.True(full.isDestroyed());
+        Assert.True(empty.isDestroyed());
+        GameModeMix mode = Logic.inst.getGameMode();
+        Assert.Equal(new[] { 0, 1 }, mode.gmOrder.GetRemainingOrders().Select(o => o.remain));
+        CollectionIconJamJar icon = GOUtils.UI_ROOT.GetComponentsInChildren<CollectionIconJamJar>().Single();
+        Assert.Equal("collectIcon_23", field<UISprite>(icon, "m_sprite").spriteName);
+        Assert.Equal(1, icons[0].count);
+        EngineHost.Run(1f, 0.05f);
+        Assert.Equal(icons[0].transform.position, icon.transform.position);
+        Assert.Equal(new[] { 0, 1 }, icons.Select(c => c.count));
+        Assert.False(icon.gameObject.activeSelf);
+    }
+
     static Animation getWaterAnimation(ItemView view)
     {
         return (Animation)typeof(JamJarWater).GetField("m_waterAnimation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(water(view));
