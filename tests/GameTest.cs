@@ -73,7 +73,7 @@ public abstract class GameTest : IDisposable
     protected void writeLevel(int id, int moves, string[] rows, string extra = "")
     {
         string res = Path.Combine(m_dir, "res");
-        foreach (string file in Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
+        foreach (string file in Resources.root == res ? new string[0] : Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
         {
             string to = Path.Combine(res, Path.GetRelativePath(Resources.root, file));
             Directory.CreateDirectory(Path.GetDirectoryName(to));

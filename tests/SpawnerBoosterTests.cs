@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -118,6 +120,75 @@ public class SpawnerBoosterTests : GameTest
         EngineHost.Run(1.5f, 0.02f);
         Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
         Assert.NotNull(Logic.inst.useBoosterArrow());
+    }
+
+    static void touch(int c, int r, bool[] state)
+    {
+        Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(c, r)));
+        state[0] = true;
+        EngineHost.Frame(0.02f);
+        state[0] = false;
+    }
+
+    [Fact]
+    public void TheArrowButtonWorksFromLevel19WhereADragAndReleaseClearARowAndTheRecordsCarryTheBoosterBoughtAndSpent()
+    {
+        // Swapping (2,7) and (2,8) lines up colour 1 on the bottom row.
+        string[] rows = { "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "113412341" };
+        writeLevel(12, 1, rows);
+        writeLevel(19, 1, rows);
+        File.WriteAllText(Path.Combine(m_dir, "res", "boosterPrices.txt"), "{\"booster_arrow\": 30}");
+        Resources.root = Resources.root;
+        Board board = start(12);
+        PlayerData.setGold(100);
+        Assert.True(PaymentMgr.inst.buyBooster("booster_arrow", 1));
+        GameObject.Find("BoosterArrowButton").SendMessage("OnClick");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
+        Assert.False(board.isFallingPrevented());
+        // The purchase is kept across the next start, as the device keeps saved preferences.
+        PlayerPrefs.Save();
+
+        board = start(19);
+        GameObject button = GameObject.Find("BoosterArrowButton");
+        button.SendMessage("OnClick");
+        Assert.True(board.isFallingPrevented());
+        button.SendMessage("OnClick");
+        Assert.False(board.isFallingPrevented());
+        EngineHost.Run(1.5f, 0.02f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
+        button.SendMessage("OnClick");
+        Assert.True(board.isFallingPrevented());
+        BoosterArrow view = UnityEngine.Object.FindObjectOfType<BoosterArrow>();
+        view._animation.AddClip(new AnimationClip { length = 1f }, "arrowAnimation");
+        List<Item> row = board.getAllItems().Where(item => item.row == 4).ToList();
+
+        // Pressed at row 2, dragged to row 4 and released there.
+        Input.mouseButton[0] = true;
+        touch(4, 2, Input.mouseButtonDown);
+        Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(4, 4)));
+        EngineHost.Frame(0.02f);
+        Assert.Equal(4, view.GetBoosterGridPos().y);
+        // The clip carries the arrow across the row.
+        view.arrow_transform.localPosition = LayoutHelper.GetItemLocalPositionFromGrid(new IntCoord(8, 4));
+        Input.mouseButton[0] = false;
+        touch(4, 4, Input.mouseButtonUp);
+        for (int i = 0; i < 50 && board.isFallingPrevented(); i++)
+            EngineHost.Frame(0.02f);
+        Assert.Equal(0, PlayerData.getItemBalance("booster_arrow"));
+        EngineHost.Run(3f, 0.02f);
+        Assert.All(row, item => Assert.True(item.isDestroyed()));
+        touch(2, 7, Input.mouseButtonDown);
+        touch(2, 8, Input.mouseButtonDown);
+        settle(board);
+        Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
+        Hashtable bought = (Hashtable)queued("transaction").Single().getProperty("collections");
+        Assert.Equal(30, Convert.ToInt32(((Hashtable)((ArrayList)bought["resource_spent"])[0])["resource_amount"]));
+        Assert.Equal("booster_arrow", ((Hashtable)((ArrayList)bought["items_received"])[0])["item_id"]);
+        BIEventData end = queued("mission").Last();
+        Hashtable spent = (Hashtable)((ArrayList)end.getProperty("collections/items_spent")).Cast<Hashtable>().Single();
+        Assert.Equal("booster_arrow", spent["item_id"]);
+        Assert.Equal(1, Convert.ToInt32(spent["item_amount"]));
+        Assert.Null(queued("mission").First(r => (string)r.getProperty("properties/mission_id") == "19").getProperty("collections/items_spent"));
     }
 
     [Fact]
