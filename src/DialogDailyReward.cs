@@ -493,6 +493,9 @@ public class DialogDailyReward : SoundDialog
         var data = IxneLixBI.inst.CreateNewEvent("daily_reward");
 
         FruitScootReward.appendDailyReward(data, dayNum);
+        // A booster granted that day goes with the record; acorns are not a booster.
+        RewardData reward = r_proxy.listCardsData[dayNum - 1].reward;
+        if (reward.productID != "acorns") FruitScootBooster.appendGetBooster(data, reward.productID, reward.amount);
 
         IxneLixBI.inst.Add(data, true);
 
