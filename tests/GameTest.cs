@@ -68,13 +68,14 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Writes a 9x9 level of the test's own as Resources/levels/level{id} in a temp Resources folder and
-    /// points the engine there. A cell is a colour digit (0: random), '*' a swirl, '#' a cookie, 'A'..'F' a row stripe
-    /// and 'a'..'f' a bubble of colour 1..6; the top row drops new pieces. Fields in more override the
-    /// defaults (seed 7, colours 1-3, 10 moves, score targets out of reach, no walls).
+    /// Writes a 9x9 level of the test's own as levels/level{id} in a temp copy of the game's Resources and
+    /// points the engine there. A cell is a colour digit (0: random), '*' a swirl, '#' a cookie, 'A'..'F' a row stripe,
+    /// 'a'..'f' a bubble of colour 1..6 and 'j'..'m' a jam jar of colour 1..4; the top row drops new pieces. Fields in
+    /// more override the defaults (seed 7, colours 1-3, 10 moves, score targets out of reach, no walls).
     /// </summary>
     protected void writeLevel(int id, string[] rows, string more = "")
     {
+        string res = ownResources();
         List<string> tiles = new List<string>();
         List<string> cells = new List<string>();
         for (int r = 0; r < 9; r++)
@@ -83,19 +84,39 @@ public abstract class GameTest : IDisposable
             for (int c = 0; c < 9; c++)
             {
                 char cell = rows[r][c];
-                row.Add("\"" + ((cell == '*' ? 16384 : cell == '#' ? 524288 : 32) | (r == 0 ? 16 : 0)) + "\"");
+                bool jar = cell >= 'j';
+                row.Add("\"" + ((jar ? 274877906944L : cell == '*' ? 16384 : cell == '#' ? 524288 : 32) | (r == 0 ? 16 : 0)) + "\"");
                 int fx = char.IsUpper(cell) ? 1 : char.IsLetter(cell) ? 3 : 0;
-                int color = fx == 0 ? cell - '0' : char.ToLower(cell) - 'a' + 1;
-                if (cell != '*' && color > 0) cells.Add("\"" + c + "_" + r + "\":{\"5\":[" + color + "," + fx + "]}");
+                int color = jar ? cell - 'j' + 1 : fx == 0 ? cell - '0' : char.ToLower(cell) - 'a' + 1;
+                if (jar) cells.Add("\"" + c + "_" + r + "\":{\"38\":[" + color + "]}");
+                else if (cell != '*' && color > 0) cells.Add("\"" + c + "_" + r + "\":{\"5\":[" + color + "," + fx + "]}");
             }
             tiles.Add("[" + string.Join(",", row) + "]");
         }
-        string dir = Path.Combine(m_dir, "res", "levels");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "level" + id + ".txt"), "{\"id\":" + id + ",\"seed\":7,\"numColors\":3,\"colors\":[1,2,3],\"moves\":10,"
+        File.WriteAllText(Path.Combine(res, "levels", "level" + id + ".txt"), "{\"id\":" + id + ",\"seed\":7,\"numColors\":3,\"colors\":[1,2,3],\"moves\":10,"
             + "\"scoreTargets\":[100000,200000,300000],\"tiles\":[" + string.Join(",", tiles) + "],\"tileData\":{\"5\":[0,0]},"
             + "\"cellData\":{" + string.Join(",", cells) + "},\"walls\":[]" + more + "}");
-        Resources.root = Path.Combine(m_dir, "res");
+        Resources.root = res;
+    }
+
+    /// <summary>The engine's Resources copied once into the test's temp folder, which the engine then loads from.</summary>
+    protected string ownResources()
+    {
+        string res = Path.Combine(m_dir, "res");
+        foreach (string file in Resources.root == res ? new string[0] : Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(res, Path.GetRelativePath(Resources.root, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to, true);
+        }
+        Resources.root = res;
+        return res;
+    }
+
+    /// <summary>The fields that give a written level four colours, reachable score targets, its seed and moves.</summary>
+    protected static string fourColours(int seed, int moves)
+    {
+        return ",\"seed\":" + seed + ",\"numColors\":4,\"colors\":[1,2,3,4],\"moves\":" + moves + ",\"scoreTargets\":[10,20,30]";
     }
 
     /// <summary>Sets a serialized field as the prefab asset would hold it (a field of a nested struct by "a.b").</summary>

@@ -257,17 +257,10 @@ public class MoveTests : GameTest
     /// </summary>
     void ownLevels(params (int level, int moves)[] levels)
     {
-        string root = Path.Combine(m_dir, "res");
-        foreach (string file in Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
-        {
-            string to = Path.Combine(root, Path.GetRelativePath(Resources.root, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(file, to);
-        }
+        string root = ownResources();
         string level3 = File.ReadAllText(Path.Combine(root, "levels", "level3.txt"));
         foreach (var (level, moves) in levels)
             File.WriteAllText(Path.Combine(root, "levels", "level" + level + ".txt"), level3.Replace("\"moves\":2", "\"moves\":" + moves));
-        Resources.root = root;
     }
 
     /// <summary>The player opens a level from the map and waits for play to begin.</summary>
