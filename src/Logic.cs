@@ -46,11 +46,12 @@ public class Logic : MonoBehaviour
 
 	/// <summary>
 	/// Takes away the level's scene objects: this Logic with its board, the item parent with the board's
-	/// views, the level camera and the scene's PrefabMgr.
+	/// views, the level camera, the scene's PrefabMgr, and the order icons and arrow button under the UI.
 	/// </summary>
 	void unloadLevel()
 	{
-		foreach (Component c in new Component[] { PrefabMgr.inst.itemParent, PrefabMgr.inst.tk2dCamera, PrefabMgr.inst, this })
+		List<Component> parts = new List<Component>(m_conditionItems) { m_arrowButton, PrefabMgr.inst.itemParent, PrefabMgr.inst.tk2dCamera, PrefabMgr.inst, this };
+		foreach (Component c in parts)
 		{
 			DestroyImmediate(c.gameObject);
 		}
@@ -291,6 +292,7 @@ public class Logic : MonoBehaviour
 	{
 		GameObject button = new GameObject("BoosterArrowButton");
 		button.transform.SetParent(GOUtils.UI_ROOT.transform, false);
+		m_arrowButton = button.transform;
 		UIEventListener.Get(button).onClick = go =>
 		{
 			if (isBoosterOut())
@@ -304,6 +306,7 @@ public class Logic : MonoBehaviour
 	}
 
 	List<ConditionItem> m_conditionItems = new List<ConditionItem>();
+	Transform m_arrowButton;
 
 	/// <summary>
 	/// One order icon under the UI for each order of the level, counting what is left to collect.

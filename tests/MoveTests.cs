@@ -301,6 +301,7 @@ public class MoveTests : GameTest
         Assert.All(first.getAllItems(), item => Assert.True(item.view.gameObject == null));
         Assert.Equal(81, PrefabMgr.inst.itemParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
         Assert.Same(PrefabMgr.inst.tk2dCamera.gameObject, GameObject.Find("tk2dCamera"));
+        Assert.Single(GOUtils.UI_ROOT.GetComponentsInChildren<Transform>(), t => t.name == "BoosterArrowButton");
         Assert.True(DynamicMap.inst != null && DialogManager.inst != null);
         swapByTouch(2, 6, 2, 7);
         Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
