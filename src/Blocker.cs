@@ -5,12 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 public interface IBlocker : IImmutableGridItem
 {
-	int id { get; set; }
 	List<int> type();
 	int strength();
 	bool isIndestructible { get; }
 	int decreaseStrength(int decreaseAmount);
-	void markScoreGiven();
 }
 
 public class Blocker : IBlocker
@@ -18,7 +16,6 @@ public class Blocker : IBlocker
 	protected int _strength = 1;
 	protected float _defaultDestructionDelay;
 	protected List<int> _types = new List<int>();
-	protected bool _scoreGiven;
 
 	/// <summary>
 	/// The blocker's look, set by whoever builds its view.
@@ -51,16 +48,6 @@ public class Blocker : IBlocker
 		get { return _strength == int.MaxValue; }
 	}
 
-	public float destructionDelay
-	{
-		get { return _defaultDestructionDelay; }
-	}
-
-	public bool isScoreGiven
-	{
-		get { return _scoreGiven; }
-	}
-
 	/// <summary>
 	/// Takes off up to the remaining strength and returns how much was taken.
 	/// </summary>
@@ -73,7 +60,6 @@ public class Blocker : IBlocker
 
 	public virtual void markScoreGiven()
 	{
-		_scoreGiven = true;
 	}
 }
 
@@ -100,12 +86,6 @@ public class DependentBlocker
 	{
 	}
 
-	public void attach(Item item)
-	{
-		_item = item;
-		item.hasDependent = true;
-	}
-
 	public virtual void changeView(ItemView view)
 	{
 		_view = view;
@@ -122,7 +102,6 @@ public class DependentBlocker
 
 public interface ITrapper : IImmutableGridItem
 {
-	string name { get; }
 }
 
 /// <summary>

@@ -281,20 +281,9 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		if (client != null) m_unstabilityClients.Add(client);
 	}
 
-	public void removeListener(IBoardListener listener)
-	{
-		m_listeners.Remove(listener);
-		m_unstabilityClients.Remove(listener as IBoardUnstabilityClient);
-	}
-
 	public List<IBoardListener> getListeners()
 	{
 		return m_listeners;
-	}
-
-	public List<IBoardUnstabilityClient> getUnstabilityClients()
-	{
-		return m_unstabilityClients;
 	}
 
 	public void notifyListenersThatEdgeRemoved(int key)
@@ -373,11 +362,6 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		m_removals.Add(removal);
 		Item item = getGridItem(c, r);
 		if (item != null) item.markToBeRemoved();
-	}
-
-	public bool hasPendingRemovals()
-	{
-		return m_removals.Count > 0;
 	}
 
 	public void breakItemLock(Item item, int damage)

@@ -99,7 +99,6 @@ public static class ComboType
 	public const int COLOR_COLORSTRIPE = 3;
 	public const int STRIPE_BUBBLE = 4;
 	public const int STRIPE_STRIPE = 5;
-	public const int BUBBLE_BUBBLE = 6;
 	public const int BUTTERFLY_STRIP = 7;
 	public const int BUTTERFLY_BUBBLE = 8;
 	public const int BUTTERFLY_COLOR = 9;
@@ -123,7 +122,6 @@ public interface IBoardListener
 	void destroyItem(Item item);
 	void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null);
 	void boardStabilized(int num);
-	void addScore(double num1, double num2, int num3, int num4, Item item = null, IDestructionPlan plan = null);
 }
 
 /// <summary>
@@ -274,11 +272,9 @@ public enum BoardEnum
 	TELEPORTER = 21,
 	BLOCKER_2 = 26,
 	ICE_BUCKET = 28,
-	DONUT = 29,
 	QUICKSAND = 31,
 	TAR_PIT = 32,
 	POPSICLE = 33,
-	BEE = 36,
 	JAM_JAR = 38,
 	SHOT_GLASS = 39
 }

@@ -34,11 +34,6 @@ public class BoardViews : BoardListenerAdapter
 		}
 	}
 
-	public TrapperView getTrapperView(int c, int r)
-	{
-		return m_trapperViews[c, r];
-	}
-
 	public EdgeView getEdgeView(int key)
 	{
 		EdgeView view;
@@ -164,11 +159,6 @@ public class EdgeView
 		if (r_smbEdge == null) return;
 		r_smbEdge.CacheDirection(EdgeModel.IsHorizontal(param.matX, param.matY) ? SMBEdge.Direction.Horizontal : SMBEdge.Direction.Vertical);
 		r_smbEdge.SetCurrentLives(r_animator, m_lives);
-	}
-
-	public Animator animator
-	{
-		get { return r_animator; }
 	}
 
 	public void damage(int amount)

@@ -18,21 +18,6 @@ public class CCBooster : CCPowerUp
 		_unlocked = unlocked;
 	}
 
-	public string triggerContext
-	{
-		get { return _triggerContext; }
-	}
-
-	public int unlockLevel
-	{
-		get { return _unlockLevel; }
-	}
-
-	public int startAmount
-	{
-		get { return _startAmount; }
-	}
-
 	public bool isUnlocked(int level)
 	{
 		return _unlocked || level >= _unlockLevel;

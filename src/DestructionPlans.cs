@@ -6,7 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 public interface IDestructionPlan
 {
-	int getId();
 	int[] getSourceType();
 	void setSourceType(int[] sourceType);
 	List<IntCoord> getCoords();
@@ -25,11 +24,6 @@ namespace ObdaLixDomain
 		{
 			_owner = owner;
 			m_id = OldItemFactory.getNextDPlanId();
-		}
-
-		public int getId()
-		{
-			return m_id;
 		}
 
 		public int[] getSourceType()

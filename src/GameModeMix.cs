@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public enum FruitType
 {
-	NORMAL = BoardEnum.FRUIT,
 	SUPER_BOMB = BoardEnum.BUTTERFLY
 }
 
@@ -255,11 +254,6 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 		get { return m_noPossibleMoves; }
 	}
 
-	public bool isOver()
-	{
-		return m_over;
-	}
-
 	public bool isWon()
 	{
 		return m_won;
@@ -283,11 +277,6 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 	public int getMovesLeft()
 	{
 		return getMovesNum() + m_movesBuy - m_movesUsed;
-	}
-
-	public void buyMoves(int moves)
-	{
-		m_movesBuy += moves;
 	}
 
 	int nectarLeft()

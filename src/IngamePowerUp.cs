@@ -23,11 +23,6 @@ public abstract class IngamePowerUp : ITickable
 		_board = logic.getBoard();
 	}
 
-	public string id
-	{
-		get { return _id; }
-	}
-
 	public bool isConsumed()
 	{
 		return m_consumed;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// The player's boosters: one power-up for each booster the store sells, the stock of each
@@ -51,18 +50,5 @@ public class Inventory
 	{
 		if (!selectedBoosters.Contains(booster))
 			selectedBoosters.Add(booster);
-	}
-
-	/// <summary>The catalogue's boosters a level of that mode and type allows.</summary>
-	public List<CCBooster> getAvailableBoosters(int level, string gameMode, LevelIconType levelType)
-	{
-		return m_boosters.OfType<CCBooster>().Where(b => b.isAvailable(level, gameMode, levelType)).ToList();
-	}
-
-	/// <summary>How many of the booster a player starts with; 0 for one outside the catalogue.</summary>
-	public int getStartAmount(string itemType)
-	{
-		CCBooster booster = m_boosters.OfType<CCBooster>().FirstOrDefault(b => b.itemType == itemType);
-		return booster == null ? 0 : booster.startAmount;
 	}
 }

@@ -295,31 +295,26 @@ public class ItemTimeBombFruit : Item
 
 public interface IMonster
 {
-	string name { get; }
 }
 
 public class MudMonster : Item, IMonster
 {
 	public MudMonster(int col, int row) : base(col, row, 0) { }
-	public string name { get { return "mudMonster"; } }
 }
 
 public class MonsterDropDown : Item, IMonster
 {
 	public MonsterDropDown(int col, int row, int color) : base(col, row, color) { }
-	public string name { get { return "dropDownMonster"; } }
 }
 
 public class FireMonster : Item, IMonster
 {
 	public FireMonster(int col, int row) : base(col, row, 0) { }
-	public string name { get { return "fireMonster"; } }
 }
 
 public class MonsterRandomMove : Item, IMonster
 {
 	public MonsterRandomMove(int col, int row) : base(col, row, 0) { }
-	public string name { get { return "randomMoveMonster"; } }
 }
 
 /// <summary>

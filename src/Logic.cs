@@ -127,11 +127,6 @@ public class Logic : MonoBehaviour
 		return true;
 	}
 
-	public GameModeMix getGameMode()
-	{
-		return m_gameMode;
-	}
-
 	/// <summary>
 	/// The game mode ends the level: play stops and the mission record tells won (10) or failed (-10),
 	/// with the boosters spent in it; a won level is kept, a lost one costs a life.
@@ -199,11 +194,6 @@ public class Logic : MonoBehaviour
 	public void showUpperCamera(bool show)
 	{
 		m_upperCameraShown = show;
-	}
-
-	public bool isUpperCameraShown()
-	{
-		return m_upperCameraShown;
 	}
 
 	/// <summary>

@@ -19,11 +19,6 @@ public class TrapperView
 	public virtual void init()
 	{
 	}
-
-	public GameObject trapperObj
-	{
-		get { return r_trapperObj; }
-	}
 }
 
 /// <summary>

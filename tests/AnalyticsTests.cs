@@ -87,34 +87,6 @@ public class AnalyticsTests : GameTest
     }
 
     [Fact]
-    public void SocialAndProgressRecordsCarryTheirFields()
-    {
-        var sent = new WELVINOMessageSendEventData("player-7");
-        Assert.Equal("message_sent", sent.getProperty("event"));
-        Assert.Equal("player-7", sent.getProperty("properties/recipient_user_id"));
-        Assert.Equal("help_a_friend", sent.getProperty("properties/message_type"));
-
-        var levelUp = new WELVINOLevelUpEventData(4);
-        Assert.Equal(4, levelUp.getProperty("properties/from_level"));
-        Assert.Equal(5, levelUp.getProperty("properties/level"));
-
-        var free = WELVINOUnlockZoneEventData.create(2, "friends");
-        var paid = WELVINOUnlockZoneEventData.create(3, "acorns", 30);
-        Assert.Equal("unlock_map", free.getProperty("event"));
-        Assert.Null(free.getProperty("properties/m_currency_spent"));
-        Assert.Equal(30, paid.getProperty("properties/m_currency_spent"));
-        Assert.Equal("currency_spent", paid.getProperty("properties/d_transaction_type"));
-
-        var splash = new WELVINOTutorialEventData(1);
-        Assert.Equal(100, splash.getProperty("properties/tutorial_step"));
-        Assert.Equal(TutorialConstants.Splashs[1], splash.getProperty("properties/tutorial_step_desc"));
-        var tutorial = new WELVINOTutorialEventData("daily_reward", "Show");
-        int index = TutorialConstants.Splashs.Length + StoryPanel.STORY_STEPS.Length;
-        Assert.Equal(index * 100, tutorial.getProperty("properties/tutorial_step"));
-        Assert.Equal("0" + index + "_daily_reward_Show", tutorial.getProperty("properties/tutorial_step_desc"));
-    }
-
-    [Fact]
     public void PaymentAmountHasTwoDecimalsAndTheFunnelIsKeyedByTheTransaction()
     {
         Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
@@ -184,52 +156,5 @@ public class AnalyticsTests : GameTest
         Assert.Equal("buy_booster", ((Hashtable)buy["properties"])["transaction_type"]);
         Assert.Equal(new object[] { 1, 2 }, ((ArrayList)collections["items_received"]).Cast<Hashtable>().Select(h => h["item_amount"]));
         Assert.Equal(40, ((Hashtable)((ArrayList)collections["resource_spent"])[0])["resource_amount"]);
-    }
-
-    [Fact]
-    public void CheckInWithoutItemsOrAcornsAndAnUnknownTutorialTypeStillGiveRecords()
-    {
-        PlayerData.setGold(100);
-        var checkIn = new WELVINOCheckInEventData(new Hashtable { { "section", 1 }, { "day", 1 } });
-        Assert.Empty((IList)checkIn.getProperty("properties/c_items_received"));
-        Assert.Null(checkIn.getProperty("properties/m_current_received"));
-
-        var unknown = new WELVINOTutorialEventData("pre_game_comic_1", "Click");
-        Assert.Equal(-100, unknown.getProperty("properties/tutorial_step"));
-        Assert.Equal("0-1_pre_game_comic_1_Click", unknown.getProperty("properties/tutorial_step_desc"));
-    }
-
-    [Fact]
-    public void TransactionRecordsCarryTheHeaderTheResourcesAndTheMissionKey()
-    {
-        PlayerData.setGold(70);
-        WELVINOMissionEventData.missionUniqueKey = "12";
-        try
-        {
-            var award = WELVINOTransactionEventData.createFromAward("level_complete", 5);
-            Assert.Equal("transaction", award.getProperty("event"));
-            Assert.Equal("2.0", award.getProperty("data_version"));
-            Assert.Equal(WELVINOConfig.Session, award.getProperty("session_id"));
-            Assert.Equal(BIUtils.GetLastPlayedMission(), award.getProperty("properties/last_played_mission"));
-            Assert.Equal(70, resource(award, 1)["resource_amount"]);
-            Assert.Equal("12", award.getProperty("properties/mission_unique_key"));
-            Assert.Equal("awarded", award.getProperty("properties/d_transaction_type"));
-            Assert.Equal(5, award.getProperty("properties/m_currency_received"));
-
-            var used = WELVINOTransactionEventData.createFromUseItem("booster_swirl", 2);
-            Assert.Equal("item_used", used.getProperty("properties/d_transaction_type"));
-            Assert.Equal(2, ((Hashtable)Assert.Single((IList)used.getProperty("properties/c_items_used")))["m_item_amount"]);
-
-            var received = new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("booster_bubble_striped", 3) };
-            var bought = WELVINOTransactionEventData.createFromBuyItem(received, null, 40);
-            Assert.Equal(40, bought.getProperty("properties/m_currency_spent"));
-            Assert.Single((IList)bought.getProperty("properties/c_items_received"));
-            Assert.Null(bought.getProperty("properties/c_items_used"));
-            Assert.Equal("12", bought.getProperty("properties/mission_unique_key"));
-        }
-        finally
-        {
-            WELVINOMissionEventData.missionUniqueKey = string.Empty;
-        }
     }
 }

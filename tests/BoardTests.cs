@@ -16,13 +16,6 @@ public class BoardTests : GameTest
         public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null) { heard.Add("specialMixed " + mixType); }
     }
 
-    class Holder : BoardListenerAdapter, IBoardUnstabilityClient
-    {
-        public int asked;
-        public void chanceToRequestUnstableBoard(IBoardUnstabilityRequester request) { if (asked++ == 0) request.requestUnstableBoard(); }
-        public void chanceToWithdrawRequestForUnstableBoard(IBoardUnstabilityRequestWithdrawer withdrawReq) { withdrawReq.withdrawRequestForUnstableBoard(); }
-    }
-
     class Countdown : ITickable
     {
         public int left = 2;
@@ -128,11 +121,13 @@ public class BoardTests : GameTest
     {
         Board board = load(2);
         Holder holder = new Holder();
+        holder.hold = true;
         board.addListener(holder);
         board.addForRemoval(3, 3);
         EngineHost.Frame(0.1f);
         Assert.Equal(1, holder.asked);
         Assert.True(board.isHeldUnstable());
+        holder.hold = false;
         EngineHost.Frame(0.1f);
         Assert.False(board.isHeldUnstable());
     }
@@ -252,13 +247,12 @@ public class BoardTests : GameTest
     }
 
     [Fact]
-    public void BlockersGetRisingIdsAndTrapsOnlyKnowTheirTwoTypes()
+    public void BlockersGetTheirStrengthAndScoreAndTrapsOnlyKnowTheirTwoTypes()
     {
         BlockerFactory factory = new BlockerFactory();
         List<Blocker> blockers = new[] { 18, 19, 26, 28 }
             .Select(t => factory.CreateBlocker(1, 2, ElementDefFactory.CreateDef(t, new ArrayList { 2L })))
             .ToList();
-        Assert.Equal(new[] { 1, 2, 3, 4 }, blockers.Select(b => b.id));
         Assert.Equal(new[] { 1, 2, 1, int.MaxValue }, blockers.Select(b => b.strength()));
         Assert.Equal(100, ScoreCalculatorConfig.GetBlockerScore(blockers[0]));
         Assert.Equal(300, ScoreCalculatorConfig.GetBlockerScore(blockers[3]));
@@ -347,8 +341,10 @@ public class BoardTests : GameTest
             Item moved = board.getGridItem(3, 5);
             buttons.SwapNext();
             Assert.Same(moved, board.getGridItem(3, 4));
-            Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
-            Assert.Null(ReplayLog.inst.SwapNext());
+            Assert.Equal(1, gameMode().getMovesUsed());
+            buttons.SwapNext();
+            Assert.Same(moved, board.getGridItem(3, 4));
+            Assert.Equal(1, gameMode().getMovesUsed());
             buttons.Load();
             Assert.True(ReplayLog.inst.load);
             Directory.Delete(Application.persistentDataPath, true);

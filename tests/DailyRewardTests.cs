@@ -14,11 +14,6 @@ public class DailyRewardTests : GameTest
         new GameObject("AppManager").AddComponent<AppManager>();
     }
 
-    static void frames(float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.05f) EngineHost.Frame(0.05f);
-    }
-
     static int items(string id)
     {
         return PlayerPrefs.GetInt("PlayerData_Item_" + id, 0);
@@ -46,7 +41,7 @@ public class DailyRewardTests : GameTest
     public void StartOpensTheWeekPlanAndTodaysClaimCreditsAcornsOnlyOnce()
     {
         startApp();
-        frames(0.5f);
+        run(0.5f);
 
         DialogDailyReward dialog = weekPlan();
         Assert.NotNull(dialog);
@@ -58,7 +53,7 @@ public class DailyRewardTests : GameTest
 
         int gold = PlayerData.Gold;
         dialog.OnClaimTodayReward();
-        frames(0.1f);
+        run(0.1f);
         Assert.Equal(gold + 10, PlayerData.Gold);
         Assert.Equal(RewardCardStatus.Claimed, proxy.listCardsData[0].status);
         Assert.Equal("back_pastreward", cardSprite(dialog, 1));
@@ -66,7 +61,7 @@ public class DailyRewardTests : GameTest
 
         // The server refuses a second claim; the message shows at once over the week plan.
         dialog.OnClaimTodayReward();
-        frames(0.1f);
+        run(0.1f);
         Assert.Equal(gold + 10, PlayerData.Gold);
         Assert.Equal("connect_internet_reminder", messageBox());
         Assert.True(dialog.gameObject.activeSelf);
@@ -80,7 +75,7 @@ public class DailyRewardTests : GameTest
         campaign.claimedDays.Add(1);
         campaign.claimedDays.Add(2);
         startApp();
-        frames(0.5f);
+        run(0.5f);
         DialogDailyReward dialog = weekPlan();
         PanelGiftBox box = field<PanelGiftBox>(dialog, "m_panelGiftBox");
         UIButton boxButton = field<UIButton>(box, "m_claimButton");
@@ -99,13 +94,13 @@ public class DailyRewardTests : GameTest
         typeof(GiftBoxAnimController).GetField("m_GiftSlots", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, slots);
 
         dialog.OnClaimTodayReward();
-        frames(0.1f);
+        run(0.1f);
         Assert.True(boxButton.isEnabled);
 
         int gold = PlayerData.Gold;
         int swirls = items("booster_swirl");
         box.OnClaimAccumulationReward();
-        frames(0.1f);
+        run(0.1f);
         Assert.Equal(gold + 30, PlayerData.Gold);
         Assert.Equal(swirls + 1, items("booster_swirl"));
         Assert.False(boxButton.isEnabled);
@@ -114,21 +109,21 @@ public class DailyRewardTests : GameTest
         Animator animator = field<Animator>(anim, "m_animator");
         Assert.Contains(Animator.StringToHash("trigger_Open"), animator.triggers);
 
-        frames(1.1f);
+        run(1.1f);
         GameObject contents = GameObject.Find("PanelGiftBoxContents");
         Assert.NotNull(contents);
         var cards = contents.GetComponentsInChildren<GiftBoxContentCard>();
         Assert.Equal(2, cards.Length);
         Assert.Equal("×30", field<UILabel>(cards[0], "m_rewardAmount").text);
         contents.GetComponent<MonoDialog>().onClose();
-        frames(0.1f);
+        run(0.1f);
         Assert.False(boxButton.isEnabled);
         Assert.Contains(Animator.StringToHash("trigger_Switch"), animator.triggers);
         Assert.Equal((int)GiftBoxColor.blue, animator.GetInteger(Animator.StringToHash("int_BoxColorEnum")));
 
         // The next tier needs seven days: the server refuses it.
         box.OnClaimAccumulationReward();
-        frames(0.1f);
+        run(0.1f);
         Assert.Equal(gold + 30, PlayerData.Gold);
         dialog.onClose();
         Assert.Equal("Error_1000", messageBox());
@@ -141,7 +136,7 @@ public class DailyRewardTests : GameTest
         var campaign = GameServer.dailyCampaign(UserProxy.inst.uid);
         campaign.start = GameServer.nowUtc() - GameServer.DAY + 2;
         startApp();
-        frames(0.5f);
+        run(0.5f);
         DialogDailyReward dialog = weekPlan();
         var proxy = DailyRewardProxy.GetInstance();
         Assert.Equal(1, proxy.m_curDay);
@@ -159,7 +154,7 @@ public class DailyRewardTests : GameTest
 
         int swirls = items("booster_swirl");
         dialog.OnClaimTodayReward();
-        frames(0.1f);
+        run(0.1f);
         Assert.Equal(swirls + 1, items("booster_swirl"));
         Assert.Equal("back_pastreward", cardSprite(dialog, 2));
     }
@@ -168,7 +163,7 @@ public class DailyRewardTests : GameTest
     public void TheCampaignsFirstOfferPointsTheTutorialArrowAtTheClaimButtonUntilItIsClickedAndNotAgain()
     {
         startApp();
-        frames(0.5f);
+        run(0.5f);
         DialogDailyReward dialog = weekPlan();
         UIButton button = field<UIButton>(dialog, "m_floatingButton");
         Assert.False(DailyRewardProxy.GetInstance().shouldTriggerFTUE);
@@ -185,7 +180,7 @@ public class DailyRewardTests : GameTest
         EngineHost.Quit();
         EngineHost.Reset();
         startApp();
-        frames(0.5f);
+        run(0.5f);
         Assert.NotNull(weekPlan());
         Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
     }
@@ -194,10 +189,10 @@ public class DailyRewardTests : GameTest
     public void SignInDialogShowsTheGroupClaimsTodayAndThenItsButtonCloses()
     {
         startApp();
-        frames(0.5f);
+        run(0.5f);
         weekPlan().onClose();
         var dialog = (DialogDailyReardNew)DialogManager.inst.showDialog("DialogDailyReardNew");
-        frames(0.2f);
+        run(0.2f);
         var cards = field<List<GameObject>>(dialog, "m_rewardObjs");
         Assert.Equal(7, cards.Count);
         Assert.Equal("acorns_new", cards[0].transform.Find("m_rewardSprite1").GetComponent<UISprite>().spriteName);
@@ -207,15 +202,16 @@ public class DailyRewardTests : GameTest
 
         int gold = PlayerData.Gold;
         dialog.OnClickBtn();
-        frames(0.1f);
+        run(0.1f);
         Assert.Equal(gold + 5, PlayerData.Gold);
         BIEventData checkIn = Assert.Single(queued("check_in"));
         Assert.Equal(new object[] { "1", "1", "5" }, new[] { checkIn.getProperty("properties/section"), checkIn.getProperty("properties/day"), checkIn.getProperty("properties/m_current_received") });
+        Assert.Empty((System.Collections.IList)checkIn.getProperty("properties/c_items_received"));
         Assert.Equal(RewardCardStatus.Claimed, DailyRewardProxyNew.getInstance().GetRewards(RewarGroup.Group_1)._rewardList[0]._status);
         Assert.Equal("Daily_reward_close_btn", buttonText.text);
 
         dialog.OnClickBtn();
-        frames(0.1f);
+        run(0.1f);
         Assert.True(dialog == null);
         Assert.Equal(gold + 5, PlayerData.Gold);
     }
@@ -225,11 +221,11 @@ public class DailyRewardTests : GameTest
     {
         GameServer.reachable = false;
         startApp();
-        frames(0.5f);
+        run(0.5f);
         Assert.Null(weekPlan());
 
         DialogManager.inst.showDialog("DialogDailyReward");
-        frames(0.5f);
+        run(0.5f);
         DialogDailyReward dialog = weekPlan();
         Assert.True(field<GameObject>(dialog, "m_message").activeSelf);
         Assert.False(field<GameObject>(dialog, "m_loadingIcon").activeSelf);
@@ -241,13 +237,13 @@ public class DailyRewardTests : GameTest
     {
         startApp();
         PlayerPrefs.SetInt("PlayerData_TopUnlockLevel", 13);
-        frames(0.5f);
+        run(0.5f);
         Assert.Null(weekPlan());
 
         EngineHost.Reset();
         GameServer.dailyCampaign(UserProxy.inst.uid).claimedDays.Add(1);
         startApp();
-        frames(0.5f);
+        run(0.5f);
         Assert.Null(weekPlan());
         Assert.Null(messageBox());
     }

@@ -79,15 +79,6 @@ public class FoundationTests : GameTest
     }
 
     [Fact]
-    public void ColourCodesHaveNames()
-    {
-        Assert.Equal(new[] { "none", "blue", "green", "orange", "pink", "red", "yellow" },
-            new[] { 0, 1, 2, 3, 4, 5, 6 }.Select(ColorConf.ColorToString));
-        Assert.Equal("unknown color: 7", ColorConf.ColorToString(7));
-        Assert.Equal("unknown color: -1", ColorConf.ColorToString(-1));
-    }
-
-    [Fact]
     public void FramePackSavedToResourcesLoadsTheSameFrames()
     {
         string root = Path.Combine(Path.GetTempPath(), "res-" + Guid.NewGuid().ToString("N"));

@@ -67,6 +67,36 @@ public abstract class GameTest : IDisposable
         return (T)fieldInfo(target, name).GetValue(target);
     }
 
+    /// <summary>A board listener that holds the board unstable while hold is set; asked counts the board's asks to hold it.</summary>
+    protected class Holder : BoardListenerAdapter, IBoardUnstabilityClient
+    {
+        public bool hold;
+        public int asked;
+        public void chanceToRequestUnstableBoard(IBoardUnstabilityRequester request) { asked++; if (hold) request.requestUnstableBoard(); }
+        public void chanceToWithdrawRequestForUnstableBoard(IBoardUnstabilityRequestWithdrawer withdrawReq) { if (!hold) withdrawReq.withdrawRequestForUnstableBoard(); }
+    }
+
+    /// <summary>Frames of 0.05 s for the given seconds of game time.</summary>
+    protected static void run(float seconds)
+    {
+        for (float t = 0f; t < seconds; t += 0.05f) EngineHost.Frame(0.05f);
+    }
+
+    /// <summary>The level's game mode, which Logic keeps to itself.</summary>
+    protected static GameModeMix gameMode()
+    {
+        return field<GameModeMix>(Logic.inst, "m_gameMode");
+    }
+
+    /// <summary>The player's touch on a board cell for one frame, through the given button state (pressed, held or released).</summary>
+    protected static void touch(int c, int r, bool[] state)
+    {
+        Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(c, r)));
+        state[0] = true;
+        EngineHost.Frame(0.02f);
+        state[0] = false;
+    }
+
     /// <summary>
     /// Writes a 9x9 level of the test's own as levels/level{id} in a temp copy of the game's Resources and
     /// points the engine there. A cell is a colour digit (0: random), '*' a swirl, '#' a cookie, 'A'..'F' a row stripe,

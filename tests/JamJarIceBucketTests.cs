@@ -148,7 +148,7 @@ public class JamJarIceBucketTests : GameTest
         for (int i = 0; i < 40 && !full.isDestroyed(); i++) EngineHost.Frame(0.05f);
         Assert.True(full.isDestroyed());
         Assert.True(empty.isDestroyed());
-        GameModeMix mode = Logic.inst.getGameMode();
+        GameModeMix mode = gameMode();
         Assert.Equal(new[] { 0, 1 }, mode.gmOrder.GetRemainingOrders().Select(o => o.remain));
         CollectionIconJamJar icon = GOUtils.UI_ROOT.GetComponentsInChildren<CollectionIconJamJar>().Single();
         Assert.Equal("collectIcon_23", field<UISprite>(icon, "m_sprite").spriteName);

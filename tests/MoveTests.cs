@@ -19,13 +19,6 @@ public class MoveTests : GameTest
         public override void removeEdge(int key) { heard.Add("removeEdge " + key); }
     }
 
-    class Holder : BoardListenerAdapter, IBoardUnstabilityClient
-    {
-        public bool hold;
-        public void chanceToRequestUnstableBoard(IBoardUnstabilityRequester request) { if (hold) request.requestUnstableBoard(); }
-        public void chanceToWithdrawRequestForUnstableBoard(IBoardUnstabilityRequestWithdrawer withdrawReq) { if (!hold) withdrawReq.withdrawRequestForUnstableBoard(); }
-    }
-
     Recorder m_recorder = new Recorder();
 
     Board load(int level)
@@ -69,7 +62,7 @@ public class MoveTests : GameTest
 
         Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
         Assert.Equal(SwitchState.SUCCESS, evented);
-        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(1, gameMode().getMovesUsed());
         EngineHost.Frame(0.1f);
         Assert.Equal(new[] { "switchMade SUCCESS", "removeItem 0,6", "removeItem 1,6", "removeItem 2,6" }, m_recorder.heard);
         Assert.Equal(30, ScoreHolder.inst.getScore());
@@ -85,25 +78,18 @@ public class MoveTests : GameTest
     public void TouchesOnTwoNeighbouringCellsSwapThemButNotThroughADialogOverTheBoard()
     {
         Board board = load(3);
-        Action<int, int> touch = (c, r) =>
-        {
-            Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(c, r)));
-            Input.mouseButtonDown[0] = true;
-            EngineHost.Frame(0.02f);
-            Input.mouseButtonDown[0] = false;
-        };
         // Taps on a dialog that holds the board (its prefab's clips drawn) pick and swap nothing.
         var clips = Resources.Load<GameObject>("dialog/BuySuperSalePanel").GetComponent<Animation>();
         foreach (string clip in new[] { "enter", "loading_off", "loading_on", "success" }) clips.AddClip(new AnimationClip { length = 0.5f }, clip);
         MonoDialog dialog = DialogManager.inst.showDialog("BuySuperSalePanel");
-        touch(2, 6);
-        touch(2, 7);
+        touch(2, 6, Input.mouseButtonDown);
+        touch(2, 7, Input.mouseButtonDown);
         Assert.Empty(m_recorder.heard);
         dialog.onClose();
-        touch(2, 6);
-        touch(2, 7);
+        touch(2, 6, Input.mouseButtonDown);
+        touch(2, 7, Input.mouseButtonDown);
         Assert.Equal("switchMade SUCCESS", m_recorder.heard[0]);
-        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(1, gameMode().getMovesUsed());
     }
 
     [Fact]
@@ -116,7 +102,7 @@ public class MoveTests : GameTest
         Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 5, 0));
         Assert.Same(a, board.getGridItem(4, 0));
         Assert.Same(b, board.getGridItem(5, 0));
-        Assert.Equal(0, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(0, gameMode().getMovesUsed());
         Assert.Equal(new[] { "switchMade FAIL" }, m_recorder.heard);
 
         Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 6, 0));
@@ -126,7 +112,7 @@ public class MoveTests : GameTest
         Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
         Assert.Equal(SwitchState.FAIL, board.switchItems(6, 3, 6, 4));
         Assert.Equal(new[] { "switchMade FAIL", "switchMade SUCCESS" }, m_recorder.heard);
-        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(1, gameMode().getMovesUsed());
     }
 
     [Fact]
@@ -226,7 +212,7 @@ public class MoveTests : GameTest
         Assert.Equal(GameState.STATE_GAME, Logic.inst.state);
         board.switchItems(6, 3, 6, 4);
         settle(board);
-        GameModeMix mode = Logic.inst.getGameMode();
+        GameModeMix mode = gameMode();
         Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
         Assert.True(mode.isWon());
         Assert.Equal(mode.conf.CalcNumStarsForScore(ScoreHolder.inst.getScore()), Logic.inst.stars);
@@ -237,7 +223,7 @@ public class MoveTests : GameTest
         board.switchItems(2, 6, 2, 7);
         settle(board);
         Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
-        Assert.False(Logic.inst.getGameMode().isWon());
+        Assert.False(gameMode().isWon());
         Assert.Equal(0, Logic.inst.stars);
 
         List<BIEventData> records = queued("mission");
@@ -274,13 +260,8 @@ public class MoveTests : GameTest
     /// <summary>The player touches a cell, then its neighbour, and the board settles.</summary>
     static void swapByTouch(int c0, int r0, int c1, int r1)
     {
-        foreach (IntCoord cell in new[] { new IntCoord(c0, r0), new IntCoord(c1, r1) })
-        {
-            Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(cell));
-            Input.mouseButtonDown[0] = true;
-            EngineHost.Frame(0.02f);
-            Input.mouseButtonDown[0] = false;
-        }
+        touch(c0, r0, Input.mouseButtonDown);
+        touch(c1, r1, Input.mouseButtonDown);
         settle(Logic.inst.getBoard());
     }
 
@@ -304,7 +285,7 @@ public class MoveTests : GameTest
         Assert.Single(GOUtils.UI_ROOT.GetComponentsInChildren<Transform>(), t => t.name == "BoosterArrowButton");
         Assert.True(DynamicMap.inst != null && DialogManager.inst != null);
         swapByTouch(2, 6, 2, 7);
-        Assert.Equal(1, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(1, gameMode().getMovesUsed());
     }
 
     [Fact]
@@ -338,7 +319,7 @@ public class MoveTests : GameTest
         play(2);
         swapByTouch(2, 6, 2, 7);
         swapByTouch(6, 3, 6, 4);
-        Assert.True(Logic.inst.getGameMode().isWon());
+        Assert.True(gameMode().isWon());
         Assert.Equal(2, PlayerData.getLevelStarNum(2));
         Assert.Equal(3, PlayerData.TopUnlockLevel);
         BIEventData levelUp = Assert.Single(queued("level_up"));
@@ -355,7 +336,7 @@ public class MoveTests : GameTest
         new GameObject("AppManager").AddComponent<AppManager>();
         play(4);
         swapByTouch(2, 6, 2, 7);
-        Assert.False(Logic.inst.getGameMode().isWon());
+        Assert.False(gameMode().isWon());
         Assert.Equal(4, LivesDataUtil.getLives());
         Assert.InRange(LivesDataUtil.getTimeToBeFull(), 1799, 1800);
 
@@ -379,7 +360,7 @@ public class MoveTests : GameTest
         writeLevel(90, rows(8, "111312312"));
         Board board = load(90);
         Assert.Equal(SwitchState.FAIL, board.switchItems(4, 0, 5, 0));
-        Assert.Equal(0, Logic.inst.getGameMode().getMovesUsed());
+        Assert.Equal(0, gameMode().getMovesUsed());
         Assert.Equal(1, board.getGridItem(0, 8).color);
 
         writeLevel(91, Enumerable.Repeat("000000000", 9).ToArray());
@@ -404,7 +385,7 @@ public class MoveTests : GameTest
         Board board = load(90);
         int below = Utils.EncodeCoord(2, 9, EdgeModel.WIDTH);
         int right = Utils.EncodeCoord(7, 8, EdgeModel.WIDTH);
-        Animator view = BoardViews.inst.getEdgeView(below).animator;
+        Animator view = BoardViews.inst.getEdgeView(below).edgeObj.GetComponent<Animator>();
         Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 4, 3, 5));
         EngineHost.Frame(0.1f);
         Assert.Equal(new[] { "damageEdge " + below + " 1", "damageEdge " + right + " 1", "removeEdge " + right },

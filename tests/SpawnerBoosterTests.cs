@@ -100,7 +100,7 @@ public class SpawnerBoosterTests : GameTest
         // The jar was not full, so its stock ships a new one through the column's jar spawner.
         Assert.Equal(new[] { "3,0" }, ofType(board, ItemType.JAM_JAR).Select(j => j.column + "," + j.row));
         Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
-        Assert.False(Logic.inst.isUpperCameraShown());
+        Assert.False(field<bool>(Logic.inst, "m_upperCameraShown"));
     }
 
     [Fact]
@@ -120,14 +120,6 @@ public class SpawnerBoosterTests : GameTest
         EngineHost.Run(1.5f, 0.02f);
         Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
         Assert.NotNull(Logic.inst.useBoosterArrow());
-    }
-
-    static void touch(int c, int r, bool[] state)
-    {
-        Input.mousePosition = PrefabMgr.inst.tk2dCamera.WorldToScreenPoint(LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(c, r)));
-        state[0] = true;
-        EngineHost.Frame(0.02f);
-        state[0] = false;
     }
 
     [Fact]
@@ -182,6 +174,7 @@ public class SpawnerBoosterTests : GameTest
         settle(board);
         Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
         Hashtable bought = (Hashtable)queued("transaction").Single().getProperty("collections");
+        Assert.Equal("12", queued("transaction").Single().getProperty("properties/mission_unique_key"));
         Assert.Equal(30, Convert.ToInt32(((Hashtable)((ArrayList)bought["resource_spent"])[0])["resource_amount"]));
         Assert.Equal("booster_arrow", ((Hashtable)((ArrayList)bought["items_received"])[0])["item_id"]);
         BIEventData end = queued("mission").Last();
@@ -189,28 +182,6 @@ public class SpawnerBoosterTests : GameTest
         Assert.Equal("booster_arrow", spent["item_id"]);
         Assert.Equal(1, Convert.ToInt32(spent["item_amount"]));
         Assert.Null(queued("mission").First(r => (string)r.getProperty("properties/mission_id") == "19").getProperty("collections/items_spent"));
-    }
-
-    [Fact]
-    public void TheCatalogueGivesEachBoostersUnlockLevelModesAndStartingStock()
-    {
-        start(21);
-        GameModeMix mode = Logic.inst.getGameMode();
-        Func<int, string, string[]> allowed = (level, modeName) => Inventory.inst
-            .getAvailableBoosters(level, modeName, mode.conf.getLevelIconType()).Select(b => b.itemType).OrderBy(s => s).ToArray();
-
-        Assert.Equal(new[] { "booster_arrow", "booster_move3", "booster_time_bomb_and_game_moves", "booster_time_bomb_moves" },
-            allowed(Logic.inst.levelId, mode.modeName));
-        Assert.Equal(new[] { "booster_arrow", "booster_time_bomb_and_game_moves", "booster_time_bomb_moves" }, allowed(19, mode.modeName));
-        Assert.Equal(new[] { "booster_time_bomb_and_game_moves", "booster_time_bomb_moves" }, allowed(18, mode.modeName));
-        Assert.Empty(allowed(6, mode.modeName));
-        Assert.Empty(allowed(21, "mix"));
-
-        Assert.Equal(3, Inventory.inst.getStartAmount("booster_arrow"));
-        Assert.Equal(1, Inventory.inst.getStartAmount("booster_move3"));
-        Assert.Equal(3, Inventory.inst.getStartAmount("booster_time_bomb_moves"));
-        Assert.Equal(0, Inventory.inst.getStartAmount("booster_swirl"));
-        Assert.Equal("boosterTriggerContextPreGame", ((CCBooster)Inventory.inst.getBoosterByType("booster_move3")[0]).triggerContext);
     }
 
     [Fact]
@@ -223,17 +194,17 @@ public class SpawnerBoosterTests : GameTest
             Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
             settle(board);
             Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
-            Assert.False(Logic.inst.getGameMode().isWon());
+            Assert.False(gameMode().isWon());
         }
         start(21);
         DialogPushItem dialog = UnityEngine.Object.FindObjectOfType<DialogPushItem>();
         Assert.Equal("booster_swirl", typeof(DialogPushItem).GetField("m_boosterType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
 
         // One move left and two fruit of colour 1 still to collect.
-        GameModeMix mode = Logic.inst.getGameMode();
+        GameModeMix mode = gameMode();
         Assert.Equal(new[] { "booster_slingshot" }, PushItemManager.getSingleton().getInGameItemsNeedPushed("21", mode.conf, mode));
         start(22);
-        mode = Logic.inst.getGameMode();
+        mode = gameMode();
         Assert.Empty(PushItemManager.getSingleton().getInGameItemsNeedPushed("22", mode.conf, mode));
 
         Assert.Equal(LevelIconType.CupMode, MapData.instance().GetLevelType("22"));

@@ -34,11 +34,6 @@ public class ViewTests : GameTest
         Assert.True(expected == actual, expected + " != " + actual);
     }
 
-    static void run(float seconds)
-    {
-        for (float t = 0f; t < seconds; t += 0.05f) EngineHost.Frame(0.05f);
-    }
-
     [Fact]
     public void EachSpecialGetsItsViewOnItsCellAndAPooledViewShowsTheNextItem()
     {
@@ -125,16 +120,17 @@ public class ViewTests : GameTest
         Assert.False(mudSprite.activeSelf);
         Assert.True(mudView.blockerObj.activeSelf);
 
-        TrapperView tarPit = BoardViews.inst.getTrapperView(7, 8);
+        TrapperView[,] traps = field<TrapperView[,]>(BoardViews.inst, "m_trapperViews");
+        TrapperView tarPit = traps[7, 8];
         Assert.IsType<TarPitView>(tarPit);
-        GameObject pitSprite = tarPit.trapperObj.GetComponent<GameObjAdapter>().mainSprite;
+        GameObject pitSprite = field<GameObject>(tarPit, "r_trapperObj").GetComponent<GameObjAdapter>().mainSprite;
         Assert.Equal("ls_6", sprite(pitSprite));
         Assert.True(pitSprite.activeSelf);
-        Assert.IsNotType<TarPitView>(BoardViews.inst.getTrapperView(7, 7));
+        Assert.IsNotType<TarPitView>(traps[7, 7]);
 
         Item item = board.getGridItem(4, 3);
         DependentIce ice = new DependentIce();
-        ice.attach(item);
+        setField(ice, "_item", item);
         ice.changeView(item.view);
         Assert.Equal("frozen_nor_" + item.color, sprite(item.view));
         ice.destroy();
@@ -187,10 +183,10 @@ public class ViewTests : GameTest
         // Level 1: a vertical wall of 2 lives at edge (1,4), a horizontal one of 1 life at (4,1).
         EdgeView vertical = BoardViews.inst.getEdgeView(Utils.EncodeCoord(1, 4, EdgeModel.WIDTH));
         Assert.Equal(LayoutHelper.GetItemLocalPositionFrom(0.5, 2), vertical.edgeObj.transform.localPosition);
-        Assert.Equal(2, vertical.animator.GetInteger("CurrLives"));
-        vertical.animator.Play("Crush");
+        Assert.Equal(2, vertical.edgeObj.GetComponent<Animator>().GetInteger("CurrLives"));
+        vertical.edgeObj.GetComponent<Animator>().Play("Crush");
         EngineHost.Frame(0.02f);
-        vertical.animator.Play("Damage");
+        vertical.edgeObj.GetComponent<Animator>().Play("Damage");
         EngineHost.Frame(0.02f);
         Transform fx = parent.Find("wallVer_layer3To2(Clone)");
         Assert.NotNull(fx);
@@ -199,12 +195,12 @@ public class ViewTests : GameTest
 
         EdgeView horizontal = BoardViews.inst.getEdgeView(Utils.EncodeCoord(4, 1, EdgeModel.WIDTH));
         board.edgeModel.DamageEdge(4, 1, 1);
-        Assert.Equal(0, horizontal.animator.GetInteger("CurrLives"));
-        Assert.Contains(Animator.StringToHash("Crush"), horizontal.animator.triggers);
-        horizontal.animator.Play("Damage");
+        Assert.Equal(0, horizontal.edgeObj.GetComponent<Animator>().GetInteger("CurrLives"));
+        Assert.Contains(Animator.StringToHash("Crush"), horizontal.edgeObj.GetComponent<Animator>().triggers);
+        horizontal.edgeObj.GetComponent<Animator>().Play("Damage");
         EngineHost.Frame(0.02f);
         Assert.Equal(1, countClones(parent));
-        horizontal.animator.Play("Crush");
+        horizontal.edgeObj.GetComponent<Animator>().Play("Crush");
         EngineHost.Frame(0.02f);
         Assert.NotNull(parent.Find("wallHor_layer1To0(Clone)"));
         Assert.Equal(2, countClones(parent));

@@ -368,9 +368,11 @@ public class ZoneTests : GameTest
             Assert.True(PlayerData.ShowStory);
             Assert.True(PlayerData.IsIntroAnimShown);
             Assert.Equal(1, intros);
-            string log = FileTool.ReadFile(WELVINOFacade.queuePath);
-            for (int page = 1; page <= 3; page++)
-                Assert.Contains("pre_game_comic_" + page, log);
+            // A type the tutorial list lacks is step -1.
+            List<BIEventData> pageRecords = queued("tutorial");
+            Assert.Equal(new object[] { "0-1_pre_game_comic_1_Click", "0-1_pre_game_comic_2_Click", "0-1_pre_game_comic_3_Click" },
+                pageRecords.Select(r => r.getProperty("properties/tutorial_step_desc")));
+            Assert.All(pageRecords, r => Assert.Equal(-100L, r.getProperty("properties/tutorial_step")));
         }
         finally
         {
