@@ -15,39 +15,19 @@ namespace UnityEngine
 
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-
         public bool CompareTag(string tag) { return m_gameObject.tag == tag; }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-
-        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
-        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-
-        public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-
-        public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
 
         /// <summary>Fills the list (cleared first) with the object's components of that type.</summary>
         public void GetComponents<T>(System.Collections.Generic.List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
@@ -110,14 +90,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool m_started;
         [NonSerialized] internal List<Coroutine> m_coroutines = new List<Coroutine>();
-        [NonSerialized] internal List<Invocation> m_invokes = new List<Invocation>();
-
-        internal class Invocation
-        {
-            public string method;
-            public float at;
-            public float repeat;
-        }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -133,14 +105,11 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Messages.find(GetType(), methodName, value);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             Coroutine c = StartCoroutine((IEnumerator)Messages.invoke(this, m, value));
-            if (c != null) c.m_methodName = methodName;
             return c;
         }
 
@@ -149,52 +118,11 @@ namespace UnityEngine
             if (routine != null) routine.stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray())
-                if (c.m_routine == routine) c.stop();
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray())
-                if (c.m_methodName == methodName) c.stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in m_coroutines.ToArray()) c.stop();
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            m_invokes.Add(new Invocation { method = methodName, at = Time.time + time, repeat = -1f });
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            m_invokes.Add(new Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
-        }
-
-        public void CancelInvoke() { m_invokes.Clear(); }
-
-        public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.method == methodName); }
-
         internal override void onDeactivated() { StopAllCoroutines(); }
-
-        internal void runInvokes()
-        {
-            foreach (Invocation i in m_invokes.ToArray())
-            {
-                if (Time.time < i.at || !m_invokes.Contains(i)) continue;
-                if (i.repeat < 0f) m_invokes.Remove(i); else i.at += Mathf.Max(i.repeat, 0.0001f);
-                var m = Messages.find(GetType(), i.method, null);
-                if (m != null) Messages.call(this, m, null);
-            }
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

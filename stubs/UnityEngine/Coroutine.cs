@@ -15,44 +15,11 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_until;
-        public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return !m_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
-    }
-
     /// <summary>A running routine of a MonoBehaviour: nested enumerators run inside it, its waits are checked each frame.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         readonly MonoBehaviour m_owner;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator m_routine;
-        internal string m_methodName;
         object m_wait;
         float m_resumeAt;
         bool m_done;
@@ -60,11 +27,8 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_routine = routine;
             m_stack.Push(routine);
         }
-
-        internal bool done { get { return m_done; } }
 
         internal void stop()
         {

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's part of the engine: a program (the example, a test) resets it, runs frames and quits.
-    /// Each frame runs Start for new behaviours, Update, coroutines and invokes, LateUpdate,
+    /// Each frame runs Start for new behaviours, Update, coroutines, LateUpdate,
     /// end-of-frame coroutines, then the destroys of that frame.
     /// </summary>
     public static class EngineHost
@@ -48,7 +48,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours())
             {
                 foreach (Coroutine c in b.m_coroutines.ToArray()) c.resume(false);
-                if (b.isActiveAndEnabled) b.runInvokes();
             }
             callStarted("LateUpdate");
             foreach (MonoBehaviour b in behaviours())
@@ -147,7 +146,7 @@ namespace UnityEngine
             foreach (Component c in go.m_components)
             {
                 c.m_destroyed = true;
-                if (c is MonoBehaviour mb) { mb.m_coroutines.Clear(); mb.m_invokes.Clear(); }
+                if (c is MonoBehaviour mb) mb.m_coroutines.Clear();
             }
             go.m_destroyed = true;
             s_objects.Remove(go);

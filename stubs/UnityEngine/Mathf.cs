@@ -8,47 +8,20 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
-        public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int v) { return Math.Abs(v); }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Min(params float[] values) { float m = values[0]; foreach (float v in values) m = Math.Min(m, v); return m; }
-        public static int Min(params int[] values) { int m = values[0]; foreach (int v in values) m = Math.Min(m, v); return m; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Max(params float[] values) { float m = values[0]; foreach (float v in values) m = Math.Max(m, v); return m; }
-        public static int Max(params int[] values) { int m = values[0]; foreach (int v in values) m = Math.Max(m, v); return m; }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-        public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
-        }
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1920929E-07f * 8f);
-        }
         /// <summary>Halves go to the even number, as the engine rounds.</summary>
-        public static float Round(float f) { return (float)Math.Round(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
     }
 }

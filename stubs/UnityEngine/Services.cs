@@ -14,10 +14,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = 0.02f;
 
         internal static void advance(float dt)
         {
@@ -43,36 +41,16 @@ namespace UnityEngine
 
         public static void InitState(int seed) { s_random = new System.Random(seed); }
 
-        public static int seed { set { InitState(value); } }
-
-        public static float value { get { return (float)s_random.NextDouble(); } }
-
-        /// <summary>Whole numbers leave out the maximum; floats may give it.</summary>
+        /// <summary>Leaves out the maximum.</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
-
-        public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double a = s_random.NextDouble() * Math.PI * 2, r = Math.Sqrt(s_random.NextDouble());
-                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-            }
-        }
     }
 
     /// <summary>Writes the game's log to standard output.</summary>
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
@@ -93,7 +71,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One line a key: i, f or s for the type, then the key and the value, escaped.</summary>
+        /// <summary>One line a key: i or s for the type, then the key and the value, escaped.</summary>
         static Dictionary<string, object> load(string path)
         {
             var loaded = new Dictionary<string, object>();
@@ -102,29 +80,25 @@ namespace UnityEngine
             {
                 string[] parts = line.Split(' ');
                 string text = Uri.UnescapeDataString(parts[2]);
-                loaded[Uri.UnescapeDataString(parts[1])] = parts[0] == "i" ? int.Parse(text, CultureInfo.InvariantCulture) : parts[0] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+                loaded[Uri.UnescapeDataString(parts[1])] = parts[0] == "i" ? int.Parse(text, CultureInfo.InvariantCulture) : (object)text;
             }
             return loaded;
         }
 
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
 
         public static void Save()
         {
             var lines = new List<string>();
             foreach (KeyValuePair<string, object> p in values)
-                lines.Add((p.Value is int ? "i " : p.Value is float ? "f " : "s ") + Uri.EscapeDataString(p.Key) + " " + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+                lines.Add((p.Value is int ? "i " : "s ") + Uri.EscapeDataString(p.Key) + " " + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllLines(filePath, lines);
         }
@@ -135,8 +109,6 @@ namespace UnityEngine
 
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     /// <summary>The device the game runs on; a host may set what it reports.</summary>
@@ -144,14 +116,11 @@ namespace UnityEngine
     {
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static RuntimePlatform platform = RuntimePlatform.Android;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate = -1;
         public static bool quitRequested { get; private set; }
-
-        public static void Quit() { quitRequested = true; }
 
         /// <summary>Writes the blank screen (nothing is drawn) to the file, in Texture2D's format.</summary>
         public static void CaptureScreenshot(string filename)

@@ -32,8 +32,6 @@ namespace UnityEngine
             set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         /// <summary>World position: the parent's position plus this offset, turned and scaled by the parent.</summary>
         public Vector3 position
         {
@@ -54,13 +52,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) { position += translation; }
 
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-
-        public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-
-        public int childCount { get { return m_children.Count; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -86,29 +78,11 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return m_children[index]; }
 
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
             m_parent.m_children.Remove(this);
             m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-                if (t == p) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_children.ToArray()) child.SetParent(null);
         }
 
         /// <summary>A child by name or by a path of names ("a/b"); a placeholder makes the blank child it is asked for.</summary>
