@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Facebook
 {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, POST }
 }
 
 public delegate void FacebookDelegate(FBResult result);
@@ -36,8 +36,6 @@ public static class FB
 	internal static readonly List<Dictionary<string, object>> requests = new List<Dictionary<string, object>>();
 
 	public static bool IsLoggedIn { get { return s_userId != null; } }
-
-	public static string UserId { get { return s_userId ?? ""; } }
 
 	/// <summary>Signs in as this account, with no friends yet.</summary>
 	internal static void signIn(string userId)

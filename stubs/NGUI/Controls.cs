@@ -23,12 +23,6 @@ public class EventDelegate
 		return ed;
 	}
 
-	public static void Set(List<EventDelegate> list, Callback callback)
-	{
-		list.Clear();
-		Add(list, callback);
-	}
-
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
 		return list.RemoveAll(d => d.callback == callback) > 0;

@@ -73,14 +73,9 @@ namespace Prime31
 	public class GoogleIABManager : MonoBehaviour
 	{
 		public static event Action billingSupportedEvent;
-		public static event Action<string> billingNotSupportedEvent;
 		public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
-		public static event Action<string> queryInventoryFailedEvent;
-		public static event Action<string, string> purchaseCompleteAwaitingVerificationEvent;
 		public static event Action<GooglePurchase> purchaseSucceededEvent;
 		public static event Action<string> purchaseFailedEvent;
-		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
-		public static event Action<string> consumePurchaseFailedEvent;
 
 		static GoogleIABManager s_inst;
 		readonly List<Action<GoogleIABManager>> m_answers = new List<Action<GoogleIABManager>>();

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Java bridge (AndroidJavaObject, AndroidJavaClass): the device is not here, so every call is recorded.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,7 +16,7 @@ namespace UnityEngine
     /// the shared log, and answers the default of its type; a call that answers an object gives a new
     /// recorded object named after the call.
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static readonly List<AndroidCall> log = new List<AndroidCall>();
 
@@ -37,8 +36,6 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args) { record(methodName, args); }
 
-        public T CallStatic<T>(string methodName, params object[] args) { return answer<T>(record(methodName, args)); }
-
         public T GetStatic<T>(string fieldName) { return answer<T>(record(fieldName, new object[0])); }
 
         AndroidCall record(string member, object[] args)
@@ -54,8 +51,6 @@ namespace UnityEngine
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(call.target.className + "." + call.method);
             return default(T);
         }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -82,13 +82,7 @@ namespace UnityEngine
 
         public void SetBool(int id, bool value) { m_bools[id] = value; }
 
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-
         public bool GetBool(int id) { bool v; m_bools.TryGetValue(id, out v); return v; }
-
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-
-        public void SetFloat(string name, float value) { m_floats[StringToHash(name)] = value; }
 
         /// <summary>No controller takes the trigger to a state; it is kept in triggers for the host to read.</summary>
         public void SetTrigger(int id) { triggers.Add(id); }

@@ -105,14 +105,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Messages.find(GetType(), methodName, value);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            Coroutine c = StartCoroutine((IEnumerator)Messages.invoke(this, m, value));
-            return c;
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null) routine.stop();

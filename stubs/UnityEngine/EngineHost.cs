@@ -16,8 +16,6 @@ namespace UnityEngine
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<KeyValuePair<Object, float>> s_pendingDestroys = new List<KeyValuePair<Object, float>>();
 
-        public static int frameCount { get { return Time.frameCount; } }
-
         /// <summary>Ends every object and starts anew, as a fresh start of the application would. Saved PlayerPrefs stay.</summary>
         public static void Reset()
         {

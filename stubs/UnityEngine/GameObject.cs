@@ -161,16 +161,6 @@ namespace UnityEngine
                 if (!child.gameObject.m_destroyed) child.gameObject.collect(found, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                T[] found = t.gameObject.GetComponents<T>();
-                if (found.Length > 0) return found[0];
-            }
-            return default(T);
-        }
-
         /// <summary>An active scene object by name, or by a path from a root ("/Root/Child").</summary>
         public static GameObject Find(string name)
         {
@@ -194,17 +184,11 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 

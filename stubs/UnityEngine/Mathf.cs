@@ -22,6 +22,5 @@ namespace UnityEngine
         /// <summary>Halves go to the even number, as the engine rounds.</summary>
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
     }
 }

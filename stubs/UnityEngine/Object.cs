@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 
-        public int GetInstanceID() { return m_instanceId; }
-
         internal static bool isNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
 
         public static implicit operator bool(Object o) { return !isNull(o); }
@@ -55,16 +53,6 @@ namespace UnityEngine
         /// <summary>There is one scene and it is never unloaded, so every object already lives on.</summary>
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object Instantiate(Object original) { return Cloner.instantiate(original, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Cloner.instantiate(original, null);
-            Transform t = Cloner.transformOf(copy);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.instantiate(original, null); }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.instantiate(original, parent); }
@@ -86,13 +74,6 @@ namespace UnityEngine
     /// <summary>Copies objects the way Instantiate does: a GameObject with its whole tree, references inside the tree pointing at the copies.</summary>
     static class Cloner
     {
-        internal static Transform transformOf(Object o)
-        {
-            if (o is GameObject go) return go.transform;
-            if (o is Component c) return c.transform;
-            return null;
-        }
-
         internal static Object instantiate(Object original, Transform parent)
         {
             if (Object.isNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");

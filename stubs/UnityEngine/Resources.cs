@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public TextAsset() : this(new byte[0]) { }
 
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
-
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
         public byte[] bytes { get { return m_bytes; } }
@@ -50,8 +48,6 @@ namespace UnityEngine
         }
 
         internal static void reset() { s_loaded.Clear(); }
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 

@@ -50,8 +50,6 @@ namespace UnityEngine
 
         static float div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public void Translate(Vector3 translation) { position += translation; }
-
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -77,13 +75,6 @@ namespace UnityEngine
         }
 
         public Transform GetChild(int index) { return m_children[index]; }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-        }
 
         /// <summary>A child by name or by a path of names ("a/b"); a placeholder makes the blank child it is asked for.</summary>
         public Transform Find(string name) { return findPath(name, gameObject.m_placeholder); }

@@ -9,8 +9,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public void SetSprite(string name) { spriteName = name; }
 }
 
-public class tk2dSprite : tk2dBaseSprite { }
-
 public class tk2dClippedSprite : tk2dBaseSprite
 {
 	public Rect ClipRect = new Rect(0f, 0f, 1f, 1f);
