@@ -44,7 +44,7 @@ public class EventDelegate
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 
 	public GameObject tweenTarget;
 	public State state;

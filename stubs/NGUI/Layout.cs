@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical, CellSnap }
+	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement;
 	public float cellWidth = 200f;
@@ -34,7 +34,7 @@ public class UIGrid : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public enum Movement { Horizontal }
 
 	public Movement movement;
 	public bool isDragging;
@@ -86,7 +86,7 @@ public class UICenterOnChild : MonoBehaviour
 
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
+	public enum Side { BottomLeft, Center }
 
 	public GameObject container;
 	public Side side = Side.Center;

@@ -28,14 +28,13 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft }
 	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
 	public Color color = Color.white;
 	public int width = 100;
 	public int height = 100;
 	public int depth;
-	public Pivot pivot = Pivot.Center;
 	public AspectRatioSource keepAspectRatio;
 
 	public override float alpha { get { return color.a; } set { color.a = value; } }
@@ -45,13 +44,13 @@ public class UIWidget : UIRect
 
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum Alignment { Automatic, Left, Center }
 }
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline, Outline8, Outline_2 }
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Effect { None, Outline_2 }
+	public enum Overflow { ShrinkContent, ResizeFreely, ResizeHeight }
 
 	public string text = "";
 	public Effect effectStyle;
@@ -81,7 +80,7 @@ public class UISprite : UIWidget
 
 public class UIDrawCall : MonoBehaviour
 {
-	public enum Clipping { None = 0, TextureMask = 1, SoftClip = 3, ConstrainButDontClip = 4 }
+	public enum Clipping { None = 0 }
 
 	public Material dynamicMaterial;
 }
@@ -119,7 +118,7 @@ public class UI2DSprite : UIWidget
 
 public class UIPanel : UIRect
 {
-	public enum PanelAlignment { Center, Left, Right, Top, Bottom }
+	public enum PanelAlignment { Center }
 
 	public int depth;
 	public UIDrawCall.Clipping clipping;

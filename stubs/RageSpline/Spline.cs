@@ -1,7 +1,7 @@
 // Stand-in for the vector-spline plug-in (RageSpline): only the enums its interfaces name.
 public class Spline
 {
-    public enum OutlineType { None, Loop, Free }
+    public enum OutlineType { None }
 
-    public enum CornerType { Default, Beak }
+    public enum CornerType { Default }
 }
