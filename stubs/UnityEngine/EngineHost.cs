@@ -8,15 +8,13 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's part of the engine: a program (the example, a test) resets it, runs frames and quits.
-    /// Each frame runs Start for new behaviours, Update, coroutines and invokes, LateUpdate,
+    /// Each frame runs Start for new behaviours, Update, coroutines, LateUpdate,
     /// end-of-frame coroutines, then the destroys of that frame.
     /// </summary>
     public static class EngineHost
     {
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<KeyValuePair<Object, float>> s_pendingDestroys = new List<KeyValuePair<Object, float>>();
-
-        public static int frameCount { get { return Time.frameCount; } }
 
         /// <summary>Ends every object and starts anew, as a fresh start of the application would. Saved PlayerPrefs stay.</summary>
         public static void Reset()
@@ -48,7 +46,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours())
             {
                 foreach (Coroutine c in b.m_coroutines.ToArray()) c.resume(false);
-                if (b.isActiveAndEnabled) b.runInvokes();
             }
             callStarted("LateUpdate");
             foreach (MonoBehaviour b in behaviours())
@@ -147,7 +144,7 @@ namespace UnityEngine
             foreach (Component c in go.m_components)
             {
                 c.m_destroyed = true;
-                if (c is MonoBehaviour mb) { mb.m_coroutines.Clear(); mb.m_invokes.Clear(); }
+                if (c is MonoBehaviour mb) mb.m_coroutines.Clear();
             }
             go.m_destroyed = true;
             s_objects.Remove(go);
