@@ -18,7 +18,7 @@ public static class Program
         EngineHost.Reset();
         var root = new GameObject("AppManager");
         root.AddComponent<AppManager>();
-        while (Time.time < seconds - 1e-5f && !Application.quitRequested)
+        while (Time.time < seconds - 1e-5f)
         {
             EngineHost.Frame(deltaTime);
             if (Time.frameCount % 30 == 0) Console.WriteLine("frame " + Time.frameCount + ", game time " + Time.time.ToString("F2") + "s");

@@ -29,7 +29,6 @@ namespace UnityEngine
             Time.reset();
             Resources.reset();
             PlayerPrefs.restoreSaved();
-            Application.reset();
         }
 
         public static void Frame(float deltaTime)

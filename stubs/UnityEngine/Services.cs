@@ -120,15 +120,12 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate = -1;
-        public static bool quitRequested { get; private set; }
 
         /// <summary>Writes the blank screen (nothing is drawn) to the file, in Texture2D's format.</summary>
         public static void CaptureScreenshot(string filename)
         {
             File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false).EncodeToPNG());
         }
-
-        internal static void reset() { quitRequested = false; }
     }
 
     public static class Screen
