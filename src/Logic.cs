@@ -540,16 +540,12 @@ public class ReplayLog
 	}
 
 	/// <summary>
-	/// Makes the next recorded swap on the board and gives it as "x0,y0,x1,y1", or null when none is left.
+	/// Makes the next recorded swap on the board, if one is left.
 	/// </summary>
-	public string SwapNext()
+	public void SwapNext()
 	{
-		string swap = m_replay.Count > 0 ? m_replay.Dequeue() : null;
-		if (swap != null)
-		{
-			string[] cells = swap.Split(',');
-			Board.inst.switchItems(int.Parse(cells[0]), int.Parse(cells[1]), int.Parse(cells[2]), int.Parse(cells[3]));
-		}
-		return swap;
+		if (m_replay.Count == 0) return;
+		string[] cells = m_replay.Dequeue().Split(',');
+		Board.inst.switchItems(int.Parse(cells[0]), int.Parse(cells[1]), int.Parse(cells[2]), int.Parse(cells[3]));
 	}
 }
