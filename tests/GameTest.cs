@@ -18,6 +18,12 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Directory.CreateDirectory(m_dir);
+        cleanStart();
+    }
+
+    /// <summary>A fresh engine, no saved preferences in the test's data folder, the server reset, Facebook signed out.</summary>
+    void cleanStart()
+    {
         Application.persistentDataPath = m_dir;
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();
@@ -28,12 +34,7 @@ public abstract class GameTest : IDisposable
 
     public virtual void Dispose()
     {
-        Application.persistentDataPath = m_dir;
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.Save();
-        GameServer.reset();
-        FB.signOut();
+        cleanStart();
         Application.persistentDataPath = m_savedDataPath;
         Resources.root = m_savedRoot;
         Directory.Delete(m_dir, true);

@@ -27,6 +27,22 @@ public class StoreTests : GameTest
         return text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => (Hashtable)JSON.JsonDecode(l.Trim())).ToList();
     }
 
+    Callback<int> m_onGold;
+
+    /// <summary>Draws the acorn fly effects' arrival clip; the gold counts heard while m_onGold listens go in the list.</summary>
+    List<int> drawAcornFlyAndHearGold()
+    {
+        foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
+        {
+            var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
+            field<Animation>(acorn, "acornArriveAnim").AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
+        }
+        var heard = new List<int>();
+        m_onGold = n => heard.Add(n);
+        Messenger.AddListener("gold changed", m_onGold);
+        return heard;
+    }
+
     static int messageBoxes()
     {
         return GOUtils.FindChild("Contain/DialogContainer", DialogManager.inst.uiRoot).transform.Cast<Transform>().Count(t => t.name == "DialogMessageBox" && t.gameObject);
@@ -83,14 +99,7 @@ public class StoreTests : GameTest
     public void SuperSalePaidPurchaseCreditsTheAcornsAndRecordsTheFunnel()
     {
         drawSuperSalePrefab();
-        foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
-        {
-            var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
-            field<Animation>(acorn, "acornArriveAnim").AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
-        }
-        var heard = new List<int>();
-        Callback<int> onGold = n => heard.Add(n);
-        Messenger.AddListener("gold changed", onGold);
+        var heard = drawAcornFlyAndHearGold();
         var panel = (BuySuperSalePanel)DialogManager.inst.showDialog("BuySuperSalePanel");
         Prime31.GoogleIAB.payNextPurchase();
         panel.onClickBuy();
@@ -117,7 +126,7 @@ public class StoreTests : GameTest
         Assert.True(panel == null);
         Assert.Empty(heard);
         EngineHost.Run(10f, 0.1f);
-        Messenger.RemoveListener("gold changed", onGold);
+        Messenger.RemoveListener("gold changed", m_onGold);
         Assert.Equal(new[] { 400 }, heard);
         Assert.Null(GameObject.Find("AcornFlyLeft(Clone)"));
         Assert.Equal(400, PlayerData.Gold);
@@ -194,14 +203,7 @@ public class StoreTests : GameTest
     [Fact]
     public void FreeAcornsAreGrantedOnceFlyToTheMapAndASecondClaimIsRefused()
     {
-        foreach (string side in new[] { "effects/AcornFlyLeft", "effects/AcornFlyRight" })
-        {
-            var acorn = Resources.Load<GameObject>(side).GetComponent<AcornFlyEffect>();
-            field<Animation>(acorn, "acornArriveAnim").AddClip(new AnimationClip { length = 0.2f }, "AcornFly");
-        }
-        var heard = new List<int>();
-        Callback<int> onGold = n => heard.Add(n);
-        Messenger.AddListener("gold changed", onGold);
+        var heard = drawAcornFlyAndHearGold();
         var dialog = (DialogFreeAcorn)DialogManager.inst.showDialog("DialogFreeAcorn", 5, true);
         Assert.Equal("x30", dialog.acornLabel.text);
         dialog.addFreeAcornAndReport();
@@ -218,7 +220,7 @@ public class StoreTests : GameTest
         Assert.All(rewards, r => Assert.Equal(30L, ((Hashtable)r["properties"])["reward_acorns"]));
         Assert.False(dialog.gameObject.activeSelf);
         EngineHost.Run(10f, 0.1f);
-        Messenger.RemoveListener("gold changed", onGold);
+        Messenger.RemoveListener("gold changed", m_onGold);
         Assert.Equal(new[] { 30 }, heard);
         Assert.True(dialog == null);
 
