@@ -51,7 +51,8 @@ public class Logic : MonoBehaviour
 	void unloadLevel()
 	{
 		List<Component> parts = new List<Component>(m_conditionItems) { m_arrowButton, PrefabMgr.inst.itemParent, PrefabMgr.inst.tk2dCamera, PrefabMgr.inst, this };
-		foreach (Component c in parts)
+		// A level whose file was missing made no arrow button.
+		foreach (Component c in parts.FindAll(part => part != null))
 		{
 			DestroyImmediate(c.gameObject);
 		}
@@ -140,6 +141,8 @@ public class Logic : MonoBehaviour
 		else PushItemManager.getSingleton().addFailedTime(levelId.ToString());
 		if (mode.isWon()) PlayerData.keepLevelWon(levelId, stars);
 		else LivesDataUtil.loseLife();
+		// A won level may complete its zone: the map's locks show the new progress.
+		if (mode.isWon() && DynamicMap.inst != null) DynamicMap.inst.refreshZoneLocks();
 	}
 
 	public Board getBoard()

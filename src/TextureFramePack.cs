@@ -66,9 +66,7 @@ public class TextureFramePack
 
     public void saveToFile(string filePath)
     {
-        // OpenOrCreate does not truncate, so bytes from a longer earlier file remain past the new
-        // end.
-        var fs = new FileStream(filePath, FileMode.OpenOrCreate);
+        var fs = new FileStream(filePath, FileMode.Create);
         var bw = new BinaryWriter(fs);
 
         bw.Write(allFrameByteData.Count);

@@ -99,6 +99,12 @@ public class FoundationTests : GameTest
             Assert.Equal(3, loaded.frameCount);
             Assert.Equal(pack.allFrameByteOffset, loaded.allFrameByteOffset);
             for (int i = 0; i < 3; i++) Assert.Equal(pack.getFrameByteData(i), loaded.getFrameByteData(i));
+
+            // A smaller pack written over it has its own size.
+            var smaller = new TextureFramePack();
+            smaller.addFrameByteData(new byte[] { 7 });
+            smaller.saveToFile(Path.Combine(root, "packs", "drink.bytes"));
+            Assert.Equal(4 + 8 + 1, new FileInfo(Path.Combine(root, "packs", "drink.bytes")).Length);
         }
         finally
         {

@@ -274,6 +274,8 @@ public class MoveTests : GameTest
         Board first = play(1);
         Logic firstLogic = Logic.inst;
         Assert.False(MapScene.isFirstEnterMap);
+        // A level with no file opens nothing and stands in the way of no later level.
+        Assert.Null(play(999));
 
         Board board = play(3);
         Assert.True(firstLogic == null);
@@ -325,6 +327,8 @@ public class MoveTests : GameTest
         BIEventData levelUp = Assert.Single(queued("level_up"));
         Assert.Equal(2L, levelUp.getProperty("properties/from_level"));
         Assert.Equal(3L, levelUp.getProperty("properties/level"));
+        EngineHost.Frame(0.02f);
+        Assert.True(GameObject.Find("ZoneLock_1").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("tech_test_zoneunlockable"));
         field<tk2dButton>(GameObject.Find("ZoneLock_1").GetComponent<ZoneLock>(), "m_button").SendMessage("OnClick");
         Assert.True(PlayerData.TheZoneDataModule.getZoneData(1).isCompleted());
         Assert.NotNull(GameObject.Find("DialogUnlockZone"));
