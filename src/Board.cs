@@ -83,6 +83,14 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 				initCell(c, r);
 			}
 		}
+		// Once every cell is filled, a random colour that completes a line takes another.
+		for (int r = 0; r < height; r++)
+		{
+			for (int c = 0; c < WIDTH; c++)
+			{
+				avoidLineAt(c, r);
+			}
+		}
 		for (int c = 0; c < WIDTH; c++)
 		{
 			rebuildFallingColumnsForColumn(c);
@@ -125,7 +133,6 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		if (item != null)
 		{
 			setItemAtGridPos(c, r, item);
-			avoidLineAt(c, r);
 			notify(l => l.addItem(item, c, r));
 		}
 	}

@@ -80,19 +80,24 @@ public partial class Board
 	}
 
 	/// <summary>
-	/// A piece of random colour that would complete a line with the two pieces to its left or the two
-	/// above takes another colour of the level's palette.
+	/// A piece of random colour that would complete a line of three with its neighbours, in its row or
+	/// its column, takes another colour of the level's palette.
 	/// </summary>
 	void avoidLineAt(int c, int r)
 	{
 		Item item = matchable(c, r);
 		if (item == null || item.hasInitialColor) return;
 		List<int> lineColors = new List<int>();
-		foreach (IntCoord d in new IntCoord[] { new IntCoord(-1, 0), new IntCoord(0, -1) })
+		foreach (IntCoord d in new IntCoord[] { new IntCoord(1, 0), new IntCoord(0, 1) })
 		{
-			Item a = matchable(c + d.x, r + d.y);
-			Item b = matchable(c + 2 * d.x, r + 2 * d.y);
-			if (a != null && b != null && a.color == b.color) lineColors.Add(a.color);
+			// The pairs beside the piece: the two before it, one on each side, the two after it.
+			foreach (int first in new int[] { -2, -1, 1 })
+			{
+				int second = first == -1 ? 1 : first + 1;
+				Item a = matchable(c + first * d.x, r + first * d.y);
+				Item b = matchable(c + second * d.x, r + second * d.y);
+				if (a != null && b != null && a.color == b.color) lineColors.Add(a.color);
+			}
 		}
 		if (lineColors.Contains(item.color)) item.color = itemFactory.GetRandomColorExcept(lineColors);
 	}

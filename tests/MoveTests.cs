@@ -367,7 +367,8 @@ public class MoveTests : GameTest
         Assert.Equal(0, gameMode().getMovesUsed());
         Assert.Equal(1, board.getGridItem(0, 8).color);
 
-        writeLevel(91, Enumerable.Repeat("000000000", 9).ToArray());
+        // Given pairs with random cells beside them, between them and above them, in four colours.
+        writeLevel(91, new[] { "011022011", "100000002", "100000002", "000000000", "022033022", "000000000", "303000000", "000000000", "000000000" }, fourColours(7, 10));
         board = load(91);
         Func<int, int, int> color = (c, r) => board.getGridItem(c, r).color;
         for (int r = 0; r < 9; r++)
@@ -378,7 +379,8 @@ public class MoveTests : GameTest
                 Assert.False(r >= 2 && color(c, r) == color(c, r - 1) && color(c, r) == color(c, r - 2));
             }
         }
-        Assert.Equal(3, board.getAllItems().Select(i => i.color).Distinct().Count());
+        Assert.Equal(4, board.getAllItems().Select(i => i.color).Distinct().Count());
+        Assert.Equal(new[] { 1, 1, 2, 2, 3, 3 }, new[] { color(1, 0), color(0, 1), color(8, 1), color(1, 4), color(4, 4), color(2, 6) });
     }
 
     [Fact]
