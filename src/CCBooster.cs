@@ -18,6 +18,12 @@ public class CCBooster : CCPowerUp
 		_unlocked = unlocked;
 	}
 
+	/// <summary>The stock a new player has of this booster.</summary>
+	public int startAmount
+	{
+		get { return _startAmount; }
+	}
+
 	public bool isUnlocked(int level)
 	{
 		return _unlocked || level >= _unlockLevel;

@@ -41,6 +41,15 @@ public class Inventory
 		return PlayerData.getItemBalance(itemType);
 	}
 
+	/// <summary>
+	/// The stock a new player has: a catalogue booster's start amount, else none.
+	/// </summary>
+	public int getStartAmount(string itemType)
+	{
+		CCBooster booster = m_boosters.Find(b => b.itemType == itemType) as CCBooster;
+		return booster == null ? 0 : booster.startAmount;
+	}
+
 	public List<CCPowerUp> getBoosterByType(string itemType)
 	{
 		return m_boosters.FindAll(b => b.itemType == itemType);

@@ -62,12 +62,15 @@ public static class PlayerData
 
 	public static void addItemBalance(string itemId, int amount)
 	{
-		PlayerPrefs.SetInt("PlayerData_Item_" + itemId, PlayerPrefs.GetInt("PlayerData_Item_" + itemId, 0) + amount);
+		PlayerPrefs.SetInt("PlayerData_Item_" + itemId, getItemBalance(itemId) + amount);
 	}
 
+	/// <summary>
+	/// The player's stock of the item; until one is saved, a new player's stock from the catalogue.
+	/// </summary>
 	public static int getItemBalance(string itemId)
 	{
-		return PlayerPrefs.GetInt("PlayerData_Item_" + itemId, 0);
+		return PlayerPrefs.GetInt("PlayerData_Item_" + itemId, Inventory.inst.getStartAmount(itemId));
 	}
 
 	/// <summary>

@@ -60,7 +60,6 @@ public class SpawnerBoosterTests : GameTest
     public void TheArrowClearsItsRowHitsBlockersAndNectarOnceThenUnlocksAndTheRemovedJarIsShippedAgain()
     {
         Board board = start(23);
-        PlayerData.addItemBalance("booster_arrow", 1);
         Item jar = board.getGridItem(3, 4);
         Assert.Equal(ItemType.JAM_JAR, jar.special);
 
@@ -89,7 +88,7 @@ public class SpawnerBoosterTests : GameTest
 
         Assert.True(arrow.isConsumed());
         Assert.False(board.isFallingPrevented());
-        Assert.Equal(0, PlayerData.getItemBalance("booster_arrow"));
+        Assert.Equal(2, PlayerData.getItemBalance("booster_arrow"));
         Assert.Null(board.getBlocker(2, 4));
         Assert.Equal(0, board.nectarModel.GetNectar(1, 4).lives);
         Assert.Equal(0, board.nectarModel.GetNectar(2, 4).lives);
@@ -107,7 +106,6 @@ public class SpawnerBoosterTests : GameTest
     public void PuttingTheArrowAwayUnusedUnlocksTheBoardKeepsTheBoosterAndTakesTheArrowOff()
     {
         Board board = start(23);
-        PlayerData.addItemBalance("booster_arrow", 1);
         IngamePowerUp arrow = Logic.inst.useBoosterArrow();
         UnityEngine.Object.FindObjectOfType<BoosterArrow>()._animation.AddClip(new AnimationClip { length = 1f }, "arrowAnimation");
         EngineHost.Run(1.5f, 0.02f);
@@ -116,7 +114,7 @@ public class SpawnerBoosterTests : GameTest
         Assert.True(arrow.isDone());
         Assert.False(arrow.isConsumed());
         Assert.False(board.isFallingPrevented());
-        Assert.Equal(1, PlayerData.getItemBalance("booster_arrow"));
+        Assert.Equal(3, PlayerData.getItemBalance("booster_arrow"));
         EngineHost.Run(1.5f, 0.02f);
         Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
         Assert.NotNull(Logic.inst.useBoosterArrow());
@@ -132,6 +130,8 @@ public class SpawnerBoosterTests : GameTest
         File.WriteAllText(Path.Combine(m_dir, "res", "boosterPrices.txt"), "{\"booster_arrow\": 30}");
         Resources.root = Resources.root;
         Board board = start(12);
+        // A new player holds the arrow's starting stock.
+        Assert.Equal(3, Inventory.inst.getItemAmount("booster_arrow"));
         PlayerData.setGold(100);
         Assert.True(PaymentMgr.inst.buyBooster("booster_arrow", 1));
         GameObject.Find("BoosterArrowButton").SendMessage("OnClick");
@@ -166,7 +166,7 @@ public class SpawnerBoosterTests : GameTest
         touch(4, 4, Input.mouseButtonUp);
         for (int i = 0; i < 50 && board.isFallingPrevented(); i++)
             EngineHost.Frame(0.02f);
-        Assert.Equal(0, PlayerData.getItemBalance("booster_arrow"));
+        Assert.Equal(3, PlayerData.getItemBalance("booster_arrow"));
         EngineHost.Run(3f, 0.02f);
         Assert.All(row, item => Assert.True(item.isDestroyed()));
         touch(2, 7, Input.mouseButtonDown);

@@ -162,14 +162,14 @@ public class StoreTests : GameTest
     public void BoosterPromotionWithoutEnoughAcornsStaysAndTellsOncePerTap()
     {
         PlayerData.setGold(10);
-        var dialog = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_move3");
+        var dialog = (DialogPushItem)DialogManager.inst.showDialog("DialogPushItem", "booster_bubble_striped");
         dialog.onButtonUseItemClicked();
         dialog.onButtonUseItemClicked();
         EngineHost.Frame(0.02f);
 
         Assert.True(dialog != null);
         Assert.Equal(10, PlayerData.Gold);
-        Assert.Equal(0, Inventory.inst.getItemAmount("booster_move3"));
+        Assert.Equal(0, Inventory.inst.getItemAmount("booster_bubble_striped"));
         Assert.Empty(Inventory.inst.selectedBoosters);
         Assert.Equal(2, messageBoxes());
         Assert.True(DialogManager.inst.uiRoot.GetComponentsInChildren<DialogMessageBox>().All(m => m.gameObject.activeSelf));
