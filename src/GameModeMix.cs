@@ -217,6 +217,7 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 	Board m_board;
 	int m_movesUsed;
 	int m_movesBuy;
+	int m_movesGiven;
 	int m_scoreBeforeBlast;
 	bool m_noPossibleMoves;
 	bool m_over;
@@ -259,9 +260,17 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 		return m_won;
 	}
 
+	/// <summary>
+	/// The level's moves, with those a booster gave it.
+	/// </summary>
 	public int getMovesNum()
 	{
-		return m_conf.moveLimit();
+		return m_conf.moveLimit() + m_movesGiven;
+	}
+
+	public void addMoves(int moves)
+	{
+		m_movesGiven += moves;
 	}
 
 	public int getMovesBuy()

@@ -24,6 +24,8 @@ public class Logic : MonoBehaviour
 	IngamePowerUp m_powerUp;
 	bool m_upperCameraShown;
 	float m_preparedTime;
+	MonoDialog m_promotion;
+	bool m_playBegun;
 
 	/// <summary>
 	/// Opens the game scene for a level: the player leaves the map, the level before goes as the scene
@@ -117,15 +119,50 @@ public class Logic : MonoBehaviour
 		setUpSpawners(level);
 		setState(GameState.STATE_GAME_PREPARE);
 		CurrentStatus.messionTs = DateUtils.ConvertDateTimeInt(System.DateTime.Now);
-		WELVINOMissionEventData start = WELVINOMissionEventData.createFromLevel(0, m_gameMode);
-		List<string> taken = Inventory.inst.selectedBoosters.ConvertAll(b => b.itemType);
-		FruitScootBooster.appendPre(start.propertyTable, new PowerUpPack(taken.Contains("booster_swirl"), taken.Contains("booster_bubble_striped"), taken.Contains("booster_butterfly")));
-		WELVINOFacade.reportEvent(start);
 		createConditionItems();
 		createBoosterArrowButton();
+		// The level waits in its preparation while the booster promotion is shown.
 		string push = PushItemManager.getSingleton().getPreGameItemNeedPushed(id.ToString(), m_gameMode.conf);
-		if (push != null) DialogManager.inst.showDialog("DialogPushItem", push);
+		if (push != null) m_promotion = DialogManager.inst.showDialog("DialogPushItem", push);
 		return true;
+	}
+
+	/// <summary>
+	/// Play begins: each booster picked for the level leaves the stock and takes effect, the level's
+	/// start record tells the boosters taken before it, and the picks are cleared.
+	/// </summary>
+	void beginPlay()
+	{
+		m_playBegun = true;
+		List<string> taken = Inventory.inst.selectedBoosters.ConvertAll(b => b.itemType);
+		Inventory.inst.selectedBoosters.Clear();
+		MtRandom random = new MtRandom((uint)m_board.seed);
+		foreach (string booster in taken)
+		{
+			PlayerData.addItemBalance(booster, -1);
+			if (booster == "booster_move3") m_gameMode.addMoves(3);
+			if (booster == "booster_swirl") turnPlainPiece(random, ItemType.COLOR_FRUIT_1);
+			if (booster == "booster_butterfly") turnPlainPiece(random, ItemType.BUTTERFLY);
+			if (booster == "booster_bubble_striped")
+			{
+				turnPlainPiece(random, ItemType.BUBBLE_1);
+				turnPlainPiece(random, ItemType.STRIPER_1);
+			}
+		}
+		WELVINOMissionEventData start = WELVINOMissionEventData.createFromLevel(0, m_gameMode);
+		FruitScootBooster.appendPre(start.propertyTable, new PowerUpPack(taken.Contains("booster_swirl"), taken.Contains("booster_bubble_striped"), taken.Contains("booster_butterfly")));
+		WELVINOFacade.reportEvent(start);
+	}
+
+	/// <summary>
+	/// A plain piece of the board, picked with the level's seed, becomes the special.
+	/// </summary>
+	void turnPlainPiece(MtRandom random, int special)
+	{
+		List<Item> plain = m_board.getAllItems().FindAll(item => ItemType.isNormalFruit(item.special) && item.color > 0 && !item.isToBeRemoved());
+		if (plain.Count == 0) return;
+		Item piece = plain[(int)random.nextInt((uint)plain.Count)];
+		m_board.transform(piece.column, piece.row, special, piece.color, new int[] { special, 0 });
 	}
 
 	/// <summary>
@@ -369,9 +406,10 @@ public class Logic : MonoBehaviour
 			return;
 		}
 		handleTouch();
-		if (m_state == GameState.STATE_GAME_PREPARE && (m_preparedTime += Time.deltaTime) >= m_board.getBoardEnterAnimDelay())
+		if (m_state == GameState.STATE_GAME_PREPARE && m_promotion == null && (m_preparedTime += Time.deltaTime) >= m_board.getBoardEnterAnimDelay())
 		{
 			setState(GameState.STATE_GAME);
+			if (!m_playBegun) beginPlay();
 		}
 		m_board.tick(Time.deltaTime);
 		// While the board settles the frame rate stays high and taps speed its fall; a stable board waiting for the player may throttle.

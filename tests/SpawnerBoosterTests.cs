@@ -184,31 +184,74 @@ public class SpawnerBoosterTests : GameTest
         Assert.Null(queued("mission").First(r => (string)r.getProperty("properties/mission_id") == "19").getProperty("collections/items_spent"));
     }
 
-    [Fact]
-    public void ThreeFailuresOnALevelAboveTwentySuggestWhatItsOrdersCallForAndInGameTheRemainingOrdersDecide()
+    /// <summary>The player starts the level after losing it three times: the booster promotion shows and play waits for it.</summary>
+    static DialogPushItem promoted(int level, string booster)
+    {
+        EngineHost.Reset();
+        new GameObject("AppManager").AddComponent<AppManager>();
+        Logic.startLevel(level);
+        EngineHost.Frame(0.1f);
+        Assert.False(Logic.inst.isStateGame());
+        DialogPushItem dialog = UnityEngine.Object.FindObjectOfType<DialogPushItem>();
+        Assert.Equal(booster, field<string>(dialog, "m_boosterType"));
+        return dialog;
+    }
+
+    /// <summary>The player loses the level three times, each with one swap.</summary>
+    static void loseThreeTimes(int level, int c0, int r0, int c1, int r1)
     {
         for (int i = 0; i < 3; i++)
         {
-            Board board = start(21);
+            Board board = start(level);
             Assert.Null(UnityEngine.Object.FindObjectOfType<DialogPushItem>());
-            Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+            Assert.Equal(SwitchState.SUCCESS, board.switchItems(c0, r0, c1, r1));
             settle(board);
             Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
             Assert.False(gameMode().isWon());
         }
-        start(21);
-        DialogPushItem dialog = UnityEngine.Object.FindObjectOfType<DialogPushItem>();
-        Assert.Equal("booster_swirl", typeof(DialogPushItem).GetField("m_boosterType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+    }
+
+    [Fact]
+    public void ThreeFailuresOnALevelAboveTwentySuggestWhatItsOrdersCallForTheBoosterTakenActsAsPlayBeginsAndInGameTheRemainingOrdersDecide()
+    {
+        loseThreeTimes(21, 2, 6, 2, 7);
+        DialogPushItem dialog = promoted(21, "booster_swirl");
+        Board board = Logic.inst.getBoard();
+        int swirls = ofType(board, ItemType.COLOR_FRUIT_1).Count;
+        // A swirl the player was given is taken.
+        PlayerData.addItemBalance("booster_swirl", 1);
+        dialog.onButtonUseItemClicked();
+        EngineHost.Run(0.1f, 0.05f);
+        Assert.True(Logic.inst.isStateGame());
+        Assert.Equal(swirls + 1, ofType(board, ItemType.COLOR_FRUIT_1).Count);
+        Assert.Equal(0, Inventory.inst.getItemAmount("booster_swirl"));
+        BIEventData begun = queued("mission").Last();
+        Assert.Equal(0L, begun.getProperty("properties/mission_status"));
+        Assert.Equal("booster_swirl", ((ArrayList)begun.getProperty("collections/items_spent")).Cast<Hashtable>().Single()["item_id"]);
 
         // One move left and two fruit of colour 1 still to collect.
         GameModeMix mode = gameMode();
         Assert.Equal(new[] { "booster_slingshot" }, PushItemManager.getSingleton().getInGameItemsNeedPushed("21", mode.conf, mode));
         start(22);
+        Assert.Null(queued("mission").Last().getProperty("collections/items_spent"));
         mode = gameMode();
         Assert.Empty(PushItemManager.getSingleton().getInGameItemsNeedPushed("22", mode.conf, mode));
 
         Assert.Equal(LevelIconType.CupMode, MapData.instance().GetLevelType("22"));
         Assert.Equal(LevelIconType.JamMode, LevelIconTypeManifest.getLevelIconTypeFromCurrent("23"));
         Assert.Equal(LevelIconType.CollectMode, MapData.instance().GetLevelType("999"));
+    }
+
+    [Fact]
+    public void TheExtraMovesFromTheStartingStockGiveALevelThreeMoreMoves()
+    {
+        // One move, no orders; swapping (2,7) and (2,8) lines up colour 1 on the bottom row.
+        writeLevel(998, new[] { "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "113412341" }, ",\"moves\":1");
+        loseThreeTimes(998, 2, 7, 2, 8);
+        promoted(998, "booster_move3").onButtonUseItemClicked();
+        EngineHost.Run(0.1f, 0.05f);
+        Assert.True(Logic.inst.isStateGame());
+        Assert.Equal(4, gameMode().getMovesLeft());
+        Assert.Equal(0, Inventory.inst.getItemAmount("booster_move3"));
     }
 }
