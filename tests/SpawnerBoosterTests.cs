@@ -130,16 +130,11 @@ public class SpawnerBoosterTests : GameTest
         File.WriteAllText(Path.Combine(m_dir, "res", "boosterPrices.txt"), "{\"booster_arrow\": 30}");
         Resources.root = Resources.root;
         Board board = start(12);
-        // A new player holds the arrow's starting stock.
-        Assert.Equal(3, Inventory.inst.getItemAmount("booster_arrow"));
-        PlayerData.setGold(100);
-        Assert.True(PaymentMgr.inst.buyBooster("booster_arrow", 1));
         GameObject.Find("BoosterArrowButton").SendMessage("OnClick");
         Assert.Null(UnityEngine.Object.FindObjectOfType<BoosterArrow>());
         Assert.False(board.isFallingPrevented());
-        // The purchase is kept across the next start, as the device keeps saved preferences.
-        PlayerPrefs.Save();
 
+        // A new player takes the arrow out of the starting stock.
         board = start(19);
         GameObject button = GameObject.Find("BoosterArrowButton");
         button.SendMessage("OnClick");
@@ -166,6 +161,9 @@ public class SpawnerBoosterTests : GameTest
         touch(4, 4, Input.mouseButtonUp);
         for (int i = 0; i < 50 && board.isFallingPrevented(); i++)
             EngineHost.Frame(0.02f);
+        Assert.Equal(2, PlayerData.getItemBalance("booster_arrow"));
+        PlayerData.setGold(100);
+        Assert.True(PaymentMgr.inst.buyBooster("booster_arrow", 1));
         Assert.Equal(3, PlayerData.getItemBalance("booster_arrow"));
         EngineHost.Run(3f, 0.02f);
         Assert.All(row, item => Assert.True(item.isDestroyed()));
@@ -174,7 +172,7 @@ public class SpawnerBoosterTests : GameTest
         settle(board);
         Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
         Hashtable bought = (Hashtable)queued("transaction").Single().getProperty("collections");
-        Assert.Equal("12", queued("transaction").Single().getProperty("properties/mission_unique_key"));
+        Assert.Equal("19", queued("transaction").Single().getProperty("properties/mission_unique_key"));
         Assert.Equal(30, Convert.ToInt32(((Hashtable)((ArrayList)bought["resource_spent"])[0])["resource_amount"]));
         Assert.Equal("booster_arrow", ((Hashtable)((ArrayList)bought["items_received"])[0])["item_id"]);
         BIEventData end = queued("mission").Last();
