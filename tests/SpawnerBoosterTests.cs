@@ -15,12 +15,19 @@ public class SpawnerBoosterTests : GameTest
         base.Dispose();
     }
 
-    static Board start(int level)
+    /// <summary>A fresh start opens the level and runs its first frame.</summary>
+    static Board open(int level)
     {
         EngineHost.Reset();
         new GameObject("AppManager").AddComponent<AppManager>();
         Board board = Logic.startLevel(level).getBoard();
         EngineHost.Frame(0.1f);
+        return board;
+    }
+
+    static Board start(int level)
+    {
+        Board board = open(level);
         Assert.True(Logic.inst.isStateGame());
         return board;
     }
@@ -185,10 +192,7 @@ public class SpawnerBoosterTests : GameTest
     /// <summary>The player starts the level after losing it three times: the booster promotion shows and play waits for it.</summary>
     static DialogPushItem promoted(int level, string booster)
     {
-        EngineHost.Reset();
-        new GameObject("AppManager").AddComponent<AppManager>();
-        Logic.startLevel(level);
-        EngineHost.Frame(0.1f);
+        open(level);
         Assert.False(Logic.inst.isStateGame());
         DialogPushItem dialog = UnityEngine.Object.FindObjectOfType<DialogPushItem>();
         Assert.Equal(booster, field<string>(dialog, "m_boosterType"));
