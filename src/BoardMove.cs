@@ -80,8 +80,10 @@ public partial class Board
 	}
 
 	/// <summary>
-	/// A piece of random colour that would complete a line of three with its neighbours, in its row or
-	/// its column, takes another colour of the level's palette.
+	/// A piece of random colour that would complete a line of three with settled neighbours, in its row
+	/// or its column, takes another colour of the level's palette. Settled pieces are those given by the
+	/// file and those before this one in the pass (rows from the top, cells from the left); a random
+	/// piece after it is checked later against this one.
 	/// </summary>
 	void avoidLineAt(int c, int r)
 	{
@@ -96,7 +98,8 @@ public partial class Board
 				int second = first == -1 ? 1 : first + 1;
 				Item a = matchable(c + first * d.x, r + first * d.y);
 				Item b = matchable(c + second * d.x, r + second * d.y);
-				if (a != null && b != null && a.color == b.color) lineColors.Add(a.color);
+				if (a == null || b == null || (first > 0 && !a.hasInitialColor) || (second > 0 && !b.hasInitialColor)) continue;
+				if (a.color == b.color) lineColors.Add(a.color);
 			}
 		}
 		if (lineColors.Contains(item.color)) item.color = itemFactory.GetRandomColorExcept(lineColors);

@@ -371,16 +371,29 @@ public class MoveTests : GameTest
         writeLevel(91, new[] { "011022011", "100000002", "100000002", "000000000", "022033022", "000000000", "303000000", "000000000", "000000000" }, fourColours(7, 10));
         board = load(91);
         Func<int, int, int> color = (c, r) => board.getGridItem(c, r).color;
-        for (int r = 0; r < 9; r++)
+        Action noLine = () =>
         {
-            for (int c = 0; c < 9; c++)
+            for (int r = 0; r < 9; r++)
             {
-                Assert.False(c >= 2 && color(c, r) == color(c - 1, r) && color(c, r) == color(c - 2, r));
-                Assert.False(r >= 2 && color(c, r) == color(c, r - 1) && color(c, r) == color(c, r - 2));
+                for (int c = 0; c < 9; c++)
+                {
+                    Assert.False(c >= 2 && color(c, r) == color(c - 1, r) && color(c, r) == color(c - 2, r), "row line at " + c + "," + r);
+                    Assert.False(r >= 2 && color(c, r) == color(c, r - 1) && color(c, r) == color(c, r - 2), "column line at " + c + "," + r);
+                }
             }
-        }
+        };
+        noLine();
         Assert.Equal(4, board.getAllItems().Select(i => i.color).Distinct().Count());
         Assert.Equal(new[] { 1, 1, 2, 2, 3, 3 }, new[] { color(1, 0), color(0, 1), color(8, 1), color(1, 4), color(4, 4), color(2, 6) });
+
+        // All-random boards of three colours and of four.
+        string[] random = Enumerable.Repeat("000000000", 9).ToArray();
+        foreach (string more in new[] { "", ",\"seed\":1234", ",\"seed\":99991" }.Concat(new[] { 98, 545, 699, 2065, 2777 }.Select(seed => fourColours(seed, 10))))
+        {
+            writeLevel(92, random, more);
+            board = load(92);
+            noLine();
+        }
     }
 
     [Fact]
