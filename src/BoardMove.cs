@@ -199,15 +199,32 @@ public partial class Board
 	}
 
 	/// <summary>
-	/// The settle step after removals and falls: while a move is under way, new lines match again;
-	/// with none, nothing removed this frame and no client holding the board, the board is stable.
+	/// The settle step after removals and falls: while a move is under way, shot glasses that stand on
+	/// a collector are taken and new lines match again; with neither, nothing removed this frame and no
+	/// client holding the board, the board is stable.
 	/// </summary>
 	void settleMove(bool removedThisFrame)
 	{
 		if (!m_settling || m_removals.Count > 0 || removedThisFrame || isFallingPrevented() || isHeldUnstable()) return;
-		if (matchLines()) return;
+		if (collectShotGlasses() | matchLines()) return;
 		m_settling = false;
 		notify(l => l.boardStabilized(m_matchWaves));
+	}
+
+	/// <summary>
+	/// Each shot glass standing on a collector tile leaves the board. False when none stands on one.
+	/// </summary>
+	bool collectShotGlasses()
+	{
+		bool collected = false;
+		foreach (IntCoord coord in getCollectorTiles())
+		{
+			Item item = getGridItem(coord.x, coord.y);
+			if (item == null || !ItemType.isShotGlass(item.special)) continue;
+			addForRemoval(coord.x, coord.y);
+			collected = true;
+		}
+		return collected;
 	}
 
 	/// <summary>

@@ -101,7 +101,8 @@ public abstract class GameTest : IDisposable
     /// <summary>
     /// Writes a 9x9 level of the test's own as levels/level{id} in a temp copy of the game's Resources and
     /// points the engine there. A cell is a colour digit (0: random), '*' a swirl, '#' a cookie, 'A'..'F' a row stripe,
-    /// 'a'..'f' a bubble of colour 1..6 and 'j'..'m' a jam jar of colour 1..4; the top row drops new pieces. Fields in
+    /// 'a'..'f' a bubble of colour 1..6, 'g' a shot glass of type 1, 'j'..'m' a jam jar of colour 1..4, '@' a random
+    /// piece on a collector and '%' a random piece under a lock; the top row drops new pieces. Fields in
     /// more override the defaults (seed 7, colours 1-3, 10 moves, score targets out of reach, no walls).
     /// </summary>
     protected void writeLevel(int id, string[] rows, string more = "")
@@ -116,10 +117,12 @@ public abstract class GameTest : IDisposable
             {
                 char cell = rows[r][c];
                 bool jar = cell >= 'j';
-                row.Add("\"" + ((jar ? 274877906944L : cell == '*' ? 16384 : cell == '#' ? 524288 : 32) | (r == 0 ? 16 : 0)) + "\"");
+                long bits = jar ? 1L << 38 : cell == 'g' ? 1L << 39 : cell == '*' ? 16384 : cell == '#' ? 524288 : cell == '@' ? 32 | 1 << 15 : cell == '%' ? 32 | 1 << 16 : 32;
+                row.Add("\"" + (bits | (r == 0 ? 16 : 0)) + "\"");
                 int fx = char.IsUpper(cell) ? 1 : char.IsLetter(cell) ? 3 : 0;
                 int color = jar ? cell - 'j' + 1 : fx == 0 ? cell - '0' : char.ToLower(cell) - 'a' + 1;
-                if (jar) cells.Add("\"" + c + "_" + r + "\":{\"38\":[" + color + "]}");
+                if (cell == 'g') cells.Add("\"" + c + "_" + r + "\":{\"39\":[1]}");
+                else if (jar) cells.Add("\"" + c + "_" + r + "\":{\"38\":[" + color + "]}");
                 else if (cell != '*' && color > 0) cells.Add("\"" + c + "_" + r + "\":{\"5\":[" + color + "," + fx + "]}");
             }
             tiles.Add("[" + string.Join(",", row) + "]");

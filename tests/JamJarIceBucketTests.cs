@@ -159,6 +159,34 @@ public class JamJarIceBucketTests : GameTest
         Assert.False(icon.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void AShotGlassBroughtDownOntoACollectorLeavesTheBoardAndCountsForItsOrder()
+    {
+        // Glasses at (2,7) and (6,6) over collectors at (2,8) and (6,8); swapping (3,7) and (4,7) lines up the
+        // row stripe at (4,8), which clears the bottom row.
+        writeLevel(91, new[] { "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "123412g41", "34g134113", "12@4A2@41" },
+            fourColours(91, 20) + ",\"orders\":[[17,2]]");
+        Board board = load(91);
+        Item first = board.getGridItem(2, 7);
+        Item second = board.getGridItem(6, 6);
+        GameModeMix mode = gameMode();
+
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(3, 7, 4, 7));
+        settle(board);
+        Assert.True(first.isDestroyed());
+        Assert.False(first.view.gameObject.activeSelf);
+        Assert.Same(second, board.getGridItem(6, 7));
+        Assert.Equal(1, mode.gmShotGlasses.GetRemainingOrders().Single().remain);
+        Assert.False(mode.isWon());
+
+        // (8,7) into (8,8) lines up (6,8) to (8,8); the glass falls onto its collector and the last order is in.
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(8, 7, 8, 8));
+        settle(board);
+        Assert.True(second.isDestroyed());
+        Assert.Equal(0, mode.gmShotGlasses.GetRemainingOrders().Single().remain);
+        Assert.True(mode.isWon());
+    }
+
     static Animation getWaterAnimation(ItemView view)
     {
         return (Animation)typeof(JamJarWater).GetField("m_waterAnimation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(water(view));
