@@ -132,6 +132,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		Item item = itemFactory.CreateItemFromTile(c, r, tile, data) ?? itemFactory.createSpecialFromTile(c, r, tile);
 		if (item != null)
 		{
+			if (tile.hasProperty((int)BoardEnum.LOCK_A)) item.numLocks = ElementDefFactory.CreateDef((int)BoardEnum.LOCK_A, data).life;
 			setItemAtGridPos(c, r, item);
 			notify(l => l.addItem(item, c, r));
 		}
@@ -701,8 +702,8 @@ public class FallingColumn
 	}
 
 	/// <summary>
-	/// Drops items onto the empty cells below them (a blocker, or a piece waiting for its removal,
-	/// holds up what is above it); the level's spawners fill the gaps left at the top.
+	/// Drops items onto the empty cells below them (a blocker, a locked piece, or a piece waiting for its
+	/// removal, holds up what is above it); the level's spawners fill the gaps left at the top.
 	/// </summary>
 	public void settle(Board board)
 	{
@@ -717,7 +718,7 @@ public class FallingColumn
 			}
 			Item item = board.getGridItem(column, r);
 			if (item == null) continue;
-			if ((!item.canSlide || item.isToBeRemoved()) && r != target)
+			if ((!item.canSlide || item.hasLock() || item.isToBeRemoved()) && r != target)
 			{
 				target = r - 1;
 				continue;

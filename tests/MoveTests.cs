@@ -158,22 +158,35 @@ public class MoveTests : GameTest
     }
 
     [Fact]
-    public void ARemovalBreaksALockFirstAndTakesALifeOffTheNectarBeneath()
+    public void ALockFromTheFileHoldsItsPieceInItsCellAndTakesTheFirstRemovalAndANectarBeneathLosesALife()
     {
-        Board board = load(1);
-        Item locked = board.getGridItem(1, 3);
-        locked.numLocks = 1;
-        board.addForRemoval(1, 3);
+        // A random piece under a lock at (2,2).
+        writeLevel(90, rows(2, "31%312312"));
+        Board board = load(90);
+        Item locked = board.getGridItem(2, 2);
+        Item above = board.getGridItem(2, 1);
+        board.addForRemoval(2, 3);
+        board.addForRemoval(2, 4);
         EngineHost.Frame(0.1f);
-        Assert.Same(locked, board.getGridItem(1, 3));
+        Assert.Same(locked, board.getGridItem(2, 2));
+        Assert.Same(above, board.getGridItem(2, 1));
+        Assert.Equal(0, ScoreHolder.inst.getScore());
+
+        board.addForRemoval(2, 2);
+        EngineHost.Frame(0.1f);
+        Assert.Same(locked, board.getGridItem(2, 2));
         Assert.False(locked.hasLock());
         Assert.False(locked.isToBeRemoved());
         Assert.Equal(100, ScoreHolder.inst.getScore());
+        board.addForRemoval(2, 2);
+        EngineHost.Frame(0.1f);
+        Assert.True(locked.isDestroyed());
 
+        board = load(1);
         board.addForRemoval(3, 3);
         EngineHost.Frame(0.1f);
         Assert.Equal(1, board.nectarModel.GetNectar(3, 3).lives);
-        Assert.Equal(1100, ScoreHolder.inst.getScore());
+        Assert.Equal(1000, ScoreHolder.inst.getScore());
         Assert.Contains("removeItem 3,3", m_recorder.heard);
     }
 
