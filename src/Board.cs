@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using BoardElementDefinition;
+using ObdaLixDomain;
 
 /// <summary>
 /// The 9x9 playing field of a level: items, tiles, blockers, traps, walls and nectar, the queue of
@@ -473,6 +475,10 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 				if (m_items[c, r] != null) m_items[c, r].tick(deltaTime);
 			}
 		}
+		foreach (TempBubble companion in getAllItems().OfType<TempBubble>())
+		{
+			if (companion.lifeTicks > 0 && --companion.lifeTicks == 0) addForRemoval(companion.column, companion.row);
+		}
 		pollUnstabilityClients();
 		settleMove(due.Count > 0);
 	}
@@ -532,6 +538,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		if (item.removeBlockersOnDestroy) hitIceBucketsBeside(c, r);
 		IDestructionPlan plan = item.getDestructionPlan();
 		if (plan == null) return;
+		enterCompanion(plan);
 		foreach (IntCoord coord in plan.getCoords())
 		{
 			Item target = getGridItem(coord.x, coord.y);
@@ -541,6 +548,39 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 				addForRemoval(coord.x, coord.y);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The companion of a bubble's plan drops into the lowest empty cell of its column, as a spawned
+	/// piece does; that of a bubble pair's plan takes the cell its bubble left. It lives for its life
+	/// ticks, then goes with a blast of its own.
+	/// </summary>
+	void enterCompanion(IDestructionPlan plan)
+	{
+		DPlan_Bubble bubble = plan as DPlan_Bubble;
+		Item companion = bubble != null ? bubble.companion : plan is DPlan_Bomb_5x5 ? ((DPlan_Bomb_5x5)plan).companion : null;
+		if (companion == null) return;
+		int c = companion.column;
+		int r = companion.row;
+		if (bubble != null)
+		{
+			FallingColumn fc = getFallingColumnByCoordinate(c, r);
+			if (fc == null) return;
+			r = lowestEmptyRow(fc);
+			if (r < fc.top) return;
+		}
+		setItemAtGridPos(c, r, companion);
+		notify(l => l.addItem(companion, c, r));
+	}
+
+	/// <summary>
+	/// The lowest cell of the falling column with neither item nor blocker; above its top when all are taken.
+	/// </summary>
+	int lowestEmptyRow(FallingColumn fc)
+	{
+		int r = fc.bottom;
+		while (r >= fc.top && (getGridItem(fc.column, r) != null || getBlocker(fc.column, r) != null)) r--;
+		return r;
 	}
 
 	static readonly IntCoord[] s_sides = { new IntCoord(0, -1), new IntCoord(0, 1), new IntCoord(-1, 0), new IntCoord(1, 0) };
@@ -587,10 +627,9 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 	public void CreateItemFromSpawnerRequests(FallingColumn fc, List<ItemSpawnRequest> requests)
 	{
 		List<ItemSpawnRequest> copy = new List<ItemSpawnRequest>(requests);
-		int r = fc.bottom;
 		foreach (ItemSpawnRequest request in copy)
 		{
-			while (r >= fc.top && (getGridItem(fc.column, r) != null || getBlocker(fc.column, r) != null)) r--;
+			int r = lowestEmptyRow(fc);
 			if (r < fc.top) return;
 			Item item = itemFactory.CreateItem(fc.column, r, request.itemDef);
 			setItemAtGridPos(fc.column, r, item);

@@ -200,12 +200,13 @@ public partial class Board
 
 	/// <summary>
 	/// The settle step after removals and falls: while a move is under way, shot glasses that stand on
-	/// a collector are taken and new lines match again; with neither, nothing removed this frame and no
-	/// client holding the board, the board is stable.
+	/// a collector are taken and new lines match again; with neither, nothing removed this frame, no
+	/// bubble's companion waiting for its blast and no client holding the board, the board is stable.
 	/// </summary>
 	void settleMove(bool removedThisFrame)
 	{
-		if (!m_settling || m_removals.Count > 0 || removedThisFrame || isFallingPrevented() || isHeldUnstable()) return;
+		if (!m_settling || m_removals.Count > 0 || removedThisFrame || isFallingPrevented() || isHeldUnstable()
+			|| getAllItems().Exists(item => item is TempBubble)) return;
 		if (collectShotGlasses() | matchLines()) return;
 		m_settling = false;
 		notify(l => l.boardStabilized(m_matchWaves));

@@ -326,8 +326,9 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 
 	public override void removeItem(Item item, int column, int row)
 	{
-		// A jar counts only when collected full; one taken unfilled goes back to its stock.
-		if (item.IsJamJarAndIsNotFull()) return;
+		// A jar counts only when collected full; one taken unfilled goes back to its stock. A bubble's
+		// companion counts for nothing.
+		if (item.IsJamJarAndIsNotFull() || item is TempBubble) return;
 		int id = OrderCollectItemTypes.idOf(item);
 		(OrderCollectItemTypes.isOrderShotGlass(id) ? gmShotGlasses : gmOrder).collect(id);
 		if (item.IsJamJarAndIsFull()) Logic.inst.flyJarIcon(item, id);

@@ -44,7 +44,7 @@ public class MoveTests : GameTest
 
     static void settle(Board board)
     {
-        for (int i = 0; i < 100 && !board.isStable(); i++)
+        for (int i = 0; i < 300 && !board.isStable(); i++)
         {
             EngineHost.Frame(0.1f);
         }
@@ -426,6 +426,40 @@ public class MoveTests : GameTest
         Assert.False(board.edgeModel.HasEdge(7, 8));
         Assert.Equal(1, view.GetInteger("CurrLives"));
         Assert.Contains(Animator.StringToHash("Damage"), view.triggers);
+    }
+
+    [Fact]
+    public void ABubbleAndABubblePairBlastAgainWhereTheirCompanionLandsAndTheCompanionCountsForNoOrder()
+    {
+        // A bubble at (4,3) set off: its 3x3, then its companion drops into the gap and blasts the 3x3 around (4,4).
+        writeLevel(90, rows(3, "1231b3123"), ",\"orders\":[[8,2]]");
+        Board board = load(90);
+        board.addForRemoval(4, 3);
+        EngineHost.Frame(0.1f);
+        EngineHost.Frame(0.1f);
+        TempBubble companion = board.getAllItems().OfType<TempBubble>().Single();
+        Assert.Equal(new[] { 4, 4 }, new[] { companion.column, companion.row });
+        Assert.Equal(9, m_recorder.heard.Count(h => h.StartsWith("removeItem")));
+        Assert.DoesNotContain("removeItem 4,5", m_recorder.heard);
+        EngineHost.Run(4f, 0.1f);
+        Assert.True(companion.isDestroyed());
+        Assert.Equal(18, m_recorder.heard.Count(h => h.StartsWith("removeItem")));
+        Assert.Contains("removeItem 4,5", m_recorder.heard);
+        Assert.Equal(1, gameMode().gmOrder.GetRemainingOrders().Single().remain);
+
+        // Two bubbles swapped: the 5x5 around (5,4), then again from its companion, fallen to (5,6).
+        writeLevel(91, rows(4, "2331ba231"));
+        board = load(91);
+        m_recorder.heard.Clear();
+        board.switchItems(4, 4, 5, 4);
+        EngineHost.Frame(0.1f);
+        EngineHost.Frame(0.1f);
+        companion = board.getAllItems().OfType<TempBubble>().Single();
+        Assert.Equal(new[] { 5, 6 }, new[] { companion.column, companion.row });
+        Assert.DoesNotContain("removeItem 3,8", m_recorder.heard);
+        EngineHost.Run(3.1f, 0.1f);
+        Assert.True(companion.isDestroyed());
+        Assert.Contains("removeItem 3,8", m_recorder.heard);
     }
 
     [Fact]
