@@ -541,8 +541,15 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		enterCompanion(plan);
 		foreach (IntCoord coord in plan.getCoords())
 		{
+			// A blocker with no piece on it takes the blast itself; shot glasses are left to their collectors.
 			Item target = getGridItem(coord.x, coord.y);
-			if (target != null && !target.isToBeRemoved() && !target.isInDestructible)
+			IBlocker blocker = getBlocker(coord.x, coord.y);
+			if (target == null && blocker != null && (coord.x != c || coord.y != r))
+			{
+				scoreCalculator.calculateBasicScoreForBlockerInDestructionPlan(plan, blocker);
+				damageBlocker(coord.x, coord.y, 1);
+			}
+			else if (target != null && !target.isToBeRemoved() && !target.isInDestructible && !ItemType.isShotGlass(target.special))
 			{
 				scoreCalculator.calculateBasicScoreForItemInDestructionPlan(plan, target);
 				addForRemoval(coord.x, coord.y);

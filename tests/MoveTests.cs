@@ -191,6 +191,33 @@ public class MoveTests : GameTest
     }
 
     [Fact]
+    public void AStripeHitsALoneCookieOnceAndPassesAShotGlassBy()
+    {
+        // Row stripes at (0,3) and (0,4), a 2-layer cookie alone at (4,4), a glass at (6,4).
+        string[] level = rows(4, "A231#1g31");
+        level[3] = "A23123123";
+        writeLevel(90, level, ",\"tileData\":{\"5\":[0,0],\"19\":[2]},\"orders\":[[17,1]]");
+        Board board = load(90);
+        IBlocker cookie = board.getBlocker(4, 4);
+        Item glass = board.getGridItem(6, 4);
+        board.addForRemoval(0, 4);
+        EngineHost.Frame(0.1f);
+        EngineHost.Frame(0.1f);
+        Assert.Equal(1, cookie.strength());
+        // Six fruits at 10 and the cookie at 100, each at the stripe's rate of 1.5.
+        Assert.Equal(240, ScoreHolder.inst.getScore());
+        Assert.Same(glass, board.getGridItem(6, 4));
+        Assert.Equal(1, gameMode().gmShotGlasses.GetRemainingOrders().Single().remain);
+
+        // The second stripe has fallen into (0,4).
+        board.addForRemoval(0, 4);
+        EngineHost.Frame(0.1f);
+        EngineHost.Frame(0.1f);
+        Assert.Null(board.getBlocker(4, 4));
+        Assert.Equal(480, ScoreHolder.inst.getScore());
+    }
+
+    [Fact]
     public void AWallBetweenTwoCellsStopsTheirSwap()
     {
         Board board = load(1);
