@@ -213,7 +213,8 @@ public partial class Board
 	}
 
 	/// <summary>
-	/// Each shot glass standing on a collector tile leaves the board. False when none stands on one.
+	/// Each shot glass standing on a collector tile leaves the board, scored as a collected item. False
+	/// when none stands on one.
 	/// </summary>
 	bool collectShotGlasses()
 	{
@@ -222,6 +223,7 @@ public partial class Board
 		{
 			Item item = getGridItem(coord.x, coord.y);
 			if (item == null || !ItemType.isShotGlass(item.special)) continue;
+			scoreCalculator.calculateScoreForCollectItem(coord.x, coord.y, ScoreCalculatorConfig.ShotGlasseScore);
 			addForRemoval(coord.x, coord.y);
 			collected = true;
 		}

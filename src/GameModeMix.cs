@@ -331,7 +331,9 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 		if (item.IsJamJarAndIsNotFull() || item is TempBubble) return;
 		int id = OrderCollectItemTypes.idOf(item);
 		(OrderCollectItemTypes.isOrderShotGlass(id) ? gmShotGlasses : gmOrder).collect(id);
-		if (item.IsJamJarAndIsFull()) Logic.inst.flyJarIcon(item, id);
+		if (!item.IsJamJarAndIsFull()) return;
+		m_board.scoreCalculator.calculateScoreForCollectItem(column, row, ScoreCalculatorConfig.JamJarScore);
+		Logic.inst.flyJarIcon(item, id);
 	}
 
 	/// <summary>

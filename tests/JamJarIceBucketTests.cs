@@ -148,6 +148,8 @@ public class JamJarIceBucketTests : GameTest
         for (int i = 0; i < 40 && !full.isDestroyed(); i++) EngineHost.Frame(0.05f);
         Assert.True(full.isDestroyed());
         Assert.True(empty.isDestroyed());
+        EngineHost.Frame(0.05f);
+        Assert.Contains(board.getGameView().popups, p => p.score == ScoreCalculatorConfig.JamJarScore && p.x == 2 && p.y == 8.5);
         GameModeMix mode = gameMode();
         Assert.Equal(new[] { 0, 1 }, mode.gmOrder.GetRemainingOrders().Select(o => o.remain));
         CollectionIconJamJar icon = GOUtils.UI_ROOT.GetComponentsInChildren<CollectionIconJamJar>().Single();
@@ -175,6 +177,7 @@ public class JamJarIceBucketTests : GameTest
         settle(board);
         Assert.True(first.isDestroyed());
         Assert.False(first.view.gameObject.activeSelf);
+        Assert.Contains(board.getGameView().popups, p => p.score == ScoreCalculatorConfig.ShotGlasseScore && p.x == 2 && p.y == 8.5);
         Assert.Same(second, board.getGridItem(6, 7));
         Assert.Equal(1, mode.gmShotGlasses.GetRemainingOrders().Single().remain);
         Assert.False(mode.isWon());
