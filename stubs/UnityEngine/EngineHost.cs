@@ -27,6 +27,7 @@ namespace UnityEngine
             s_objects.Clear();
             s_pendingDestroys.Clear();
             Time.reset();
+            Random.reset();
             Resources.reset();
             PlayerPrefs.restoreSaved();
         }

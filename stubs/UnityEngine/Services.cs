@@ -37,9 +37,13 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random s_random = new System.Random(12345);
+        const int StartSeed = 12345;
+        static System.Random s_random = new System.Random(StartSeed);
 
         public static void InitState(int seed) { s_random = new System.Random(seed); }
+
+        /// <summary>Starts the draws afresh, as a new start of the engine does.</summary>
+        internal static void reset() { s_random = new System.Random(StartSeed); }
 
         /// <summary>Leaves out the maximum.</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
