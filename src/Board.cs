@@ -446,6 +446,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 	public void tick(float deltaTime)
 	{
 		_fallBlocking.tick(deltaTime);
+		bool held = isHeldUnstable();
 		List<Removal> due = new List<Removal>();
 		foreach (Removal removal in m_removals)
 		{
@@ -457,17 +458,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		{
 			removeAt(removal.column, removal.row);
 		}
-		if (!isFallingPrevented())
-		{
-			for (int c = 0; c < WIDTH; c++)
-			{
-				foreach (FallingColumn fc in m_fallingColumns[c])
-				{
-					fc.settle(this);
-				}
-			}
-			if (spawnerManager != null) spawnerManager.FillGapsBelowSpawnerBySpawningNewItems();
-		}
+		fall();
 		for (int r = 0; r < height; r++)
 		{
 			for (int c = 0; c < WIDTH; c++)
@@ -480,7 +471,25 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 			if (companion.lifeTicks > 0 && --companion.lifeTicks == 0) addForRemoval(companion.column, companion.row);
 		}
 		pollUnstabilityClients();
+		// When the last client lets go, the board fills before it settles.
+		if (held && !isHeldUnstable()) fall();
 		settleMove(due.Count > 0);
+	}
+
+	/// <summary>
+	/// Unless falling is held, items fall into the gaps and the level's spawners fill those left.
+	/// </summary>
+	void fall()
+	{
+		if (isFallingPrevented()) return;
+		for (int c = 0; c < WIDTH; c++)
+		{
+			foreach (FallingColumn fc in m_fallingColumns[c])
+			{
+				fc.settle(this);
+			}
+		}
+		if (spawnerManager != null) spawnerManager.FillGapsBelowSpawnerBySpawningNewItems();
 	}
 
 	/// <summary>
@@ -538,10 +547,10 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 		if (item.removeBlockersOnDestroy) hitIceBucketsBeside(c, r);
 		IDestructionPlan plan = item.getDestructionPlan();
 		if (plan == null) return;
-		enterCompanion(plan);
 		foreach (IntCoord coord in plan.getCoords())
 		{
-			// A blocker with no piece on it takes the blast itself; shot glasses are left to their collectors.
+			// A blocker with no piece on it takes the blast itself, and a locked piece loses its lock
+			// and keeps its cell; shot glasses are left to their collectors.
 			Item target = getGridItem(coord.x, coord.y);
 			IBlocker blocker = getBlocker(coord.x, coord.y);
 			if (target == null && blocker != null && (coord.x != c || coord.y != r))
@@ -549,27 +558,36 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 				scoreCalculator.calculateBasicScoreForBlockerInDestructionPlan(plan, blocker);
 				damageBlocker(coord.x, coord.y, 1);
 			}
+			else if (target != null && target.hasLock() && !target.isToBeRemoved())
+			{
+				scoreCalculator.calculateBasicScoreForLockInDestructionPlan(plan, coord.x, coord.y, (int)BoardEnum.LOCK_A);
+				breakItemLock(target, 1);
+			}
 			else if (target != null && !target.isToBeRemoved() && !target.isInDestructible && !ItemType.isShotGlass(target.special))
 			{
 				scoreCalculator.calculateBasicScoreForItemInDestructionPlan(plan, target);
 				addForRemoval(coord.x, coord.y);
 			}
 		}
+		enterCompanion(plan, c, r);
 	}
 
 	/// <summary>
-	/// The companion of a bubble's plan drops into the lowest empty cell of its column, as a spawned
-	/// piece does; that of a bubble pair's plan takes the cell its bubble left. It lives for its life
-	/// ticks, then goes with a blast of its own.
+	/// The companion of a bubble's plan drops into the lowest empty cell of the column the bubble went
+	/// off in, as a spawned piece does; that of a bubble pair's plan takes the cell its bubble left. It
+	/// lives for its life ticks, then goes with a blast of its own.
 	/// </summary>
-	void enterCompanion(IDestructionPlan plan)
+	void enterCompanion(IDestructionPlan plan, int c, int r)
 	{
 		DPlan_Bubble bubble = plan as DPlan_Bubble;
 		Item companion = bubble != null ? bubble.companion : plan is DPlan_Bomb_5x5 ? ((DPlan_Bomb_5x5)plan).companion : null;
 		if (companion == null) return;
-		int c = companion.column;
-		int r = companion.row;
-		if (bubble != null)
+		if (bubble == null)
+		{
+			c = companion.column;
+			r = companion.row;
+		}
+		else
 		{
 			FallingColumn fc = getFallingColumnByCoordinate(c, r);
 			if (fc == null) return;
@@ -845,6 +863,11 @@ public class FallBlocking
 	public void tick(float deltaTime)
 	{
 		m_blockers.RemoveAll(b => (b.timeLeft -= deltaTime) <= 0);
+	}
+
+	public bool isBlocking()
+	{
+		return m_blockers.Count > 0;
 	}
 }
 

@@ -70,6 +70,15 @@ public partial class Board
 	}
 
 	/// <summary>
+	/// The board, changed other than by a swap (a booster), settles as it does after a move.
+	/// </summary>
+	public void settle()
+	{
+		m_matchWaves = 0;
+		m_settling = true;
+	}
+
+	/// <summary>
 	/// A piece that lines up by colour: coloured, not a jar or a bee, not already going.
 	/// </summary>
 	Item matchable(int c, int r)
@@ -201,11 +210,12 @@ public partial class Board
 	/// <summary>
 	/// The settle step after removals and falls: while a move is under way, shot glasses that stand on
 	/// a collector are taken and new lines match again; with neither, nothing removed this frame, no
-	/// bubble's companion waiting for its blast and no client holding the board, the board is stable.
+	/// fall held, no bubble's companion waiting for its blast and no client holding the board, the
+	/// board is stable.
 	/// </summary>
 	void settleMove(bool removedThisFrame)
 	{
-		if (!m_settling || m_removals.Count > 0 || removedThisFrame || isFallingPrevented() || isHeldUnstable()
+		if (!m_settling || m_removals.Count > 0 || removedThisFrame || isFallingPrevented() || _fallBlocking.isBlocking() || isHeldUnstable()
 			|| getAllItems().Exists(item => item is TempBubble)) return;
 		if (collectShotGlasses() | matchLines()) return;
 		m_settling = false;

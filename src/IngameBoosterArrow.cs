@@ -134,6 +134,7 @@ public class IngameBoosterArrow : IngamePowerUp {
             // A locked item stays at the head of the list and is retried on a later tick, so
             // nothing behind it is cleared until it can be damaged.
             if (curItem.hasDependent || curItem.hasLock() || curItem.hasMineBug()) {
+                if (curItem.hasLock()) _board.scoreCalculator.calculateBasicScoreForBoosterAffectLock(curItem.column, curItem.row, (int)BoardEnum.LOCK_A);
                 _board.breakItemLock(curItem, curItem.numLocks);
             } else {
                 damageItem(curItem, 0);

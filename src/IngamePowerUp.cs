@@ -86,6 +86,7 @@ public abstract class IngamePowerUp : ITickable
 	/// </summary>
 	protected void damageItem(Item item, float delay)
 	{
+		_board.scoreCalculator.calculateBasicScoreForBoosterAffectItem(item);
 		_board.addForRemoval(item.column, item.row, delay);
 	}
 
@@ -95,7 +96,7 @@ public abstract class IngamePowerUp : ITickable
 	protected void damageBlocker(IBlocker blocker, int damage, bool includeIndestructible)
 	{
 		if (blocker.isIndestructible && !includeIndestructible) return;
-		_board.scoreCalculator.calculateBasicScoreForBlockerMatchN(blocker, 1);
+		_board.scoreCalculator.calculateBasicScoreForBoosterAffectBlocker(blocker);
 		_board.damageBlocker(blocker.column, blocker.row, damage < 0 ? 1 : damage);
 	}
 
@@ -116,12 +117,14 @@ public abstract class IngamePowerUp : ITickable
 	}
 
 	/// <summary>
-	/// The booster has done its job: one is taken from the player's stock and counted as spent.
+	/// The booster has done its job: one is taken from the player's stock and counted as spent, and
+	/// the board settles as after a move.
 	/// </summary>
 	protected void MarkSuccessfullyConsumed()
 	{
 		_isPerforming = false;
 		m_consumed = true;
+		_board.settle();
 		PlayerData.addItemBalance(_id, -1);
 		FruitScootBooster.add(_id);
 	}

@@ -162,6 +162,23 @@ public class JamJarIceBucketTests : GameTest
     }
 
     [Fact]
+    public void AJarCollectedAtTheBottomLeavesAFullBoardWhoseNewLineMatchesInTheSameMove()
+    {
+        // Swapping (2,0) and (2,1) lines up colour 1 on the top row; the jar at (4,8) is collected and the
+        // colour-1 piece above it falls between two others of colour 1.
+        writeLevel(92, new[] { "113412341", "341234123", "123412341", "341234123", "123412341", "341234123", "123412341", "341214123", "4131j1341" },
+            fourColours(92, 20));
+        Board board = load(92);
+        ItemJamJar jar = (ItemJamJar)board.getGridItem(4, 8);
+        Item above = board.getGridItem(4, 7);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 0, 2, 1));
+        settle(board);
+        Assert.True(jar.isDestroyed());
+        Assert.True(above.isDestroyed());
+        Assert.Equal(81, board.getAllItems().Count);
+    }
+
+    [Fact]
     public void AShotGlassBroughtDownOntoACollectorLeavesTheBoardAndCountsForItsOrder()
     {
         // Glasses at (2,7) and (6,6) over collectors at (2,8) and (6,8); swapping (3,7) and (4,7) lines up the
@@ -215,10 +232,11 @@ public class JamJarIceBucketTests : GameTest
             Utils.DecodeCoord(key, out c, out r, 9);
             return board.getGridItem(c, r);
         }).ToList();
-        // 25 pieces per colour-2 bucket: the 23 plain ones, then the stripe, then the bubble; the swirl, the
-        // butterfly and the popsicles stay, the colour-2 popsicle (2,8) above all.
+        // 25 pieces per colour-2 bucket: the 22 plain ones, then the stripe, then the bubbles (the companion of
+        // the one that went off, at (4,7), and the one at (6,8)); the swirl, the butterfly and the popsicles
+        // stay, the colour-2 popsicle (2,8) above all.
         Assert.Equal(25, targets.Distinct().Count());
-        Assert.Equal(23, targets.Count(t => t.special == ItemType.NOT_SPECIAL));
+        Assert.Equal(22, targets.Count(t => t.special == ItemType.NOT_SPECIAL));
         Assert.Equal(new[] { ItemType.COLOR_FRUIT_1, ItemType.BUTTERFLY, ItemType.POPSICLE_LIFE, ItemType.POPSICLE_LIFE },
             board.getAllItems().Except(targets).Select(i => i.special).OrderBy(s => s));
         Assert.DoesNotContain(board.getGridItem(2, 8), targets);

@@ -191,21 +191,24 @@ public class MoveTests : GameTest
     }
 
     [Fact]
-    public void AStripeHitsALoneCookieOnceAndPassesAShotGlassBy()
+    public void AStripeHitsALoneCookieOnceUnlocksALockedPieceAndPassesAShotGlassBy()
     {
-        // Row stripes at (0,3) and (0,4), a 2-layer cookie alone at (4,4), a glass at (6,4).
-        string[] level = rows(4, "A231#1g31");
+        // Row stripes at (0,3) and (0,4), a locked piece at (2,4), a 2-layer cookie alone at (4,4), a glass at (6,4).
+        string[] level = rows(4, "A2%1#1g31");
         level[3] = "A23123123";
         writeLevel(90, level, ",\"tileData\":{\"5\":[0,0],\"19\":[2]},\"orders\":[[17,1]]");
         Board board = load(90);
         IBlocker cookie = board.getBlocker(4, 4);
         Item glass = board.getGridItem(6, 4);
+        Item locked = board.getGridItem(2, 4);
         board.addForRemoval(0, 4);
         EngineHost.Frame(0.1f);
         EngineHost.Frame(0.1f);
         Assert.Equal(1, cookie.strength());
-        // Six fruits at 10 and the cookie at 100, each at the stripe's rate of 1.5.
-        Assert.Equal(240, ScoreHolder.inst.getScore());
+        Assert.Same(locked, board.getGridItem(2, 4));
+        Assert.False(locked.hasLock());
+        // Five fruits at 10, the lock at 100 and the cookie at 100, each at the stripe's rate of 1.5.
+        Assert.Equal(375, ScoreHolder.inst.getScore());
         Assert.Same(glass, board.getGridItem(6, 4));
         Assert.Equal(1, gameMode().gmShotGlasses.GetRemainingOrders().Single().remain);
 
@@ -214,7 +217,7 @@ public class MoveTests : GameTest
         EngineHost.Frame(0.1f);
         EngineHost.Frame(0.1f);
         Assert.Null(board.getBlocker(4, 4));
-        Assert.Equal(480, ScoreHolder.inst.getScore());
+        Assert.Equal(615, ScoreHolder.inst.getScore());
     }
 
     [Fact]
@@ -487,6 +490,16 @@ public class MoveTests : GameTest
         EngineHost.Run(3.1f, 0.1f);
         Assert.True(companion.isDestroyed());
         Assert.Contains("removeItem 3,8", m_recorder.heard);
+
+        // A bubble made at (4,4) and swapped into a line at (5,4): its companion comes down column 5.
+        writeLevel(92, rows(4, "2331b1221"));
+        board = load(92);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(4, 4, 5, 4));
+        EngineHost.Frame(0.1f);
+        companion = board.getAllItems().OfType<TempBubble>().Single();
+        Assert.Equal(5, companion.column);
+        EngineHost.Run(4f, 0.1f);
+        Assert.True(companion.isDestroyed());
     }
 
     [Fact]

@@ -110,6 +110,34 @@ public class SpawnerBoosterTests : GameTest
     }
 
     [Fact]
+    public void TheArrowScoresEachPieceBlockerAndLockItHitsThenTheBoardSettlesAsAfterAMoveAndEndsTheLevel()
+    {
+        // Row 4 holds a cookie at (2,4), a locked piece at (4,4) and the one colour-1 piece that the order
+        // asks for at (8,4); once the row is gone, colour 1 lines up from (0,3) to (0,5).
+        writeLevel(93, new[] { "123412341", "341234123", "123412341", "141234123", "23#4%2341", "141234123", "323412341", "341234123", "123412341" },
+            fourColours(93, 20) + ",\"tileData\":{\"5\":[0,0],\"19\":[1]},\"orders\":[[1,1]]");
+        Board board = start(93);
+        List<Item> line = new[] { board.getGridItem(0, 2), board.getGridItem(0, 3), board.getGridItem(0, 5) }.ToList();
+        IngamePowerUp arrow = Logic.inst.useBoosterArrow();
+        BoosterArrow view = UnityEngine.Object.FindObjectOfType<BoosterArrow>();
+        view._animation.AddClip(new AnimationClip { length = 1f }, "arrowAnimation");
+        Logic.inst.boardPressed(new IntCoord(4, 4));
+        EngineHost.Frame(0.02f);
+        Logic.inst.boardReleased(new IntCoord(4, 4));
+        view.arrow_transform.localPosition = LayoutHelper.GetItemLocalPositionFromGrid(new IntCoord(8, 4));
+        for (int i = 0; i < 50 && !arrow.isDone(); i++)
+            EngineHost.Frame(0.02f);
+        EngineHost.Frame(0.02f);
+        // Eight pieces at 10, the cookie at 100 and the lock at 100.
+        Assert.Equal(280, ScoreHolder.inst.getScore());
+
+        EngineHost.Run(3f, 0.02f);
+        Assert.All(line, item => Assert.True(item.isDestroyed()));
+        Assert.Equal(GameState.STATE_GAME_OVER, Logic.inst.state);
+        Assert.True(gameMode().isWon());
+    }
+
+    [Fact]
     public void PuttingTheArrowAwayUnusedUnlocksTheBoardKeepsTheBoosterAndTakesTheArrowOff()
     {
         Board board = start(23);
