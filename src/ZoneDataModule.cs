@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Per-zone unlock progress: enter and complete times plus who helped unlock the next zone. Saved
@@ -215,7 +216,8 @@ public class ZoneDataModule
 
 		/// <summary>
 		/// Ids and times are written as strings; fromHashTable parses them back with int.Parse and
-		/// double.Parse.
+		/// double.Parse. Times are written culture-invariantly; a decimal comma from an older save
+		/// reads as the point.
 		/// </summary>
 		public Hashtable toHashTable()
 		{
@@ -240,8 +242,8 @@ public class ZoneDataModule
 			hashData["zoneId"] = m_zoneId.ToString();
 			hashData["allContributeFriend"] = arrFriend;
 			hashData["allContributeAnimal"] = arrAnimal;
-			hashData["enterZoneTime"] = m_enterZoneTime.ToString();
-			hashData["completeZoneTime"] = m_completeZoneTime.ToString();
+			hashData["enterZoneTime"] = m_enterZoneTime.ToString(CultureInfo.InvariantCulture);
+			hashData["completeZoneTime"] = m_completeZoneTime.ToString(CultureInfo.InvariantCulture);
 			return hashData;
 		}
 
@@ -251,10 +253,10 @@ public class ZoneDataModule
 				m_zoneId = int.Parse(hashTable["zoneId"].ToString());
 
 			if (hashTable.ContainsKey("enterZoneTime"))
-				m_enterZoneTime = double.Parse(hashTable["enterZoneTime"].ToString());
+				m_enterZoneTime = double.Parse(hashTable["enterZoneTime"].ToString().Replace(',', '.'), CultureInfo.InvariantCulture);
 
 			if (hashTable.ContainsKey("completeZoneTime"))
-				m_completeZoneTime = double.Parse(hashTable["completeZoneTime"].ToString());
+				m_completeZoneTime = double.Parse(hashTable["completeZoneTime"].ToString().Replace(',', '.'), CultureInfo.InvariantCulture);
 
 			// Both lists are cleared even when their keys are absent, so a load always replaces
 			// them. Scalar fields keep their old values if their key is missing.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -149,6 +150,31 @@ public class ZoneTests : GameTest
         module.mergeHashTable(remote(2, enter, 0, "d"));
         Assert.Equal(2, module.getCurrentZoneWithOutCheck());
         Assert.Equal(new[] { 2 }, module.m_allZoneData.Select(z => z.getZoneId()));
+    }
+
+    [Fact]
+    public void ZoneTimesSavedUnderADecimalCommaReadTheSameUnderAnotherCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            player(1);
+            PlayerData.TheZoneDataModule.setCompleteZone(1);
+            double complete = PlayerData.TheZoneDataModule.getZoneData(1).getCompleteZoneTime();
+            string saved = PlayerPrefs.GetString("PlayerData_ZoneData");
+            // A save that a device with a decimal comma wrote before times were kept invariant.
+            Hashtable older = remote(1, 45000.25, 45001.5);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(complete, new ZoneDataModule((Hashtable)JSON.JsonDecode(saved)).getZoneData(1).getCompleteZoneTime());
+            PlayerPrefs.SetString("PlayerData_ZoneData", JSON.JsonEncode(older));
+            Assert.Equal(45000.25, PlayerData.TheZoneDataModule.getZoneData(1).getEnterZoneTime());
+            Assert.Equal(45001.5, PlayerData.TheZoneDataModule.getZoneData(1).getCompleteZoneTime());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
