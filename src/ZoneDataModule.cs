@@ -123,7 +123,8 @@ public class ZoneDataModule
 			if (zone == null || nextZone == null || !nextZone.opened || !isCompleted())
 				return 24;
 
-			DateTime enterZoneTime = DateTime.FromOADate(m_enterZoneTime);
+			// An unset enter time counts as entered now, as in hoursAfterEnterZone.
+			DateTime enterZoneTime = m_enterZoneTime > 0 ? DateTime.FromOADate(m_enterZoneTime) : DateTime.Now;
 			DateTime completeZoneTime = DateTime.FromOADate(m_completeZoneTime);
 
 			TimeSpan k = DateTime.Now - enterZoneTime;
@@ -146,7 +147,7 @@ public class ZoneDataModule
 			if (!isCompleted() || zone == null)
 				return 0;
 
-			DateTime enterZoneTime = DateTime.FromOADate(m_enterZoneTime);
+			DateTime enterZoneTime = m_enterZoneTime > 0 ? DateTime.FromOADate(m_enterZoneTime) : DateTime.Now;
 			TimeSpan k = DateTime.Now - enterZoneTime;
 			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - k.TotalHours;
 			return leftHours1;

@@ -124,6 +124,17 @@ public class ZoneTests : GameTest
     }
 
     [Fact]
+    public void AZoneThatProgressPassedCountsAsCompletedNowWithoutAnEnterTime()
+    {
+        player(4, 1, 2, 3, 4);
+        Assert.Equal(2, PlayerData.TheZoneDataModule.CurrentZone);
+        ZoneDataModule.ZoneData passed = PlayerData.TheZoneDataModule.getZoneData(1);
+        Assert.True(passed.isCompleted());
+        Assert.Equal(0, passed.getEnterZoneTime());
+        Assert.InRange(passed.getLeftlockHours(), 23.9, 24);
+    }
+
+    [Fact]
     public void ZoneProgressIsSavedLoadedAndMergedWithTheServerCopy()
     {
         player(1);
