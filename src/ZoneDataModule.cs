@@ -554,6 +554,7 @@ public class ZoneDataModule
 						previousZoneData.fillContributeAnimals();
 					}
 				}
+				saveZoneUnlockData();
 			}
 			
 			return m_currentZone; 
