@@ -8,7 +8,7 @@ public class TextureFramePlayer : MonoBehaviour
     /// <summary>
     /// One texture is reused and reloaded from the pack's JPG bytes on each frame change.
     /// </summary>
-    protected Texture2D m_texture = new Texture2D(10, 10, TextureFormat.RGB24, false);
+    protected Texture2D m_texture;
     public float frameDelta = 0.2f;
     protected float m_delta = 0;
     protected int m_currentFrame;
@@ -22,6 +22,12 @@ public class TextureFramePlayer : MonoBehaviour
     public Texture2D texture
     {
         get { return m_texture; }
+    }
+
+    private void Awake()
+    {
+        // The engine refuses to create a texture while a component is constructed.
+        m_texture = new Texture2D(10, 10, TextureFormat.RGB24, false);
     }
 
     private void OnDestroy()
