@@ -107,10 +107,10 @@ public class WELVINOTutorialEventData: WELVINOEventData
 		}
 		
 		string num = string.Empty;
-		// The shown number is one-based and offset by the splash count, but the padding check uses
-		// the raw index.
+		// The shown number is one-based and offset by the splash count; below 10 it gets a leading
+		// zero.
 		int num2 = TutorialConstants.Splashs.Length + index + 1;
-		if(index > 9){
+		if(num2 > 9){
 			num = num2 + "_";	
 		}else{
 			num = "0" + num2 + "_";	
