@@ -28,20 +28,28 @@ public class TextureFramePackGenerator : MonoBehaviour
     {
         var texture = new Texture2D(10, 10, TextureFormat.RGB24, false);
         var pack = new TextureFramePack();
-        for (int i = 0; i < frameCount; i++) 
+        try
         {
-            // Keeps every frameStep-th frame, e.g. step 2 over 10 frames keeps indices 0, 2, 4, 6,
-            // 8.
-            if (i % frameStep != 0)
+            for (int i = 0; i < frameCount; i++) 
             {
-                continue;
+                // Keeps every frameStep-th frame, e.g. step 2 over 10 frames keeps indices 0, 2, 4, 6,
+                // 8.
+                if (i % frameStep != 0)
+                {
+                    continue;
+                }
+                // Source files are numbered from 1, so index 0 reads file 1.
+                var filePath = string.Format(filePathFormat, i+1);
+                var data = File.ReadAllBytes(filePath);
+                // The decoded texture is not used afterwards; raw file bytes are what get packed.
+                texture.LoadImage(data);
+                pack.addFrameByteData(data);
             }
-            // Source files are numbered from 1, so index 0 reads file 1.
-            var filePath = string.Format(filePathFormat, i+1);
-            var data = File.ReadAllBytes(filePath);
-            // The decoded texture is not used afterwards; raw file bytes are what get packed.
-            texture.LoadImage(data);
-            pack.addFrameByteData(data);
+        }
+        finally
+        {
+            // A missing source file throws above; the texture goes either way.
+            DestroyImmediate(texture);
         }
 
         var outputFileInfo = new FileInfo(outputPath);
@@ -49,7 +57,6 @@ public class TextureFramePackGenerator : MonoBehaviour
         {
             Directory.CreateDirectory(outputFileInfo.DirectoryName);
         }
-        DestroyImmediate(texture);
         pack.saveToFile(outputPath);
     }
 }
