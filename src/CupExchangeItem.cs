@@ -7,6 +7,8 @@ using UnityEngine;
 public class CupExchangeItem : TableItem
 {
     private CupExchangeInfo m_info;
+    // The drinks' own atlas, which holds every level's drink, so each slot can go back to it from gray.
+    private UIAtlas m_drinkAtlas;
 
 
     // Constructor------
@@ -18,6 +20,7 @@ public class CupExchangeItem : TableItem
     {
         // Drag-start handlers close any open tip, so scrolling the list also dismisses it.
         UIEventListener listener = transform.FindChild("Drinks/1/Drink").GetComponent<UIEventListener>();
+        m_drinkAtlas = listener.GetComponent<UISprite>().atlas;
         listener.onClick += OnClickCupA;
         listener.onDragStart += OnDragStart;
 
@@ -79,20 +82,10 @@ public class CupExchangeItem : TableItem
 
             // star-info
             starNum = CupExchangeProxy.getInstance().GetLevelStarNum(level);
-            // These checks only hide stars and never show them again, so a reused row can keep
-            // stars hidden from earlier data.
-            if (starNum < 3)
-            {
-                trans.FindChild("Star_all/Star_3").gameObject.SetActive(false);
-            }
-            if (starNum < 2)
-            {
-                trans.FindChild("Star_all/Star_2").gameObject.SetActive(false);
-            }
-            if (starNum < 1)
-            {
-                trans.FindChild("Star_all/Star_1").gameObject.SetActive(false);
-            }
+            // Each star is shown or hidden anew, so a reused row shows the stars of its new data.
+            trans.FindChild("Star_all/Star_3").gameObject.SetActive(starNum >= 3);
+            trans.FindChild("Star_all/Star_2").gameObject.SetActive(starNum >= 2);
+            trans.FindChild("Star_all/Star_1").gameObject.SetActive(starNum >= 1);
 
             sprite = trans.FindChild("Drink").GetComponent<UISprite>();
             sprite.spriteName = "Drink_" + level;
@@ -102,6 +95,10 @@ public class CupExchangeItem : TableItem
             {
                 rewardAvailable = false;
                 sprite.atlas = CupExchangeProxy.getInstance().Dialog.GrayAtlas.GetComponent<UIAtlas>();
+            }
+            else
+            {
+                sprite.atlas = m_drinkAtlas;
             }
         }
 
@@ -155,6 +152,8 @@ public class CupExchangeItem : TableItem
 
     private void _showCupTip(int idx)
     {
+        // A drink slot past the entry's levels shows no level, so its tap opens no tip.
+        if (idx > m_info.levelList.Count) { return; }
         CupExchangeProxy.getInstance().Dialog.ShowTip_Cup(transform.FindChild("TipsAnchor/T" + idx), m_info.levelList[idx - 1]);
     }
 
@@ -175,6 +174,8 @@ public class CupExchangeItem : TableItem
 
     private void OnClickReward(GameObject go)
     {
+        // A tap while a request is out waits for its answer, so one claim is sent at a time.
+        if (CupExchangeProxy.getInstance().IsLoading()) { return; }
         bool rewardAvailable = true;
         // Checks every level in the list, not only the three shown, so it can differ from the
         // state drawn by _initialize.
@@ -191,8 +192,8 @@ public class CupExchangeItem : TableItem
         {
             CupExchangeProxy.getInstance().Dialog.CloseTip();
 
-            // Subscribes before sending the request so the response cannot arrive unheard; each
-            // click that passes the check adds another listener until a response removes one.
+            // Subscribes before sending the request so the response cannot arrive unheard; the
+            // response removes the listener.
             Messenger.AddListener<bool>("cup exchange claim reward", OnGetClaimResponse);
 
             CupExchangeProxy.getInstance().RequestClaimReward(m_info.idx);

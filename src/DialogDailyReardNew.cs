@@ -109,9 +109,8 @@ public class DialogDailyReardNew : SoundDialog
             DailyRewardBtn rewardBtn = rewardObj.GetComponent<DailyRewardBtn>();
             if (rewardBtn != null)
             {
-                // Adds the handler again on every refresh, so the card's OnClaim may hold several
-                // copies.
-                rewardBtn.OnClaim += OnClaim;
+                // Set, not added, so a card holds one handler however often the dialog refreshes.
+                rewardBtn.OnClaim = OnClaim;
                 rewardBtn.SetDay(vo._signDays);
                 rewardBtn.SetReward(vo);
                 if (vo._status == RewardCardStatus.Claimable)

@@ -111,8 +111,8 @@ public class DialogMultiFriendSelector : SoundDialog
 		// The listener is added before the fetch starts so a failure raised during the fetch call
 		// still sets the flag.
 		Messenger.AddListener("failed fetch invitable friends", OnFailedFetchData);
-		FBProxy.inst.FetchInvitableFriends();
 		m_isFailedFetchData = false;
+		FBProxy.inst.FetchInvitableFriends();
 		// Kept so onClose can stop the wait loop and setup cannot run on a closed dialog.
 		r_coDataReady = StartCoroutine(OnFriendsDataReady());
 		base.Show();
@@ -255,8 +255,8 @@ public class DialogMultiFriendSelector : SoundDialog
 			m_allCheckBox.value = false;
 			OnToggleValueChanged();
 			m_listInDisplayFriend.Clear();
-			// The table is bound to this list by reference, so later Clear calls here also empty
-			// the subclass's list.
+			// Subclasses hand out a copy (GetRange) and the table keeps none, so the Clear calls
+			// here leave the subclass's own lists whole.
 			m_listInDisplayFriend = GetNoFilteredFriendsInCurrTab();
 			RefreshTable(m_listInDisplayFriend);
 			m_allCheckBox.value = true;
@@ -301,7 +301,7 @@ public class DialogMultiFriendSelector : SoundDialog
 		}
 		m_allCheckBox.value = false;
 		// This empties whatever list is currently displayed, which after an empty search is the
-		// unfiltered list itself.
+		// copy of the unfiltered list handed out before, not the subclass's own list.
 		m_listInDisplayFriend.Clear();
 		string text = m_searchBar.value;
 		text = text.Trim().ToLower();

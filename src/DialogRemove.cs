@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Closing this dialog always puts the game back into the preparation state, re-entering the board
+/// Closing this dialog puts a running level back into the preparation state, re-entering the board
 /// after a 0.3 second delay.
 /// </summary>
 public class DialogRemove : MonoDialog
@@ -12,7 +12,7 @@ public class DialogRemove : MonoDialog
 		{
 			Logic.inst.setState(GameState.STATE_GAME_PREPARE);
 		}
-		Logic.inst.getBoard().setBoardEnterAnimDelay(0.3F);
+		if (Logic.inst) Logic.inst.getBoard().setBoardEnterAnimDelay(0.3F);
 		base.onClose();
 	}
 }

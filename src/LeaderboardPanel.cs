@@ -189,6 +189,11 @@ public class LeaderboardPanel : MonoBehaviour
     //获取GFC排行榜失败
     public void onGetGFCRankFailed(string error)
     {
+        // Ends the wait in loadData: the table stays empty, the loading icon goes and scrolling
+        // comes back; the next refresh asks again.
+        StopCoroutine(r_coDataReady);
+        ScrollView.enabled = true;
+        loadingIcon.SetActive(false);
     }
 
     #endregion
@@ -212,7 +217,8 @@ public class LeaderboardPanel : MonoBehaviour
         loadingIcon.SetActive(true);
         getGFCRank(challenge.challengeIndex);
 
-        // Waits one frame at a time until onGetGFCRankSucceed sets isDataReady.
+        // Waits one frame at a time until onGetGFCRankSucceed sets isDataReady; a failure stops this
+        // wait in onGetGFCRankFailed.
         while (!isDataReady)
         {
             yield return null;

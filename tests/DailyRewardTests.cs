@@ -217,6 +217,32 @@ public class DailyRewardTests : GameTest
     }
 
     [Fact]
+    public void AfterAFailedSignInATapOnTodaysCardSendsOneClaim()
+    {
+        startApp();
+        run(0.5f);
+        weekPlan().onClose();
+        var dialog = (DialogDailyReardNew)DialogManager.inst.showDialog("DialogDailyReardNew");
+        run(0.2f);
+        var today = field<List<GameObject>>(dialog, "m_rewardObjs")[0].GetComponent<DailyRewardBtn>();
+        GameServer.reachable = false;
+        today.OnClickBtn();
+        run(0.1f);
+        GameServer.reachable = true;
+        int refused = 0;
+        Action onRefused = () => refused++;
+        DailyRewardProxyNew.getInstance().OnSignUpFailAction += onRefused;
+        try
+        {
+            today.OnClickBtn();
+            run(0.1f);
+        }
+        finally { DailyRewardProxyNew.getInstance().OnSignUpFailAction -= onRefused; }
+        Assert.Single(queued("check_in"));
+        Assert.Equal(0, refused);
+    }
+
+    [Fact]
     public void AnUnreachableServerOpensNothingAtTheStartAndTheWeekPlanShowsTheConnectionMessage()
     {
         GameServer.reachable = false;

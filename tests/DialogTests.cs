@@ -117,6 +117,17 @@ public class DialogTests : GameTest
     }
 
     [Fact]
+    public void TheRemoveDialogClosesWhereNoLevelRuns()
+    {
+        startApp();
+        MonoDialog dialog = DialogManager.inst.showDialog("DialogRemove");
+        dialog.onClose();
+        EngineHost.Frame(0.02f);
+        Assert.True(dialog == null);
+        Assert.False(DialogManager.inst.checkHasCurrDialog());
+    }
+
+    [Fact]
     public void DailyRewardTutorialPointsAtTheButtonAndGoesOnItsClick()
     {
         startApp();

@@ -239,6 +239,29 @@ public class SocialTests : GameTest
         }
     }
 
+    [Fact]
+    public void AFailedLeaderboardRequestEndsTheLoadingAndTheNextChallengeLoads()
+    {
+        FB.signIn("me");
+        GameServer.setChallengePlayer(3, "c", "Cat", "en_AU", 0, 0);
+        GameServer.reachable = false;
+        var board = prefab<DialogLeaderBoard>(null, null);
+        setRow(field<LeaderboardPanel>(board, "leaderboardPanel"), "cardPerfab", typeof(CardItem));
+        setRow(field<ChallengeCupsList>(board, "challengeCupsList"), "m_cupPrefab", typeof(LeaderBoardCupView));
+        var dialog = (DialogLeaderBoard)DialogManager.inst.showDialog("DialogLeaderBoard", 2);
+        var panel = field<LeaderboardPanel>(dialog, "leaderboardPanel");
+        frames(2);
+        Assert.False(field<GameObject>(panel, "loadingIcon").activeSelf);
+        Assert.True(field<UIScrollView>(panel, "ScrollView").enabled);
+        Assert.Empty(rankRows(panel));
+
+        GameServer.reachable = true;
+        dialog.getCupItem(3).gameObject.SendMessage("OnClick");
+        frames(2);
+        Assert.Equal(new[] { "1 Cat --", "51 me --" }, rankRows(panel));
+        dialog.OnCloseBtnClick();
+    }
+
     static Transform cupRow(DialogCupExchange dialog, int i)
     {
         return field<UITablePlus>(dialog, "m_exchangeTable").items[i].transform;
@@ -297,6 +320,15 @@ public class SocialTests : GameTest
         frames(15);
         Assert.False(tip.Find("PlayBtn").gameObject.activeSelf);
         Assert.Equal("cup_exchange_tip_level", tip.Find("Desc").GetComponent<UILabel>().text);
+
+        // A row of two levels: a tap on its unused third drink opens no tip and fails nowhere.
+        ((CupExchangeInfo)table.items[1].data).levelList.RemoveAt(2);
+        var log = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(log);
+        try { cupRow(dialog, 1).Find("Drinks/3/Drink").gameObject.SendMessage("OnClick"); }
+        finally { Console.SetOut(old); }
+        Assert.DoesNotContain("Exception", log.ToString());
         dialog.onClose();
     }
 }
