@@ -64,7 +64,7 @@ public class AcornFlyEffectMgr : MonoBehaviour
 	private void GenerateAcorn()
 	{
 		MapUI ui = GOUtils.FindComponent<MapUI>("MapWidget", GOUtils.UI_ROOT_CONTAIN);
-		Vector3 endPos = ui.GetAcornFlyPos();
+		Vector3 endPos = ui != null ? ui.GetAcornFlyPos() : Vector3.zero;
 		
 		m_startPosLeft = m_leftObj.transform.position;
 		m_startPosRight = m_rightObj.transform.position;

@@ -133,9 +133,11 @@ public class DailyRewardBtn : MonoBehaviour {
   private void SetStatus(RewardCardStatus status)
   {
     m_status = status;
-    // The base is reset to white on every call, but the reward icon colours are only set in the
-    // locked branch.
+    // The base and the reward icons are reset to white on every call; the locked branch then halves
+    // the icons' alpha.
     m_baseSprite.color = Color.white;
+    m_rewardSprite1.color = Color.white;
+    m_rewardSprite2.color = Color.white;
     Color itemColor = Color.white;
     itemColor.a = 0.5f;
 

@@ -50,7 +50,7 @@ public class DrinkMgr : MonoBehaviour {
         if(apos.z > b.transform.localPosition.z) {
             return -1;
         }
-        return 1;
+        return apos.z < b.transform.localPosition.z ? 1 : 0;
     }
 
     public string DestinationFolder = "Drinks/";

@@ -158,11 +158,10 @@ public class PanelGiftBox : MonoBehaviour
 				m_boxAnimController.Action_SwitchBox((GiftBoxColor)m_currReward.tier);
 			}
 			DialogManager.inst.EnableLoading(false);
+			// Unsubscribes once the contents dialog closes, so the box refresh runs once per claim
+			// whatever other dialogs close meanwhile.
+			DialogManager.dialogCloseEvent -= OnOtherDialogClose;
 		}
-
-		// Unsubscribes after any dialog closes, not only the contents dialog, so the box refresh
-		// runs for the first dialog closed after the popup and never again until the next claim.
-		DialogManager.dialogCloseEvent -= OnOtherDialogClose;
 	}
 
 	private string GetThumbSpriteName (GiftBoxColor color, GiftBoxThumbState state)

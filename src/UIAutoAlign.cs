@@ -322,15 +322,15 @@ public class UIAutoAlign : MonoBehaviour
     public AutoAlign m_Align_Wide = new AutoAlign(AlignResolution.Wide);
 
     /// <summary>
-    /// The listener is added on every Awake, but initListener is raised only when the app is not
-    /// quitting; OnDestroy checks that flag before it removes the listener.
+    /// The listener is added, and initListener raised, only when the app is not quitting; OnDestroy
+    /// removes the listener whenever that flag is up.
     /// </summary>
     private void Awake()
     {
-        Messenger.AddListener<AlignResolution>("Update Align By Mode", UpdateAlignByMode);
         UIAutoAlignRoot.ready = true;
         if (!AppManager.isApplicationQuit)
         {
+            Messenger.AddListener<AlignResolution>("Update Align By Mode", UpdateAlignByMode);
             this.initListener = true;
         }
 
@@ -349,9 +349,8 @@ public class UIAutoAlign : MonoBehaviour
 
     void OnDestroy()
     {
-        // Removal happens only in play mode and not during quit, so the two calls stay paired only
-        // when Awake also ran while playing.
-        if (this.initListener && Application.isPlaying && !AppManager.isApplicationQuit)
+        // Removal pairs with the addition in Awake, in the editor and during quit as well.
+        if (this.initListener)
         {
             Messenger.RemoveListener<AlignResolution>("Update Align By Mode", UpdateAlignByMode);
             this.initListener = false;
