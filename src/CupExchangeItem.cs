@@ -82,10 +82,23 @@ public class CupExchangeItem : TableItem
 
             // star-info
             starNum = CupExchangeProxy.getInstance().GetLevelStarNum(level);
-            // Each star is shown or hidden anew, so a reused row shows the stars of its new data.
-            trans.FindChild("Star_all/Star_3").gameObject.SetActive(starNum >= 3);
-            trans.FindChild("Star_all/Star_2").gameObject.SetActive(starNum >= 2);
-            trans.FindChild("Star_all/Star_1").gameObject.SetActive(starNum >= 1);
+            // Every star is shown first and the checks below hide those not won, so a reused row
+            // shows the stars of its new data.
+            trans.FindChild("Star_all/Star_3").gameObject.SetActive(true);
+            trans.FindChild("Star_all/Star_2").gameObject.SetActive(true);
+            trans.FindChild("Star_all/Star_1").gameObject.SetActive(true);
+            if (starNum < 3)
+            {
+                trans.FindChild("Star_all/Star_3").gameObject.SetActive(false);
+            }
+            if (starNum < 2)
+            {
+                trans.FindChild("Star_all/Star_2").gameObject.SetActive(false);
+            }
+            if (starNum < 1)
+            {
+                trans.FindChild("Star_all/Star_1").gameObject.SetActive(false);
+            }
 
             sprite = trans.FindChild("Drink").GetComponent<UISprite>();
             sprite.spriteName = "Drink_" + level;
