@@ -11,6 +11,9 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
 	private bool m_readyToWithdraw;
 	private bool m_canCountingDown;
     private List<IceBucket> m_listFullChargedBucket;
+    // How many buckets of the list took part in the last target pick; buckets charged after it wait for
+    // the next batch.
+    private int m_batchSize;
     private Dictionary<Item, int> m_dictItemToReplace;
 	/// <summary>
 	/// Per popsicle colour, how many pieces one bucket replaces; a colour missing from this map
@@ -140,14 +143,16 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
         }
 
         // Every bucket in the batch is reset, including ones that found no target.
-        for(int itemIdx = 0; itemIdx < m_listFullChargedBucket.Count; ++itemIdx)
+        for(int itemIdx = 0; itemIdx < m_batchSize; ++itemIdx)
         {
             var eachBucket = m_listFullChargedBucket[itemIdx];
             eachBucket.Reset();
             eachBucket.bucketView.ClearAllTargets();
         }
         m_dictItemToReplace.Clear();
-        m_listFullChargedBucket.Clear();
+        m_listFullChargedBucket.RemoveRange(0, m_batchSize);
+        // Buckets charged while the fuse burned raise the next batch.
+        m_readyToRequest = m_listFullChargedBucket.Count > 0;
     }
 
     void SequentiallyGetBoardItems(List<Item> outList)
@@ -223,6 +228,7 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
 			request.requestUnstableBoard();
 			// Instability is requested before targets are picked, so pieces can be chosen and
 			// shown while the board stays held.
+			m_batchSize = m_listFullChargedBucket.Count;
 			ConfirmTargets();
 			LightAllFuse();
 			m_canCountingDown = true;
@@ -243,15 +249,18 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
         public enum CompareMode { Sort, Shuffle }
         MtRandom r_rnd;
         CompareMode m_cMode;
+        Dictionary<Item, uint> m_shuffleKeys;
         public TypeComparer(MtRandom rnd)
         {
             r_rnd = rnd;
             m_cMode = CompareMode.Sort;
+            m_shuffleKeys = new Dictionary<Item, uint>();
         }
 
         public void SetMode(CompareMode mode)
         {
             m_cMode = mode;
+            m_shuffleKeys.Clear();
         }
 
         public int Compare(Item l, Item r)
@@ -278,12 +287,17 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
 
         int CompareForShuffle(Item l, Item r)
         {
-            int lPri = s_setTypeAllowed.Contains(l.special) ? s_typePriority[l.special] : int.MaxValue;
-            int rPri = s_setTypeAllowed.Contains(r.special) ? s_typePriority[r.special] : int.MaxValue;
-            // Returns 0 for different priorities and a coin flip for equal ones; this is not a
-            // consistent ordering, so it only scrambles the list and does not give a uniform
-            // shuffle.
-            return lPri == rPri ? (r_rnd.nextInt(2147483647u) % 2u != 0u ? -1 : 1) : 0;
+            // Each piece draws one random key per shuffle pass and the pieces are ordered by it, so
+            // the order is random yet consistent for the sort; the priority sort follows.
+            return ShuffleKey(l).CompareTo(ShuffleKey(r));
+        }
+
+        uint ShuffleKey(Item item)
+        {
+            uint key;
+            if (!m_shuffleKeys.TryGetValue(item, out key))
+                m_shuffleKeys[item] = key = r_rnd.nextInt(2147483647u);
+            return key;
         }
     }
 }

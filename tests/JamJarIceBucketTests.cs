@@ -1,3 +1,4 @@
+using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -255,5 +256,32 @@ public class JamJarIceBucketTests : GameTest
         Assert.Empty(bucket.bucketView.GetMissileTargets());
         EngineHost.Frame(0.05f);
         Assert.False(board.isHeldUnstable());
+    }
+
+    [Fact]
+    public void EachBatchOfBucketsPicksItsTargetsAndABucketFilledWhileAFuseBurnsFiresNext()
+    {
+        // The cookie cells become buckets at (4,8) and (5,8); swapping (5,6) and (5,7) sets off the bubble at (4,7),
+        // whose blast fills the first bucket and charges the second twice; its companion fills the second later.
+        writeLevel(94, new[] { "123412341", "341234123", "123412341", "341234123", "123412341", "341234123", "123413341", "3412c4323", "1234##241" },
+            fourColours(25, 20) + ",\"tileData\":{\"5\":[0,0],\"28\":[2]},\"iceBucketAmmo\":{\"2\":25}");
+        string path = Path.Combine(Resources.root, "levels", "level94.txt");
+        File.WriteAllText(path, File.ReadAllText(path).Replace("\"524288\"", "\"268435456\""));
+        Board board = load(94);
+        IceBucket first = (IceBucket)board.getBlocker(4, 8);
+        IceBucket second = (IceBucket)board.getBlocker(5, 8);
+        Assert.Equal(SwitchState.SUCCESS, board.switchItems(5, 6, 5, 7));
+        EngineHost.Run(0.04f, 0.02f);
+        // The pick shuffles some seventy pieces with the level's seed and takes 25 of them.
+        Assert.Equal(25, first.bucketView.GetMissileTargets().Count);
+        Assert.Equal(2, second.currStage);
+        EngineHost.Run(0.6f, 0.02f);
+        Assert.True(second.isFullCharged);
+        Assert.Empty(second.bucketView.GetMissileTargets());
+
+        // Once the first batch is swapped, the second bucket fires a batch of its own.
+        for (int i = 0; i < 100 && second.bucketView.GetMissileTargets().Count == 0; i++) EngineHost.Frame(0.02f);
+        Assert.Equal(0, first.currStage);
+        Assert.Equal(25, second.bucketView.GetMissileTargets().Count);
     }
 }
