@@ -29,15 +29,24 @@ public class ItemSpawnerManager
 	#region Spawn Sorter
 	private class BasicShuffler : IComparer<ItemSpawnRequest>
 	{
+		private Dictionary<ItemSpawnRequest, int> m_mapKeys = new Dictionary<ItemSpawnRequest, int>();
 		public BasicShuffler() {}
 		/// <summary>
-		/// Returns a random sign per comparison, so List.Sort yields an unpredictable order rather
-		/// than a uniform shuffle.
+		/// Each request draws one random key and the requests are ordered by it, so List.Sort yields
+		/// a random order that stays consistent within the sort.
 		/// </summary>
 		public int Compare(ItemSpawnRequest l, ItemSpawnRequest r)
 		{
 			/// Shuffle item-spawn-request without any specific pattern.
-			return UnityEngine.Random.Range(0, 100) % 2 == 0 ? 1 : -1;
+			return GetKey(l).CompareTo(GetKey(r));
+		}
+		private int GetKey(ItemSpawnRequest request)
+		{
+			int key;
+			if (!m_mapKeys.TryGetValue(request, out key)) {
+				m_mapKeys[request] = key = UnityEngine.Random.Range(0, int.MaxValue);
+			}
+			return key;
 		}
 	}
 	private class JamJarRequestSorter : IComparer<ItemSpawnRequest>

@@ -64,6 +64,31 @@ public class SpawnerBoosterTests : GameTest
     }
 
     [Fact]
+    public void AStockShippingMoreThanTheBoardTakesLeavesTheRestWaitingWhileEveryGapIsFilled()
+    {
+        // Level 22's glass stock ships twenty at the first move here and the board takes at most one more; every fill
+        // shuffles the pool of the others.
+        string path = Path.Combine(ownResources(), "levels", "level22.txt");
+        File.WriteAllText(path, File.ReadAllText(path).Replace("\"amount\":5,\"params\":[2,2,2,1]", "\"amount\":40,\"params\":[20,1,2,1]"));
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            EngineHost.Reset();
+            UnityEngine.Random.InitState(37);
+            new GameObject("AppManager").AddComponent<AppManager>();
+            Board board = Logic.startLevel(22).getBoard();
+            EngineHost.Frame(0.1f);
+            Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
+            settle(board);
+            Assert.Equal(81, board.getAllItems().Count);
+        }
+        finally { Console.SetOut(console); }
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
     public void TheArrowClearsItsRowHitsBlockersAndNectarOnceThenUnlocksAndTheRemovedJarIsShippedAgain()
     {
         Board board = start(23);
