@@ -104,8 +104,8 @@ public static class ItemViewFactory
 			}
 			
 			// Stores the view on the adapter so a later spawn of this object takes the reuse
-			// branch.
-			adapter.itemView = itemView;
+			// branch; an object without an adapter builds a new view each time.
+			if (adapter != null) adapter.itemView = itemView;
             itemView.init(item, go);
 
             go.transform.localRotation = Quaternion.identity;

@@ -218,7 +218,7 @@ public class PushItemManager
             // Sorting by row makes Find return the nearest collector below the item in that
             // column.
             tiles.Sort(CompareCollectorByRow);
-            if (gameMode.getMovesLeft() < 5 && remainItems.Count <= 2)
+            if (gameMode.getMovesLeft() < 5 && remainItems.Count <= 2 && remainItems.Count > 0)
             {
                 List<Item> findItems = new List<Item>();
                 for (int i = 0; i < remainItems.Count; i++)
@@ -265,7 +265,7 @@ public class PushItemManager
                     ret.Add("booster_fruit_scooper");
                 }
             }
-            if (gameMode.getMovesLeft() < 5 && remainItems.Count <= 2)
+            if (gameMode.getMovesLeft() < 5 && remainItems.Count <= 2 && remainItems.Count > 0)
             {
                 List<Item> findItems = new List<Item>();
                 for (int i = 0; i < remainItems.Count; i++)

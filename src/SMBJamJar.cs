@@ -325,6 +325,7 @@ public class SMBJamJar : StateMachineBehaviour
 		m_boardFreezingHandler.preventItemFallWithDuration(
 			ItemEvents.PreventFallingType.Above, theDuration);
 
+		if (m_particlePrefabs == null || m_particlePrefabs.Length == 0) { return; }
 		// Play particle for the first time.
 		PlayParticle(m_color);
 		// Play another layer of rotating glow with no color.

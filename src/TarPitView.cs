@@ -102,7 +102,7 @@ public class TileUtils
 			System.Collections.ArrayList arr = alist[i] as System.Collections.ArrayList;
 			List<ITile> _subMap = new List<ITile>();
 
-			for (int j = 0; j < alist.Count; j++)
+			for (int j = 0; j < arr.Count; j++)
 			{
 				_subMap.Add(ConvertFromBitToTileIndex(arr[j].ToString()));
 			}
