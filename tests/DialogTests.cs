@@ -14,15 +14,6 @@ public class DialogTests : GameTest
         EngineHost.Frame(0.02f);
     }
 
-    static string captureLog(Action action)
-    {
-        var log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { action(); } finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     [Fact]
     public void MessageBoxShowsTheLocalizedTextAtOnceOverTheShownDialogWhichStaysAfterIt()
     {

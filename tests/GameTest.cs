@@ -40,6 +40,16 @@ public abstract class GameTest : IDisposable
         Directory.Delete(m_dir, true);
     }
 
+    /// <summary>What the action prints to standard output, where the engine stand-in logs.</summary>
+    protected static string captureLog(Action action)
+    {
+        var log = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(log);
+        try { action(); } finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
     /// <summary>The analytics records queued on disk, or only those of the named event.</summary>
     protected static List<BIEventData> queued(string name = null)
     {

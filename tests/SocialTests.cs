@@ -323,12 +323,7 @@ public class SocialTests : GameTest
 
         // A row of two levels: a tap on its unused third drink opens no tip and fails nowhere.
         ((CupExchangeInfo)table.items[1].data).levelList.RemoveAt(2);
-        var log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { cupRow(dialog, 1).Find("Drinks/3/Drink").gameObject.SendMessage("OnClick"); }
-        finally { Console.SetOut(old); }
-        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.DoesNotContain("Exception", captureLog(() => cupRow(dialog, 1).Find("Drinks/3/Drink").gameObject.SendMessage("OnClick")));
         dialog.onClose();
     }
 }

@@ -70,10 +70,7 @@ public class SpawnerBoosterTests : GameTest
         // shuffles the pool of the others.
         string path = Path.Combine(ownResources(), "levels", "level22.txt");
         File.WriteAllText(path, File.ReadAllText(path).Replace("\"amount\":5,\"params\":[2,2,2,1]", "\"amount\":40,\"params\":[20,1,2,1]"));
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = captureLog(() =>
         {
             EngineHost.Reset();
             UnityEngine.Random.InitState(37);
@@ -83,9 +80,8 @@ public class SpawnerBoosterTests : GameTest
             Assert.Equal(SwitchState.SUCCESS, board.switchItems(2, 6, 2, 7));
             settle(board);
             Assert.Equal(81, board.getAllItems().Count);
-        }
-        finally { Console.SetOut(console); }
-        Assert.DoesNotContain("Exception", log.ToString());
+        });
+        Assert.DoesNotContain("Exception", log);
     }
 
     [Fact]
