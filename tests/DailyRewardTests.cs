@@ -185,14 +185,21 @@ public class DailyRewardTests : GameTest
         Assert.Equal("", TutorialHandler.instance.getCurrentTutorial());
     }
 
-    [Fact]
-    public void SignInDialogShowsTheGroupClaimsTodayAndThenItsButtonCloses()
+    /// <summary>The start, the week plan closed, then the sign-in dialog opened as its button would.</summary>
+    static DialogDailyReardNew openSignIn()
     {
         startApp();
         run(0.5f);
         weekPlan().onClose();
         var dialog = (DialogDailyReardNew)DialogManager.inst.showDialog("DialogDailyReardNew");
         run(0.2f);
+        return dialog;
+    }
+
+    [Fact]
+    public void SignInDialogShowsTheGroupClaimsTodayAndThenItsButtonCloses()
+    {
+        var dialog = openSignIn();
         var cards = field<List<GameObject>>(dialog, "m_rewardObjs");
         Assert.Equal(7, cards.Count);
         Assert.Equal("acorns_new", cards[0].transform.Find("m_rewardSprite1").GetComponent<UISprite>().spriteName);
@@ -219,11 +226,7 @@ public class DailyRewardTests : GameTest
     [Fact]
     public void AfterAFailedSignInATapOnTodaysCardSendsOneClaim()
     {
-        startApp();
-        run(0.5f);
-        weekPlan().onClose();
-        var dialog = (DialogDailyReardNew)DialogManager.inst.showDialog("DialogDailyReardNew");
-        run(0.2f);
+        var dialog = openSignIn();
         var today = field<List<GameObject>>(dialog, "m_rewardObjs")[0].GetComponent<DailyRewardBtn>();
         GameServer.reachable = false;
         today.OnClickBtn();
