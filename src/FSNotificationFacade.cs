@@ -91,36 +91,36 @@ public class FSNotificationFacade
         }
 
         // 7 days old users
-        DateTime today2837h30_dt = new DateTime(now.Year, now.Month, now.Day, 18, 30, 0);
-        today2837h30_dt = today2837h30_dt.AddDays(3);
-		int foundCount = sevenDaysOldUsersNotifyTimeTable.FindAll (p => {return p.Year == today2837h30_dt.Year && p.Month == today2837h30_dt.Month && p.Day == today2837h30_dt.Day;}).Count;
+        DateTime in3Days_dt = new DateTime(now.Year, now.Month, now.Day, 18, 30, 0);
+        in3Days_dt = in3Days_dt.AddDays(3);
+		int foundCount = sevenDaysOldUsersNotifyTimeTable.FindAll (p => {return p.Year == in3Days_dt.Year && p.Month == in3Days_dt.Month && p.Day == in3Days_dt.Day;}).Count;
 		if (foundCount <= 0) 
 		{
-			NotificationService.getSingleton ().addNotification (Localization.Get ("Push_OLD_Users_title"), Localization.Get ("Push_OLD_Users_1"), true, true, true, today2837h30_dt);
+			NotificationService.getSingleton ().addNotification (Localization.Get ("Push_OLD_Users_title"), Localization.Get ("Push_OLD_Users_1"), true, true, true, in3Days_dt);
 		}
 		else
 		{
 			UnityEngine.Debug.Log ("Skip 3");
 		}
 
-        DateTime today5815h30_dt = new DateTime(now.Year, now.Month, now.Day, 18, 30, 0);
-        today5815h30_dt = today5815h30_dt.AddDays(5);
-		foundCount = sevenDaysOldUsersNotifyTimeTable.FindAll (p => {return p.Year == today5815h30_dt.Year && p.Month == today5815h30_dt.Month && p.Day == today5815h30_dt.Day;}).Count;
+        DateTime in5Days_dt = new DateTime(now.Year, now.Month, now.Day, 18, 30, 0);
+        in5Days_dt = in5Days_dt.AddDays(5);
+		foundCount = sevenDaysOldUsersNotifyTimeTable.FindAll (p => {return p.Year == in5Days_dt.Year && p.Month == in5Days_dt.Month && p.Day == in5Days_dt.Day;}).Count;
 		if (foundCount <= 0) 
 		{
-			NotificationService.getSingleton ().addNotification (Localization.Get ("Push_OLD_Users_title"), Localization.Get ("Push_OLD_Users_2"), true, true, true, today5815h30_dt);
+			NotificationService.getSingleton ().addNotification (Localization.Get ("Push_OLD_Users_title"), Localization.Get ("Push_OLD_Users_2"), true, true, true, in5Days_dt);
 		}
 		else
 		{
 			UnityEngine.Debug.Log ("Skip 5");
 		}
 
-        DateTime today9866h30_dt = new DateTime(now.Year, now.Month, now.Day, 18, 30, 0);
-        today9866h30_dt = today9866h30_dt.AddDays(10);
-		foundCount = sevenDaysOldUsersNotifyTimeTable.FindAll (p => {return p.Year == today9866h30_dt.Year && p.Month == today9866h30_dt.Month && p.Day == today9866h30_dt.Day;}).Count;
+        DateTime in10Days_dt = new DateTime(now.Year, now.Month, now.Day, 18, 30, 0);
+        in10Days_dt = in10Days_dt.AddDays(10);
+		foundCount = sevenDaysOldUsersNotifyTimeTable.FindAll (p => {return p.Year == in10Days_dt.Year && p.Month == in10Days_dt.Month && p.Day == in10Days_dt.Day;}).Count;
 		if (foundCount <= 0) 
 		{
-			NotificationService.getSingleton ().addNotification (Localization.Get ("Push_OLD_Users_title"), Localization.Get ("Push_OLD_Users_3"), true, true, true, today9866h30_dt);
+			NotificationService.getSingleton ().addNotification (Localization.Get ("Push_OLD_Users_title"), Localization.Get ("Push_OLD_Users_3"), true, true, true, in10Days_dt);
 		}
 		else
 		{
