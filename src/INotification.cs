@@ -3,10 +3,9 @@ public interface INotification
 	void init();
 
 	/// <summary>
-	/// Parameter name is spelled as it stands; delay is a long, in whatever unit the implementation
-	/// uses.
+	/// Delay is a long, in whatever unit the implementation uses.
 	/// </summary>
-	void addNotification(string tittle, string contentText, bool sound, bool vibrate, bool light, long delay);
+	void addNotification(string title, string contentText, bool sound, bool vibrate, bool light, long delay);
 
 	void clearAllNotification();
 }
