@@ -52,7 +52,7 @@ public class NotificationService
 		DateTime now = DateTime.Now;
 
 		long delay = dateTime.Ticks - now.Ticks;
-		delay /= 10000;
+		delay /= TimeSpan.TicksPerMillisecond;
 
         // Due between 22:00 and 07:59 local time: shown silently.
         if (dateTime.Hour >= 22 || dateTime.Hour < 8)
