@@ -16,7 +16,7 @@ public class ParticlePlayer : MonoBehaviour
 	/// </summary>
 	public GameObject playParticleWithoutLink(ParticleMG.Creator.Type type)
 	{
-		GameObject go = (GameObject)Instantiate(ResMgr.inst.GetGO("effects/" + type, ResMgr.UnloadType.CUR_LEVEL));
+		GameObject go = Instantiate(ResMgr.inst.GetGO("effects/" + type, ResMgr.UnloadType.CUR_LEVEL));
 		go.transform.SetParent(transform.parent, false);
 		Destroy(go, 2f);
 		return go;
