@@ -34,7 +34,7 @@ public class BIEventData
 		string[] names = fullPropertyName.Split(m_separater);
 		for(int i = 0; i < names.Length; i++)		
 		{
-			string name = names[i] as string;
+			string name = names[i];
 			
 			if(i == names.Length -1)
 			{
@@ -63,7 +63,7 @@ public class BIEventData
 		string[] names = fullPropertyName.Split(m_separater);
 		for(int i = 0; i < names.Length; i++)
 		{
-			string name = names[i] as string;
+			string name = names[i];
 			if(i == names.Length -1)
 			{
 				if(tempht.Contains(name))
