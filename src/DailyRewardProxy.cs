@@ -105,8 +105,7 @@ public class DailyRewardProxy
         get { return PlayerPrefs.GetInt(PREF_KEY_ACTIVITY_START, 0) != 0; }
         set
         {
-            int flag = value ? 1 : 0;
-            PlayerPrefs.SetInt(PREF_KEY_ACTIVITY_START, flag);
+            PlayerPrefs.SetInt(PREF_KEY_ACTIVITY_START, value ? 1 : 0);
         }
     }
 
@@ -220,16 +219,16 @@ public class DailyRewardProxy
     /// </summary>
     public void CheckActivityEnd()
     {
-        bool flag = true;
+        bool shouldEnd = true;
         if (m_curDay != 0)
         {
             RewardCardData curCard = m_listCardsData[m_curDay - 1];
-            flag = flag && (m_curDay >= m_totalDays);
-            flag = flag && (curCard.status == RewardCardStatus.Claimed || curCard.status == RewardCardStatus.Missed);
-            flag = flag && (!canClaimBoxNow);
+            shouldEnd = shouldEnd && (m_curDay >= m_totalDays);
+            shouldEnd = shouldEnd && (curCard.status == RewardCardStatus.Claimed || curCard.status == RewardCardStatus.Missed);
+            shouldEnd = shouldEnd && (!canClaimBoxNow);
         }
 
-        if (flag)
+        if (shouldEnd)
             m_activityStatus = ActivityStatus.End;
     }
 
@@ -455,7 +454,7 @@ public class DailyRewardProxy
         m_curAccumulate.tier = 3;
         m_curAccumulate.accumulatedDays = m_listAccuRewardsData[m_listAccuRewardsData.Count - 1].accumulatedDays;
 
-        var curLocalTS = Utils.getCurrentUtcSec();
+        var curUtcTS = Utils.getCurrentUtcSec();
 
         // Daily rewards
         if (data.Contains("bonus"))
@@ -477,7 +476,7 @@ public class DailyRewardProxy
                     curData.endTimeTS = ts;
 
                     //Check if current date is inside the time interval
-                    if (curLocalTS > curData.startTimeTS && curLocalTS < curData.endTimeTS)
+                    if (curUtcTS > curData.startTimeTS && curUtcTS < curData.endTimeTS)
                     {
                         m_curDay = i + 1;
                     }
@@ -494,8 +493,8 @@ public class DailyRewardProxy
                     else if (Int32.Parse(val["status"].ToString()) == (int)RewardCardStatus.Claimable)
                     {
                         // Check if current value is in interval 
-                        if (curLocalTS > curData.startTimeTS)
-                            if (curLocalTS < curData.endTimeTS)
+                        if (curUtcTS > curData.startTimeTS)
+                            if (curUtcTS < curData.endTimeTS)
                                 curData.status = RewardCardStatus.Claimable;
                             else
                                 curData.status = RewardCardStatus.Missed;
@@ -588,8 +587,7 @@ public class DailyRewardProxy
         curData.status = RewardCardStatus.Claimed;
         m_listCardsData[m_curDay - 1] = curData;
 
-        RewardData card = curData.reward;
-        GiveRewardToPlayer(card);
+        GiveRewardToPlayer(curData.reward);
         accumulatedDays += 1;
 
         if (accumulatedDays > m_listAccuRewardsData[m_listAccuRewardsData.Count - 1].accumulatedDays)
