@@ -28,7 +28,7 @@ public class PoolsManager : MonoBehaviour
 			go = free[free.Count - 1];
 			free.RemoveAt(free.Count - 1);
 		}
-		if (go == null) go = (GameObject)Instantiate(prefab);
+		if (go == null) go = Instantiate(prefab);
 		go.transform.SetParent(parent, false);
 		go.SetActive(true);
 		m_spawned[go] = poolKey;

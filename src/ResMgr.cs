@@ -28,6 +28,6 @@ public class ResMgr : MonoBehaviour
 
 	public GameObject CreateGO(string path, UnloadType type)
 	{
-		return (GameObject)Instantiate(GetGO(path, type));
+		return Instantiate(GetGO(path, type));
 	}
 }
