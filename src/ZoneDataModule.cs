@@ -127,11 +127,11 @@ public class ZoneDataModule
 			DateTime enterZoneTime = m_enterZoneTime > 0 ? DateTime.FromOADate(m_enterZoneTime) : DateTime.Now;
 			DateTime completeZoneTime = DateTime.FromOADate(m_completeZoneTime);
 
-			TimeSpan k = DateTime.Now - enterZoneTime;
-			TimeSpan k2 = DateTime.Now - completeZoneTime;
+			TimeSpan sinceEnter = DateTime.Now - enterZoneTime;
+			TimeSpan sinceComplete = DateTime.Now - completeZoneTime;
 
-			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - k.TotalHours;
-			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - k2.TotalHours;
+			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - sinceEnter.TotalHours;
+			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - sinceComplete.TotalHours;
 
 			return Math.Min(leftHours1, leftHours2);
 		}
@@ -148,8 +148,8 @@ public class ZoneDataModule
 				return 0;
 
 			DateTime enterZoneTime = m_enterZoneTime > 0 ? DateTime.FromOADate(m_enterZoneTime) : DateTime.Now;
-			TimeSpan k = DateTime.Now - enterZoneTime;
-			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - k.TotalHours;
+			TimeSpan sinceEnter = DateTime.Now - enterZoneTime;
+			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - sinceEnter.TotalHours;
 			return leftHours1;
 		}
 
@@ -163,8 +163,8 @@ public class ZoneDataModule
 				return 0;
 
 			DateTime completeZoneTime = DateTime.FromOADate(m_completeZoneTime);
-			TimeSpan k = DateTime.Now - completeZoneTime;
-			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - k.TotalHours;
+			TimeSpan sinceComplete = DateTime.Now - completeZoneTime;
+			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - sinceComplete.TotalHours;
 			return leftHours2;
 		}
 
