@@ -202,8 +202,8 @@ public class ZoneDataModule
 			{
 				if (i >= allContributeFriend.Count)
 				{
-					int tmp = i - allContributeFriend.Count;
-					while (tmp >= allContributeAnimal.Count)
+					int animalSlot = i - allContributeFriend.Count;
+					while (animalSlot >= allContributeAnimal.Count)
 					{
 						ret = true;
 						int index = UnityEngine.Random.Range(0, randomFriendIndex.Count);
