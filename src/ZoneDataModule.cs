@@ -399,8 +399,7 @@ public class ZoneDataModule
 			m_currentZone = zone;
 
 			ZoneData zoneData = getZoneData(zone);
-			double hours = DateTime.Now.ToOADate();
-			zoneData.setEnterZoneTime(hours);
+			zoneData.setEnterZoneTime(DateTime.Now.ToOADate());
 		}
 
 		saveZoneUnlockData(); 
@@ -411,8 +410,7 @@ public class ZoneDataModule
 		setCurrentZone(zone);
 
 		ZoneData zoneData = getZoneData(zone);
-		double hours = DateTime.Now.ToOADate();
-		zoneData.setCompleteZoneTime(hours);
+		zoneData.setCompleteZoneTime(DateTime.Now.ToOADate());
 
 		saveZoneUnlockData();
 	}
@@ -425,8 +423,7 @@ public class ZoneDataModule
 	{
 		// The remote table must contain currentZone, because it is read without a key check. A
 		// lower remote zone is ignored entirely.
-		string _zone = hashTable["currentZone"].ToString();
-		int zone = int.Parse(_zone);
+		int zone = int.Parse(hashTable["currentZone"].ToString());
 		if (zone > m_currentZone)
 		{
 			fromHashTable(hashTable);
@@ -549,8 +546,7 @@ public class ZoneDataModule
 						ZoneTemplate previousZone = LocalDataManager.getSingleton().AllZoneTemplate.Find(
 							p=>p.id == previousZoneId
 						);
-						double Hours = DateTime.Now.ToOADate();
-						previousZoneData.setCompleteZoneTime(Hours);
+						previousZoneData.setCompleteZoneTime(DateTime.Now.ToOADate());
 						previousZoneData.fillContributeAnimals();
 					}
 				}
