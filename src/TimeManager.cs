@@ -55,18 +55,18 @@ public class TimeManager : MonoBehaviour
     /// Backing field for PowerState. The setter recomputes the target frame rate only when the
     /// state actually changes.
     /// </summary>
-    EPowerState powerModeB;
+    EPowerState powerState;
     public EPowerState PowerState
     {
         get
         {
-            return this.powerModeB;
+            return this.powerState;
         }
         set
         {
-            if (this.powerModeB != value)
+            if (this.powerState != value)
             {
-                this.powerModeB = value;
+                this.powerState = value;
                 UpdateTargetFPS();
             }
         }
@@ -115,7 +115,7 @@ public class TimeManager : MonoBehaviour
                     targetFrameRate = frameRateHigh;
                     break;
                 case EPowerMode.ALLOW_THROTTLING:
-                    switch (powerModeB)
+                    switch (powerState)
                     {
                         case EPowerState.High:
                             targetFrameRate = frameRateHigh;
@@ -232,8 +232,8 @@ public class TimeManager : MonoBehaviour
 
         // Looked up by name every frame until found, because this object outlives scene loads.
         if(accelHint == null) {
-            GameObject ok = GameObject.Find("AccelHint");
-            if(ok != null) accelHint = ok.GetComponent<Animator>();
+            GameObject hintObject = GameObject.Find("AccelHint");
+            if(hintObject != null) accelHint = hintObject.GetComponent<Animator>();
         }
         
         bool showHint = false;
