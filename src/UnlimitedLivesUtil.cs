@@ -60,12 +60,12 @@ public static bool unlimitedLivesUsed
     }
 }
 
-public static void startUnlimitedLives(float hours = 2f)
+public static void startUnlimitedLives(float hours = UNLIMITED_HOURS_DEFALUT)
 {
     // Zero or negative hours fall back to two hours.
     if (hours <= 0f)
     {
-        unlimitedHours = 2f;
+        unlimitedHours = UNLIMITED_HOURS_DEFALUT;
     }
     else 
     {
