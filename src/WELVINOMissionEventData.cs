@@ -212,9 +212,9 @@ public class WELVINOMissionEventData: WELVINOEventData
 		eventData.setProperty("properties/moves_remaining",(mode.getMovesNum() + mode.getMovesBuy() - mode.getMovesUsed()).ToString());
 		eventData.setProperty("properties/moves_used",mode.getMovesUsed().ToString());
 		eventData.setProperty("properties/moves_buy",mode.getMovesBuy().ToString());
-		int initPoints = ScoreHolder.inst.getScore();
-		eventData.setProperty("properties/points_final",initPoints.ToString());
-		eventData.setProperty("properties/star",mode.conf.CalcNumStarsForScore(initPoints) .ToString());
+		int finalPoints = ScoreHolder.inst.getScore();
+		eventData.setProperty("properties/points_final",finalPoints.ToString());
+		eventData.setProperty("properties/star",mode.conf.CalcNumStarsForScore(finalPoints) .ToString());
 		// On quit, the initial points equal the current score. Otherwise they are the score before
 		// the final blast.
 		if(isQuit)
