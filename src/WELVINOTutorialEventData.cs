@@ -109,11 +109,11 @@ public class WELVINOTutorialEventData: WELVINOEventData
 		string num = string.Empty;
 		// The shown number is one-based and offset by the splash count; below 10 it gets a leading
 		// zero.
-		int num2 = TutorialConstants.Splashs.Length + index + 1;
-		if(num2 > 9){
-			num = num2 + "_";	
+		int shownNumber = TutorialConstants.Splashs.Length + index + 1;
+		if(shownNumber > 9){
+			num = shownNumber + "_";	
 		}else{
-			num = "0" + num2 + "_";	
+			num = "0" + shownNumber + "_";	
 		}
 		return num + typeDesc + actionTemp;
 	}
