@@ -127,11 +127,11 @@ public class ZoneDataModule
 			DateTime enterZoneTime = m_enterZoneTime > 0 ? DateTime.FromOADate(m_enterZoneTime) : DateTime.Now;
 			DateTime completeZoneTime = DateTime.FromOADate(m_completeZoneTime);
 
-			TimeSpan k = DateTime.Now - enterZoneTime;
-			TimeSpan k2 = DateTime.Now - completeZoneTime;
+			TimeSpan sinceEnter = DateTime.Now - enterZoneTime;
+			TimeSpan sinceComplete = DateTime.Now - completeZoneTime;
 
-			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - k.TotalHours;
-			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - k2.TotalHours;
+			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - sinceEnter.TotalHours;
+			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - sinceComplete.TotalHours;
 
 			return Math.Min(leftHours1, leftHours2);
 		}
@@ -148,8 +148,8 @@ public class ZoneDataModule
 				return 0;
 
 			DateTime enterZoneTime = m_enterZoneTime > 0 ? DateTime.FromOADate(m_enterZoneTime) : DateTime.Now;
-			TimeSpan k = DateTime.Now - enterZoneTime;
-			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - k.TotalHours;
+			TimeSpan sinceEnter = DateTime.Now - enterZoneTime;
+			double leftHours1 = zone.unlockDaysAfterEnterZone * 24 - sinceEnter.TotalHours;
 			return leftHours1;
 		}
 
@@ -163,8 +163,8 @@ public class ZoneDataModule
 				return 0;
 
 			DateTime completeZoneTime = DateTime.FromOADate(m_completeZoneTime);
-			TimeSpan k = DateTime.Now - completeZoneTime;
-			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - k.TotalHours;
+			TimeSpan sinceComplete = DateTime.Now - completeZoneTime;
+			double leftHours2 = zone.unlockDaysAfterCompleteZone * 24 - sinceComplete.TotalHours;
 			return leftHours2;
 		}
 
@@ -202,8 +202,8 @@ public class ZoneDataModule
 			{
 				if (i >= allContributeFriend.Count)
 				{
-					int tmp = i - allContributeFriend.Count;
-					while (tmp >= allContributeAnimal.Count)
+					int animalSlot = i - allContributeFriend.Count;
+					while (animalSlot >= allContributeAnimal.Count)
 					{
 						ret = true;
 						int index = UnityEngine.Random.Range(0, randomFriendIndex.Count);
@@ -399,8 +399,7 @@ public class ZoneDataModule
 			m_currentZone = zone;
 
 			ZoneData zoneData = getZoneData(zone);
-			double hours = DateTime.Now.ToOADate();
-			zoneData.setEnterZoneTime(hours);
+			zoneData.setEnterZoneTime(DateTime.Now.ToOADate());
 		}
 
 		saveZoneUnlockData(); 
@@ -411,8 +410,7 @@ public class ZoneDataModule
 		setCurrentZone(zone);
 
 		ZoneData zoneData = getZoneData(zone);
-		double hours = DateTime.Now.ToOADate();
-		zoneData.setCompleteZoneTime(hours);
+		zoneData.setCompleteZoneTime(DateTime.Now.ToOADate());
 
 		saveZoneUnlockData();
 	}
@@ -425,8 +423,7 @@ public class ZoneDataModule
 	{
 		// The remote table must contain currentZone, because it is read without a key check. A
 		// lower remote zone is ignored entirely.
-		string _zone = hashTable["currentZone"].ToString();
-		int zone = int.Parse(_zone);
+		int zone = int.Parse(hashTable["currentZone"].ToString());
 		if (zone > m_currentZone)
 		{
 			fromHashTable(hashTable);
@@ -549,8 +546,7 @@ public class ZoneDataModule
 						ZoneTemplate previousZone = LocalDataManager.getSingleton().AllZoneTemplate.Find(
 							p=>p.id == previousZoneId
 						);
-						double Hours = DateTime.Now.ToOADate();
-						previousZoneData.setCompleteZoneTime(Hours);
+						previousZoneData.setCompleteZoneTime(DateTime.Now.ToOADate());
 						previousZoneData.fillContributeAnimals();
 					}
 				}
