@@ -100,7 +100,7 @@ namespace UnityEngine
         {
             foreach (StateMachineBehaviour b in from.behaviours)
             {
-                StateMachineBehaviour copy = (StateMachineBehaviour)Instantiate(b);
+                StateMachineBehaviour copy = Instantiate(b);
                 behaviours.Add(copy);
                 MethodInfo onEnable = Messages.find(copy.GetType(), "OnEnable", null);
                 if (onEnable != null) Messages.call(copy, onEnable, null);
