@@ -72,8 +72,7 @@ public class iTween : MonoBehaviour
 			m_path = path.ToArray();
 		}
 		float f = m_time > 0f ? Mathf.Clamp01((Time.time - m_startTime) / m_time) : 1f;
-		float eased = ease(f);
-		Vector3 v = pointAt(eased);
+		Vector3 v = pointAt(ease(f));
 		if (m_type == "move") position = v;
 		else if (m_type == "scale") transform.localScale = v;
 		call("onupdate");
