@@ -207,10 +207,10 @@ public class DialogMultiFriendSelector : SoundDialog
 		FBProxy.inst.ParseHashtableToIDs(excludedIDs, ref result, m_dialogType);
 		for (int i = 0; i < result.Count; i++)
 		{
-			string text = result[i];
+			string excludedID = result[i];
 			for (int j = 0; j < refList.Count; j++)
 			{
-				if (refList[j].id == text)
+				if (refList[j].id == excludedID)
 				{
 					refList.RemoveAt(j);
 					break;
@@ -221,7 +221,7 @@ public class DialogMultiFriendSelector : SoundDialog
 
 	private void OnItemInTableClicked()
 	{
-		bool value = true;
+		bool allSelected = true;
 		FriendItem friendItem = null;
 		List<TableItem> items = m_friendTable.items;
 		for (int i = 0; i < items.Count; i++)
@@ -229,7 +229,7 @@ public class DialogMultiFriendSelector : SoundDialog
 			friendItem = items[i] as FriendItem;
 			if (!friendItem._vo.isSelected)
 			{
-				value = false;
+				allSelected = false;
 				break;
 			}
 		}
@@ -238,7 +238,7 @@ public class DialogMultiFriendSelector : SoundDialog
 		m_isClickedOnItem = true;
 		// Select-all turns on only when every visible item is selected; an empty table leaves it
 		// true.
-		m_allCheckBox.value = value;
+		m_allCheckBox.value = allSelected;
 		m_isClickedOnItem = false;
 	}
 
@@ -303,9 +303,9 @@ public class DialogMultiFriendSelector : SoundDialog
 		// This empties whatever list is currently displayed, which after an empty search is the
 		// copy of the unfiltered list handed out before, not the subclass's own list.
 		m_listInDisplayFriend.Clear();
-		string text = m_searchBar.value;
-		text = text.Trim().ToLower();
-		if (string.IsNullOrEmpty(text))
+		string query = m_searchBar.value;
+		query = query.Trim().ToLower();
+		if (string.IsNullOrEmpty(query))
 		{
 			m_listInDisplayFriend = noFilteredFriendsInCurrTab;
 			RefreshTable(m_listInDisplayFriend);
@@ -313,13 +313,13 @@ public class DialogMultiFriendSelector : SoundDialog
 		}
 		for (int i = 0; i < noFilteredFriendsInCurrTab.Count; i++)
 		{
-			string text2 = noFilteredFriendsInCurrTab[i].name.Trim().ToLower();
+			string friendName = noFilteredFriendsInCurrTab[i].name.Trim().ToLower();
 			// Matches the query against each space-separated word of the name, so "ann" matches
 			// "Mary Anne" but "y a" never matches.
-			string[] array = text2.Split();
-			foreach (string value in array)
+			string[] words = friendName.Split();
+			foreach (string word in words)
 			{
-				if (value.Contains(text))
+				if (word.Contains(query))
 				{
 					m_listInDisplayFriend.Add(noFilteredFriendsInCurrTab[i]);
 					break;
