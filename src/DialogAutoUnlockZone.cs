@@ -135,11 +135,11 @@ public class DialogAutoUnlockZone : SoundDialog {
         if (m_dialogClosed) return;
         ZoneDataModule zoneUnlockData = PlayerData.TheZoneDataModule;
 
-        ZoneDataModule.ZoneData zoneUnlockdata = zoneUnlockData.getZoneData(zoneUnlockData.CurrentZone);
+        ZoneDataModule.ZoneData zoneUnlockDetail = zoneUnlockData.getZoneData(zoneUnlockData.CurrentZone);
 
         // The report source is "stay" when no hours remain before the enter-zone unlock, otherwise
         // "level_up".
-        string sourceStr = zoneUnlockdata.getLeftlockHoursForEnterZone() < 0 ? "stay" : "level_up";
+        string sourceStr = zoneUnlockDetail.getLeftlockHoursForEnterZone() < 0 ? "stay" : "level_up";
 
         WELVINOFacade.reportEvent(WELVINOUnlockZoneEventData.create(PlayerData.TheZoneDataModule.CurrentZone, sourceStr, 0));
         DynamicMap.inst.unlockCurrentZone();
