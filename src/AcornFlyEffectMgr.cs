@@ -46,15 +46,15 @@ public class AcornFlyEffectMgr : MonoBehaviour
 		if ( m_generateIndex >= m_maxAcorn )
 			return;
 		
-		float elaspeTime = Time.realtimeSinceStartup;
+		float now = Time.realtimeSinceStartup;
 		
-		float time = elaspeTime - startTime;
+		float time = now - startTime;
 		
 		// At most one acorn per frame, one per m_generateDelay. With 0.2 seconds and 10 acorns the
 		// last one spawns after about 2 seconds.
 		if ( time > m_generateDelay )
 		{
-			startTime = elaspeTime;
+			startTime = now;
 			GenerateAcorn();
 			m_acornNum++;
 			m_generateIndex++;
@@ -73,7 +73,7 @@ public class AcornFlyEffectMgr : MonoBehaviour
 		{
 			GameObject acronPrefab = Resources.Load<GameObject>("effects/AcornFlyLeft");
 		
-			GameObject acorn = Instantiate(acronPrefab) as GameObject;
+			GameObject acorn = Instantiate(acronPrefab);
 			AcornFlyEffect flyEffect = acorn.GetComponent<AcornFlyEffect>();
 			flyEffect.transform.position = m_startPosLeft;
 			
@@ -91,7 +91,7 @@ public class AcornFlyEffectMgr : MonoBehaviour
 		{
 			GameObject acronPrefab = Resources.Load<GameObject>("effects/AcornFlyRight");
 			
-			GameObject acorn = Instantiate(acronPrefab) as GameObject;
+			GameObject acorn = Instantiate(acronPrefab);
 			AcornFlyEffect flyEffect = acorn.GetComponent<AcornFlyEffect>();
 			flyEffect.transform.position = m_startPosRight;
 			
