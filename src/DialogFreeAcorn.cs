@@ -124,10 +124,10 @@ public class DialogFreeAcorn : SoundDialog {
 
 		_startPos = _acornFlyStartPos.transform.position;
 
-		GameObject goFlyEffectMgr = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("effects/AcornFlyEffectMgr"));
-		AcornFlyEffectMgr AFEngr = goFlyEffectMgr.GetComponent<AcornFlyEffectMgr>();
-		AFEngr.transform.position = _startPos;
-		AFEngr.OnAcornArrive += AcornArrivedCallBack;
+		GameObject goFlyEffectMgr = GameObject.Instantiate(Resources.Load<GameObject>("effects/AcornFlyEffectMgr"));
+		AcornFlyEffectMgr flyEffectMgr = goFlyEffectMgr.GetComponent<AcornFlyEffectMgr>();
+		flyEffectMgr.transform.position = _startPos;
+		flyEffectMgr.OnAcornArrive += AcornArrivedCallBack;
 		// The dialog is hidden at once. onClose is deferred to AcornArrivedCallBack, which the fly
 		// effect invokes.
 		HideDialog();
