@@ -21,7 +21,7 @@ public class ChallengeCupsList : MonoBehaviour
 		m_cups.Clear();
 		for (int i = 1; i <= m_cupCount; i++)
 		{
-			GameObject go = (GameObject)Instantiate(m_cupPrefab);
+			GameObject go = Instantiate(m_cupPrefab);
 			go.transform.SetParent(transform, false);
 			CupItem cup = go.GetComponent<CupItem>();
 			cup.setup(ChallengeMgr.inst.getChallenge(i));

@@ -185,7 +185,7 @@ public class DialogDailyReardNew : SoundDialog
 		for (int i = 0; i < rewardList.Count; ++i)
 		{
 			DailyRewardVO rewardVO = rewardList[i];
-            GameObject go = (GameObject)Instantiate(m_cardPrefab);
+            GameObject go = Instantiate(m_cardPrefab);
             Transform t = go.transform;
             t.SetParent(m_cardsRoot);
             t.localPosition = Vector3.zero;
@@ -231,7 +231,7 @@ public class DialogDailyReardNew : SoundDialog
     {
         Vector3 startPos = Vector3.zero;
         startPos = m_acornFlyStartPos;
-        AcornFlyEffectMgr acornFlyEffect = ((GameObject)Instantiate(Resources.Load<GameObject>("effects/AcornFlyEffectMgr"))).GetComponent<AcornFlyEffectMgr>();
+        AcornFlyEffectMgr acornFlyEffect = Instantiate(Resources.Load<GameObject>("effects/AcornFlyEffectMgr")).GetComponent<AcornFlyEffectMgr>();
         acornFlyEffect.transform.position = startPos;
         acornFlyEffect.OnAcornArrive += AcornArrivedCallBack;
 	}

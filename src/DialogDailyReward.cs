@@ -221,7 +221,7 @@ public class DialogDailyReward : SoundDialog
         // create N GameObject instances
         for (int i = 0; i < r_proxy.totalDays; ++i)
         {
-            GameObject cardGameObject = (GameObject)Instantiate(m_cardPrefab);
+            GameObject cardGameObject = Instantiate(m_cardPrefab);
             Transform cardTrans = cardGameObject.transform;
             cardTrans.SetParent(m_cardsRoot);
             cardTrans.localPosition = Vector3.zero;
