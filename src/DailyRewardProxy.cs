@@ -517,12 +517,12 @@ public class DailyRewardProxy
                 var key = Int32.Parse(item.Key.ToString());
                 for (int i = 0; i < m_listAccuRewardsData.Count; i++)
                 {
-                    AccumulationRewardData data1 = m_listAccuRewardsData[i];
-                    if (data1.accumulatedDays == key)
+                    AccumulationRewardData accuReward = m_listAccuRewardsData[i];
+                    if (accuReward.accumulatedDays == key)
                     {
                         Hashtable value = item.Value as Hashtable;
-                        data1.status = Int32.Parse(value["status"].ToString());
-                        m_listAccuRewardsData[i] = data1;
+                        accuReward.status = Int32.Parse(value["status"].ToString());
+                        m_listAccuRewardsData[i] = accuReward;
                         break;
                     }
                 }
@@ -530,13 +530,13 @@ public class DailyRewardProxy
 
             for (int i = 0; i < m_listAccuRewardsData.Count; i++)
             {
-                AccumulationRewardData data1 = m_listAccuRewardsData[i];
+                AccumulationRewardData accuReward = m_listAccuRewardsData[i];
 
-                if (data1.status == 0)
+                if (accuReward.status == 0)
                 {
                     // The first tier with status 0, in ascending day order, becomes the next bonus
                     // to claim.
-                    m_curAccumulate = data1;
+                    m_curAccumulate = accuReward;
                     break;
                 }
             }

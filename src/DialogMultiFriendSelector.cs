@@ -246,10 +246,10 @@ public class DialogMultiFriendSelector : SoundDialog
 	{
 		m_currTabIndex = tabIndex;
 		m_searchBar.value = null;
-		UISprite uISprite = tab.gameObject.GetComponent<UISprite>();
-		if (!(uISprite == null))
+		UISprite tabSprite = tab.gameObject.GetComponent<UISprite>();
+		if (tabSprite != null)
 		{
-			uISprite.spriteName = "tab_on";
+			tabSprite.spriteName = SPRITE_NAME_TAB_ON;
 			// Clears the old tab's selections before swapping lists, then selects everything in
 			// the new tab.
 			m_allCheckBox.value = false;
@@ -266,10 +266,10 @@ public class DialogMultiFriendSelector : SoundDialog
 
 	public void OnUnselectTab(int tabIndex, UIToggle tab)
 	{
-		UISprite uISprite = tab.gameObject.GetComponent<UISprite>();
-		if (!(uISprite == null))
+		UISprite tabSprite = tab.gameObject.GetComponent<UISprite>();
+		if (tabSprite != null)
 		{
-			uISprite.spriteName = "tab_off";
+			tabSprite.spriteName = SPRITE_NAME_TAB_OFF;
 		}
 	}
 
