@@ -107,13 +107,13 @@ public class WELVINOTransactionEventData: WELVINOEventData
 			foreach(KeyValuePair<string,int> itemPair in allItemUsed)
 			{
 			
-			System.Collections.Hashtable itemReceived = new Hashtable();
-			itemReceived["d_item_id"] = itemPair.Key;	
-			itemReceived["d_item_name"] = itemPair.Key;
-			itemReceived["d_item_type"] = "booster";
-			itemReceived["m_item_amount"] = itemPair.Value;
-			itemReceived["d_item_class"] = "consumable";	
-			itemsJson.Add(itemReceived);
+			System.Collections.Hashtable itemUsed = new Hashtable();
+			itemUsed["d_item_id"] = itemPair.Key;	
+			itemUsed["d_item_name"] = itemPair.Key;
+			itemUsed["d_item_type"] = "booster";
+			itemUsed["m_item_amount"] = itemPair.Value;
+			itemUsed["d_item_class"] = "consumable";	
+			itemsJson.Add(itemUsed);
 			setProperty("properties/c_items_used",itemsJson);
 			}
 		}
