@@ -112,16 +112,16 @@ public interface IBoardListener
 	void addItem(Item item, int column, int row);
 	void removeItem(Item item, int column, int row);
 	void removeBlocker(IBlocker blocker, int column, int row);
-	void removeLock(IntCoord _coord);
+	void removeLock(IntCoord coord);
 	void removeEdge(int key);
 	void damageBlocker(IBlocker blocker, int damage);
 	void damageLock(Item lockedItem, int damage);
 	void damageEdge(int key, int damage);
 	void addBlocker(IBlocker blocker, int column, int row);
-	void replaceItem(Item item, Item _arg2, int _arg3, int _arg4);
+	void replaceItem(Item oldItem, Item newItem, int column, int row);
 	void destroyItem(Item item);
 	void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null);
-	void boardStabilized(int num);
+	void boardStabilized(int matchWaves);
 }
 
 /// <summary>

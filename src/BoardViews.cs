@@ -75,10 +75,10 @@ public class BoardViews : BoardListenerAdapter
 		if (item.view != null && item.view.gameObject != null) PoolsManager.inst.Unspawn(item.view.gameObject, 0, 0f);
 	}
 
-	public override void replaceItem(Item item, Item _arg2, int _arg3, int _arg4)
+	public override void replaceItem(Item oldItem, Item newItem, int column, int row)
 	{
-		removeItem(item, _arg3, _arg4);
-		addItem(_arg2, _arg3, _arg4);
+		removeItem(oldItem, column, row);
+		addItem(newItem, column, row);
 	}
 
 	public override void addBlocker(IBlocker blocker, int column, int row)
@@ -130,7 +130,7 @@ public class BoardViews : BoardListenerAdapter
 	/// <summary>
 	/// Once the board settles, every item's view stands on its item's cell.
 	/// </summary>
-	public override void boardStabilized(int num)
+	public override void boardStabilized(int matchWaves)
 	{
 		foreach (Item item in r_board.getAllItems())
 		{

@@ -339,7 +339,7 @@ public class GameModeMix : BoardListenerAdapter, IGameMode
 	/// <summary>
 	/// The end of a turn: the level ends when its orders are done (with orders) or no move is left.
 	/// </summary>
-	public override void boardStabilized(int num)
+	public override void boardStabilized(int matchWaves)
 	{
 		gmLightUp.setRemain(OrderCollectItemTypes.NECTAR, nectarLeft());
 		bool hasOrders = m_conf.getOrderItems() != null || gmLightUp.GetRemainingOrders().Count > 0;

@@ -14,7 +14,7 @@ public class MoveTests : GameTest
         public override void switchMade(SwapInfo swap, SwitchState switchState) { heard.Add("switchMade " + switchState); }
         public override void removeItem(Item item, int column, int row) { heard.Add("removeItem " + column + "," + row); }
         public override void specialMixed(int mixType, SwapInfo swap, List<Item> items = null, IntCoord coord = null) { heard.Add("specialMixed " + mixType); }
-        public override void boardStabilized(int num) { heard.Add("boardStabilized"); }
+        public override void boardStabilized(int matchWaves) { heard.Add("boardStabilized"); }
         public override void damageEdge(int key, int damage) { heard.Add("damageEdge " + key + " " + damage); }
         public override void removeEdge(int key) { heard.Add("removeEdge " + key); }
     }
