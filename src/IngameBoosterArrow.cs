@@ -69,19 +69,18 @@ public class IngameBoosterArrow : IngamePowerUp {
         TileLight curTileLight = null;
         // The loop index is used as the x coordinate, so this walks the 9 columns of the released
         // row.
-        for (int row = 0; row < 9; row++) {
-            var coord1 = new IntCoord(row, nReleaseRow);
-            var boardItem = _board.getGridItem(coord1.x, coord1.y);
+        for (int col = 0; col < 9; col++) {
+            var cell = new IntCoord(col, nReleaseRow);
 
-            curItem = boardItem as Item;
+            curItem = _board.getGridItem(cell.x, cell.y);
             // Shot glass items are not added as items; the blocker and tile checks below still run
             // for that cell.
             if (curItem != null && !ItemType.isShotGlass(curItem.special)) {
                 m_listToBeRemoved.Add(curItem);
-            } else if ((curBlocker = _board.getBlocker(coord1.x, coord1.y, true)) != null) {
+            } else if ((curBlocker = _board.getBlocker(cell.x, cell.y, true)) != null) {
                 m_listToBeRemoved.Add(curBlocker);
-            } else if (!_board.getTile(row, nReleaseRow).isVoid()) {
-                if ((curTileLight = SafeGetNectarBeneath(coord1)) != null) {
+            } else if (!_board.getTile(col, nReleaseRow).isVoid()) {
+                if ((curTileLight = SafeGetNectarBeneath(cell)) != null) {
                     m_listToBeRemoved.Add(curTileLight);
                 }
             }
@@ -145,8 +144,8 @@ public class IngameBoosterArrow : IngamePowerUp {
             damageBlocker(curBlocker, -1, true);
 
             // The tile light beneath a blocker is damaged in the same step.
-            var belowBelowCoord = new IntCoord(curBlocker.column, curBlocker.row);
-            var curNectar = SafeGetNectarBeneath(belowBelowCoord);
+            var blockerCoord = new IntCoord(curBlocker.column, curBlocker.row);
+            var curNectar = SafeGetNectarBeneath(blockerCoord);
             if (curNectar != null) {
                 damagaNectar(curNectar);
             }
