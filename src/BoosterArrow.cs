@@ -49,13 +49,13 @@ public class BoosterArrow : MonoBehaviour
 
 	public void SetToRow(int rowIndex)
 	{
-		int rowIndex2 = rowIndex;
+		int shownRow = rowIndex;
 		if (TutorialConstants.isTutorialForArrow(TutorialHandler.instance.getCurrentTutorial()))
 		{
 			// The arrow tutorial forces row 3 whatever row was asked for.
-			rowIndex2 = 3;
+			shownRow = 3;
 		}
-		Vector3 itemLocalPositionFromGrid = LayoutHelper.GetItemLocalPositionFromGrid(new IntCoord(0, rowIndex2));
+		Vector3 itemLocalPositionFromGrid = LayoutHelper.GetItemLocalPositionFromGrid(new IntCoord(0, shownRow));
 		// z of -5 places the arrow in front of the board pieces.
 		itemLocalPositionFromGrid.z = -5f;
 		base.transform.localPosition = itemLocalPositionFromGrid;
