@@ -49,16 +49,16 @@ public class IceBucketView : BlockerView
 	{
 		// Stage 1 maps to ice content 0; the index is clamped to 0..2, so stage 0 gives 0 and
 		// stage 5 gives 2.
-		int num = this.r_bucket.currStage - 1;
-		if (num < 0)
+		int contentIndex = this.r_bucket.currStage - 1;
+		if (contentIndex < 0)
 		{
-			num = 0;
+			contentIndex = 0;
 		}
-		else if (num > 2)
+		else if (contentIndex > 2)
 		{
-			num = 2;
+			contentIndex = 2;
 		}
-		this.r_bucketAdapter.SwitchIceContent(num);
+		this.r_bucketAdapter.SwitchIceContent(contentIndex);
 		// The animator receives the raw stage, not the clamped index.
 		this.r_smbBucket.SetStage(this.r_animator, this.r_bucket.currStage);
 		this.r_smbBucket.ChargeOnce(this.r_animator);
@@ -78,8 +78,7 @@ public class IceBucketView : BlockerView
 	{
 		// Targets are stored as encoded ints with 9 as the width argument, so col and row are
 		// expected to fit that encoding.
-		int item = Utils.EncodeCoord(col, row, 9);
-		this.m_listMissileTarget.Add(item);
+		this.m_listMissileTarget.Add(Utils.EncodeCoord(col, row, 9));
 	}
 
 	public List<int> GetMissileTargets()
