@@ -17,7 +17,7 @@ public class BlockerFactory
 	public Blocker CreateBlocker(int col, int row, BoardElementDefinition.BaseElementDef def)
 	{
 		Blocker blocker = null;
-		switch ((int)def.elementType)
+		switch (def.elementType)
 		{
 			case 18:
 			{
@@ -27,7 +27,7 @@ public class BlockerFactory
 			}
 			case 26:
 			{
-				blocker = new Fudge(col, row, (int)def.elementType, 1);
+				blocker = new Fudge(col, row, def.elementType, 1);
 				break;
 			}
 			case 19:

@@ -155,7 +155,7 @@ public class DoubleSwirlBolt : MonoBehaviour
 		if (finalBoomPrefab != null)
 		{
 			// Add Boom Particle
-			GameObject boom = GameObject.Instantiate(finalBoomPrefab) as GameObject;
+			GameObject boom = GameObject.Instantiate(finalBoomPrefab);
 			// No parent, so the boom stays in the world after the bolt is unspawned.
 			boom.transform.parent = null;
 			boom.transform.position = transform.position;

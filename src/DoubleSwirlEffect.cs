@@ -45,7 +45,7 @@ public class DoubleSwirlEffect : ITrailEffect
 
 	private void PlayDoubleSwirlEffect()
 	{
-		GameObject doubleSwirl = GameObject.Instantiate(swirlBoltPrefab) as GameObject;
+		GameObject doubleSwirl = GameObject.Instantiate(swirlBoltPrefab);
 		if (doubleSwirl == null)
 			return;
 		

@@ -108,7 +108,7 @@ namespace BoardElementDefinition {
             switch (self.elementType)
             {
                 case (int)BoardEnum.FRUIT:
-                    switch ((SpecialFX)self.specialFX)
+                    switch (self.specialFX)
                     {
                         case SpecialFX.NORMAL: 	    	return (int)BoardBinaryNumEnum.FRUIT;
                         case SpecialFX.STRIPE_ROW:		return (int)BoardBinaryNumEnum.SPECIAL_CIRCUMSTANCE_COLORED;
