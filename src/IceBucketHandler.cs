@@ -137,7 +137,7 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
 
 			BoardElementDefinition.ItemElementDef newItemDef = ElementDefFactory.CreateDefaultItemDef();
 			// Replacement pieces take element type 33, with the bucket's colour as the subtype.
-			newItemDef.elementType = 33;
+			newItemDef.elementType = (int)BoardEnum.POPSICLE;
 			newItemDef.subType = newSubType;
 			Board.inst.ReplaceItem( targetItem.column, targetItem.row, newItemDef);
         }
