@@ -19,23 +19,23 @@ public class BlockerFactory
 		Blocker blocker = null;
 		switch (def.elementType)
 		{
-			case 18:
+			case (int)BoardEnum.BLOCKER:
 			{
 				// Snow and Fudge always start with life 1, while cookies take def.life.
 				blocker = new Snow(col, row, def.elementType, 1);
 				break;
 			}
-			case 26:
+			case (int)BoardEnum.BLOCKER_2:
 			{
 				blocker = new Fudge(col, row, def.elementType, 1);
 				break;
 			}
-			case 19:
+			case (int)BoardEnum.MULTICOOKIE:
 			{
 				blocker = new MultiLayerCookie(col, row, def.elementType, def.life);
 				break;
 			}
-			case 28:
+			case (int)BoardEnum.ICE_BUCKET:
 			{
 				blocker = new IceBucket(col, row, def);
 				break;

@@ -13,7 +13,7 @@ public class DependentIce : DependentBlocker {
 	public override void changeView( ItemView view ) {
 		_view = view;
 		AdapterMessage message = new AdapterMessage();
-		message.messageType = 1;
+		message.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		message.objType = "frozen_nor_";
 		message.objColor = _item.color.ToString();
 		_view.getMainSprite().SendMessage( "MessageHandler", message, SendMessageOptions.DontRequireReceiver );
@@ -25,7 +25,7 @@ public class DependentIce : DependentBlocker {
 		// Switches the sprite back to the plain colour with yieldFrame 2 before the base destroy
 		// runs.
 		AdapterMessage message = new AdapterMessage();
-		message.messageType = 1;
+		message.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		message.objType = "nor_";
 		message.objColor = _item.color.ToString();
 		message.yieldFrame = 2;

@@ -49,7 +49,7 @@ public class DropDownMonsterItemView : ItemView
 	protected override void createMainSprite()
 	{
 		AdapterMessage message = new AdapterMessage();
-		message.messageType = 1;
+		message.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		message.objType = "drop_monster_";
 		message.objColor = item.color.ToString();
 		_gameObject.SendMessage("MessageHandler", message, SendMessageOptions.DontRequireReceiver);

@@ -10,7 +10,7 @@ public class FudgeView : BlockerView
 	{
 		base.init();
 		AdapterMessage adapterMessage = new AdapterMessage();
-		adapterMessage.messageType = 1;
+		adapterMessage.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		adapterMessage.objType = "fudge";
 		adapterMessage.objColor = string.Empty;
 		adapterMessage.objActive = false;

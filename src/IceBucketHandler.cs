@@ -51,13 +51,13 @@ public class IceBucketHandler : BoardListenerAdapter, IBoardUnstabilityClient, I
 	{
 		s_typePriority = new Dictionary<int, int>()
 		{
-			{ 0, 1 },
-			{ 32, 2 },
-			{ 16, 2 },
-			{ 8, 3 },
-			{ 64, 4 },
-			{ 512, 5 },
-			{ 131072, 6 }
+			{ ItemType.NOT_SPECIAL, 1 },
+			{ ItemType.STRIPER_2, 2 },
+			{ ItemType.STRIPER_1, 2 },
+			{ ItemType.BUBBLE_1, 3 },
+			{ ItemType.COLOR_FRUIT_1, 4 },
+			{ ItemType.BUTTERFLY, 5 },
+			{ ItemType.POPSICLE_LIFE, 6 }
 		};
         // Only specials listed in the priority map can ever be targeted.
         s_setTypeAllowed = new HashSet<int>(s_typePriority.Keys);

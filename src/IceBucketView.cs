@@ -34,7 +34,7 @@ public class IceBucketView : BlockerView
 		this.r_bucketAdapter = this.blockerObj.GetComponent<GameObjAdapterIceBucket>();
 		this.r_bucketAdapter.popsicleColor = this.r_bucket.popsicleColor;
 		AdapterMessage adapterMessage = new AdapterMessage();
-		adapterMessage.messageType = 1;
+		adapterMessage.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		adapterMessage.objType = "0";
 		adapterMessage.objColor = string.Empty;
 		this.blockerObj.SendMessage("MessageHandler", adapterMessage, SendMessageOptions.DontRequireReceiver);

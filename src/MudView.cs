@@ -12,7 +12,7 @@ public class MudView : BlockerView
 	public override void init()
 	{
 		AdapterMessage adapterMessage = new AdapterMessage();
-		adapterMessage.messageType = 1;
+		adapterMessage.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		adapterMessage.objType = "mud";
 		adapterMessage.objColor = string.Empty;
 		this.blockerObj.SendMessage("MessageHandler", adapterMessage, SendMessageOptions.DontRequireReceiver);

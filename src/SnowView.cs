@@ -11,7 +11,7 @@ public class SnowView : BlockerView
 		// Base setup runs before the look message so the adapter exists when it arrives.
 		base.init();
 		AdapterMessage adapterMessage = new AdapterMessage();
-		adapterMessage.messageType = 1;
+		adapterMessage.messageType = (int)AdapterMessage.MESSAGE_TYPES.INIT;
 		adapterMessage.objType = "frosting";
 		adapterMessage.objColor = string.Empty;
 		this.blockerObj.SendMessage("MessageHandler", adapterMessage, SendMessageOptions.DontRequireReceiver);
