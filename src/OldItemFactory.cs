@@ -699,33 +699,33 @@ public class OldItemFactory
 			}
 		}
 		list = new List<IntCoord>(coords.ToArray());
-		int num2 = 0;
+		int index = 0;
 		while (list.Count > 0)
 		{
-			num2 = UnityEngine.Random.Range(0, list.Count);
-			IntCoord intCoord2 = list[num2];
-			Item item = board.getGridItem(intCoord2.x, intCoord2.y);
-			int num3 = 0;
+			index = UnityEngine.Random.Range(0, list.Count);
+			IntCoord coord = list[index];
+			Item item = board.getGridItem(coord.x, coord.y);
+			int steps = 0;
 			// Walks forward with wrap-around past locked items, at most list.Count steps, so it
 			// stops even when every item is locked. It can still end on a locked item, which the
 			// check below then judges.
-			while (item.hasLock() && num3 < list.Count)
+			while (item.hasLock() && steps < list.Count)
 			{
-				num2++;
-				num3++;
-				if (num2 == list.Count)
+				index++;
+				steps++;
+				if (index == list.Count)
 				{
-					num2 = 0;
+					index = 0;
 				}
-				intCoord2 = list[num2];
-				item = board.getGridItem(intCoord2.x, intCoord2.y);
+				coord = list[index];
+				item = board.getGridItem(coord.x, coord.y);
 			}
 			if (isItemAllowedToBeConvertedToPowerUpInMatch(item))
 			{
-				return intCoord2;
+				return coord;
 			}
 			// Removes the cell that was finally examined, not necessarily the one first drawn.
-			list.RemoveAt(num2);
+			list.RemoveAt(index);
 		}
 		return null;
 	}
