@@ -377,35 +377,35 @@ public class OldItemFactory
 	}
 
 	/// <summary>
-	/// argColor4 of 0 or less means a random colour. The first matching property wins, and shot
+	/// presetColor of 0 or less means a random colour. The first matching property wins, and shot
 	/// glasses are checked last. Returns null when nothing matches.
 	/// </summary>
-	public Item createSpecialFromTile(int x, int y, ITile _arg3, int argColor4 = 0)
+	public Item createSpecialFromTile(int x, int y, ITile tile, int presetColor = 0)
 	{
-		int color = argColor4 > 0 ? argColor4 : GetRandomColor();
-		if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_BUBBLE))
+		int color = presetColor > 0 ? presetColor : GetRandomColor();
+		if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_BUBBLE))
 		{
 			return createBubble(x, y, color);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_LINE))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_LINE))
 		{
 			return createLine(x, y, color);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_COLUMN))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_COLUMN))
 		{
 			return createColumn(x, y, color);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_COLOR))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_COLOR))
 		{
 			return createColor(x, y);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_BUTTERFLY))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_BUTTERFLY))
 		{
 			return createButterfly(x, y, color);
 		}
-		else if (_arg3.getShotGlass() >= 0)
+		else if (tile.getShotGlass() >= 0)
 		{
-			return createShotGlasse(x, y, _arg3.getShotGlass());
+			return createShotGlasse(x, y, tile.getShotGlass());
 		}
 		return null;
 	}
