@@ -220,13 +220,13 @@ public class SMBIceBucket : StateMachineBehaviour
 		for (int i = 0, count = listTargets.Count; i < count; ++i)
 		{
 			// Cache the row&col of the target cell.
-			int theRow, theCol;
+			int theCol, theRow;
 			// Targets are packed ints decoded with a width of 9, so they must be encoded with the
 			// same width.
-			Utils.DecodeCoord(listTargets[i], out theRow, out theCol, 9);
+			Utils.DecodeCoord(listTargets[i], out theCol, out theRow, Board.WIDTH);
 
 			// Get the pos of the target.
-			Vector3 posTarget = LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(theRow, theCol));
+			Vector3 posTarget = LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(theCol, theRow));
 
 			// Spawn a Missile prefab.
 			GameObject go = (GameObject)Object.Instantiate(m_prefabMissile);
