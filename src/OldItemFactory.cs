@@ -964,7 +964,7 @@ public class OldItemFactory
 
 			// Both cells become blanks for 30 ticks with no destroy delay. The butterfly and
 			// bubble combo uses 20 ticks.
-			float duration = (float)Ticks.ticks2Sec(30);
+			float duration = Ticks.ticks2Sec(30);
 			TempBlank blank = new TempBlank(butterfly.column, butterfly.row, duration);
 			TempBlank blank2 = new TempBlank(stripe.column, stripe.row, duration);
 
@@ -997,7 +997,7 @@ public class OldItemFactory
 			Board.inst.addForRemoval(swap.x0, swap.y0);
 			Board.inst.addForRemoval(swap.x1, swap.y1);
 
-			float duration = (float)Ticks.ticks2Sec(20);
+			float duration = Ticks.ticks2Sec(20);
 			TempBlank blank = new TempBlank(butterfly.column, butterfly.row, duration);
 			TempBlank blank2 = new TempBlank(bubble.column, bubble.row, duration);
 			butterfly.setDestructionPlan(new DPlan_Simple(blank), new int[]{ swap.item_a.special, swap.item_b.special });
@@ -1046,7 +1046,7 @@ public class OldItemFactory
 			Item butterfly1 = swap.item_b;
 			Board.inst.addForRemoval(swap.x0, swap.y0);
 			Board.inst.addForRemoval(swap.x1, swap.y1);
-			float duration = (float)Ticks.ticks2Sec(30);
+			float duration = Ticks.ticks2Sec(30);
 			TempBlank blank0 = new TempBlank(butterfly0.column, butterfly0.row, duration);
 			TempBlank blank1 = new TempBlank(butterfly1.column, butterfly1.row, duration);
 			butterfly0.setDestructionPlan(new DPlan_Simple(blank0), new int[]{ swap.item_a.special, swap.item_b.special });

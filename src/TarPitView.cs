@@ -97,7 +97,7 @@ public class TileUtils
 	public static List<List<ITile>> ConvertArrayFromBitToTile(System.Collections.ArrayList alist)
 	{
 		List<List<ITile>> _map = new List<List<ITile>>();
-		for (int i = 0; i < (int)alist.Count; i++)
+		for (int i = 0; i < alist.Count; i++)
 		{
 			System.Collections.ArrayList arr = alist[i] as System.Collections.ArrayList;
 			List<ITile> _subMap = new List<ITile>();
