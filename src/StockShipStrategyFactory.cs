@@ -14,9 +14,9 @@ public static class StockShipStrategyFactory
 
 		/// <Construct Strategy>
 		switch (type) {
-		case 39:
+		case (int)BoardEnum.SHOT_GLASS:
 			return StockShipStrategyShotGlass.Construct(stock, initData.strategyParams);
-		case 38:
+		case (int)BoardEnum.JAM_JAR:
 			return StockShipStrategyJamJar.Construct(stock, initData.strategyParams);
 		default:
 			return StockShipStrategyNormal.Construct(stock, initData.strategyParams);
