@@ -223,7 +223,7 @@ public class PushItemManager
                 List<Item> findItems = new List<Item>();
                 for (int i = 0; i < remainItems.Count; i++)
                 {
-                    List<Item> itemList = Board.inst.getItemsOfType(65536);
+                    List<Item> itemList = Board.inst.getItemsOfType(ItemType.INGREDIENT);
                     // Maps an item subType onto the order collection id range (subType + 16) to
                     // match remaining orders.
                     itemList.RemoveAll(p => remainItems[i] != (p.subType - 1 + 17));
@@ -270,7 +270,7 @@ public class PushItemManager
                 List<Item> findItems = new List<Item>();
                 for (int i = 0; i < remainItems.Count; i++)
                 {
-                    List<Item> itemList = Board.inst.getItemsOfType(65536);
+                    List<Item> itemList = Board.inst.getItemsOfType(ItemType.INGREDIENT);
                     itemList.RemoveAll(p => remainItems[i] != (p.subType - 1 + 17));
                     foreach (Item item in itemList)
                     {
@@ -346,7 +346,7 @@ public class PushItemManager
                 // suggested.
                 if (OrderCollectItemTypes.isOrderJamJar(remainingOrder.collectionID))
                 {
-                    List<Item> items = Board.inst.getItemsOfType(524288);
+                    List<Item> items = Board.inst.getItemsOfType(ItemType.JAM_JAR);
                     if (items.Count < remainingOrder.remain)
                     {
                         isEnough = false;
