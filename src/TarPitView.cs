@@ -115,9 +115,9 @@ public class TileUtils
 	{
 		// Turns the decimal text into its binary digits, for example "5" becomes "101". long.Parse
 		// throws on text that is not a whole number.
-		string num = System.Convert.ToString(long.Parse(val), 2);
+		string binaryDigits = System.Convert.ToString(long.Parse(val), 2);
 		ITile tile = createTile();
-		tile.addPropertiesArray(num);
+		tile.addPropertiesArray(binaryDigits);
 		return tile;
 	}
 }
