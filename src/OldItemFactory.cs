@@ -377,35 +377,35 @@ public class OldItemFactory
 	}
 
 	/// <summary>
-	/// argColor4 of 0 or less means a random colour. The first matching property wins, and shot
+	/// presetColor of 0 or less means a random colour. The first matching property wins, and shot
 	/// glasses are checked last. Returns null when nothing matches.
 	/// </summary>
-	public Item createSpecialFromTile(int x, int y, ITile _arg3, int argColor4 = 0)
+	public Item createSpecialFromTile(int x, int y, ITile tile, int presetColor = 0)
 	{
-		int color = argColor4 > 0 ? argColor4 : GetRandomColor();
-		if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_BUBBLE))
+		int color = presetColor > 0 ? presetColor : GetRandomColor();
+		if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_BUBBLE))
 		{
 			return createBubble(x, y, color);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_LINE))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_LINE))
 		{
 			return createLine(x, y, color);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_COLUMN))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_COLUMN))
 		{
 			return createColumn(x, y, color);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_COLOR))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_COLOR))
 		{
 			return createColor(x, y);
 		}
-		else if (_arg3.hasProperty(TileMapConstants.BIT_SPECIAL_BUTTERFLY))
+		else if (tile.hasProperty(TileMapConstants.BIT_SPECIAL_BUTTERFLY))
 		{
 			return createButterfly(x, y, color);
 		}
-		else if (_arg3.getShotGlass() >= 0)
+		else if (tile.getShotGlass() >= 0)
 		{
-			return createShotGlasse(x, y, _arg3.getShotGlass());
+			return createShotGlasse(x, y, tile.getShotGlass());
 		}
 		return null;
 	}
@@ -699,33 +699,33 @@ public class OldItemFactory
 			}
 		}
 		list = new List<IntCoord>(coords.ToArray());
-		int num2 = 0;
+		int index = 0;
 		while (list.Count > 0)
 		{
-			num2 = UnityEngine.Random.Range(0, list.Count);
-			IntCoord intCoord2 = list[num2];
-			Item item = board.getGridItem(intCoord2.x, intCoord2.y);
-			int num3 = 0;
+			index = UnityEngine.Random.Range(0, list.Count);
+			IntCoord coord = list[index];
+			Item item = board.getGridItem(coord.x, coord.y);
+			int steps = 0;
 			// Walks forward with wrap-around past locked items, at most list.Count steps, so it
 			// stops even when every item is locked. It can still end on a locked item, which the
 			// check below then judges.
-			while (item.hasLock() && num3 < list.Count)
+			while (item.hasLock() && steps < list.Count)
 			{
-				num2++;
-				num3++;
-				if (num2 == list.Count)
+				index++;
+				steps++;
+				if (index == list.Count)
 				{
-					num2 = 0;
+					index = 0;
 				}
-				intCoord2 = list[num2];
-				item = board.getGridItem(intCoord2.x, intCoord2.y);
+				coord = list[index];
+				item = board.getGridItem(coord.x, coord.y);
 			}
 			if (isItemAllowedToBeConvertedToPowerUpInMatch(item))
 			{
-				return intCoord2;
+				return coord;
 			}
 			// Removes the cell that was finally examined, not necessarily the one first drawn.
-			list.RemoveAt(num2);
+			list.RemoveAt(index);
 		}
 		return null;
 	}
@@ -964,7 +964,7 @@ public class OldItemFactory
 
 			// Both cells become blanks for 30 ticks with no destroy delay. The butterfly and
 			// bubble combo uses 20 ticks.
-			float duration = (float)Ticks.ticks2Sec(30);
+			float duration = Ticks.ticks2Sec(30);
 			TempBlank blank = new TempBlank(butterfly.column, butterfly.row, duration);
 			TempBlank blank2 = new TempBlank(stripe.column, stripe.row, duration);
 
@@ -997,7 +997,7 @@ public class OldItemFactory
 			Board.inst.addForRemoval(swap.x0, swap.y0);
 			Board.inst.addForRemoval(swap.x1, swap.y1);
 
-			float duration = (float)Ticks.ticks2Sec(20);
+			float duration = Ticks.ticks2Sec(20);
 			TempBlank blank = new TempBlank(butterfly.column, butterfly.row, duration);
 			TempBlank blank2 = new TempBlank(bubble.column, bubble.row, duration);
 			butterfly.setDestructionPlan(new DPlan_Simple(blank), new int[]{ swap.item_a.special, swap.item_b.special });
@@ -1046,7 +1046,7 @@ public class OldItemFactory
 			Item butterfly1 = swap.item_b;
 			Board.inst.addForRemoval(swap.x0, swap.y0);
 			Board.inst.addForRemoval(swap.x1, swap.y1);
-			float duration = (float)Ticks.ticks2Sec(30);
+			float duration = Ticks.ticks2Sec(30);
 			TempBlank blank0 = new TempBlank(butterfly0.column, butterfly0.row, duration);
 			TempBlank blank1 = new TempBlank(butterfly1.column, butterfly1.row, duration);
 			butterfly0.setDestructionPlan(new DPlan_Simple(blank0), new int[]{ swap.item_a.special, swap.item_b.special });

@@ -97,7 +97,7 @@ public class TileUtils
 	public static List<List<ITile>> ConvertArrayFromBitToTile(System.Collections.ArrayList alist)
 	{
 		List<List<ITile>> _map = new List<List<ITile>>();
-		for (int i = 0; i < (int)alist.Count; i++)
+		for (int i = 0; i < alist.Count; i++)
 		{
 			System.Collections.ArrayList arr = alist[i] as System.Collections.ArrayList;
 			List<ITile> _subMap = new List<ITile>();
@@ -115,9 +115,9 @@ public class TileUtils
 	{
 		// Turns the decimal text into its binary digits, for example "5" becomes "101". long.Parse
 		// throws on text that is not a whole number.
-		string num = System.Convert.ToString(long.Parse(val), 2);
+		string binaryDigits = System.Convert.ToString(long.Parse(val), 2);
 		ITile tile = createTile();
-		tile.addPropertiesArray(num);
+		tile.addPropertiesArray(binaryDigits);
 		return tile;
 	}
 }
