@@ -171,7 +171,7 @@ public class SMBEdge : StateMachineBehaviour {
 		}
 
 		if(toInstantiate != null) {
-			GameObject go = (GameObject)Instantiate(toInstantiate);
+			GameObject go = Instantiate(toInstantiate);
 			// Parented beside the edge at the edge's local position, so the effect survives the
 			// edge being destroyed.
 			go.transform.parent = animator.gameObject.transform.parent;

@@ -229,7 +229,7 @@ public class SMBIceBucket : StateMachineBehaviour
 			Vector3 posTarget = LayoutHelper.GetItemWorldPositionFromGrid(new IntCoord(theCol, theRow));
 
 			// Spawn a Missile prefab.
-			GameObject go = (GameObject)Object.Instantiate(m_prefabMissile);
+			GameObject go = Object.Instantiate(m_prefabMissile);
 			// Detached from the bucket so the missile keeps flying if the bucket is moved or
 			// removed.
 			go.transform.parent = null;

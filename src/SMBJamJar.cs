@@ -497,7 +497,7 @@ public class SMBJamJar : StateMachineBehaviour
 		if (index < 0) { return; }
 
 		// Spawn an effect particle.
-		GameObject go = (GameObject)Instantiate(m_particlePrefabs[index]);
+		GameObject go = Instantiate(m_particlePrefabs[index]);
 		Transform trans = go.transform;
 		trans.parent = m_transParentGO.parent;
 		trans.localPosition = m_transParentGO.localPosition;
