@@ -257,7 +257,7 @@ public partial class Board : IBoardUnstabilityRequester, IBoardUnstabilityReques
 	}
 
 	/// <summary>
-	/// The lowest playable cell of each column, as EncodeCoord(c, r, 9).
+	/// The lowest playable cell of each column, as EncodeCoord(c, r, WIDTH).
 	/// </summary>
 	public List<int> getBottomMostGrids()
 	{

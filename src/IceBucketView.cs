@@ -76,9 +76,9 @@ public class IceBucketView : BlockerView
 
 	public void AddMissileTarget(int col, int row)
 	{
-		// Targets are stored as encoded ints with 9 as the width argument, so col and row are
+		// Targets are stored as encoded ints with Board.WIDTH as the width argument, so col and row are
 		// expected to fit that encoding.
-		this.m_listMissileTarget.Add(Utils.EncodeCoord(col, row, 9));
+		this.m_listMissileTarget.Add(Utils.EncodeCoord(col, row, Board.WIDTH));
 	}
 
 	public List<int> GetMissileTargets()

@@ -69,7 +69,7 @@ public class IngameBoosterArrow : IngamePowerUp {
         TileLight curTileLight = null;
         // The loop index is used as the x coordinate, so this walks the 9 columns of the released
         // row.
-        for (int col = 0; col < 9; col++) {
+        for (int col = 0; col < Board.WIDTH; col++) {
             var cell = new IntCoord(col, nReleaseRow);
 
             curItem = _board.getGridItem(cell.x, cell.y);
@@ -92,7 +92,7 @@ public class IngameBoosterArrow : IngamePowerUp {
             return;
         }
 
-        for (int col = 0; col < 9; ++col) {
+        for (int col = 0; col < Board.WIDTH; ++col) {
             // Falling is held in every column for the whole clean duration so gems do not drop
             // into the row mid-sweep.
             _board._fallBlocking.PushFallBlocker(FallBlocking.FallBlocker.EType.All, col, 9, m_cleanDuration);

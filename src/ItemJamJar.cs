@@ -61,9 +61,9 @@ public class ItemJamJar : Item
     public override void swapComplete()
     {
         base.swapComplete();
-        // Encodes with the same width of 9 used to build the board's bottom-most grid set; both
+        // Encodes with the same width, Board.WIDTH, used to build the board's bottom-most grid set; both
         // must agree for Contains to match.
-        int jarCoord = Utils.EncodeCoord(column, row, 9);
+        int jarCoord = Utils.EncodeCoord(column, row, Board.WIDTH);
 
         SetIsAtBottomMostCell(Board.inst.getBottomMostGrids().Contains(jarCoord));
     }

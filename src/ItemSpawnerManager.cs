@@ -160,12 +160,12 @@ public class ItemSpawnerManager
 	#region Manage Spawner Interfaces
 	public void AddSpawner(ItemSpawner spawner)
 	{
-		// Coordinates are encoded with a width of 9; the same width must be used in GetSpawner or
+		// Coordinates are encoded with a width of Board.WIDTH; the same width must be used in GetSpawner or
 		// lookups miss.
 		int pos = Utils.EncodeCoord(
 			spawner.column,
 			spawner.row,
-			9
+			Board.WIDTH
 		);
 		// Throws if two spawners share a cell.
 		m_mapSpawners.Add(pos, spawner);
@@ -176,7 +176,7 @@ public class ItemSpawnerManager
 	}
 	public ItemSpawner GetSpawner(int col, int row)
 	{
-		int pos = Utils.EncodeCoord(col, row, 9);
+		int pos = Utils.EncodeCoord(col, row, Board.WIDTH);
 		ItemSpawner spawner;
 		m_mapSpawners.TryGetValue(pos, out spawner);
 		return spawner;

@@ -29,7 +29,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
         m_readyToRequest = false;
         m_readyToWithdraw = false;
         m_jamjarsOnBoard = new List<ItemJamJar>();
-        // Cell keys throughout are Utils.EncodeCoord with the same third argument 9, so lookups in
+        // Cell keys throughout are Utils.EncodeCoord with the same third argument Board.WIDTH, so lookups in
         // this list only match keys built the same way.
         m_bottomMostGrids = r_board.getBottomMostGrids();
         m_involvedCells = new Dictionary<int, Item>();
@@ -76,7 +76,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
             // check if it's at bottom most cell
             bool isAtBottomMostCell = 
                 r_board.inRange(jar.column, jar.row)?
-                m_bottomMostGrids.Contains(Utils.EncodeCoord(jar.column, jar.row, 9)) : false;
+                m_bottomMostGrids.Contains(Utils.EncodeCoord(jar.column, jar.row, Board.WIDTH)) : false;
             jar.SetIsAtBottomMostCell(isAtBottomMostCell);
         }
     }
@@ -102,7 +102,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
             if (jam != null)
             {
                 m_jamjarsOnBoard.Add(jam);
-                int key = Utils.EncodeCoord(jam.column, jam.row, 9);
+                int key = Utils.EncodeCoord(jam.column, jam.row, Board.WIDTH);
                 jam.SetIsAtBottomMostCell(m_bottomMostGrids.Contains(key));
             }
         }
@@ -122,7 +122,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
         for (int index = 0; index < m_jamjarsOnBoard.Count; index++)
         {
             ItemJamJar item = m_jamjarsOnBoard[index];
-            int key = Utils.EncodeCoord(item.column, item.row, 9);
+            int key = Utils.EncodeCoord(item.column, item.row, Board.WIDTH);
             bool isTargetJar = m_bottomMostGrids.Contains(key);
             List<ItemJamJar> storedList =
                 isTargetJar ? m_cacheJarsToBeRemoved : m_cacheRemainingJars;
@@ -131,7 +131,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
             if (!isTargetJar)
             {
                 SmartAddInvolvedCell(key, item);
-                int lowerKey = Utils.EncodeCoord(item.column, item.row + 1, 9);
+                int lowerKey = Utils.EncodeCoord(item.column, item.row + 1, Board.WIDTH);
                 Item lowerItem = r_board.getGridItem(item.column, item.row + 1);
                 // An empty static tile below and a bottom-most jar below are both stored as null,
                 // so the recursion treats them as empty space. The static tile check in
@@ -168,7 +168,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
             // Collected jars are removed without the light effect and marked as stolen.
             item.triggerLightOnDestroy = false;
             r_board.addForRemoval(item.column, item.row, 0);
-            int key = Utils.EncodeCoord(item.column, item.row, 9);
+            int key = Utils.EncodeCoord(item.column, item.row, Board.WIDTH);
             item.SetIsAtBottomMostCell(m_bottomMostGrids.Contains(key));
             item.MarkIsStolen();
         }
@@ -201,8 +201,8 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
     {
         m_cacheHandledJars.Add(currJar);
 
-        int encodedCurrCoord = Utils.EncodeCoord(currJar.column, currJar.row, 9);
-        int encodedLowerCoord = Utils.EncodeCoord(currJar.column, currJar.row + 1, 9);
+        int encodedCurrCoord = Utils.EncodeCoord(currJar.column, currJar.row, Board.WIDTH);
+        int encodedLowerCoord = Utils.EncodeCoord(currJar.column, currJar.row + 1, Board.WIDTH);
         // Throws if the lower key was never recorded. RefreshInvolvedCells always records it for
         // every non-bottom jar.
         Item lowerItem = m_involvedCells[encodedLowerCoord];
@@ -281,7 +281,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
         foreach(var keyValue in m_involvedCells)
         {
             int targetCellX, targetCellY;
-            Utils.DecodeCoord(keyValue.Key, out targetCellX, out targetCellY, 9);
+            Utils.DecodeCoord(keyValue.Key, out targetCellX, out targetCellY, Board.WIDTH);
             Item item = keyValue.Value;
             if (item != null)
             {
@@ -323,7 +323,7 @@ public class JamJarHandler : BoardListenerAdapter, IBoardUnstabilityClient
         foreach(var keyValue in m_involvedCells)
         {
             int targetCellX, targetCellY;
-            Utils.DecodeCoord(keyValue.Key, out targetCellX, out targetCellY, 9);
+            Utils.DecodeCoord(keyValue.Key, out targetCellX, out targetCellY, Board.WIDTH);
             Item item = keyValue.Value;
             r_board.setItemAtGridPos(targetCellX, targetCellY, item);
             // Only jars that are not full get their bottom-most flag refreshed.

@@ -18,7 +18,7 @@ public class NectarModel
 
     public void AddNectar(TileLight nectar)
     {
-        int encoded = Utils.EncodeCoord(nectar.column, nectar.row, 9);
+        int encoded = Utils.EncodeCoord(nectar.column, nectar.row, Board.WIDTH);
         // Dictionary.Add throws on a duplicate position, so each cell can hold at most one nectar
         // and the key set is never reached for it.
         m_dictNectars.Add(encoded, nectar);
@@ -27,7 +27,7 @@ public class NectarModel
 
     public TileLight GetNectar(int col, int row) 
     {
-        int encoded = Utils.EncodeCoord(col, row, 9);
+        int encoded = Utils.EncodeCoord(col, row, Board.WIDTH);
         TileLight nectar = null;
         m_dictNectars.TryGetValue(encoded, out nectar);
         return nectar;
