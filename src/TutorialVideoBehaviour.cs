@@ -7,23 +7,23 @@ public class TutorialVideoBehaviour : StateMachineBehaviour {
 	/// <summary>
 	/// Static state, so only the most recently registered popup receives the callback.
 	/// </summary>
-	private static bool flag = false;
+	private static bool callbackSent = false;
 	
 	public static void SetCallBackParam(GameObject go, string target) {
 		receiver = go;
 		clip = target;
 		
-		flag = false;
+		callbackSent = false;
 	}
 	
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		// Fires once per SetCallBackParam call, so a looping or re-entered state does not restart
 		// the skip timer.
-		if (flag) return;
+		if (callbackSent) return;
 		if (receiver == null) return;
 		
 		if (stateInfo.IsName(clip)) {
-			flag = true;
+			callbackSent = true;
 			receiver.SendMessage("OnGetAnimatorStateInfo", stateInfo.length);
 		}
 	}
