@@ -30,11 +30,11 @@ public class TutorialPopForVideo : TutorialPopBase {
 		animRootTrans = videoObj.transform.FindChild ("Dialog/Animation");
 		animRootTrans.gameObject.SetActive (false);
 
-		string title = TutorialConstants.getTip(type);
-		string tip = Localization.Get ("tutorial_in_game_video_title");
+		string tip = TutorialConstants.getTip(type);
+		string title = Localization.Get ("tutorial_in_game_video_title");
 		string skip = Localization.Get ("tutorial_in_game_video_button");
-		videoObj.transform.FindChild ("Dialog/LabelName").GetComponent<UILabel> ().text = title;
-		videoObj.transform.FindChild ("Dialog/Banner/Title").GetComponent<UILabel> ().text = tip;
+		videoObj.transform.FindChild ("Dialog/LabelName").GetComponent<UILabel> ().text = tip;
+		videoObj.transform.FindChild ("Dialog/Banner/Title").GetComponent<UILabel> ().text = title;
 		normalLabel = videoObj.transform.FindChild ("Dialog/ButtonUnlock/Label");
 		grayLabel = videoObj.transform.FindChild ("Dialog/ButtonUnlock/Label_grey");
 		normalLabel.GetComponent<UILabel> ().text = skip;
