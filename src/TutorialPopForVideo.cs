@@ -124,9 +124,9 @@ public class TutorialPopForVideo : TutorialPopBase {
 	}
 
 	private void OnSkipVideo() {
-		int num = CurrentStatus.currentLevel;
+		int level = CurrentStatus.currentLevel;
 		bool isCanGetReward = false;
-		switch(num){
+		switch(level){
 		case 10: // fish
 		case 16: // star
 		case 29: // SugarHunter
@@ -136,8 +136,8 @@ public class TutorialPopForVideo : TutorialPopBase {
 		// A booster is granted only on levels 10, 16 and 29, only while that level is the top
 		// unlocked one, and only once per level as recorded below.
 		if (isCanGetReward && PlayerData.TopUnlockLevel <= CurrentStatus.currentLevel) { // 当前最大解锁关卡和当前关卡相同, 则有免费道具赠送一次
-			if (PlayerData.IsFreeTutorialBoosterAvailable (num)) {
-				switch (num) {
+			if (PlayerData.IsFreeTutorialBoosterAvailable (level)) {
+				switch (level) {
 				case 10:
 					PlayerData.addItemBalance ("booster_slingshot", 1);
 					break;
@@ -148,7 +148,7 @@ public class TutorialPopForVideo : TutorialPopBase {
 					PlayerData.addItemBalance ("booster_free_swap", 1);
 					break;
 				}
-				PlayerData.RecordFreeTutorialBooster (num);
+				PlayerData.RecordFreeTutorialBooster (level);
 			}
 		}
 
