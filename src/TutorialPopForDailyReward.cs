@@ -58,7 +58,7 @@ public class TutorialPopForDailyReward : TutorialPopBase
 
     public override void resetPosition(float multi)
     {
-        ((TutorialMask)this.mask).resetPosition(multi);
+        this.mask.resetPosition(multi);
         Vector3 p = this.buttonTrans.position;
         p.z = 0;
         this.mask.transform.position = p;
