@@ -168,13 +168,13 @@ public class LeaderboardPanel : MonoBehaviour
 
             backMe = true;
 
-            Hashtable tmp1 = result["me"] as Hashtable;
-            myTotalStar = int.Parse(tmp1["total_stars"].ToString());
-            myTotalPoint = int.Parse(tmp1["total_points"].ToString());
+            Hashtable me = result["me"] as Hashtable;
+            myTotalStar = int.Parse(me["total_stars"].ToString());
+            myTotalPoint = int.Parse(me["total_points"].ToString());
             // Locale is optional in "me", so myLocal keeps its earlier value when it is absent.
-            if (tmp1["locale"] != null)
+            if (me["locale"] != null)
             {
-                myLocal = BILanguageUtils.getLanguageCodeByBack(tmp1["locale"].ToString());
+                myLocal = BILanguageUtils.getLanguageCodeByBack(me["locale"].ToString());
             }
         }
         else
