@@ -405,8 +405,7 @@ public class LeaderboardPanel : MonoBehaviour
             before = ScrollView.gameObject.transform.localPosition;
             // Rows above the top three are skipped at 86 units each. For example, position 10
             // gives (10 - 3) * 86 = 602 units of upward travel from the current position.
-            Vector3 tmpOffset = new Vector3(0, (Position - 3) * cardHeight, 0);
-            target = tmpOffset + before;
+            target = new Vector3(0, (Position - 3) * cardHeight, 0) + before;
             isToMove = true;
         }
     }
