@@ -159,8 +159,8 @@ public class ZoneLock : MonoBehaviour
 		
 		// The dialog needs at least one star on the zone's highest level, that is, the final level
 		// cleared.
-		int maxLevel01Over = MapUtil.getMaxLevelInZone( zoneId );
-		if( PlayerData.getLevelStarNum( maxLevel01Over ) > 0 )
+		int maxLevel = MapUtil.getMaxLevelInZone( zoneId );
+		if( PlayerData.getLevelStarNum( maxLevel ) > 0 )
 		{
 			DialogManager.inst.showUnlockZoneDialog();
 		}
@@ -194,10 +194,10 @@ public class ZoneLock : MonoBehaviour
 			{
 				// Slots after the friends fall to animals: with 2 friends, slot 3 shows animal 0.
 				// Slots past both lists keep their old picture.
-				int additionCount = i - zoneData.allContributeFriend.Count;
-				if( additionCount < zoneData.allContributeAnimal.Count )
+				int animalIndex = i - zoneData.allContributeFriend.Count;
+				if( animalIndex < zoneData.allContributeAnimal.Count )
 				{					
-					m_allFriendItem[i].setAnimalIcon( zoneData.allContributeAnimal[additionCount] );
+					m_allFriendItem[i].setAnimalIcon( zoneData.allContributeAnimal[animalIndex] );
 				}
 			}
 		}
