@@ -140,8 +140,7 @@ public class DialogUnlockZone : SoundDialog
         if(m_allFriendRoot != null)
             for(int i = 0;i < m_allFriendRoot.Length;i++)
             {
-                FriendItem fi = new FriendItem(m_allFriendRoot[i]);
-                m_allFriendItem[i] = fi;
+                m_allFriendItem[i] = new FriendItem(m_allFriendRoot[i]);
             }
         
         refresh();
