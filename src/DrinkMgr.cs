@@ -70,8 +70,7 @@ public class DrinkMgr : MonoBehaviour {
         virtualPhoto.Apply();
         RenderTexture.active = null;
         DrinkCamera.targetTexture = null;
-        byte[] bytes;
-        bytes = virtualPhoto.EncodeToPNG();
+        byte[] bytes = virtualPhoto.EncodeToPNG();
         if(!Directory.Exists(DestinationFolder)) {
             Directory.CreateDirectory(DestinationFolder);
         }
