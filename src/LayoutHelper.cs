@@ -50,7 +50,6 @@ public class LayoutHelper {
     public static Vector2 GetCellSizeInLocalCoord()
     {
         Vector2 result;
-        result = default(Vector2);
         // Taking cell (1,0) minus cell (0,1) gives (+0.69, +0.69), a positive width and height.
         result = (Vector2)(GetItemLocalPositionFrom(1f, 0f) - GetItemLocalPositionFrom(0f, 1f));
         return result;
