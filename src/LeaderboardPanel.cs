@@ -168,13 +168,13 @@ public class LeaderboardPanel : MonoBehaviour
 
             backMe = true;
 
-            Hashtable tmp1 = result["me"] as Hashtable;
-            myTotalStar = int.Parse(tmp1["total_stars"].ToString());
-            myTotalPoint = int.Parse(tmp1["total_points"].ToString());
+            Hashtable me = result["me"] as Hashtable;
+            myTotalStar = int.Parse(me["total_stars"].ToString());
+            myTotalPoint = int.Parse(me["total_points"].ToString());
             // Locale is optional in "me", so myLocal keeps its earlier value when it is absent.
-            if (tmp1["locale"] != null)
+            if (me["locale"] != null)
             {
-                myLocal = BILanguageUtils.getLanguageCodeByBack(tmp1["locale"].ToString());
+                myLocal = BILanguageUtils.getLanguageCodeByBack(me["locale"].ToString());
             }
         }
         else
@@ -405,8 +405,7 @@ public class LeaderboardPanel : MonoBehaviour
             before = ScrollView.gameObject.transform.localPosition;
             // Rows above the top three are skipped at 86 units each. For example, position 10
             // gives (10 - 3) * 86 = 602 units of upward travel from the current position.
-            Vector3 tmpOffset = new Vector3(0, (Position - 3) * cardHeight, 0);
-            target = tmpOffset + before;
+            target = new Vector3(0, (Position - 3) * cardHeight, 0) + before;
             isToMove = true;
         }
     }
