@@ -125,8 +125,8 @@ public class OldItemFactory
 		Item item = null;
 		switch (def.elementType)
 		{
-			case 5:
-				switch ((BoardElementDefinition.SpecialFX)def.specialFX)
+			case (int)BoardEnum.FRUIT:
+				switch (def.specialFX)
 				{
 					case BoardElementDefinition.SpecialFX.NORMAL	  : item = CreateNormal(col, row, def)		; break;
 					case BoardElementDefinition.SpecialFX.STRIPE_ROW  : item = CreateStripeRow(col, row, def)	; break;
@@ -136,10 +136,10 @@ public class OldItemFactory
 				break;
 			case TileMapConstants.BIT_SPECIAL_COLOR		: item = CreateSwirl(col, row, def)		; break;
 			case TileMapConstants.BIT_SPECIAL_BUTTERFLY	: item = CreateButterfly(col, row, def)	; break;
-			case 39										: item = CreateShotGlass(col, row, def)	; break;
-			case 33										: item = CreatePopsicle(col, row, def)	; break;
+			case (int)BoardEnum.SHOT_GLASS			: item = CreateShotGlass(col, row, def)	; break;
+			case (int)BoardEnum.POPSICLE			: item = CreatePopsicle(col, row, def)	; break;
 			case 36										: item = CreateBee(col, row, def)		; break;
-			case 38										: item = CreateJamJar(col, row, def)	; break;
+			case (int)BoardEnum.JAM_JAR			: item = CreateJamJar(col, row, def)	; break;
 			case 29										: item = CreateDonut(col, row, def)		; break;
 		}
 		return item;
