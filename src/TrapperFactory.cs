@@ -6,12 +6,10 @@ public class TrapperFactory
     /// Builds a trap for a cell from its numeric type; any type other than 31 or 32 throws.
     /// </summary>
     public static Trapper create(int col, int row, int type) {
-        int id = type;
-        
-        switch( id ) {
-            case 31:
+        switch( type ) {
+            case (int)BoardEnum.QUICKSAND:
                 return new TrapperQuicksand(col, row);
-            case 32:
+            case (int)BoardEnum.TAR_PIT:
                 return new TrapperTarPit(col, row);
             default:
                 throw new Exception("type of trapper not found!");
