@@ -358,7 +358,7 @@ public class LeaderboardPanel : MonoBehaviour
         me.isMe = true;
 
 
-        GameObject newMe = (GameObject)Instantiate(cardPerfab);
+        GameObject newMe = Instantiate(cardPerfab);
         Transform mytransform = newMe.transform;
         mytransform.parent = m_rankTable.transform;
         mytransform.localScale = Vector3.one;

@@ -17,7 +17,7 @@ public class PanelGiftBoxContents : MonoDialog
 		AccumulationRewardData reward = (AccumulationRewardData)initParams[0];
 		for (int i = 0; i < reward.rewards.Count; i++)
 		{
-			GameObject card = (GameObject)Instantiate(m_cardPrefab);
+			GameObject card = Instantiate(m_cardPrefab);
 			card.transform.SetParent(m_cardsGrid.transform);
 			card.name = "Reward" + (i + 1);
 			card.GetComponent<GiftBoxContentCard>().SetRewardContent(reward.rewards[i]);

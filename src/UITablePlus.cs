@@ -30,7 +30,7 @@ public class UITablePlus : UIGrid
 		clear();
 		for (int i = 0; i < data.Count && i < MAX_VIEW_ITEMS; i++)
 		{
-			GameObject go = (GameObject)Instantiate(m_original);
+			GameObject go = Instantiate(m_original);
 			go.transform.SetParent(transform, false);
 			TableItem item = go.GetComponent<TableItem>();
 			item.InitData(data[i]);
