@@ -679,8 +679,8 @@ public class OldItemFactory
 		{
 			IntCoord prevCoord = new IntCoord(swap.x0, swap.y0);
 			IntCoord curCoord = new IntCoord(swap.x1, swap.y1);
-			int num = coords.Count;
-			for (int i = 0; i < num; i++)
+			int count = coords.Count;
+			for (int i = 0; i < count; i++)
 			{
 				IntCoord intCoord = coords[i];
 				Item item = board.getGridItem(intCoord.x, intCoord.y);
@@ -1114,8 +1114,8 @@ public class OldItemFactory
 		}
 		List<Item> list = new List<Item>();
 		list.Add(item);
-		int num = _boardListeners.Count;
-		for (int i=0;i<num;i++)
+		int listenerCount = _boardListeners.Count;
+		for (int i=0;i<listenerCount;i++)
 		{
 			IBoardListener l = _boardListeners[i];
 			l.specialMixed(ComboType.BOMB_VISUAL_ONLY, null, list);
