@@ -174,15 +174,13 @@ public class ScoreCalculator
             // give 60.
             if (basicFruitItems.Count == allItems.Count)
             {
-                int basic = basicFruitItems.Count * ScoreCalculatorConfig.BasicFruitScore * N;
-                basicScore += basic;
+                basicScore += basicFruitItems.Count * ScoreCalculatorConfig.BasicFruitScore * N;
             }
             else
             {
                 foreach (var basicItem in basicFruitItems)
                 {
-                    int s = N * ScoreCalculatorConfig.BasicFruitScore;
-                    basicScore += s;
+                    basicScore += N * ScoreCalculatorConfig.BasicFruitScore;
                 }
             }
         }
@@ -192,15 +190,13 @@ public class ScoreCalculator
             // item; a mixed match scores 10 per plain fruit.
             if (basicFruitItems.Count == allItems.Count)
             {
-                int basic = ScoreCalculatorConfig.GetMatchBasicScore(match.patternId);
-                basicScore += basic;
+                basicScore += ScoreCalculatorConfig.GetMatchBasicScore(match.patternId);
             }
             else
             {
                 foreach (var basicItem in basicFruitItems)
                 {
-                    int b = ScoreCalculatorConfig.BasicFruitScore;
-                    basicScore += b;
+                    basicScore += ScoreCalculatorConfig.BasicFruitScore;
                 }
             }
         }
