@@ -17,8 +17,7 @@ class BISessionModule
 	    }
 	}
 	static string create(){
-		string id = string.Empty;
-		id = SystemInfo.deviceUniqueIdentifier;
+		string id = SystemInfo.deviceUniqueIdentifier;
 		
 		return id+"_"+DateUtils.ConvertDateTimeInt(DateTime.Now);
 		}
