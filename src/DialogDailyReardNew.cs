@@ -229,8 +229,7 @@ public class DialogDailyReardNew : SoundDialog
 
     void HandleAcornFly()
     {
-        Vector3 startPos = Vector3.zero;
-        startPos = m_acornFlyStartPos;
+        Vector3 startPos = m_acornFlyStartPos;
         AcornFlyEffectMgr acornFlyEffect = Instantiate(Resources.Load<GameObject>("effects/AcornFlyEffectMgr")).GetComponent<AcornFlyEffectMgr>();
         acornFlyEffect.transform.position = startPos;
         acornFlyEffect.OnAcornArrive += AcornArrivedCallBack;
