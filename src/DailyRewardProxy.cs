@@ -314,8 +314,7 @@ public class DailyRewardProxy
         if (data == null)
             return;
 
-        Hashtable res = data as Hashtable;
-        ParseRawData(res);
+        ParseRawData(data as Hashtable);
 
         m_activityStatus = ActivityStatus.Ongoing;
 
@@ -552,8 +551,7 @@ public class DailyRewardProxy
     {
         if (data != null)
         {
-            Hashtable hashTable = data as Hashtable;
-            SetUserData(hashTable);
+            SetUserData(data as Hashtable);
             DialogManager.inst.EnableLoading(false);
             Messenger.Broadcast("daily data ok");
             // Set last, so Update does not run on partly filled card data.
