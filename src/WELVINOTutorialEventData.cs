@@ -87,16 +87,16 @@ public class WELVINOTutorialEventData: WELVINOEventData
 			actionTemp = "_" + action;
 		}
 		
-		string num = string.Empty;
+		string numberPrefix = string.Empty;
 		// Indexes 0 to 9 get zero-padded to two digits, for example "03_". Index -1 becomes
 		// "0-1_".
 		if(index > 9){
-			num = index + "_";	
+			numberPrefix = index + "_";	
 		}else{
-			num = "0" + index + "_";	
+			numberPrefix = "0" + index + "_";	
 		}
 		
-		return num + type + actionTemp;
+		return numberPrefix + type + actionTemp;
 	}
 	
 	public string getStoryDesc(int index, string action){
@@ -106,15 +106,15 @@ public class WELVINOTutorialEventData: WELVINOEventData
 			actionTemp = "_" + action;
 		}
 		
-		string num = string.Empty;
+		string numberPrefix = string.Empty;
 		// The shown number is one-based and offset by the splash count; below 10 it gets a leading
 		// zero.
 		int shownNumber = TutorialConstants.Splashs.Length + index + 1;
 		if(shownNumber > 9){
-			num = shownNumber + "_";	
+			numberPrefix = shownNumber + "_";	
 		}else{
-			num = "0" + shownNumber + "_";	
+			numberPrefix = "0" + shownNumber + "_";	
 		}
-		return num + typeDesc + actionTemp;
+		return numberPrefix + typeDesc + actionTemp;
 	}
 }
