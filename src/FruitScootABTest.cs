@@ -8,29 +8,29 @@ public class FruitScootABTest
 		if(!target.ContainsKey("collections")) target["collections"] = new Hashtable();
 		Hashtable collections = target["collections"] as Hashtable;
 		
-		ArrayList arr = new ArrayList();
+		ArrayList abTests = new ArrayList();
 		
 
-		Hashtable dic = ABTestManager.getABTestData();
-		if(dic != null)
+		Hashtable abTestData = ABTestManager.getABTestData();
+		if(abTestData != null)
 		{
-			foreach(System.Collections.DictionaryEntry de in dic) 
+			foreach(System.Collections.DictionaryEntry de in abTestData) 
 			{ 
-				Hashtable tempT = createItem(de);
-				if(tempT == null || tempT.Count == 0)continue;
+				Hashtable abTestItem = createItem(de);
+				if(abTestItem == null || abTestItem.Count == 0)continue;
 					
 				// createItem runs a second time here, so the added table is a fresh copy of the
 				// one just checked.
-				arr.Add(createItem(de));
+				abTests.Add(createItem(de));
 			}
 		}
 		
 		
-		if (arr.Count>0)collections["ab_tests"] = arr;
+		if (abTests.Count>0)collections["ab_tests"] = abTests;
 
 		// An empty result removes any ab_tests left in the payload, so stale assignments are never
 		// sent.
-		if(arr.Count == 0)
+		if(abTests.Count == 0)
 		{
 			if(collections.ContainsKey("ab_tests"))collections.Remove("ab_tests");
 		}

@@ -9,7 +9,7 @@ public class FruitScootBooster
 		if(!target.ContainsKey("collections")) target["collections"] = new Hashtable();
 		Hashtable collections = target["collections"] as Hashtable;
 		
-		ArrayList arr = new ArrayList();
+		ArrayList itemsSpent = new ArrayList();
 		
 		Hashtable item;
 		if(powerUpPack.isSwirlActivated()){
@@ -18,7 +18,7 @@ public class FruitScootBooster
 			item["item_class"] = "consumable";
 			item["item_type"] = "Booster";
 			item["item_amount"] = 1;
-			arr.Add(item);
+			itemsSpent.Add(item);
 		}
 		
 		if(powerUpPack.isBubbleStripedActivated()){
@@ -27,7 +27,7 @@ public class FruitScootBooster
 			item["item_class"] = "consumable";
 			item["item_type"] = "Booster";
 			item["item_amount"] = 1;
-			arr.Add(item);
+			itemsSpent.Add(item);
 		}
 		
 		if(powerUpPack.isButterflyActivated()){
@@ -36,12 +36,12 @@ public class FruitScootBooster
 			item["item_class"] = "consumable";
 			item["item_type"] = "Booster";
 			item["item_amount"] = 1;
-			arr.Add(item);
+			itemsSpent.Add(item);
 		}
 		
 		// The key is written only when something was activated; an existing items_spent entry is
 		// left untouched otherwise.
-		if (arr.Count>0) collections["items_spent"] = arr;
+		if (itemsSpent.Count>0) collections["items_spent"] = itemsSpent;
 		
 		// Clears in-level spending left from an earlier level so appendInGame reports only
 		// boosters used after this pre-level record.
@@ -110,8 +110,8 @@ public class FruitScootBooster
 		// The transaction type is tagged only when the caller already put a properties table in
 		// the payload; none is created here.
 		if(target.ContainsKey("properties")){
-			Hashtable iap = target["properties"] as Hashtable;
-			iap["transaction_type"] = "buy_booster";
+			Hashtable properties = target["properties"] as Hashtable;
+			properties["transaction_type"] = "buy_booster";
 		}
 		if(!target.ContainsKey("collections")) target["collections"] = new Hashtable();
 		Hashtable collections = target["collections"] as Hashtable;
