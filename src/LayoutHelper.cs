@@ -34,17 +34,17 @@ public class LayoutHelper {
     public static IntCoord GetGridCoordFromItemLocalPosition(Vector3 localPosition)
     {
         const float OUTTER_SIZE = 0.69f;
-        Vector3 temp = localPosition / OUTTER_SIZE;
-        IntCoord tempCoord = new IntCoord(0, 0);
+        Vector3 inCells = localPosition / OUTTER_SIZE;
+        IntCoord coord = new IntCoord(0, 0);
 
         // Reverses GetLocalPositionWithSize: the +0.5 cell centre becomes 4.5, and truncation
         // keeps any point within a cell in that cell, e.g. local x -2.76 gives -4 and then column
         // 0. Casting to int rounds towards zero, so points left of or above the board still map to
         // 0.
-        tempCoord.x = (int)(4.5f + temp.x);
-        tempCoord.y = (int)(4.5f - temp.y);
+        coord.x = (int)(4.5f + inCells.x);
+        coord.y = (int)(4.5f - inCells.y);
 
-        return tempCoord;
+        return coord;
     }
 
     public static Vector2 GetCellSizeInLocalCoord()
