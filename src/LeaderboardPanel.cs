@@ -95,10 +95,10 @@ public class LeaderboardPanel : MonoBehaviour
             // content appears to scroll beneath it.
             offset = after - before;
             mPanel = ScrollView.gameObject.GetComponent<UIPanel>();
-            cr = mPanel.clipOffset;
-            cr.x -= offset.x;
-            cr.y -= offset.y;
-            mPanel.clipOffset = cr;
+            clipOffset = mPanel.clipOffset;
+            clipOffset.x -= offset.x;
+            clipOffset.y -= offset.y;
+            mPanel.clipOffset = clipOffset;
             ScrollView.UpdateScrollbars(false);
 
             //停止
@@ -458,7 +458,7 @@ public class LeaderboardPanel : MonoBehaviour
     bool isToMove = false;
     Vector3 offset;
     UIPanel mPanel;
-    Vector2 cr;
+    Vector2 clipOffset;
     float delta;
 
     bool backMe; // 返回us true
