@@ -40,11 +40,11 @@ public class TutorialPopForVideo : TutorialPopBase {
 		normalLabel.GetComponent<UILabel> ().text = skip;
 		grayLabel.GetComponent<UILabel> ().text = skip;
 
-		UIPanel gPanel = videoObj.GetComponent<UIPanel> ();
+		UIPanel videoPanel = videoObj.GetComponent<UIPanel> ();
 		UIPanel thisPanel = GetComponent<UIPanel> ();
-		if (gPanel != null && thisPanel != null) {
+		if (videoPanel != null && thisPanel != null) {
 			// Puts the clip panel one depth above this popup's panel so it draws on top.
-			gPanel.depth = thisPanel.depth + 1;
+			videoPanel.depth = thisPanel.depth + 1;
 		}
 
 		UIButton button = skipTrans.GetComponent<UIButton>();
@@ -109,8 +109,8 @@ public class TutorialPopForVideo : TutorialPopBase {
 
 	private IEnumerator WaitForSkipButtonShow(float length) {
 		yield return new WaitForSeconds (length);
-		UIButton _skip = skipTrans.GetComponent<UIButton> ();
-		_skip.isEnabled = true;
+		UIButton skipButton = skipTrans.GetComponent<UIButton> ();
+		skipButton.isEnabled = true;
 		normalLabel.gameObject.SetActive (true);
 		grayLabel.gameObject.SetActive (false);
 	}
